@@ -1,0 +1,11 @@
+/// <summary>
+/// Holds a crew definition reference.
+/// </summary>
+public class CShipCrew
+{
+	public CShipCrew()
+	{
+	}
+
+	public CShipCrewDef m_def;
+}
