@@ -211,9 +211,6 @@ public class TickManager : MonoBehaviour
 		if(m_paused)
 		{
 			m_deltaTime = 0.0f;
-			// Update also shifts the start time while paused, so the paused span is subtracted
-			// once per frame as well as once per fixed step.
-			m_startFixedTime += Time.fixedDeltaTime;
 			return;
 		}
 

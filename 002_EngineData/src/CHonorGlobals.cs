@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's root object, held by the first scene: it creates the game's managers and keeps
+/// them for the rest of the run.
+/// </summary>
+public class CHonorGlobals : MonoBehaviour
+{
+	public static CHonorGlobals Singleton { get; private set; }
+
+	void Awake()
+	{
+		Singleton = this;
+		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<TickManager>();
+	}
+}
