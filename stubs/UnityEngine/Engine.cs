@@ -318,6 +318,7 @@ namespace UnityEngine
 			foreach (Component c in LiveComponents()) c.EngineFrame(scaled);
 			Each("LateUpdate");
 			RunCoroutines(true);
+			Array.Copy(Input.s_mouse, Input.s_mouseLast, Input.s_mouse.Length);
 
 			foreach (KeyValuePair<Object, float> d in s_destroyQueue.ToArray())
 				if (d.Value <= Time.time)
@@ -326,6 +327,16 @@ namespace UnityEngine
 					DestroyNow(d.Key);
 				}
 		}
+
+		//----------------------------------------------------------------------------------------
+		// Input state for the host (the example and tests): held until changed; Down/Up are
+		// seen in the first frame after a change.
+		//----------------------------------------------------------------------------------------
+		public static void SetMouseButton(int button, bool held) { Input.s_mouse[button] = held; }
+		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
+		public static void SetKey(KeyCode key, bool held) { if (held) Input.s_keys.Add(key); else Input.s_keys.Remove(key); }
+		public static void SetAxis(string axisName, float value) { Input.s_axes[axisName] = value; }
+		public static void SetTouches(params Touch[] touches) { Input.s_touches = new List<Touch>(touches); }
 
 		/// <summary>Runs frames of dt seconds until the given number of seconds has passed.</summary>
 		public static void Run(float seconds, float dt = 1f / 30f)
@@ -345,6 +356,12 @@ namespace UnityEngine
 			Time.s_time = Time.s_deltaTime = Time.s_fixedTime = Time.s_unscaledTime = 0;
 			Time.s_frameCount = 0;
 			Time.timeScale = 1f;
+			Input.s_mouse = new bool[3];
+			Input.s_mouseLast = new bool[3];
+			Input.s_touches.Clear();
+			Input.s_keys.Clear();
+			Input.s_axes.Clear();
+			Input.mousePosition = Vector3.zero;
 		}
 	}
 }
