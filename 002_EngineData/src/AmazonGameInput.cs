@@ -75,7 +75,7 @@ public class AmazonGameInput
 
     public void StopHeadTracking()
     {
-        if (m_kinesisFacade.ToInt32() != 0)
+        if (m_kinesisFacade != IntPtr.Zero)
         {
             releaseKinesis(m_kinesisFacade);
             m_kinesisFacade = IntPtr.Zero;

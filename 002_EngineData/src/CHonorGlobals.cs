@@ -13,5 +13,16 @@ public class CHonorGlobals : MonoBehaviour
 		Singleton = this;
 		DontDestroyOnLoad(gameObject);
 		gameObject.AddComponent<TickManager>();
+		CIdolInputManager.Create();
+	}
+
+	void Update()
+	{
+		CIdolInputManager.Singleton.Frame();
+	}
+
+	void FixedUpdate()
+	{
+		CIdolInputManager.Singleton.FixedFrame();
 	}
 }

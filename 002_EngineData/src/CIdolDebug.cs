@@ -6,16 +6,14 @@ using UnityEngine;
 /// </summary>
 public static class CIdolDebug
 {
-	static bool s_debugConsoleShown;
-
 	public static bool IsReleaseMode() { return !Debug.isDebugBuild; }
 
 	public static void Print(string message) { Debug.Log(message); }
 	public static void PrintWarning(string message) { Debug.LogWarning(message); }
 	public static void PrintError(string message) { Debug.LogError(message); }
-	public static void PrintConsole(string message) { Debug.Log(message); }
-	public static void PrintWarningConsole(string message) { Debug.LogWarning(message); }
-	public static void PrintErrorConsole(string message) { Debug.LogError(message); }
+	public static void PrintConsole(string message) { Debug.Log(message); DebugConsole.Instance.Log(message); }
+	public static void PrintWarningConsole(string message) { Debug.LogWarning(message); DebugConsole.Instance.Log(message); }
+	public static void PrintErrorConsole(string message) { Debug.LogError(message); DebugConsole.Instance.Log(message); }
 
-	public static void ShowDebugConsole(bool show) { s_debugConsoleShown = show; }
+	public static void ShowDebugConsole(bool show) { DebugConsole.Instance.m_visible = show; }
 }

@@ -13,6 +13,8 @@ public class CIdolRawInput
         // Frame.
         m_delegate = inputManager.InputReceived;
         Input.multiTouchEnabled = true;
+        m_headInput = new AmazonGameInput();
+        m_headInput.Start();
     }
 
     static CIdolRawInput()
@@ -180,7 +182,21 @@ public class CIdolRawInput
     /// <summary>
     /// Call once every fixed frame.
     /// </summary>
-    public void FixedFrame() { }
+    public void FixedFrame()
+    {
+        // While the device sees a face, its head position goes out as head-track and pull-back
+        // events and its inclination as a head-tilt event.
+        m_headInput.Update();
+        if (m_headInput.m_bFace)
+        {
+            Vector3 headPos = new Vector3(m_headInput.m_xHeadPosition, m_headInput.m_yHeadPosition, m_headInput.m_zHeadPosition);
+            this.m_delegate(new CIdolInputEvent(Vector2.zero, headPos, false, 0.0f, InputManagement.InputEventType.kHeadTrack));
+            this.m_delegate(new CIdolInputEvent(Vector2.zero, headPos, false, 0.0f, InputManagement.InputEventType.kPullback));
+            this.m_delegate(new CIdolInputEvent(Vector2.zero, Vector3.zero, false, m_headInput.m_headAngle, InputManagement.InputEventType.kHeadTilt));
+        }
+    }
+
+    public AmazonGameInput m_headInput;
 
     public static bool[] s_buttonPressed;
     public static bool[] s_buttonNewPress;

@@ -336,7 +336,13 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 		public static void SetKey(KeyCode key, bool held) { if (held) Input.s_keys.Add(key); else Input.s_keys.Remove(key); }
 		public static void SetAxis(string axisName, float value) { Input.s_axes[axisName] = value; }
-		public static void SetTouches(params Touch[] touches) { Input.s_touches = new List<Touch>(touches); }
+		public static void SetTouches(params Touch[] touches)
+		{
+			// As on a device, the first touch is also mouse button 0 at the touch's position.
+			Input.s_touches = new List<Touch>(touches);
+			Input.s_mouse[0] = touches.Length > 0;
+			if (touches.Length > 0) Input.mousePosition = touches[0].position;
+		}
 
 		/// <summary>Runs frames of dt seconds until the given number of seconds has passed.</summary>
 		public static void Run(float seconds, float dt = 1f / 30f)
