@@ -10,6 +10,7 @@ static class Program
 	{
 		float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 3f;
 
+		new GameObject("Main Camera").AddComponent<Camera>();
 		GameObject root = new GameObject("HonorGlobals");
 		root.AddComponent<CHonorGlobals>();
 

@@ -10,11 +10,7 @@ public class CCamera
     protected bool              m_updateable   = false;
 
     protected bool              m_isOrtho      = false;
-    /// <summary>
-    /// The default rect starts at 1,1, which lies past the normalized viewport's far corner, until
-    /// a caller sets it.
-    /// </summary>
-    protected Rect              m_rect         = new Rect(1.0f, 1.0f, 1.0f, 1.0f);
+    protected Rect              m_rect         = new Rect(0.0f, 0.0f, 1.0f, 1.0f);
     protected float             m_orthoSize    = 100.0f;
     /// <summary>
     /// -1 sets all bits, so every layer is rendered by default.

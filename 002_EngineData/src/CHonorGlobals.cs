@@ -13,5 +13,16 @@ public class CHonorGlobals : MonoBehaviour
 		Singleton = this;
 		DontDestroyOnLoad(gameObject);
 		gameObject.AddComponent<TickManager>();
+		CCameraManager.Create();
+	}
+
+	void FixedUpdate()
+	{
+		CCameraManager.Singleton.FixedFrame(Time.deltaTime);
+	}
+
+	void OnDestroy()
+	{
+		CCameraManager.Shutdown();
 	}
 }

@@ -34,10 +34,4 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-
-	public class Camera : Behaviour
-	{
-		/// <summary>The first live camera in the scene.</summary>
-		public static Camera main { get { return (Camera)FindObjectOfType(typeof(Camera)); } }
-	}
 }
