@@ -14,6 +14,7 @@ public class CHonorGlobals : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 		gameObject.AddComponent<TickManager>();
 		CIdolInputManager.Create();
+		CCameraManager.Create();
 	}
 
 	void Update()
@@ -24,5 +25,11 @@ public class CHonorGlobals : MonoBehaviour
 	void FixedUpdate()
 	{
 		CIdolInputManager.Singleton.FixedFrame();
+		CCameraManager.Singleton.FixedFrame(Time.deltaTime);
+	}
+
+	void OnDestroy()
+	{
+		CCameraManager.Shutdown();
 	}
 }
