@@ -1,0 +1,127 @@
+// Stand-in for NGUI's layout: UIGrid (children in fixed cells), UITable (children in rows and
+// columns sized by their widgets) and UIScrollView (content that scrolls back to its start).
+// Each lays out the active children of its object when Reposition is called or repositionNow set.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	/// <summary>Cells in a line before the next one starts; 0 keeps all in one line.</summary>
+	public int maxPerLine = 0;
+	public bool sorted = false;
+	public bool hideInactive = true;
+	public bool repositionNow = false;
+
+	void Start() { Reposition(); }
+	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
+
+	/// <summary>The children to lay out, in order (by name when sorted).</summary>
+	internal static List<Transform> Children(Transform parent, bool hideInactive, bool sorted)
+	{
+		List<Transform> list = new List<Transform>();
+		foreach (Transform t in parent) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		return list;
+	}
+
+	/// <summary>Puts the i-th child in cell (i mod maxPerLine, i div maxPerLine), lines running right then down (down then right when vertical).</summary>
+	public void Reposition()
+	{
+		List<Transform> list = Children(transform, hideInactive, sorted);
+		for (int i = 0; i < list.Count; i++)
+		{
+			int along = maxPerLine > 0 ? i % maxPerLine : i;
+			int line = maxPerLine > 0 ? i / maxPerLine : 0;
+			Vector3 p = list[i].localPosition;
+			if (arrangement == Arrangement.Horizontal) { p.x = cellWidth * along; p.y = -cellHeight * line; }
+			else { p.x = cellWidth * line; p.y = -cellHeight * along; }
+			list[i].localPosition = p;
+		}
+	}
+}
+
+public class UITable : MonoBehaviour
+{
+	public enum Direction { Down, Up }
+
+	/// <summary>Children in a row before the next row starts; 0 keeps all in one row.</summary>
+	public int columns = 0;
+	public Direction direction = Direction.Down;
+	public Vector2 padding = Vector2.zero;
+	public bool sorted = false;
+	public bool hideInactive = true;
+	public bool repositionNow = false;
+
+	void Start() { Reposition(); }
+	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
+
+	/// <summary>The rectangle the child's active widgets cover, in table units measured from the child's position.</summary>
+	static Rect Bounds(Transform child)
+	{
+		bool any = false;
+		float x0 = 0, y0 = 0, x1 = 0, y1 = 0;
+		foreach (UIWidget w in child.GetComponentsInChildren<UIWidget>())
+		{
+			Vector4 d = w.drawingDimensions;
+			foreach (Vector3 corner in new[] { new Vector3(d.x, d.y), new Vector3(d.z, d.w) })
+			{
+				Vector3 p = Vector3.Scale(child.InverseTransformPoint(w.transform.TransformPoint(corner)), child.localScale);
+				if (!any) { x0 = x1 = p.x; y0 = y1 = p.y; any = true; }
+				x0 = Mathf.Min(x0, p.x); x1 = Mathf.Max(x1, p.x);
+				y0 = Mathf.Min(y0, p.y); y1 = Mathf.Max(y1, p.y);
+			}
+		}
+		return new Rect(x0, y0, x1 - x0, y1 - y0);
+	}
+
+	/// <summary>Lays the children out in a grid whose column widths and row heights fit the largest child in each, plus padding on every side.</summary>
+	public void Reposition()
+	{
+		List<Transform> list = UIGrid.Children(transform, hideInactive, sorted);
+		int n = list.Count;
+		if (n == 0) return;
+		int cols = columns > 0 ? columns : n;
+		Rect[] bounds = new Rect[n];
+		float[] colWidth = new float[cols];
+		float[] rowHeight = new float[(n + cols - 1) / cols];
+		for (int i = 0; i < n; i++)
+		{
+			bounds[i] = Bounds(list[i]);
+			colWidth[i % cols] = Mathf.Max(colWidth[i % cols], bounds[i].width);
+			rowHeight[i / cols] = Mathf.Max(rowHeight[i / cols], bounds[i].height);
+		}
+
+		float y = padding.y;
+		for (int row = 0; row < rowHeight.Length; row++)
+		{
+			float x = padding.x;
+			for (int col = 0; col < cols && row * cols + col < n; col++)
+			{
+				int i = row * cols + col;
+				Vector3 p = list[i].localPosition;
+				p.x = x - bounds[i].xMin;
+				p.y = direction == Direction.Down ? -y - bounds[i].yMax : y - bounds[i].yMin;
+				list[i].localPosition = p;
+				x += colWidth[col] + padding.x * 2f;
+			}
+			y += rowHeight[row] + padding.y * 2f;
+		}
+	}
+}
+
+public class UIScrollView : MonoBehaviour
+{
+	Vector3 mStartPosition;
+
+	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+
+	void Awake() { mStartPosition = transform.localPosition; }
+
+	/// <summary>Scrolls the content back to where it started.</summary>
+	public void ResetPosition() { transform.localPosition = mStartPosition; }
+}
