@@ -13,5 +13,6 @@ public class CHonorGlobals : MonoBehaviour
 		Singleton = this;
 		DontDestroyOnLoad(gameObject);
 		gameObject.AddComponent<TickManager>();
+		gameObject.AddComponent<CAssetManager>();
 	}
 }

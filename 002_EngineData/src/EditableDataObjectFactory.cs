@@ -132,16 +132,13 @@ public class EditableDataObjectFactory {
                 && s_pendingFixups[i].m_rank2Index > -1)
                 {
                     FieldInfo fi = s_pendingFixups[i].m_mi as FieldInfo;
-                    // The cast expects an object[][] field. A List member or a rectangular [,]
-                    // array recorded here does not fit the casts, so the indices only line up with
-                    // those two array shapes.
-                    object[][] arr = (object[][])fi.GetValue(s_pendingFixups[i].m_objTofixup);
-                    arr[s_pendingFixups[i].m_rank1Index][s_pendingFixups[i].m_rank2Index] = eObj;
+                    Array arr = (Array)fi.GetValue(s_pendingFixups[i].m_objTofixup);
+                    arr.SetValue(eObj, s_pendingFixups[i].m_rank1Index, s_pendingFixups[i].m_rank2Index);
                 }
                 else if(s_pendingFixups[i].m_rank1Index > -1)
                 {
                     FieldInfo fi = s_pendingFixups[i].m_mi as FieldInfo;
-                    object[] arr = (object[])fi.GetValue(s_pendingFixups[i].m_objTofixup);
+                    IList arr = (IList)fi.GetValue(s_pendingFixups[i].m_objTofixup);
                     arr[s_pendingFixups[i].m_rank1Index] = eObj;
                 }
                 else if(s_pendingFixups[i].m_mi.MemberType == MemberTypes.Field)
@@ -400,7 +397,7 @@ public class EditableDataObjectFactory {
                 {
                     // Unlike fields, a null JSON value for a property still goes through
                     // CreateSubObject.
-                    object newObj = CreateSubObject(kv.Value, pi.PropertyType, obj,  null, prj);
+                    object newObj = CreateSubObject(kv.Value, pi.PropertyType, obj, pi, prj);
                     pi.SetValue(obj, newObj, null);
                 }
             }

@@ -1,0 +1,11 @@
+using DataEditor;
+
+namespace EngineData
+{
+	/// <summary>
+	/// A colour curve of a project.
+	/// </summary>
+	public class ColorCurveData : EditableDataObject
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using DataEditor;
+
+namespace EngineData
+{
+	/// <summary>
+	/// A sprite animation of a project.
+	/// </summary>
+	public class SpriteAnimData : EditableDataObject
+	{
+	}
+}
