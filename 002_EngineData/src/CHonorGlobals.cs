@@ -15,6 +15,7 @@ public class CHonorGlobals : MonoBehaviour
 		gameObject.AddComponent<TickManager>();
 		CIdolInputManager.Create();
 		CCameraManager.Create();
+		gameObject.AddComponent<CAssetManager>();
 	}
 
 	void Update()
