@@ -23,7 +23,7 @@ public class CBundleDownloader : MonoBehaviour
 	private static string DOWNLOAD_SENTINEL_FILE = "DownloadSentinel.snt";
 	private static string COPY_SENTINEL_FILE = "CopySentinel.snt";
 	private static string ENVIRONMENT = "Internal";
-	private static string DOWNLOAD_SERVER_URL = "http://bundles.example/" + ENVIRONMENT + "/android/";
+	private static string DOWNLOAD_SERVER_URL = IMGameFace.GetSetting( "m_bundleServerURL" ) + ENVIRONMENT + "/android/";
 	
 	public static CBundleDownloader Singleton
 	{

@@ -43,7 +43,7 @@ public class CBundleManifester : MonoBehaviour
 	private string m_currentDownloadBundleName = string.Empty;
 	private Queue m_possibleUpdates;
 	private WWW m_currentDownload;
-	public static string DOWNLOAD_SERVER_URL;
+	public static string DOWNLOAD_SERVER_URL = IMGameFace.GetSetting( "m_bundleServerURL" );
 		
 	public Dictionary<string, BundleDesc> m_currentManifestVersionDictionary;
 	public bool m_initialized = false;
@@ -401,6 +401,7 @@ public class CBundleManifester : MonoBehaviour
 			moveInfo.Delete();
 		}
 		
+		fileInfo.Refresh(); // .NET's MoveTo trusts the Exists that was cached before the write
 		fileInfo.MoveTo( Application.persistentDataPath + BUNDLE_DIR + bd.BundleName );
 		
 		// now we need to save the manifest incase we are interrupted

@@ -24,6 +24,16 @@ namespace GameServer
 		static readonly Dictionary<string, Handler> s_handlers = new Dictionary<string, Handler>
 		{
 			{ "CheckTableVersions", Tables.CheckTableVersions },
+			{ "GetManifestVersion1_6", Bundles.GetManifestVersion },
+		};
+
+		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>
+		public delegate byte[] Download(Server server, string name);
+
+		/// <summary>The files served whole, by the path's first folder (<folder>/<name>).</summary>
+		static readonly Dictionary<string, Download> s_downloads = new Dictionary<string, Download>
+		{
+			{ "Bundles", Bundles.Download },
 		};
 
 		readonly HttpListener m_listener = new HttpListener();
@@ -63,9 +73,17 @@ namespace GameServer
 		void Answer(HttpListenerContext context)
 		{
 			Handler handler;
+			Download download;
 			string reply = "";
+			byte[] file = null;
 			int status = 200;
-			if (!s_handlers.TryGetValue(Path.GetFileNameWithoutExtension(context.Request.Url.AbsolutePath), out handler))
+			string[] path = context.Request.Url.AbsolutePath.TrimStart('/').Split('/', 2);
+			if (path.Length == 2 && s_downloads.TryGetValue(path[0], out download))
+			{
+				file = download(this, Uri.UnescapeDataString(path[1]));
+				if (file == null) status = 404;
+			}
+			else if (!s_handlers.TryGetValue(Path.GetFileNameWithoutExtension(context.Request.Url.AbsolutePath), out handler))
 				status = 404;
 			else
 			{
@@ -75,7 +93,7 @@ namespace GameServer
 				try { reply = handler(this, form); }
 				catch (Exception e) { status = 500; reply = e.Message; }
 			}
-			byte[] body = Encoding.UTF8.GetBytes(reply);
+			byte[] body = file ?? Encoding.UTF8.GetBytes(reply);
 			context.Response.StatusCode = status;
 			context.Response.ContentLength64 = body.Length;
 			context.Response.OutputStream.Write(body, 0, body.Length);
