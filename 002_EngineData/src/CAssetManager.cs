@@ -20,6 +20,7 @@ public class CAssetManager : MonoBehaviour
 	}
 
 	private static readonly string[] s_imageExtensions = { ".png", ".jpg", ".tga", ".psd" };
+	private static readonly string[] s_soundExtensions = { ".wav", ".ogg", ".mp3" };
 
 	public static CAssetManager Singleton { get; private set; }
 
@@ -118,13 +119,14 @@ public class CAssetManager : MonoBehaviour
 
 	//==============================================================================
 	/// <summary>
-	/// Fills asset.m_asset from Resources; an image that is missing is a blank texture. The asset
+	/// Fills asset.m_asset from Resources; an image or sound that is missing is a blank placeholder. The asset
 	/// is counted in loadedAsset, else in the project being built.
 	/// </summary>
 	public void LoadAsset(EditableDataObjectAsset asset, CLoadedAsset loadedAsset)
 	{
 		string extension = Path.GetExtension(asset.m_resourcename).ToLowerInvariant();
-		Type type = Array.IndexOf(s_imageExtensions, extension) >= 0 ? typeof(Texture) : typeof(UnityEngine.Object);
+		Type type = Array.IndexOf(s_imageExtensions, extension) >= 0 ? typeof(Texture)
+			: Array.IndexOf(s_soundExtensions, extension) >= 0 ? typeof(AudioClip) : typeof(UnityEngine.Object);
 		asset.m_asset = Resources.Load(ResourcePath(asset.m_resourcename), type);
 		if (loadedAsset == null && m_building.Count > 0)
 			loadedAsset = m_projectAssets[m_building.Peek()];

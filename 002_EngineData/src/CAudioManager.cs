@@ -256,14 +256,12 @@ public class CAudioManager : MonoBehaviour {
 				}
 			}
 
-			if (m_musicVoice == null) {
-				m_musicVoice = voice;
+			if (m_musicVoice != null) {
 				Destroy(m_musicVoice.AudioSource.gameObject);
 				m_musicVoice = null;
 			}
 
-			if (m_ambientVoice == null) {
-				m_ambientVoice = voice;
+			if (m_ambientVoice != null) {
 				Destroy(m_ambientVoice.AudioSource.gameObject);
 				m_ambientVoice = null;
 			}

@@ -188,10 +188,8 @@ public class CAudioVoice {
 				m_fadeDir = eFadeDirection.kFadeDown;
 			}
 			m_desiredNewVolume = newVolume;
-			// The raw AudioSource volume is the starting point, but steps are later multiplied by
-			// m_origVolume again. E.g. with orig 0.5: the start is 0.5, and the first step down
-			// gives 0.2 * 0.5 = 0.1.
-			m_currFadeVol = AudioSource.volume;
+			// The fade starts from the current volume as a fraction of m_origVolume.
+			m_currFadeVol = m_origVolume > 0.0f ? AudioSource.volume / m_origVolume : 0.0f;
 			
 			// figure out the fade amount
 			if (fadeAmtOverride != -1.0f)

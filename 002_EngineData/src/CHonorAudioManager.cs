@@ -195,6 +195,39 @@ public class CHonorAudioManager : MonoBehaviour
 	/// <param name="componentLevel"></param>
 	public void AddComponentSound(int componentLevel)
 	{
+		switch (componentLevel)
+		{
+		case 1:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_01);
+			break;
+		case 2:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_02);
+			break;
+		case 3:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_03);
+			break;
+		case 4:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_04);
+			break;
+		case 5:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_05);
+			break;
+		case 6:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_06);
+			break;
+		case 7:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_07);
+			break;
+		case 8:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_08);
+			break;
+		case 9:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_09);
+			break;
+		case 10:
+			Singleton.AddSound(HonorAudio.COMPONENT_LEVEL_10);
+			break;
+		}
 	}
 
 	/// <summary>

@@ -8,6 +8,8 @@ public class CHonorGlobals : MonoBehaviour
 {
 	public static CHonorGlobals Singleton { get; private set; }
 
+	CSoundBankManager m_soundBankManager = new CSoundBankManager();
+
 	void Awake()
 	{
 		Singleton = this;
@@ -16,6 +18,18 @@ public class CHonorGlobals : MonoBehaviour
 		CIdolInputManager.Create();
 		CCameraManager.Create();
 		gameObject.AddComponent<CAssetManager>();
+		gameObject.AddComponent<CAudioManager>();
+		CHonorAudioManager.Create();
+		m_soundBankManager.Init();
+		CHonorAudioManager.Singleton.m_mainSoundBank = m_soundBankManager.AddBank("MainSoundBank");
+	}
+
+	/// <summary>
+	/// Plays a sound of the main sound bank by name.
+	/// </summary>
+	public CAudioVoice PlaySound(string soundName)
+	{
+		return CHonorAudioManager.Singleton.PlaySound(soundName);
 	}
 
 	void Update()
@@ -32,5 +46,7 @@ public class CHonorGlobals : MonoBehaviour
 	void OnDestroy()
 	{
 		CCameraManager.Shutdown();
+		CHonorAudioManager.Shutdown();
+		GetComponent<CAudioManager>().Shutdown();
 	}
 }
