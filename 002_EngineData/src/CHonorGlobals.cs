@@ -16,6 +16,7 @@ public class CHonorGlobals : MonoBehaviour
 		CIdolInputManager.Create();
 		CCameraManager.Create();
 		gameObject.AddComponent<CAssetManager>();
+		gameObject.AddComponent<IMSpriteSorter>();
 	}
 
 	void Update()
