@@ -22,6 +22,7 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Create();
 		m_soundBankManager.Init();
 		CHonorAudioManager.Singleton.m_mainSoundBank = m_soundBankManager.AddBank("MainSoundBank");
+		gameObject.AddComponent<IMSpriteSorter>();
 	}
 
 	/// <summary>
