@@ -16,6 +16,7 @@ public class CHonorGlobals : MonoBehaviour
 		CIdolInputManager.Create();
 		CCameraManager.Create();
 		gameObject.AddComponent<CAssetManager>();
+		CUIManager.Create();
 	}
 
 	void Update()
@@ -27,10 +28,12 @@ public class CHonorGlobals : MonoBehaviour
 	{
 		CIdolInputManager.Singleton.FixedFrame();
 		CCameraManager.Singleton.FixedFrame(Time.deltaTime);
+		CUIManager.Singleton.FixedUpdate();
 	}
 
 	void OnDestroy()
 	{
 		CCameraManager.Shutdown();
+		CUIManager.Singleton.Shutdown();
 	}
 }

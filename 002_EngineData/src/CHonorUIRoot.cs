@@ -23,7 +23,7 @@ public class CHonorUIRoot : MonoBehaviour
 							   					  "[D703FD]", "[FE9401]" };
 	
 	public static string[] s_currencyNames =       { "Metal", "Crystal", "Prestige" };
-	public static string[] s_currencySpriteNames;
+	public static string[] s_currencySpriteNames =  { "Metal", "Crystal", "Prestige" };
 	public static string[] s_largeCurrencySpriteNames = { "MetalLarge", "CrystalLarge", "PrestigeLarge" };
 	
 	public static string s_upgradeColor = "[FE9D00]";

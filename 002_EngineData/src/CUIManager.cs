@@ -121,6 +121,7 @@ public class CUIManager
 	{
 		GameObject uiRoot = Resources.Load("UI/UIRoot") as GameObject;
 		m_root = GameObject.Instantiate(uiRoot) as GameObject;
+		m_touchIndicator = m_root.transform.FindChild("Camera/TouchIndicator").GetComponent<UISprite>();
 		
 		// Setup our touch indicator
 		if(m_touchIndicator != null)

@@ -10,4 +10,12 @@ public static class Language
 	{
 		return key;
 	}
+
+	/// <summary>
+	/// The text for the key in the sheet; as above, the key until language files are loaded.
+	/// </summary>
+	public static string Get( string key, string sheet )
+	{
+		return Get(key);
+	}
 }

@@ -10,3 +10,8 @@ public delegate void UIEventDelegate(CUIEventReceiver receiver);
 public delegate void UIEventBoolDelegate(bool state, CUIEventReceiver receiver);
 public delegate void UIEventVectorDelegate(Vector2 delta, CUIEventReceiver receiver);
 public delegate void UIEventObjectDelegate(GameObject obj, CUIEventReceiver receiver);
+
+/// <summary>Run when a dialog's button is pressed.</summary>
+public delegate void OKPressedCallback();
+/// <summary>A plain callback with no arguments, such as the no-connection screen's retry.</summary>
+public delegate void CallbackFunc();
