@@ -23,6 +23,7 @@ public class CHonorGlobals : MonoBehaviour
 		m_soundBankManager.Init();
 		CHonorAudioManager.Singleton.m_mainSoundBank = m_soundBankManager.AddBank("MainSoundBank");
 		gameObject.AddComponent<IMSpriteSorter>();
+		CUIManager.Create();
 	}
 
 	/// <summary>
@@ -42,6 +43,7 @@ public class CHonorGlobals : MonoBehaviour
 	{
 		CIdolInputManager.Singleton.FixedFrame();
 		CCameraManager.Singleton.FixedFrame(Time.deltaTime);
+		CUIManager.Singleton.FixedUpdate();
 	}
 
 	void OnDestroy()
@@ -49,5 +51,6 @@ public class CHonorGlobals : MonoBehaviour
 		CCameraManager.Shutdown();
 		CHonorAudioManager.Shutdown();
 		GetComponent<CAudioManager>().Shutdown();
+		CUIManager.Singleton.Shutdown();
 	}
 }
