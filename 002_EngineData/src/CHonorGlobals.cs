@@ -24,6 +24,7 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Singleton.m_mainSoundBank = m_soundBankManager.AddBank("MainSoundBank");
 		gameObject.AddComponent<IMSpriteSorter>();
 		CUIManager.Create();
+		CBundleManifester.Create();
 	}
 
 	/// <summary>
