@@ -8,6 +8,9 @@ public class CHonorGlobals : MonoBehaviour
 {
 	public static CHonorGlobals Singleton { get; private set; }
 
+	/// <summary>The player signed in, once loaded.</summary>
+	public CPlayer PlayerData { get; set; }
+
 	CSoundBankManager m_soundBankManager = new CSoundBankManager();
 
 	void Awake()
@@ -24,6 +27,8 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Singleton.m_mainSoundBank = m_soundBankManager.AddBank("MainSoundBank");
 		gameObject.AddComponent<IMSpriteSorter>();
 		CUIManager.Create();
+		gameObject.AddComponent<CPvPManager>();
+		CWarpChargeManager.Create();
 	}
 
 	/// <summary>

@@ -1,0 +1,15 @@
+/// <summary>
+/// A ship the player owns.
+/// </summary>
+public class CPlayerShip
+{
+	public CPlayerShipData m_data = new CPlayerShipData();
+}
+
+/// <summary>
+/// A player ship's saved data: m_defID is the key of its ShipDef.
+/// </summary>
+public class CPlayerShipData
+{
+	public int m_defID;
+}

@@ -1,0 +1,114 @@
+using UnityEngine;
+using DataEditor;
+using EngineData;
+
+namespace HonorStatic
+{
+    /// <summary>
+    /// An item the player can own: its name, icon and description, and its data row, which each
+    /// kind of item reads through its own typed property.
+    /// </summary>
+    public class CInventoryItemDef : EditableDataObject
+    {
+        public string m_name;
+        public string m_spriteName;
+        public string m_description;
+        public DatabaseObject m_baseData;
+
+        public override bool Registerable
+        {
+            get { return true; }
+        }
+
+        public virtual string ItemName
+        {
+            get { return m_name; }
+        }
+    }
+
+    public class CMissileData : DatabaseObject
+    {
+        /// <summary>Gems; -1 marks a missile that is only won, never bought.</summary>
+        public int m_price;
+        public float m_baseReloadTime;
+    }
+
+    public class MissileDef : CInventoryItemDef
+    {
+        public bool m_defenseMissile;
+        public string m_prefabName;
+        public string m_combatSpriteName;
+        public Color m_radarColor;
+
+        public CMissileData m_missileData
+        {
+            get { return (CMissileData)m_baseData; }
+            set { m_baseData = value; }
+        }
+
+        public Color RadarColor
+        {
+            get { return m_radarColor; }
+        }
+
+        public string CombatSpriteName
+        {
+            get { return m_combatSpriteName; }
+        }
+    }
+
+    public class CShipComponentData : DatabaseObject
+    {
+        public CStaticDataCache.eShipSystemTypes m_systemType;
+        public int m_level;
+        /// <summary>Gems; -1 marks a component that is only won, never bought.</summary>
+        public int m_price;
+        public int m_upgradePrice;
+        public int m_upgradePriceType;
+        public int m_officerLevelReq;
+        public float m_baseTimeToSlot;
+        public float m_baseTimeToUpgrade;
+        public bool m_unique;
+    }
+
+    /// <summary>
+    /// A component for a system's pads. Its effects are its SystemEffectModuleDef children; its
+    /// upgrades follow m_nextLevel.
+    /// </summary>
+    public class ShipComponentDef : CInventoryItemDef
+    {
+        public ShipComponentDef m_nextLevel;
+        public string m_shortDescription;
+        public SpriteAnimData m_onAnimData;
+        public SpriteAnimData m_offAnimData;
+
+        public CShipComponentData m_componentData
+        {
+            get { return (CShipComponentData)m_baseData; }
+            set { m_baseData = value; }
+        }
+
+        /// <summary>The sum of the component's effects of that kind; 0 when it has none.</summary>
+        public float EffectParameter(eSystemEffect effect)
+        {
+            float total = 0;
+            foreach (SystemEffectModuleDef module in GetChildrenOfType<SystemEffectModuleDef>())
+                if (module.m_effectData.m_effectOnSystem == effect)
+                    total += module.m_effectData.m_effectParameter;
+            return total;
+        }
+
+        /// <summary>True when both components are levels of one upgrade chain.</summary>
+        public bool SameUpgradeTrack(ShipComponentDef other)
+        {
+            return CStaticDataCache.GetFirstCompDefInUpgrade(this) == CStaticDataCache.GetFirstCompDefInUpgrade(other);
+        }
+    }
+
+    /// <summary>
+    /// The components drawn from one atlas, as its children.
+    /// </summary>
+    public class ShipComponentAtlasGroup : EditableDataObject
+    {
+    }
+}

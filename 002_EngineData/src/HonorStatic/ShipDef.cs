@@ -1,0 +1,65 @@
+using DataEditor;
+
+namespace HonorStatic
+{
+    public class CShipData : DatabaseObject
+    {
+        public int m_hullHealth;
+    }
+
+    /// <summary>
+    /// A ship: its data and one definition for each system it has; a system it lacks is null.
+    /// </summary>
+    public class ShipDef : EditableDataObject
+    {
+        public string m_name;
+        public string m_shipClass;
+        public CShipData m_shipData;
+        public WeaponsSystemDef m_weaponsSystemDef;
+        public BridgeSystemDef m_bridgeSystemDef;
+        public ShieldSystemDef m_shieldsSystemDef;
+        public LaserSystemDef m_laserSystemDef;
+        public AMMSystemDef m_ammSystemDef;
+        public ECMSystemDef m_ecmSystemDef;
+        public EngineeringSystemDef m_engineeringSystemDef;
+
+        public CSystemDef GetSystemDefOfType(CStaticDataCache.eShipSystemTypes type)
+        {
+            switch (type)
+            {
+                case CStaticDataCache.eShipSystemTypes.kWeapons: return m_weaponsSystemDef;
+                case CStaticDataCache.eShipSystemTypes.kBridge: return m_bridgeSystemDef;
+                case CStaticDataCache.eShipSystemTypes.kShields: return m_shieldsSystemDef;
+                case CStaticDataCache.eShipSystemTypes.kLaserDefense: return m_laserSystemDef;
+                case CStaticDataCache.eShipSystemTypes.kAMMDefense: return m_ammSystemDef;
+                case CStaticDataCache.eShipSystemTypes.kECMDefense: return m_ecmSystemDef;
+                case CStaticDataCache.eShipSystemTypes.kEngineering: return m_engineeringSystemDef;
+            }
+            return null;
+        }
+    }
+
+    public class CAIData : DatabaseObject
+    {
+    }
+
+    /// <summary>
+    /// An enemy captain.
+    /// </summary>
+    public class AIDef : EditableDataObject
+    {
+        public CAIData m_aiData;
+    }
+
+    public class CEngagementData : DatabaseObject
+    {
+    }
+
+    /// <summary>
+    /// A fight.
+    /// </summary>
+    public class EngagementDef : EditableDataObject
+    {
+        public CEngagementData m_engagementData;
+    }
+}

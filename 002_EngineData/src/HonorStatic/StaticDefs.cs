@@ -1,0 +1,81 @@
+using System;
+using DataEditor;
+using EngineData;
+
+namespace HonorStatic
+{
+    /// <summary>
+    /// A cargo pod of one rarity, dropped as loot.
+    /// </summary>
+    public class CargoPodDef : EditableDataObject
+    {
+        public eItemRarity m_rarity;
+    }
+
+    /// <summary>
+    /// A space backdrop shown behind a fight or the bridge.
+    /// </summary>
+    public class BackdropDef : EditableDataObject
+    {
+    }
+
+    /// <summary>
+    /// A kind of crew member walking the ship's rooms.
+    /// </summary>
+    public class CrewDef : EditableDataObject
+    {
+    }
+
+    /// <summary>
+    /// The advisor's hint for one hint flag, with the advisor's portrait.
+    /// </summary>
+    public class HintEventData : EditableDataObject
+    {
+        public CHintManager.eHintFlags m_hintEvent;
+        public ImageData m_charIcon;
+    }
+
+    /// <summary>
+    /// The live event the server runs now: its sectors and prizes per difficulty, costs and scoring.
+    /// </summary>
+    public class CLiveEventDef : DatabaseObject
+    {
+        public enum eType
+        {
+            kOffDuty,
+            kMilitiaRallyRelentless,
+            kMilitiaRallyInsatiable
+        }
+
+        public enum eDifficulty
+        {
+            kEasy,
+            kMedium,
+            kHard
+        }
+
+        public int m_EventType;
+        public DateTime m_EndTime;
+        public string m_SectorNameEasy;
+        public string m_SectorNameMedium;
+        public string m_SectorNameHard;
+        public int m_easyPrizeID;
+        public int m_mediumPrizeID;
+        public int m_hardPrizeID;
+        public int m_warpChargeCost;
+        public int m_prestigeCost;
+        /// <summary>Comma-separated base score of each wave.</summary>
+        public string m_easyWaveBaseScores;
+        public string m_mediumWaveBaseScores;
+        public string m_hardWaveBaseScores;
+        /// <summary>Seconds between free plays.</summary>
+        public int m_freePlayCooldown;
+    }
+
+    /// <summary>
+    /// The PvP event the server runs now.
+    /// </summary>
+    public class CPvPEventDef : DatabaseObject
+    {
+    }
+}
