@@ -8,6 +8,9 @@ public class CHonorGlobals : MonoBehaviour
 {
 	public static CHonorGlobals Singleton { get; private set; }
 
+	/// <summary>The player signed in, once loaded.</summary>
+	public CPlayer PlayerData { get; set; }
+
 	CSoundBankManager m_soundBankManager = new CSoundBankManager();
 
 	void Awake()
@@ -25,6 +28,8 @@ public class CHonorGlobals : MonoBehaviour
 		gameObject.AddComponent<IMSpriteSorter>();
 		CUIManager.Create();
 		CBundleManifester.Create();
+		gameObject.AddComponent<CPvPManager>();
+		CWarpChargeManager.Create();
 	}
 
 	/// <summary>
