@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// The current encounter: its data, its dialogue and the missile pools shared by its engagements.
+/// </summary>
+public class EncounterManager : MonoBehaviour
+{
+	public static EncounterManager s_encounterManager;
+	public static EncounterManager Singleton { get { return s_encounterManager; } }
+
+	void Awake()
+	{
+		s_encounterManager = this;
+	}
+}
