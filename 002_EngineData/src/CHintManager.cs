@@ -1,7 +1,8 @@
+using HonorStatic;
 using UnityEngine;
 
 /// <summary>
-/// The advisor's hints, one for each flag.
+/// The advisor's hints, one for each flag. Each hint is shown once: showing it sets its flag.
 /// </summary>
 public class CHintManager : MonoBehaviour
 {
@@ -9,5 +10,59 @@ public class CHintManager : MonoBehaviour
 	{
 		kGemCollect,
 		kOfficerUpgrade
+	}
+
+	public static CHintManager Singleton { get; private set; }
+
+	/// <summary>The hints already shown, one bit for each flag.</summary>
+	private int m_flags;
+	private CallbackFunc m_closedCallback;
+
+	void Awake()
+	{
+		Singleton = this;
+	}
+
+	private bool IsFlagSet(eHintFlags flag)
+	{
+		return (m_flags & (1 << (int)flag)) != 0;
+	}
+
+	/// <summary>
+	/// Shows the flag's hint unless it has been shown: the HintEvent window opens at the locator,
+	/// moved by offset, with the advisor's portrait and the text of textKey (when null, the key
+	/// "Hint_" and the flag's name). closedCallback runs when the player closes it.
+	/// </summary>
+	public void ShowHintEvent(eHintFlags flag, Transform locator, Vector3 offset, CallbackFunc closedCallback, string textKey)
+	{
+		if (IsFlagSet(flag))
+		{
+			return;
+		}
+		m_flags |= 1 << (int)flag;
+		m_closedCallback = closedCallback;
+
+		CWindowManager.Singleton.OpenWindow("HintEvent");
+		Transform hint = CWindowManager.Singleton.GetWindow("HintEvent").transform;
+		hint.position = locator.position;
+		hint.localPosition += offset;
+		hint.Find("Text").GetComponent<UILabel>().textKey = textKey != null ? textKey : "Hint_" + flag.ToString().Substring(1);
+		HintEventData data = CStaticDataCache.GetHintEventData(flag);
+		if (data != null)
+		{
+			hint.Find("Portrait").GetComponent<UITexture>().mainTexture = data.m_charIcon.GetAsTexture();
+		}
+		UIButton close = hint.Find("Close").GetComponent<UIButton>();
+		close.onClick.Clear();
+		EventDelegate.Add(close.onClick, HintClosed);
+	}
+
+	private void HintClosed()
+	{
+		CWindowManager.Singleton.CloseWindow("HintEvent");
+		if (m_closedCallback != null)
+		{
+			m_closedCallback();
+		}
 	}
 }

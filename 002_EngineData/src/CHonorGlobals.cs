@@ -1,3 +1,4 @@
+using DataEditor;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,10 @@ public class CHonorGlobals : MonoBehaviour
 
 	/// <summary>The player signed in, once loaded.</summary>
 	public CPlayer PlayerData { get; set; }
+
+	/// <summary>The ship details' thumbnail projects, loaded on first use.</summary>
+	public Ptr<ProjectObject> m_shipSkinThumbnailProject = new Ptr<ProjectObject>();
+	public Ptr<ProjectObject> m_pvpShipIconsProject = new Ptr<ProjectObject>();
 
 	CSoundBankManager m_soundBankManager = new CSoundBankManager();
 
@@ -30,6 +35,7 @@ public class CHonorGlobals : MonoBehaviour
 		CBundleManifester.Create();
 		gameObject.AddComponent<CPvPManager>();
 		CWarpChargeManager.Create();
+		gameObject.AddComponent<CHintManager>();
 	}
 
 	/// <summary>

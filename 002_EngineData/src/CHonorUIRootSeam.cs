@@ -7,6 +7,7 @@ public class CHonorUIRoot : MonoBehaviour
 	private static CHonorUIRoot s_uiRoot = null;
 
 	public static string[] s_currencyNames =       { "Metal", "Crystal", "Prestige" };
+	public static string[] s_currencySpriteNames =  { "Metal", "Crystal", "Prestige" };
 
 	public UIAtlas m_componentAtlas = null;
 

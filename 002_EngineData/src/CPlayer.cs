@@ -10,6 +10,37 @@ public class CPlayer
 	{
 		get { return m_ship; }
 	}
+
+	/// <summary>
+	/// The player's amount of a currency; the type indexes CHonorUIRoot.s_currencyNames.
+	/// </summary>
+	public int GetCurrency(int currencyType)
+	{
+		return m_data.m_currency[currencyType];
+	}
+
+	public void AddCurrency(int amount, int currencyType)
+	{
+		m_data.m_currency[currencyType] += amount;
+	}
+
+	public void SpendCurrency(int amount, int currencyType)
+	{
+		m_data.m_currency[currencyType] -= amount;
+	}
+
+	/// <summary>
+	/// Shows the skin on the player's ship; with save it also becomes the ship's saved skin.
+	/// </summary>
+	public static void ApplyShipSkin(int skinID, bool save)
+	{
+		CPlayerShip ship = CHonorGlobals.Singleton.PlayerData.Ship;
+		ship.m_skinID = skinID;
+		if (save)
+		{
+			ship.m_data.m_skinID = skinID;
+		}
+	}
 }
 
 /// <summary>
@@ -19,4 +50,6 @@ public class CPlayerData
 {
 	public bool m_tutorialMode;
 	public string PlayerPortrait { get; set; }
+	/// <summary>Amounts of each currency: Metal, Crystal, Prestige.</summary>
+	public int[] m_currency = new int[3];
 }

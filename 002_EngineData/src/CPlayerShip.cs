@@ -4,6 +4,8 @@
 public class CPlayerShip
 {
 	public CPlayerShipData m_data = new CPlayerShipData();
+	/// <summary>The skin shown on the ship now (see CPlayer.ApplyShipSkin).</summary>
+	public int m_skinID;
 }
 
 /// <summary>
@@ -12,4 +14,10 @@ public class CPlayerShip
 public class CPlayerShipData
 {
 	public int m_defID;
+	public int m_skinID;
+
+	public int ShipID
+	{
+		get { return m_defID; }
+	}
 }

@@ -3,4 +3,12 @@
 /// </summary>
 public class CShipOverviewUI : CWindow
 {
+	/// <summary>True in PvP until the player has chosen a first ship; till then the ship details stay open.</summary>
+	public bool m_initialPvPShipSelection;
+	public CShipDetailsUI m_shipDetails;
+
+	public void CloseShipDetails()
+	{
+		m_shipDetails.gameObject.SetActive(false);
+	}
 }

@@ -1,7 +1,9 @@
+using System;
+
 namespace HonorStatic
 {
     /// <summary>
-    /// One level of an officer: what reaching it costs.
+    /// One level of an officer: what reaching it costs and how long it takes.
     /// </summary>
     public class COfficerData : DatabaseObject
     {
@@ -9,6 +11,22 @@ namespace HonorStatic
         public int m_level;
         public int m_upgradePriceType;
         public int m_upgradePrice;
+        /// <summary>Minutes that reaching this level takes.</summary>
+        public int m_upgradeTime;
+        public string m_spriteName;
+        /// <summary>Text key of the officer's description.</summary>
+        public string OfficerDescription { get; set; }
+
+        public TimeSpan TimeToUpgrade
+        {
+            get { return TimeSpan.FromMinutes(m_upgradeTime); }
+        }
+
+        /// <summary>The same officer's next level, or null at the highest.</summary>
+        public COfficerData NextLevelData
+        {
+            get { return CStaticDataCache.GetOfficerData(m_type, m_level + 1); }
+        }
     }
 
     /// <summary>
@@ -45,6 +63,8 @@ namespace HonorStatic
     public class CSkinsData : DatabaseObject
     {
         public int m_shipID;
+        /// <summary>The skin's name, which is also its thumbnail's file name.</summary>
+        public string m_name;
     }
 
     /// <summary>
@@ -52,6 +72,8 @@ namespace HonorStatic
     /// </summary>
     public class CPvpShipData : DatabaseObject
     {
+        /// <summary>The ship's name, which is also its icon's file name.</summary>
+        public string m_name;
     }
 
     public class CSkinsPricingData : DatabaseObject
