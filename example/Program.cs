@@ -2,6 +2,8 @@
 // game's own components and runs frames through the engine stand-in.
 using System;
 using System.Globalization;
+using System.IO;
+using System.Threading;
 using UnityEngine;
 
 static class Program
@@ -10,11 +12,25 @@ static class Program
 	{
 		float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 3f;
 
+		// The game server stand-in, in this process on a free port of 127.0.0.1, is the game's server.
+		GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "Data"));
+		server.Start(0);
+		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + server.Port + "/";
+
 		new GameObject("Main Camera").AddComponent<Camera>();
 		GameObject root = new GameObject("HonorGlobals");
 		root.AddComponent<CHonorGlobals>();
+		root.AddComponent<CHonorNetworkManager>();
+		root.AddComponent<CGameFlow>();
 
-		Engine.Run(seconds);
+		// Frames at their real pace, so the server's answers arrive as they would in a game.
+		for (int frame = 0; frame < seconds * 30; frame++)
+		{
+			Engine.Frame(1f / 30f);
+			Thread.Sleep(33);
+		}
+		CPlayer player = CHonorGlobals.Singleton.PlayerData;
+		Debug.Log(player == null ? "No player yet" : player.m_data.m_tutorialMode ? "New player: the tutorial player" : "Signed in: player " + IMGameFace.m_account.PlayerID);
 		Debug.Log("Ran " + Time.frameCount + " frames, " + TickManager.TimeInSeconds.ToString("F1", CultureInfo.InvariantCulture) + " s of game time, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s in all");
 		return 0;
 	}

@@ -78,6 +78,14 @@ public class CGameFlow : MonoBehaviour
         StartCoroutine(CLiveEventDef.CheckForLiveEvent(true));
         StartCoroutine(CPvPEventDef.CheckForPvPEvent(true));
     }
+    /// <summary>
+    /// A failed version check offers the same retry as a missing network.
+    /// </summary>
+    private void StaticDataFailed()
+    {
+        CHonorNetworkManager.Singleton.m_retryConnection = RetryNetwork;
+        CWindowManager.Singleton.OpenWindow("NoConnection");
+    }
     private void StaticDataCacheLoaded()
     {
         // m_connecting is set before Login so the network manager sees a connection in progress.

@@ -1,3 +1,4 @@
+using DataEditor;
 using UnityEngine;
 
 /// <summary>
@@ -30,6 +31,8 @@ public class CHonorGlobals : MonoBehaviour
 		CBundleManifester.Create();
 		gameObject.AddComponent<CPvPManager>();
 		CWarpChargeManager.Create();
+		gameObject.AddComponent<CHintManager>();
+		m_tutorialManager = gameObject.AddComponent<CTutorialManager>();
 	}
 
 	/// <summary>
@@ -58,5 +61,52 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Shutdown();
 		GetComponent<CAudioManager>().Shutdown();
 		CUIManager.Singleton.Shutdown();
+	}
+
+	/// <summary>The start-up and login flow, held by the same object.</summary>
+	public CGameFlow GameFlow
+	{
+		get { return GetComponent<CGameFlow>(); }
+	}
+
+	public CTutorialManager m_tutorialManager;
+	public HonorData.SectorEntry m_currentSectorEntry;
+
+	/// <summary>
+	/// A new player without an account plays the tutorial: a tutorial player is made here and its
+	/// ship created.
+	/// </summary>
+	public void LoadTutorialPlayer()
+	{
+		PlayerData = new CPlayer();
+		PlayerData.m_data.m_tutorialMode = true;
+		CreatePlayerShip(GameFlow.PlayerShipLoaded);
+	}
+
+	/// <summary>Takes the player that PlayerDatatableManager loaded as the player signed in.</summary>
+	public void LoadPlayerData()
+	{
+		PlayerData = PlayerDatatableManager.Singleton.m_player;
+	}
+
+	//--------------------------------------------------------------------------
+	// The ship and sector after login: members that CGameFlow names; their work is the next part's.
+	public Camera Camera3DView { get; set; }
+	public bool ChangingSectors { get; set; }
+	public string m_currentSectorFilename;
+	public string m_lastSectorToUnloadFileName;
+	public Ptr<ProjectObject> m_sectorPO;
+	public ProjectObject m_initialSectorProjectObject;
+
+	public void CreatePlayerShip(CallbackFunc shipLoaded)
+	{
+	}
+
+	public void Create3DViewCamera()
+	{
+	}
+
+	public void SectorLoaded(ProjectObject po)
+	{
 	}
 }

@@ -318,7 +318,7 @@ public class CHonorNetworkManager : MonoBehaviour
 
     public void OverwriteExistingAccount()
     {
-        CUIManager.Singleton.EnableDialog("OVERWRITE_ACCOUNT_CONFIRMATION_TITLE", "OVERWRITE_ACCOUNT_CONFIRMATION_MESSAGE", "Abort", "Confirm", OverwriteExistingAccountAborted, OverwriteExistingAccountConfirmed, false);        
+        CUIManager.Singleton.EnableDialog("OVERWRITE_ACCOUNT_CONFIRMATION_TITLE", "OVERWRITE_ACCOUNT_CONFIRMATION_MESSAGE", "Abort", "Confirm", OverwriteExistingAccountAborted, OverwriteExistingAccountConfirmed, false, null);        
     }
     
     /// <summary>

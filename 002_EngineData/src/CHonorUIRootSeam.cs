@@ -1,17 +1,62 @@
 using UnityEngine;
 
 // A seam, not the UI root: CHonorUIRoot.cs waits for the start-up and live-event issues, and the
-// static data reads these members of it. Delete this file when that file enters the build.
+// static data and the login read these members of it; Init caches the dialogs as the UI root does
+// (the UIRoot prefab holds it). Delete this file when that file enters the build.
 public class CHonorUIRoot : MonoBehaviour
 {
 	private static CHonorUIRoot s_uiRoot = null;
 
+	/// <summary>
+	/// NGUI color tags indexed by rarity 0 to 4, the same colors GetRarityName prefixes.
+	/// </summary>
+	public static string[] s_rarityColorCodes = { "[FFFFFF]", "[0CFC01]", "[00BFFD]",
+							   					  "[D703FD]", "[FE9401]" };
+	
 	public static string[] s_currencyNames =       { "Metal", "Crystal", "Prestige" };
 
 	public UIAtlas m_componentAtlas = null;
+
+	private bool m_initialized = false;
 
 	public static CHonorUIRoot Singleton
 	{
 		get { return s_uiRoot; }
 	}
+
+    public Camera BackdropCamera { get; set; }
+
+    //--------------------------------------------------------------------------
+    public void Init()
+    {
+        // Init waits for the UI manager. Update keeps calling it until m_initialized is set, so
+        // window caching happens once the manager exists.
+        if(CUIManager.Singleton != null)
+        {
+            CWindowManager.s_backgroundWindowName = "Meter";
+            CWindowManager.Singleton.CacheWindow("CommonUI");
+            CWindowManager.Singleton.CacheWindow("ModalDialog");
+            CWindowManager.Singleton.CacheWindow("LoginDialog");
+            
+            // FindChild returns null when the child is missing, so .gameObject throws before the
+            // null check below is reached.
+            GameObject obj = transform.FindChild("BackdropCamera").gameObject;
+            if(obj != null)
+            {
+                BackdropCamera = obj.GetComponent<Camera>();
+                // The backdrop camera starts hidden; the after-combat screen turns it on when
+                // needed.
+                obj.SetActive(false);
+            }
+
+            m_initialized = true;
+        }
+    }
+
+    //--------------------------------------------------------------------------
+    public void Update()
+    {
+        if(!m_initialized)
+            Init();
+    }
 }

@@ -10,6 +10,15 @@ public class CPlayer
 	{
 		get { return m_ship; }
 	}
+
+	// The saved location: members that CGameFlow names; their work is the next part's.
+	public void ParseLocationIDs()
+	{
+	}
+
+	public void PackLocationIDs()
+	{
+	}
 }
 
 /// <summary>

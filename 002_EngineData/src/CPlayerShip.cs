@@ -4,6 +4,11 @@
 public class CPlayerShip
 {
 	public CPlayerShipData m_data = new CPlayerShipData();
+
+	// Named by CGameFlow.Travel; its work is the next part's.
+	public void ExplodeAllFireTiles()
+	{
+	}
 }
 
 /// <summary>

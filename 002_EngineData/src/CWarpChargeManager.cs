@@ -12,4 +12,13 @@ public class CWarpChargeManager
 	{
 		Singleton = new CWarpChargeManager();
 	}
+
+	/// <summary>Uses a charge for the jump to the encounter; false when none is left.</summary>
+	public bool UseWarpCharge(HonorData.Encounter encounter)
+	{
+		if (WarpCharges <= 0)
+			return false;
+		WarpCharges--;
+		return true;
+	}
 }

@@ -12,4 +12,9 @@ public class EncounterManager : MonoBehaviour
 	{
 		s_encounterManager = this;
 	}
+
+	// Named by CGameFlow.Travel; its work is the next part's.
+	public void StartDialogue(HonorData.Encounter encounter)
+	{
+	}
 }

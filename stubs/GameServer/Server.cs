@@ -25,6 +25,9 @@ namespace GameServer
 		{
 			{ "CheckTableVersions", Tables.CheckTableVersions },
 			{ "GetManifestVersion1_6", Bundles.GetManifestVersion },
+			{ "CheckAccount", Accounts.CheckAccount },
+			{ "Auth", Accounts.Auth },
+			{ "LoadPlayer", Accounts.LoadPlayer },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

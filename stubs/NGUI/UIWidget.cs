@@ -78,7 +78,7 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public virtual Texture mainTexture { get { return null; } }
+	public virtual Texture mainTexture { get { return null; } set { } }
 	public virtual void MakePixelPerfect() { }
 	public virtual void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols) { }
 	protected virtual void OnUpdate() { }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's static services: Time, Debug, RenderSettings, Application, Screen.
+// Stand-in for Unity's static services: Time, Debug, RenderSettings, Application, SystemInfo, Screen.
 using System;
 using System.IO;
 
@@ -52,6 +52,13 @@ namespace UnityEngine
 				return path;
 			}
 		}
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>This machine's id: a hash of its name and the user's, the same on every run.</summary>
+		public static string deviceUniqueIdentifier = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(
+			System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
 	}
 
 	public static class Screen

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using DataEditor;
 using EngineData;
 
@@ -70,6 +71,12 @@ namespace HonorStatic
         public string m_hardWaveBaseScores;
         /// <summary>Seconds between free plays.</summary>
         public int m_freePlayCooldown;
+
+        /// <summary>Start-up's check for the server's live event; the check itself is the live events' part.</summary>
+        public static IEnumerator CheckForLiveEvent(bool atStartup)
+        {
+            yield break;
+        }
     }
 
     /// <summary>
@@ -77,5 +84,10 @@ namespace HonorStatic
     /// </summary>
     public class CPvPEventDef : DatabaseObject
     {
+        /// <summary>Start-up's check for the server's PvP event; the check itself is the live events' part.</summary>
+        public static IEnumerator CheckForPvPEvent(bool atStartup)
+        {
+            yield break;
+        }
     }
 }

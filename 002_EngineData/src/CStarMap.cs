@@ -1,0 +1,13 @@
+/// <summary>
+/// The sector's star map window.
+/// </summary>
+public class CStarMap : CWindow
+{
+	/// <summary>Set when the sector changes, so the map is built again.</summary>
+	public bool m_needsReset;
+
+	public void MarkForReset()
+	{
+		m_needsReset = true;
+	}
+}

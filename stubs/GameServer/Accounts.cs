@@ -1,0 +1,89 @@
+// Game server stand-in: accounts and their players (CheckAccount.php, Auth.php, LoadPlayer.php),
+// kept in memory for the server's run. An account is found by its sign-in (method and id); it has
+// a player id, the access token of its last sign-in, and its player.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class Accounts
+	{
+		class Account
+		{
+			public int m_playerID;
+			public string m_accessToken;
+			public JsonObject m_player;
+		}
+
+		class Store
+		{
+			public Dictionary<string, Account> m_bySignIn = new Dictionary<string, Account>();
+			public List<Account> m_byPlayerID = new List<Account>();
+		}
+
+		static readonly ConditionalWeakTable<Server, Store> s_stores = new ConditionalWeakTable<Server, Store>();
+
+		static Account Find(Server server, NameValueCollection form)
+		{
+			Account account;
+			s_stores.GetOrCreateValue(server).m_bySignIn.TryGetValue(form["method"] + ":" + form["uniqueID"], out account);
+			return account;
+		}
+
+		static string Error(string error)
+		{
+			return new JsonObject { ["error"] = error }.ToJsonString();
+		}
+
+		/// <summary>Form: method, uniqueID. Answers whether that sign-in has an account, and its captain's name.</summary>
+		public static string CheckAccount(Server server, NameValueCollection form)
+		{
+			Account account = Find(server, form);
+			JsonObject reply = new JsonObject { ["exists"] = account != null };
+			if (account != null)
+				reply["captainName"] = (string)account.m_player["captainName"];
+			return reply.ToJsonString();
+		}
+
+		/// <summary>
+		/// Form: method, uniqueID, captainName, portrait, overwrite. Signs in to the sign-in's account. A
+		/// missing one is made when a captain name is given (else the answer is the error NO_ACCOUNT);
+		/// overwrite 1 gives an account a new player. Answers the player id, a new access token and
+		/// the captain's name.
+		/// </summary>
+		public static string Auth(Server server, NameValueCollection form)
+		{
+			Store store = s_stores.GetOrCreateValue(server);
+			Account account = Find(server, form);
+			bool newPlayer = form["overwrite"] == "1";
+			if (account == null)
+			{
+				if (string.IsNullOrEmpty(form["captainName"]))
+					return Error("NO_ACCOUNT");
+				account = new Account { m_playerID = store.m_byPlayerID.Count + 1 };
+				store.m_byPlayerID.Add(account);
+				store.m_bySignIn[form["method"] + ":" + form["uniqueID"]] = account;
+				newPlayer = true;
+			}
+			if (newPlayer)
+				account.m_player = new JsonObject { ["captainName"] = form["captainName"], ["portrait"] = form["portrait"] };
+			account.m_accessToken = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
+			return new JsonObject { ["playerID"] = account.m_playerID, ["accessToken"] = account.m_accessToken,
+				["captainName"] = (string)account.m_player["captainName"] }.ToJsonString();
+		}
+
+		/// <summary>Form: playerID, accessToken of the last sign-in. Answers the account's player, or the error AUTH_FAILED.</summary>
+		public static string LoadPlayer(Server server, NameValueCollection form)
+		{
+			List<Account> accounts = s_stores.GetOrCreateValue(server).m_byPlayerID;
+			int id;
+			if (!int.TryParse(form["playerID"], out id) || id < 1 || id > accounts.Count || accounts[id - 1].m_accessToken != form["accessToken"])
+				return Error("AUTH_FAILED");
+			return new JsonObject { ["player"] = accounts[id - 1].m_player.DeepClone() }.ToJsonString();
+		}
+	}
+}
