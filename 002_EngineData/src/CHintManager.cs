@@ -1,3 +1,4 @@
+using System;
 using HonorStatic;
 using UnityEngine;
 
@@ -14,18 +15,13 @@ public class CHintManager : MonoBehaviour
 
 	public static CHintManager Singleton { get; private set; }
 
-	/// <summary>The hints already shown, one bit for each flag.</summary>
-	private int m_flags;
+	/// <summary>The hints already shown, by flag.</summary>
+	public bool[] m_flags = new bool[Enum.GetValues(typeof(eHintFlags)).Length];
 	private CallbackFunc m_closedCallback;
 
 	void Awake()
 	{
 		Singleton = this;
-	}
-
-	private bool IsFlagSet(eHintFlags flag)
-	{
-		return (m_flags & (1 << (int)flag)) != 0;
 	}
 
 	/// <summary>
@@ -35,11 +31,11 @@ public class CHintManager : MonoBehaviour
 	/// </summary>
 	public void ShowHintEvent(eHintFlags flag, Transform locator, Vector3 offset, CallbackFunc closedCallback, string textKey)
 	{
-		if (IsFlagSet(flag))
+		if (m_flags[(int)flag])
 		{
 			return;
 		}
-		m_flags |= 1 << (int)flag;
+		m_flags[(int)flag] = true;
 		m_closedCallback = closedCallback;
 
 		CWindowManager.Singleton.OpenWindow("HintEvent");
@@ -64,5 +60,12 @@ public class CHintManager : MonoBehaviour
 		{
 			m_closedCallback();
 		}
+	}
+
+	/// <summary>Marks every hint shown, for a player returning to an existing account.</summary>
+	public void SetAllFlags()
+	{
+		for (int i = 0; i < m_flags.Length; i++)
+			m_flags[i] = true;
 	}
 }

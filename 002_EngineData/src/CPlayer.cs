@@ -41,6 +41,15 @@ public class CPlayer
 			ship.m_data.m_skinID = skinID;
 		}
 	}
+
+	// The saved location: members that CGameFlow names; their work is the next part's.
+	public void ParseLocationIDs()
+	{
+	}
+
+	public void PackLocationIDs()
+	{
+	}
 }
 
 /// <summary>

@@ -6,6 +6,11 @@ public class CPlayerShip
 	public CPlayerShipData m_data = new CPlayerShipData();
 	/// <summary>The skin shown on the ship now (see CPlayer.ApplyShipSkin).</summary>
 	public int m_skinID;
+
+	// Named by CGameFlow.Travel; its work is the next part's.
+	public void ExplodeAllFireTiles()
+	{
+	}
 }
 
 /// <summary>
