@@ -61,6 +61,7 @@ public class CHonorGlobals : MonoBehaviour
 
 	void OnDestroy()
 	{
+		CIdolInputManager.Shutdown();
 		CCameraManager.Shutdown();
 		CHonorAudioManager.Shutdown();
 		GetComponent<CAudioManager>().Shutdown();
