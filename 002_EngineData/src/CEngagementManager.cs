@@ -7,8 +7,44 @@ public class CEngagementManager : MonoBehaviour
 {
 	public static CEngagementManager Singleton { get; private set; }
 
+	public CCombatShipBase m_playerShip;
+	public CAIShip m_aiShip;
+	/// <summary>Parent of the salvos in flight.</summary>
+	public GameObject m_missileParent;
+
+	public CParticleManagerCombat ParticleManagerCombat { get; private set; }
+
 	void Awake()
 	{
 		Singleton = this;
+		m_missileParent = new GameObject("Missiles");
+		m_missileParent.transform.parent = transform;
+		ParticleManagerCombat = gameObject.AddComponent<CParticleManagerCombat>();
+	}
+
+	public CCombatShipBase GetPlayerShip()
+	{
+		return m_playerShip;
+	}
+
+	public CAIShip GetAIShip()
+	{
+		return m_aiShip;
+	}
+
+	/// <summary>The ship in this engagement whose game object has the instance ID, or null.</summary>
+	public CCombatShipBase GetShip(int instanceID)
+	{
+		if (m_playerShip != null && m_playerShip.gameObject.GetInstanceID() == instanceID)
+			return m_playerShip;
+		if (m_aiShip != null && m_aiShip.gameObject.GetInstanceID() == instanceID)
+			return m_aiShip;
+		return null;
+	}
+
+	/// <summary>Tells the ship that the salvo is on its way to it.</summary>
+	public void FireAtShip(CCombatShipBase ship, CFiredMissileBase missile)
+	{
+		ship.m_incomingMissiles.Add(missile);
 	}
 }

@@ -11,6 +11,9 @@ public class CHonorGlobals : MonoBehaviour
 	/// <summary>The player signed in, once loaded.</summary>
 	public CPlayer PlayerData { get; set; }
 
+	/// <summary>True while a fight is on.</summary>
+	public bool InCombat { get; set; }
+
 	CSoundBankManager m_soundBankManager = new CSoundBankManager();
 
 	void Awake()
@@ -30,6 +33,8 @@ public class CHonorGlobals : MonoBehaviour
 		CBundleManifester.Create();
 		gameObject.AddComponent<CPvPManager>();
 		CWarpChargeManager.Create();
+		CLiveEventManager.Create();
+		CAchievementManager.Create();
 	}
 
 	/// <summary>

@@ -247,6 +247,10 @@ public class CHonorUIRoot : MonoBehaviour
 
     public void AddCombatMessage(eCombatMessageType msgType, CPlayerOfficer officer)
     {
+        // The officer alert queue sits in the combat screen under this root while it is open.
+        CCombatMessageQueue queue = GetComponentInChildren<CCombatMessageQueue>();
+        if (queue != null)
+            queue.AddMessage(msgType, officer);
     }
 
     //--------------------------------------------------------------------------

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// The player: the account's data and the ship flown now.
 /// </summary>
@@ -9,6 +12,63 @@ public class CPlayer
 	public CPlayerShip Ship
 	{
 		get { return m_ship; }
+	}
+
+	/// <summary>True for the player's own data, false for an opponent's.</summary>
+	public bool m_player;
+	/// <summary>Missiles in stock by missile key; a negative count is unlimited.</summary>
+	public Dictionary<int, int> m_missileStock = new Dictionary<int, int>();
+	/// <summary>The officers, by the ship system each commands.</summary>
+	public List<CPlayerOfficer> m_officers = new List<CPlayerOfficer>();
+
+	// Missiles taken from stock into batteries and not yet fired, by missile key.
+	private Dictionary<int, int> m_missilesLoaded = new Dictionary<int, int>();
+
+	public CPlayerOfficer GetOfficer(int index)
+	{
+		return m_officers[index];
+	}
+
+	public int GetNumMissiles(int key)
+	{
+		int count;
+		m_missileStock.TryGetValue(key, out count);
+		return count;
+	}
+
+	/// <summary>Takes up to num missiles of the key from stock into a battery; returns how many.</summary>
+	public int StartLoadingMissile(int key, int num)
+	{
+		int stock = GetNumMissiles(key);
+		int loaded = stock < 0 ? num : Math.Min(stock, num);
+		if (stock >= 0)
+			m_missileStock[key] = stock - loaded;
+		m_missilesLoaded[key] = GetNumLoaded(key) + loaded;
+		return loaded;
+	}
+
+	/// <summary>Puts missiles a battery had taken back into stock.</summary>
+	public void UnloadMissile(int key, int num)
+	{
+		num = Math.Min(num, GetNumLoaded(key));
+		m_missilesLoaded[key] = GetNumLoaded(key) - num;
+		if (GetNumMissiles(key) >= 0)
+			m_missileStock[key] = GetNumMissiles(key) + num;
+	}
+
+	/// <summary>Fires up to num of the missiles of the key taken into batteries; returns how many.</summary>
+	public int FireMissile(int key, int num)
+	{
+		int fired = Math.Min(num, GetNumLoaded(key));
+		m_missilesLoaded[key] = GetNumLoaded(key) - fired;
+		return fired;
+	}
+
+	private int GetNumLoaded(int key)
+	{
+		int count;
+		m_missilesLoaded.TryGetValue(key, out count);
+		return count;
 	}
 }
 

@@ -8,8 +8,28 @@ public class EncounterManager : MonoBehaviour
 	public static EncounterManager s_encounterManager;
 	public static EncounterManager Singleton { get { return s_encounterManager; } }
 
+	public static GameObjectPoolManager s_missileGameObjects;
+	public static GameObjectPoolManager s_BPLGameObjects;
+	public static GameObjectPoolManager s_missileParticleHandlers;
+	public static GameObject s_sourceMissileGameObject;
+	public static GameObject s_sourceBPLGameObject;
+	public static GameObject s_sourceMissileParticleHandler;
+
+	public int m_missilePoolSize = 10;
+	public int m_BPLPoolSize = 4;
+
 	void Awake()
 	{
 		s_encounterManager = this;
+
+		s_sourceMissileGameObject = Resources.Load("Combat/MissileTemplate") as GameObject;
+		s_sourceBPLGameObject = Resources.Load("Combat/BombPumpedLaser") as GameObject;
+		s_sourceMissileParticleHandler = Resources.Load("Combat/MissileParticleHandler") as GameObject;
+		s_missileGameObjects = new GameObjectPoolManager();
+		s_BPLGameObjects = new GameObjectPoolManager();
+		s_missileParticleHandlers = new GameObjectPoolManager();
+		s_missileGameObjects.PreloadObject(s_sourceMissileGameObject, m_missilePoolSize, transform);
+		s_BPLGameObjects.PreloadObject(s_sourceBPLGameObject, m_BPLPoolSize, transform);
+		s_missileParticleHandlers.PreloadObject(s_sourceMissileParticleHandler, m_missilePoolSize, transform);
 	}
 }

@@ -1,5 +1,7 @@
 // Stand-in for NGUI's UILabel: a widget holding text and its colour. No glyphs are drawn.
 // textKey is the game's own addition: setting it shows the key's text in the current language.
+// NGUIText: the settings of the label last prepared and text measured with them; with no font, each character
+// is half the line height wide and the label's height is its line height.
 using UnityEngine;
 
 public class UILabel : UIWidget
@@ -21,5 +23,17 @@ public class UILabel : UIWidget
 	{
 		get { return mTextKey; }
 		set { mTextKey = value; text = Language.Get(value); }
+	}
+
+	public void UpdateNGUIText() { NGUIText.fontSize = height; }
+}
+
+public static class NGUIText
+{
+	public static int fontSize = 16;
+
+	public static Vector2 CalculatePrintedSize(string text)
+	{
+		return new Vector2(text.Length * fontSize * 0.5f, fontSize);
 	}
 }

@@ -39,6 +39,8 @@ namespace HonorStatic
         public string m_prefabName;
         public string m_combatSpriteName;
         public Color m_radarColor;
+        /// <summary>The effect each of its missiles makes when it hits.</summary>
+        public CParticleManagerCombat.eParticleValue m_shipHitEffect;
 
         public CMissileData m_missileData
         {

@@ -9,6 +9,7 @@ namespace HonorStatic
         public int m_level;
         public int m_upgradePriceType;
         public int m_upgradePrice;
+        public string m_spriteName;
     }
 
     /// <summary>

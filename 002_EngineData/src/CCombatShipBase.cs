@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using UnityEngine;
+using HonorStatic;
+
+/// <summary>
+/// A ship in a fight: its player data, its systems and the salvos flying at it.
+/// </summary>
+public class CCombatShipBase : MonoBehaviour
+{
+	public CPlayer m_playerData;
+	public int m_missileLayer;
+	public List<CFiredMissileBase> m_incomingMissiles = new List<CFiredMissileBase>();
+
+	public CPlayer PlayerData
+	{
+		get { return m_playerData; }
+	}
+
+	public CCombatGunnerySystem GunnerySystem { get; private set; }
+	public CCombatManeuveringSystem ManeuveringSystem { get; private set; }
+
+	/// <summary>
+	/// Readies the ship for a fight: its locators go to the player ship, and its systems are made
+	/// from its ShipDef, the batteries loaded with the basic missile.
+	/// </summary>
+	public void Init(CPlayer playerData)
+	{
+		m_playerData = playerData;
+		ShipDef def = CStaticDataCache.GetShipDef(playerData.Ship.m_data.m_defID);
+
+		playerData.Ship.Locators = new List<CShipLocator>[CShipLocator.kNumTypes];
+		for (int i = 0; i < CShipLocator.kNumTypes; i++)
+			playerData.Ship.Locators[i] = new List<CShipLocator>();
+		foreach (CShipLocator locator in GetComponentsInChildren<CShipLocator>(true))
+			playerData.Ship.Locators[locator.m_type].Add(locator);
+
+		ManeuveringSystem = gameObject.AddComponent<CCombatManeuveringSystem>();
+		GunnerySystem = gameObject.AddComponent<CCombatGunnerySystem>();
+		GunnerySystem.Init(this, def.m_weaponsSystemDef, CStaticDataCache.GetMissileDef(0));
+	}
+
+	public int GetMissileLayer()
+	{
+		return m_missileLayer;
+	}
+
+	/// <summary>
+	/// A salvo reached the ship: each of its missiles takes one point off the hull.
+	/// </summary>
+	public void MissileHit(CFiredMissileBase missile)
+	{
+		PlayerData.Ship.HullHealth -= missile.m_numMissilesInSalvo;
+	}
+}
+
+/// <summary>
+/// The computer's ship (or, in PvP, the opponent's).
+/// </summary>
+public class CAIShip : CCombatShipBase
+{
+}
