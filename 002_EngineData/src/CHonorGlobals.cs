@@ -15,6 +15,8 @@ public class CHonorGlobals : MonoBehaviour
 	/// <summary>The ship details' thumbnail projects, loaded on first use.</summary>
 	public Ptr<ProjectObject> m_shipSkinThumbnailProject = new Ptr<ProjectObject>();
 	public Ptr<ProjectObject> m_pvpShipIconsProject = new Ptr<ProjectObject>();
+	/// <summary>True while a fight is on.</summary>
+	public bool InCombat { get; set; }
 
 	CSoundBankManager m_soundBankManager = new CSoundBankManager();
 
@@ -37,6 +39,8 @@ public class CHonorGlobals : MonoBehaviour
 		CWarpChargeManager.Create();
 		gameObject.AddComponent<CHintManager>();
 		m_tutorialManager = gameObject.AddComponent<CTutorialManager>();
+		CLiveEventManager.Create();
+		CAchievementManager.Create();
 	}
 
 	/// <summary>

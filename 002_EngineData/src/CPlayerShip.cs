@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// A ship the player owns.
 /// </summary>
@@ -11,6 +13,12 @@ public class CPlayerShip
 	public void ExplodeAllFireTiles()
 	{
 	}
+
+	/// <summary>The hull's health; missile hits take it down.</summary>
+	public float HullHealth { get; set; }
+
+	/// <summary>The ship model's locators in a fight, by locator type (CShipLocator.m_type).</summary>
+	public List<CShipLocator>[] Locators { get; set; }
 }
 
 /// <summary>
