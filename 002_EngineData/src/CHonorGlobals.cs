@@ -30,7 +30,19 @@ public class CHonorGlobals : MonoBehaviour
 		CBundleManifester.Create();
 		gameObject.AddComponent<CPvPManager>();
 		CWarpChargeManager.Create();
+		CLiveEventManager.Create();
+		gameObject.AddComponent<CHintManager>();
+		gameObject.AddComponent<CRisingFadingTextManager>();
+		m_toggleLights = new GameObject("Lights").AddComponent<CToggleLights>();
+		m_toggleLights.transform.parent = transform;
 	}
+
+	/// <summary>The 3D scene's lights, off while a 2D menu covers the scene.</summary>
+	public CToggleLights m_toggleLights;
+	/// <summary>The camera of the 3D ship view, once made.</summary>
+	public Camera Camera3DView { get; set; }
+	/// <summary>The tile set of the room shown now.</summary>
+	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
 
 	/// <summary>
 	/// Plays a sound of the main sound bank by name.

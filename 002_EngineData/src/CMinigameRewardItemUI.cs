@@ -20,7 +20,7 @@ public class CMinigameRewardItemUI : GameObjectPoolObject
 		m_controller = controller;
 		
 		gameObject.SetActive(true);
-		m_sprite.PlayAnim(CHonorGlobals.Singleton.CurrentTileSet.m_gemAnimData);
+		m_sprite.PlayAnim(CHonorGlobals.Singleton.CurrentTileSet.m_gemAnimData, 1.0f);
 		m_sprite.Depth = CHonorUtils.MINIGAME_REWARD_DEPTH;
 		m_sprite.AnimationCompleteCB = new IMAnimatedSprite.AnimationPlayEvent(AnimCompleted);
 		// Reset on every Show because pooled objects keep state from their last use.
@@ -48,6 +48,7 @@ public class CMinigameRewardItemUI : GameObjectPoolObject
 		// the gem stays active.
 		if (CWindowManager.Singleton.GetWindow("RoomPanel") as CComponentPanelUI != null)
 		{
+			m_gemClicked = true;
 			List<string> strList = new List<string>();
 			strList.Add("+" + string.Format("{0:n0}", m_rewardAmount));
 			
@@ -61,7 +62,7 @@ public class CMinigameRewardItemUI : GameObjectPoolObject
 			CHonorGlobals.Singleton.PlayerData.SaveCurrency();
 			CAnalyticsManager.GetEvent("PrestigeCollected").SetProperty("From", "Minigame").SetProperty("Collected", m_rewardAmount).BeginAndEnd();
 			transform.localScale = Vector3.one * 2;
-			m_sprite.PlayAnim(CHonorGlobals.Singleton.CurrentTileSet.m_gemCollectionAnimData);
+			m_sprite.PlayAnim(CHonorGlobals.Singleton.CurrentTileSet.m_gemCollectionAnimData, 1.0f);
 			// Swapping the callback makes the collection animation end in CollectReward rather
 			// than calling AnimCompleted again.
 			m_sprite.AnimationCompleteCB = new IMAnimatedSprite.AnimationPlayEvent(CollectReward);	

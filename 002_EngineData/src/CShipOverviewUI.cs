@@ -3,4 +3,5 @@
 /// </summary>
 public class CShipOverviewUI : CWindow
 {
+	public CInventoryUI m_inventory;
 }

@@ -1033,6 +1033,7 @@ public class CStaticDataCache : EditableDataObject
         /// Count of system slots; values after it are not backed by the system array.
         /// </summary>
         kMaxSystems,
+        kAny = kMaxSystems,
         kNone,
         kHull,
     }

@@ -12,4 +12,17 @@ public class EncounterManager : MonoBehaviour
 	{
 		s_encounterManager = this;
 	}
+
+	/// <summary>The encounter being fought, or null.</summary>
+	public HonorData.Encounter m_encounterData;
+	/// <summary>Set while the next wave of a multi-wave encounter starts; StartCombat clears it.</summary>
+	public bool m_startingNextMultiWave;
+
+	/// <summary>
+	/// Forgets the encounter once it is over.
+	/// </summary>
+	public void UnloadEncounter()
+	{
+		m_encounterData = null;
+	}
 }

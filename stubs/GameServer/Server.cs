@@ -25,6 +25,7 @@ namespace GameServer
 		{
 			{ "CheckTableVersions", Tables.CheckTableVersions },
 			{ "GetManifestVersion1_6", Bundles.GetManifestVersion },
+			{ "PvPAIVictory", PvP.PvPAIVictory },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

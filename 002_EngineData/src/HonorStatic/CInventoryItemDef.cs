@@ -98,6 +98,17 @@ namespace HonorStatic
             return total;
         }
 
+        /// <summary>The inventory atlas that holds the component's icon.</summary>
+        public UIAtlas Atlas
+        {
+            get { return CHonorUIRoot.Singleton.m_componentAtlas; }
+        }
+
+        public string SpriteName
+        {
+            get { return m_spriteName; }
+        }
+
         /// <summary>True when both components are levels of one upgrade chain.</summary>
         public bool SameUpgradeTrack(ShipComponentDef other)
         {
