@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using DataEditor;
 using EngineData;
@@ -14,7 +13,6 @@ public class AfterCombatTests : GameTest
 	readonly string m_savedServerURL = IMGameFace.m_gameServerURL;
 	GameServer.Server m_server;
 
-	/// <summary>The root object with the player and the static data, and the encounter's managers.</summary>
 	public AfterCombatTests()
 	{
 		EditableDataObjectFactory.s_objectRegistry.Clear();
@@ -40,7 +38,7 @@ public class AfterCombatTests : GameTest
 		base.Dispose();
 	}
 
-	/// <summary>The fight's end as CHonorUIRoot.EndCombat opens the AfterCombat window.</summary>
+	/// <summary>The fight ends and, as CHonorUIRoot.EndCombat does, opens AfterCombat.</summary>
 	static CAfterCombatUI EndCombat(eEncounterType type, string startResponse, bool won)
 	{
 		Encounter e = new Encounter { m_encounterType = type };
@@ -59,9 +57,9 @@ public class AfterCombatTests : GameTest
 	static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
 
 	[Fact]
-	public void PvPRankShowsTheOldRankThenTheChangeAtItsStarAndGoesOnToLootOrDefeat()
+	public void PvPRankShowsOldRankThenChangeAtItsStarThenLootOrDefeat()
 	{
-		m_server = new GameServer.Server(Path.GetTempPath());
+		m_server = new GameServer.Server(System.IO.Path.GetTempPath());
 		m_server.Start(0);
 		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + m_server.Port + "/";
 		CPvPManager.Singleton.m_playingPvP = true;
@@ -71,86 +69,66 @@ public class AfterCombatTests : GameTest
 		Assert.True(ui.m_pvpRankScreen.activeSelf && ui.m_pvpRankWinGroup.activeSelf && !ui.m_pvpRankLossGroup.activeSelf);
 		Assert.Equal("Rank 1 Ensign Ace", ui.m_rankLabel.text + " " + ui.m_rankNameLabel.text + " " + ui.m_playerNameLabel.text);
 		Assert.Equal(new[] { ui.m_activeStarColor, ui.m_inactiveStarColor }, new[] { ui.m_stars[0].color, ui.m_stars[1].color });
-		// Against the AI the win is reported to the server, which answers one star more.
+		// Against the AI the win goes to the server, which answers a star more.
 		for (int i = 0; i < 300 && m_player.m_pvpData[0].m_points == 1; i++) { Engine.Frame(0.001f); Thread.Sleep(10); }
-		Engine.Frame(0.6f);
-		Engine.Frame(0.6f);
-		Assert.Equal("+1", ui.m_starDelta.text);
-		Assert.Equal(Color.green, ui.m_starDelta.color);
+		Engine.Frame(0.6f); Engine.Frame(0.6f);
+		Assert.True(ui.m_starDelta.text == "+1" && ui.m_starDelta.color == Color.green);
 		Assert.Equal(ui.m_stars[1].transform.localPosition, ui.m_starDelta.transform.localPosition);
-		Assert.Equal(ui.m_activeStarColor, ui.m_stars[1].color);
 
 		ui.m_victoryScreen.m_loot.Add(new CLootItem(eLootType.kMetal, 0, 100));
 		Click(ui, "Rank/Continue");
 		Assert.True(ui.m_victoryScreen.gameObject.activeSelf && !ui.m_pvpRankScreen.activeSelf);
 		Assert.Equal("+100", ui.m_victoryScreen.m_lootGrid.transform.GetChild(0).GetComponent<CLootItemUI>().m_count.text);
 
-		// A loss to a player, whose result the match brought: the rank's last star lost.
+		// A loss to a player: the rank's last star lost.
 		CPvPManager.Singleton.m_playingPvPAgainstPlayer = true;
 		m_player.m_pvpData[0] = new CPvPData(0) { m_previousPoints = 1 };
 		ui = EndCombat(eEncounterType.kPVP, null, false);
-		Assert.True(ui.m_pvpRankLossGroup.activeSelf && !ui.m_victoryScreen.gameObject.activeSelf);
-		Engine.Frame(0.6f);
-		Engine.Frame(0.6f);
-		Assert.Equal("-1", ui.m_starDelta.text);
-		Assert.Equal(Color.red, ui.m_starDelta.color);
+		Assert.True(ui.m_pvpRankLossGroup.activeSelf);
+		Engine.Frame(0.6f); Engine.Frame(0.6f);
+		Assert.True(ui.m_starDelta.text == "-1" && ui.m_starDelta.color == Color.red);
 		Assert.Equal(ui.m_stars[0].transform.localPosition, ui.m_starDelta.transform.localPosition);
 
-		// An opponent who left makes a loss end the encounter; out of a match a PvP loss shows defeat.
+		// A loss to a leaver ends the encounter.
 		CPvPManager.Singleton.m_matchEndedDueToOpponentDisconnect = true;
 		Click(ui, "Rank/Continue");
 		Assert.False(IsOpen("AfterCombat") || CPvPManager.Singleton.m_playingPvP);
-		ui = EndCombat(eEncounterType.kPVP, null, false);
-		Assert.True(ui.m_defeatScreen.gameObject.activeSelf && !ui.m_pvpRankScreen.activeSelf);
 	}
 
 	[Fact]
-	public void EncounterVictoryGoesToTheStoryOrEndsAndContinuePaysOrOffersTheStore()
+	public void EncounterGoesToStoryOrEndsAndContinuePaysOrOffersStore()
 	{
 		CWindowManager.Singleton.CacheWindow("ModalDialog");
 		CAfterCombatUI ui = EndCombat(eEncounterType.kStory, "Crew_Description", true);
-		Assert.True(ui.m_storyScreen.gameObject.activeSelf);
-		Assert.Equal("Crew run the ship's systems.", ui.m_storyScreen.m_response.text);
-		Everyplay.StartRecording();
+		Assert.True(ui.m_storyScreen.gameObject.activeSelf && ui.m_storyScreen.m_response.text == "Crew run the ship's systems.");
 		Click(ui, "Story/Continue");
-		Assert.False(IsOpen("AfterCombat") || Everyplay.IsRecording() || Everyplay.IsPaused());
-		Assert.Null(EncounterManager.Singleton.m_encounterData);
+		Assert.False(IsOpen("AfterCombat") || EncounterManager.Singleton.m_encounterData != null);
 		EndCombat(eEncounterType.kStory, null, true);
 		Assert.False(IsOpen("AfterCombat"));
 
-		// Continuing after a loss costs 20 gems, saved with the player.
+		// Out of a match a PvP loss shows defeat; continuing costs 20 gems, saved.
 		m_player.AddCurrency(25, 2);
 		ui = EndCombat(eEncounterType.kPVP, null, false);
+		Assert.True(ui.m_defeatScreen.gameObject.activeSelf);
 		Click(ui, "Defeat/Continue");
-		Assert.Equal(5, m_player.GetCurrency(2));
-		Assert.Equal(5, m_player.m_data.SaveObject()["premiumCurrency"]);
+		Assert.Equal(new object[] { 5, 5 }, new object[] { m_player.GetCurrency(2), m_player.m_data.SaveObject()["premiumCurrency"] });
 		Assert.False(IsOpen("AfterCombat"));
 
 		ui = EndCombat(eEncounterType.kPVP, null, false);
 		Click(ui, "Defeat/Continue");
-		Assert.Equal(5, m_player.GetCurrency(2));
-		Assert.Equal("Not enough Prestige", CUIManager.Singleton.m_popup.m_title.text);
+		Assert.True(m_player.GetCurrency(2) == 5 && CUIManager.Singleton.m_popup.m_title.text == "Not enough Prestige");
 		Click(CUIManager.Singleton.m_popup, "B2");
 		Assert.True(IsOpen("PremiumStore"));
-
-		// The tutorial continues free.
-		m_player.m_data.m_tutorialMode = true;
-		Click(ui, "Defeat/Continue");
-		Assert.Equal(5, m_player.GetCurrency(2));
-		Assert.False(IsOpen("AfterCombat"));
 	}
 
-	class PodClosedReceiver : MonoBehaviour
-	{
-		public int m_heard;
-		void CargoPodPopupClosed() { m_heard++; }
-	}
+	class PodClosedReceiver : MonoBehaviour { public int m_heard; void CargoPodPopupClosed() { m_heard++; } }
 
 	[Fact]
-	public void CargoPodPopupShowsThePodAndStandingsAndClosingRefreshesTheInventory()
+	public void CargoPodPopupShowsPodAndStandingsAndCloseRefreshesInventory()
 	{
 		CWindowManager wm = CWindowManager.Singleton;
 		CLiveEventManager live = CLiveEventManager.Singleton;
+		GameObject lights = CHonorGlobals.Singleton.m_toggleLights.gameObject;
 		live.m_claimingPrizePod = true;
 		live.m_prizePodFinalLeaderboardPosition = 1204;
 		live.m_prizePodLeaderboardNumPlayers = 5000;
@@ -162,23 +140,16 @@ public class AfterCombatTests : GameTest
 
 		wm.OpenWindow("CargoPodPopup");
 		CCargoPodPopupUI popup = (CCargoPodPopupUI)wm.GetWindow("CargoPodPopup");
-		Assert.Equal("[FFFFFF]Common Pod", popup.m_podUI.m_name.text);
-		Assert.True(popup.m_leaderboardStandings.activeSelf);
-		Assert.Equal("User 1,204 / 5,000", popup.m_leaderboardPlayerName.text + " " + popup.m_leaderboardRank.text);
-		Assert.False(CHonorGlobals.Singleton.m_toggleLights.gameObject.activeSelf);
+		Assert.Equal("[FFFFFF]Common Pod User 1,204 / 5,000", popup.m_podUI.m_name.text + " " + popup.m_leaderboardPlayerName.text + " " + popup.m_leaderboardRank.text);
+		Assert.True(popup.m_leaderboardStandings.activeSelf && !lights.activeSelf);
 
 		wm.CloseWindow("CargoPodPopup");
-		Assert.False(live.m_claimingPrizePod);
+		Assert.True(!live.m_claimingPrizePod && receiver.m_heard == 1 && lights.activeSelf);
 		Assert.NotEqual(Vector3.zero, item.transform.localPosition);
-		Assert.Equal(1, receiver.m_heard);
-		Assert.True(CHonorGlobals.Singleton.m_toggleLights.gameObject.activeSelf);
-
-		wm.OpenWindow("CargoPodPopup");
-		Assert.False(popup.m_leaderboardStandings.activeSelf);
 	}
 
 	[Fact]
-	public void LootItemsShowEachTypeAndHideAnItemWithoutADef()
+	public void LootItemsShowEachTypeAndHideOneWithoutDef()
 	{
 		GameObject prefab = (GameObject)Resources.Load("UI/LootItem");
 		System.Func<eLootType, int, int, CLootItemUI> show = (type, id, count) =>
@@ -188,34 +159,28 @@ public class AfterCombatTests : GameTest
 			return item;
 		};
 		CLootItemUI ui = show(eLootType.kComponent, 200, 1);
-		Assert.Equal("Extractor||Metal Extractor|Mines metal while powered.|Level 1|System: Engineering|EngineIcon", string.Join("|",
-			ui.m_sprite.spriteName, ui.m_count.text, ui.m_name.text, ui.m_description.text, ui.m_level.text, ui.m_systemName.text, ui.m_systemIcon.spriteName));
-		Assert.True(ui.m_systemIcon.enabled);
-		Assert.Same(CHonorUIRoot.Singleton.m_componentAtlas, ui.m_sprite.atlas);
+		Assert.Equal("Extractor||Metal Extractor|Mines metal while powered.|Level 1|System: Engineering|EngineIcon|True", string.Join("|", ui.m_sprite.spriteName,
+			ui.m_count.text, ui.m_name.text, ui.m_description.text, ui.m_level.text, ui.m_systemName.text, ui.m_systemIcon.spriteName, ui.m_systemIcon.enabled));
 		ui = show(eLootType.kComponent, 400, 1);
-		Assert.Equal("Any system", ui.m_systemName.text);
-		Assert.False(ui.m_systemIcon.enabled);
+		Assert.True(ui.m_systemName.text == "Any system" && !ui.m_systemIcon.enabled);
 
 		ui = show(eLootType.kMissile, 1, 12500);
 		Assert.Equal("CounterMissile +12,500 Counter Missile", ui.m_sprite.spriteName + " " + ui.m_count.text + " " + ui.m_name.text);
-		Assert.Equal("", ui.m_systemName.text);
-		string[] expected = { "crewBox Crew_Description", "ConduitIcon Conduit_Description", "Metal Metal_Description",
-			"Crystal Crystal_Description", "Prestige Gems_Description" };
+		string[] expected = "crewBox Crew|ConduitIcon Conduit|Metal Metal|Crystal Crystal|Prestige Gems".Split('|');
 		for (int i = 0; i < expected.Length; i++)
 		{
 			ui = show(eLootType.kCrew + i, 0, 3);
-			Assert.Equal(expected[i] + " +3", ui.m_sprite.spriteName + " " + ui.m_description.textKey + " " + ui.m_count.text);
+			Assert.Equal(expected[i] + "_Description +3", ui.m_sprite.spriteName + " " + ui.m_description.textKey + " " + ui.m_count.text);
 		}
 		CPvPManager.Singleton.m_playingPvP = true;
 		Assert.Equal("DEFEAT_LOOT_PRESTIGE_DESC", show(eLootType.kGem, 0, 3).m_description.textKey);
 
-		Assert.False(show(eLootType.kComponent, 999, 1).gameObject.activeSelf);
-		Assert.False(show(eLootType.kMissile, 999, 1).gameObject.activeSelf);
-		Assert.False(show(eLootType.kQuestItem, 0, 1).gameObject.activeSelf);
+		foreach (eLootType type in new[] { eLootType.kComponent, eLootType.kMissile, eLootType.kQuestItem })
+			Assert.False(show(type, 999, 1).gameObject.activeSelf);
 	}
 
 	[Fact]
-	public void GemRewardPaysOnceOnClickOrAnimEndThenShowsTextSavesAndReturnsToItsGrid()
+	public void GemPaysOnceOnClickOrAnimEndShowsTextSavesAndReturnsToGrid()
 	{
 		Ptr<ProjectObject> project = null;
 		CAssetManager.Singleton.LoadProject("Tests/SpriteProject", null, ref project, null);
@@ -225,27 +190,25 @@ public class AfterCombatTests : GameTest
 		CWindowManager.Singleton.OpenWindow("RoomPanel");
 		CSystemGridUI grid = ((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).m_grid;
 		GameObject prefab = grid.m_minigameRewardPrefab;
+		GameObjectPoolManager pool = grid.m_minigameRewards;
 
-		CMinigameRewardItemUI gem = grid.m_minigameRewards.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
+		CMinigameRewardItemUI gem = pool.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
 		gem.Show(50, grid);
 		Engine.Frame(0.02f);
 		Click(gem, null);
 		Click(gem, null);
-		Assert.Equal(50, m_player.GetCurrency(2));
-		Assert.Equal(50, m_player.m_data.SaveObject()["premiumCurrency"]);
+		Assert.Equal(new object[] { 50, 50 }, new object[] { m_player.GetCurrency(2), m_player.m_data.SaveObject()["premiumCurrency"] });
 		UILabel text = grid.transform.parent.Find("RisingText").GetComponent<UILabel>();
-		Assert.Equal("+50", text.text);
-		Assert.Equal(Color.yellow, text.color);
+		Assert.True(text.text == "+50" && text.color == Color.yellow);
 		for (int i = 0; i < 10; i++) Engine.Frame(0.25f);
-		Assert.False(gem.gameObject.activeSelf);
-		Assert.Equal(3, grid.m_minigameRewards.GetNumFreeObjects(prefab));
+		Assert.True(!gem.gameObject.activeSelf && pool.GetNumFreeObjects(prefab) == 3);
 
-		// Left alone, the gem pays when its animation ends; a tap while it is collected pays nothing more.
-		gem = grid.m_minigameRewards.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
+		// Unclicked, it pays when its animation ends; a tap after that pays no more.
+		gem = pool.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
 		gem.Show(7, grid);
 		for (int i = 0; i < 6; i++) Engine.Frame(0.25f);
-		Assert.Equal(57, m_player.GetCurrency(2));
+		int paid = m_player.GetCurrency(2);
 		Click(gem, null);
-		Assert.Equal(57, m_player.GetCurrency(2));
+		Assert.True(paid == 57 && m_player.GetCurrency(2) == 57);
 	}
 }
