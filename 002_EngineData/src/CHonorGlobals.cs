@@ -37,13 +37,6 @@ public class CHonorGlobals : MonoBehaviour
 		m_toggleLights.transform.parent = transform;
 	}
 
-	/// <summary>The 3D scene's lights, off while a 2D menu covers the scene.</summary>
-	public CToggleLights m_toggleLights;
-	/// <summary>The camera of the 3D ship view, once made.</summary>
-	public Camera Camera3DView { get; set; }
-	/// <summary>The tile set of the room shown now.</summary>
-	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
-
 	/// <summary>
 	/// Plays a sound of the main sound bank by name.
 	/// </summary>
@@ -71,4 +64,11 @@ public class CHonorGlobals : MonoBehaviour
 		GetComponent<CAudioManager>().Shutdown();
 		CUIManager.Singleton.Shutdown();
 	}
+
+	/// <summary>The 3D scene's lights, off while a 2D menu covers the scene.</summary>
+	public CToggleLights m_toggleLights;
+	/// <summary>The camera of the 3D ship view, once made.</summary>
+	public Camera Camera3DView { get; set; }
+	/// <summary>The tile set of the room shown now.</summary>
+	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
 }
