@@ -41,6 +41,9 @@ public class CHonorGlobals : MonoBehaviour
 		m_tutorialManager = gameObject.AddComponent<CTutorialManager>();
 		CLiveEventManager.Create();
 		CAchievementManager.Create();
+		gameObject.AddComponent<CRisingFadingTextManager>();
+		m_toggleLights = new GameObject("Lights").AddComponent<CToggleLights>();
+		m_toggleLights.transform.parent = transform;
 	}
 
 	/// <summary>
@@ -118,4 +121,9 @@ public class CHonorGlobals : MonoBehaviour
 	public void SectorLoaded(ProjectObject po)
 	{
 	}
+
+	/// <summary>The 3D scene's lights, off while a 2D menu covers the scene.</summary>
+	public CToggleLights m_toggleLights;
+	/// <summary>The tile set of the room shown now.</summary>
+	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
 }

@@ -1,12 +1,19 @@
 using UnityEngine;
 
 // A seam, not the UI root: CHonorUIRoot.cs waits for the start-up and live-event issues, and the
-// static data and the login read these members of it; Init caches the dialogs as the UI root does
-// (the UIRoot prefab holds it). Delete this file when that file enters the build.
+// static data, the login and the after-combat screens read these members of it; Init caches the
+// dialogs as the UI root does (the UIRoot prefab holds it). Delete this file when that file enters
+// the build.
 public class CHonorUIRoot : MonoBehaviour
 {
 	private static CHonorUIRoot s_uiRoot = null;
 
+	/// <summary>
+	/// Sprite names for ship systems, looked up by system index.
+	/// </summary>
+	public static string[] s_systemIcons = { "missilesIcon", "BridgeIcon", "SideWallIcon2", "LaserIcon", "CounterIcon",
+											 "ECMIcon", "EngineIcon" };
+	
 	/// <summary>
 	/// NGUI color tags indexed by rarity 0 to 4, the same colors GetRarityName prefixes.
 	/// </summary>
@@ -70,7 +77,15 @@ public class CHonorUIRoot : MonoBehaviour
             return;
 
         s_uiRoot = this;
-	}
+		
+		// The component atlas comes from the cached prefab asset and stays null if the data cache
+		// or atlas entry is not loaded yet.
+		if(CStaticDataCache.Singleton != null && CStaticDataCache.Singleton.m_componentInvAtlas != null)
+		{
+			GameObject go = CStaticDataCache.Singleton.m_componentInvAtlas.m_prefabAsset.m_asset as GameObject;
+			s_uiRoot.m_componentAtlas = go.GetComponent<UIAtlas>();
+		}
+    }
 
 	public bool OpenSystem(int systemType)
 	{
@@ -79,4 +94,12 @@ public class CHonorUIRoot : MonoBehaviour
 		CWindowManager.Singleton.OpenWindow("RoomPanel");
         return true;
 	}
+
+    public void StartCombat()
+    {
+        CWindowManager.Singleton.ClearWindowStack();
+        CWindowManager.Singleton.OpenWindow("CombatUI");
+		// Clears the multi-wave flag once combat UI is up.
+		EncounterManager.Singleton.m_startingNextMultiWave = false;
+    }
 }

@@ -39,4 +39,12 @@ public class CInventoryUI : MonoBehaviour
 			Destroy(item);
 		}
 	}
+
+	/// <summary>
+	/// Lays the items out afresh, after items were added or taken away.
+	/// </summary>
+	public void Setup()
+	{
+		m_itemTable.Reposition();
+	}
 }

@@ -3,6 +3,7 @@
 /// </summary>
 public class CShipOverviewUI : CWindow
 {
+	public CInventoryUI m_inventory;
 	/// <summary>True in PvP until the player has chosen a first ship; till then the ship details stay open.</summary>
 	public bool m_initialPvPShipSelection;
 	public CShipDetailsUI m_shipDetails;

@@ -28,6 +28,7 @@ namespace GameServer
 			{ "CheckAccount", Accounts.CheckAccount },
 			{ "Auth", Accounts.Auth },
 			{ "LoadPlayer", Accounts.LoadPlayer },
+			{ "PvPAIVictory", PvP.PvPAIVictory },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

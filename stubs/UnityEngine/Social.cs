@@ -1,5 +1,5 @@
 // Stand-in for Unity's Social API: the active social platform (a sign-in plug-in sets it) and its
-// local user. No platform is active until one is.
+// local user. Until one is set, the active platform is the local one, whose user is not signed in.
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -15,13 +15,21 @@ namespace UnityEngine.SocialPlatforms
 	{
 		ILocalUser localUser { get; }
 	}
+
+	class Local : ISocialPlatform, ILocalUser
+	{
+		public ILocalUser localUser { get { return this; } }
+		public string id { get { return "0"; } }
+		public string userName { get { return ""; } }
+		public bool authenticated { get { return false; } }
+	}
 }
 
 namespace UnityEngine
 {
 	public static class Social
 	{
-		public static ISocialPlatform Active { get; set; }
+		public static ISocialPlatform Active { get; set; } = new Local();
 		public static ILocalUser localUser { get { return Active.localUser; } }
 	}
 }

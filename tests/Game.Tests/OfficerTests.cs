@@ -52,7 +52,8 @@ public class OfficerTests : GameTest
 		COfficerPopup popup = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/OfficerPopup"))).GetComponent<COfficerPopup>();
 		ModalDialogScript dialog = CUIManager.Singleton.m_popup;
 		CPlayerOfficer officer = Officer();
-		m_player.m_data.m_currency = new[] { 400, 0, 10 };
+		m_player.m_data.m_metal = 400;
+		m_player.m_data.m_premiumCurrency = 10;
 		popup.Setup(officer);
 		Assert.Equal("Hale Level 1 Officer_Weapons", popup.m_officerUI.m_name.text + " " + popup.m_officerUI.m_level.text + " " + popup.m_officerUI.m_portrait.spriteName);
 		Assert.Equal("Runs the missile batteries.", popup.m_description.text);
@@ -73,7 +74,7 @@ public class OfficerTests : GameTest
 		Assert.Equal("This officer has reached the highest level this ship allows.", popup.m_cantUpgradeLabel.text);
 		CStaticDataCache.GetShipDef(1).m_weaponsSystemDef.m_systemData.m_maxLevel = 5;
 
-		m_player.m_data.m_currency[0] = 600;
+		m_player.m_data.m_metal = 600;
 		popup.UpdateButtons();
 		Assert.False(popup.m_cantUpgradeLabel.gameObject.activeSelf);
 		Click(popup, "Upgrade");
@@ -95,11 +96,11 @@ public class OfficerTests : GameTest
 		officer.Upgrade();
 		popup.gameObject.SetActive(true);
 		popup.Setup(officer);
-		m_player.m_data.m_currency[2] = 5;
+		m_player.m_data.m_premiumCurrency = 5;
 		Click(popup, "Finish");
 		Assert.Equal("Not enough Prestige", dialog.m_title.text);
 		CUIManager.Singleton.DisableDialog();
-		m_player.m_data.m_currency[2] = 10;
+		m_player.m_data.m_premiumCurrency = 10;
 		Click(popup, "Finish");
 		Assert.True(officer.m_data.m_level == 2 && !officer.Upgrading && m_player.GetCurrency(2) == 4 && !popup.gameObject.activeSelf);
 
@@ -112,7 +113,7 @@ public class OfficerTests : GameTest
 	public void AnUpgradeWhoseTimeIsOverIsFinished()
 	{
 		CPlayerOfficer officer = Officer();
-		m_player.m_data.m_currency[0] = 500;
+		m_player.m_data.m_metal = 500;
 		officer.Upgrade();
 		officer.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-61);
 		Assert.False(officer.Upgrading);
