@@ -52,6 +52,38 @@ public class CCombatGunnerySystem : CPausableMonoBehaviour
 		m_numMissilesPerBattery = m_def.m_systemData.m_numMissilesPerBattery;
 	}
 
+	/// <summary>Fires the battery's loaded salvo at the other ship of the engagement.</summary>
+	public bool FireBattery(int batteryIndex, int missileLayer, int salvoID)
+	{
+		CEngagementManager engagement = CEngagementManager.Singleton;
+		CCombatShipBase target = OwnerShip == engagement.GetPlayerShip() ? (CCombatShipBase)engagement.GetAIShip() : engagement.GetPlayerShip();
+		return m_missileBatteries[batteryIndex].FireSalvo(target.gameObject.GetInstanceID(), missileLayer, "MissileLaunch", salvoID);
+	}
+
+	/// <summary>
+	/// Fires one counter missile (the first defensive missile type) from the ship at a missile taken
+	/// out of a salvo; it destroys it with the effect when it reaches it.
+	/// </summary>
+	public void FireDefensiveBattery(GameObject target, Vector3 targetPosition, CParticleManagerCombat.eParticleValue effect, int missileLayer, int targetIndex)
+	{
+		GameObject missileGO = EncounterManager.s_missileGameObjects.GetNextObject(EncounterManager.s_sourceMissileGameObject, true);
+		bool fromPool = missileGO != null;
+		if (!fromPool)
+			missileGO = (GameObject)Instantiate(EncounterManager.s_sourceMissileGameObject);
+		missileGO.layer = missileLayer;
+		missileGO.transform.parent = CEngagementManager.Singleton.m_missileParent.transform;
+
+		CFiredMissileBase missile = missileGO.GetComponent<CFiredMissileBase>();
+		missile.m_isBPL = false;
+		missile.SetMissileDef(CStaticDataCache.Singleton.m_missileDefs.Find(def => def.m_defenseMissile));
+		missile.m_numMissilesInSalvo = 1;
+		missile.m_initialNumMissilesInSalvo = 1;
+		missile.m_managedTargetsExplodeEffect = effect;
+		missile.m_fromMissilePool = fromPool;
+		missile.m_targetIndex = targetIndex;
+		missile.Fire(OwnerShip, target, Color.white, transform.position, MissileSpeedMod, -1);
+	}
+
 	protected override void PausableUpdate(float deltaTime)
 	{
 		for (int i = 0; i < m_missileBatteries.Count; i++)

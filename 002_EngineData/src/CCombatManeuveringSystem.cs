@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The ship's manoeuvring in a fight: the small shake it gives when it launches a salvo.
+/// The ship's manoeuvring in a fight: the small shake it gives when it launches a salvo, and its
+/// roll about its forward axis.
 /// </summary>
 public class CCombatManeuveringSystem : CPausableMonoBehaviour
 {
@@ -16,6 +17,24 @@ public class CCombatManeuveringSystem : CPausableMonoBehaviour
 		if (m_shakeTimer <= 0)
 			m_restPosition = transform.localPosition;
 		m_shakeTimer = kSmallShakeTime;
+	}
+
+	private bool m_rolled;
+	private Quaternion m_unrolledRotation;
+
+	public void InitiateShipRoll(float angle)
+	{
+		if (!m_rolled)
+			m_unrolledRotation = transform.localRotation;
+		m_rolled = true;
+		transform.localRotation = m_unrolledRotation * Quaternion.Euler(0, 0, angle);
+	}
+
+	public void UnrollShip()
+	{
+		if (m_rolled)
+			transform.localRotation = m_unrolledRotation;
+		m_rolled = false;
 	}
 
 	protected override void PausableUpdate(float deltaTime)

@@ -18,10 +18,15 @@ public class CCombatShipBase : MonoBehaviour
 
 	public CCombatGunnerySystem GunnerySystem { get; private set; }
 	public CCombatManeuveringSystem ManeuveringSystem { get; private set; }
+	public CCombatDefenseSystem AMMDefenseSystem { get; private set; }
+	public CCombatDefenseSystem ECMDefenseSystem { get; private set; }
+	public CCombatDefenseSystem LaserDefenseSystem { get; private set; }
+	public CCombatShieldSystem ShieldDefenseSystem { get; private set; }
 
 	/// <summary>
 	/// Readies the ship for a fight: its locators go to the player ship, and its systems are made
-	/// from its ShipDef, the batteries loaded with the basic missile.
+	/// from its ShipDef (the player ship's too, if it has none yet), the batteries loaded with the
+	/// basic missile.
 	/// </summary>
 	public void Init(CPlayer playerData)
 	{
@@ -34,7 +39,22 @@ public class CCombatShipBase : MonoBehaviour
 		foreach (CShipLocator locator in GetComponentsInChildren<CShipLocator>(true))
 			playerData.Ship.Locators[locator.m_type].Add(locator);
 
+		if (playerData.Ship.Systems == null)
+		{
+			playerData.Ship.Systems = new CPlayerShipSystem[(int)CStaticDataCache.eShipSystemTypes.kMaxSystems];
+			for (int i = 0; i < playerData.Ship.Systems.Length; i++)
+			{
+				CSystemDef systemDef = def.GetSystemDefOfType((CStaticDataCache.eShipSystemTypes)i);
+				if (systemDef != null)
+					playerData.Ship.Systems[i] = new CPlayerShipSystem { m_def = systemDef };
+			}
+		}
+
 		ManeuveringSystem = gameObject.AddComponent<CCombatManeuveringSystem>();
+		AMMDefenseSystem = gameObject.AddComponent<CCombatDefenseSystem>();
+		ECMDefenseSystem = gameObject.AddComponent<CCombatDefenseSystem>();
+		LaserDefenseSystem = gameObject.AddComponent<CCombatDefenseSystem>();
+		ShieldDefenseSystem = gameObject.AddComponent<CCombatShieldSystem>();
 		GunnerySystem = gameObject.AddComponent<CCombatGunnerySystem>();
 		GunnerySystem.Init(this, def.m_weaponsSystemDef, CStaticDataCache.GetMissileDef(0));
 	}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -76,5 +77,33 @@ public class CEngagementManager : MonoBehaviour
 			player.SaveCurrency();
 		}
 		CHonorUIRoot.Singleton.StartCombat();
+	}
+
+	//--------------------------------------------------------------------------
+	// PvP against another player.
+
+	/// <summary>Gameplay messages from the realtime server, applied on the game's frame.</summary>
+	public Queue<CGameplayMessage> m_gameplayMessageQueue = new Queue<CGameplayMessage>();
+	/// <summary>The salvos in flight by salvo ID, the ID both players' games know them by.</summary>
+	public Dictionary<int, CFiredMissileBase> m_activeSalvos = new Dictionary<int, CFiredMissileBase>();
+
+	void Update()
+	{
+		while (m_gameplayMessageQueue.Count > 0)
+			m_gameplayMessageQueue.Dequeue().Process();
+	}
+
+	/// <summary>Ends the fight: the after-combat screens follow.</summary>
+	public void EndEngagement()
+	{
+		CHonorUIRoot.Singleton.EndCombat();
+	}
+
+	/// <summary>Ends the fight as a win (the debug button): the opponent's hull is emptied.</summary>
+	public void DebugEndCombat(GameObject sender)
+	{
+		if (m_aiShip != null)
+			m_aiShip.PlayerData.Ship.HullHealth = 0;
+		PlayerVictorious = true;
 	}
 }

@@ -4,7 +4,9 @@ using HonorStatic;
 /// <summary>
 /// One salvo in flight: a single game object stands for all its missiles. It flies at its target
 /// and hits it on arrival; a salvo aimed at a ship damages the ship, a defensive shot aimed at a
-/// salvo takes one missile out of it. Pooled salvos go back to their pool when they are done.
+/// salvo takes one missile out of it, and one aimed at a missile taken out of a salvo destroys it.
+/// Pooled salvos go back to their pool when they are done. A salvo fired with a salvo ID is known by
+/// it in CEngagementManager.m_activeSalvos while it flies.
 /// </summary>
 public class CFiredMissileBase : CPausableMonoBehaviour
 {
@@ -68,6 +70,8 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 
 		m_targetPoint = TargetPosition();
 		m_rb.velocity = (m_targetPoint - position).normalized * m_flightSpeed;
+		if (salvoID != -1)
+			CEngagementManager.Singleton.m_activeSalvos[salvoID] = this;
 	}
 
 	public Vector3 GetMissilePosition(int index)
@@ -101,10 +105,16 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		{
 			CCombatShipBase ship = m_target.GetComponent<CCombatShipBase>();
 			CFiredMissileBase salvo = m_target.GetComponent<CFiredMissileBase>();
+			CMissileParticleHandler taken = m_target.GetComponent<CMissileParticleHandler>();
 			if (ship != null)
 				ship.MissileHit(this);
 			else if (salvo != null)
 				salvo.DestroyMissile(m_targetIndex, m_managedTargetsExplodeEffect);
+			else if (taken != null)
+			{
+				CParticleManagerCombat.GetInstance().PlayEffect(m_managedTargetsExplodeEffect, m_target.transform.position);
+				taken.MissileChase();
+			}
 
 			MissileHit(m_def.m_shipHitEffect);
 		}
@@ -128,6 +138,9 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		CCombatShipBase ship = m_target.GetComponent<CCombatShipBase>();
 		if (ship != null)
 			ship.m_incomingMissiles.Remove(this);
+		CFiredMissileBase active;
+		if (CEngagementManager.Singleton.m_activeSalvos.TryGetValue(m_salvoID, out active) && active == this)
+			CEngagementManager.Singleton.m_activeSalvos.Remove(m_salvoID);
 
 		Reset();
 		m_rb.velocity = Vector3.zero;
@@ -154,6 +167,57 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 			CParticleManagerCombat.GetInstance().PlayEffect(effect, GetMissilePosition(index));
 		if (m_numMissilesInSalvo <= 0)
 			MissileHit(effect);
+	}
+
+	/// <summary>Takes that many missiles out of the salvo, each exploding with the effect.</summary>
+	public void DestroyMissiles(int count, CParticleManagerCombat.eParticleValue effect)
+	{
+		for (int i = 0; i < count && m_numMissilesInSalvo > 0; i++)
+			DestroyMissile(-1, effect);
+	}
+
+	/// <summary>Ends the salvo at once; its missiles still flying explode if playEffects.</summary>
+	public void DestroyAllMissiles(bool playEffects)
+	{
+		if (!playEffects)
+			foreach (CSalvoMissile missile in m_missiles)
+				missile.m_isAlive = false;
+		MissileHit(m_def.m_shipHitEffect);
+	}
+
+	/// <summary>ECM sends that many of the salvo's missiles astray: they leave it and hit nothing.</summary>
+	public void AffectParticlesWithECM(int numAffected)
+	{
+		for (int i = 0; i < m_missiles.Length && numAffected > 0; i++)
+		{
+			if (m_missiles[i].m_isAlive)
+			{
+				m_missiles[i].m_isAlive = false;
+				m_numMissilesInSalvo--;
+				numAffected--;
+			}
+		}
+		if (m_numMissilesInSalvo <= 0)
+			MissileHit(m_def.m_shipHitEffect);
+	}
+
+	/// <summary>
+	/// Takes one flying missile out of the salvo for a counter missile to chase: a missile particle
+	/// handler stands for it where it was. Null when none flies or no handler is free.
+	/// </summary>
+	public GameObject RemoveMissileForCMDestruction(out Vector3 position)
+	{
+		int index = System.Array.FindIndex(m_missiles, missile => missile.m_isAlive);
+		position = index < 0 ? transform.position : GetMissilePosition(index);
+		if (index < 0)
+			return null;
+
+		m_missiles[index].m_isAlive = false;
+		m_numMissilesInSalvo--;
+		GameObject handler = EncounterManager.s_missileParticleHandlers.GetNextObject(EncounterManager.s_sourceMissileParticleHandler, true);
+		if (handler != null)
+			handler.transform.position = position;
+		return handler;
 	}
 
 	private Vector3 TargetPosition()

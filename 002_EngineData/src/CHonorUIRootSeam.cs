@@ -1,4 +1,5 @@
 using UnityEngine;
+using HonorEnum;
 
 // A seam, not the UI root: CHonorUIRoot.cs waits for the start-up and live-event issues, and the
 // static data, the login and the after-combat screens read these members of it; Init caches the
@@ -101,5 +102,24 @@ public class CHonorUIRoot : MonoBehaviour
         CWindowManager.Singleton.OpenWindow("CombatUI");
 		// Clears the multi-wave flag once combat UI is up.
 		EncounterManager.Singleton.m_startingNextMultiWave = false;
+    }
+
+    //--------------------------------------------------------------------------
+    public void EndCombat()
+    {
+        // PvP fights and encounters with a follow-up story response go through the AfterCombat
+        // window. All others end immediately.
+        HonorData.Encounter encounter = EncounterManager.Singleton.m_encounterData;
+
+        // && binds tighter than ||, so this reads kPVP || (victory && startResponse).
+        if (encounter.m_encounterType == eEncounterType.kPVP || encounter.m_victory != null && encounter.m_victory.m_startResponse != null)
+        {
+            CWindowManager.Singleton.OpenWindow("AfterCombat");
+            CWindowManager.Singleton.ResetWindow("CombatUI");
+        }
+        else
+        {
+            CEngagementManager.Singleton.EndEncounter();
+        }
     }
 }

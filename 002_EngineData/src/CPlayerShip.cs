@@ -19,6 +19,11 @@ public class CPlayerShip
 
 	/// <summary>The ship model's locators in a fight, by locator type (CShipLocator.m_type).</summary>
 	public List<CShipLocator>[] Locators { get; set; }
+
+	/// <summary>The ship's systems by system type; a system the ship lacks is null.</summary>
+	public CPlayerShipSystem[] Systems { get; set; }
+	/// <summary>The system being healed now, or null.</summary>
+	public CPlayerShipSystem m_systemHealing;
 }
 
 /// <summary>

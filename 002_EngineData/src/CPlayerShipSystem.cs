@@ -4,4 +4,13 @@
 public class CPlayerShipSystem
 {
 	public HonorStatic.CSystemDef m_def;
+
+	private float m_effectiveness = 1f;
+
+	/// <summary>How well the system works after its damage, 1 when undamaged.</summary>
+	public float Effectiveness
+	{
+		get { return m_effectiveness; }
+		set { m_effectiveness = value; }
+	}
 }

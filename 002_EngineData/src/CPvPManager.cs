@@ -1,5 +1,14 @@
 using System.Collections;
+using pg.realtime;
+using RealtimeServer.Client.Lib;
 using UnityEngine;
+
+/// <summary>How a player left a PvP match before it was won.</summary>
+public enum ePvPDisconnectionState
+{
+	kQuit,
+	kConnectionLost
+}
 
 /// <summary>
 /// Player-against-player play: whether the game is in PvP mode.
@@ -61,5 +70,87 @@ public class CPvPManager : MonoBehaviour
 		m_playingPvPAgainstPlayer = false;
 		m_matchEndedDueToOpponentDisconnect = false;
 		m_localUserPvPState = eLocalUserPvPState.kNone;
+	}
+
+	//--------------------------------------------------------------------------
+	// The match against another player, through the realtime server.
+
+	/// <summary>The realtime relay's address (host:port), from the settings.</summary>
+	public static string s_realtimeServer = IMGameFace.GetSetting("m_realtimeServer");
+
+	public long m_pvpMatchID;
+	private RealtimeClient m_realtimeClient;
+
+	/// <summary>
+	/// Joins the match on the realtime server: each kind of server packet goes to its handler,
+	/// which queues it on the engagement as a gameplay message.
+	/// </summary>
+	public void ConnectPvpServer(long matchID)
+	{
+		m_pvpMatchID = matchID;
+		m_playingPvP = true;
+		m_playingPvPAgainstPlayer = true;
+		m_realtimeClient = new RealtimeClient();
+		m_realtimeClient.RegisterHandler(typeof(ActivateDefenseServer), CGameplayMessageActivateDefense.HandleActivateDefenseServerPacket);
+		m_realtimeClient.RegisterHandler(typeof(BattleFinishedServer), CGameplayMessageBattleFinished.HandlePvPStateServerPacket);
+		m_realtimeClient.RegisterHandler(typeof(DamageShipServer), CGameplayMessageDamageShip.HandleDamageShipServerPacket);
+		m_realtimeClient.RegisterHandler(typeof(FireMissilesServer), CGameplayMessageFireMissiles.HandleFireMissilesServerPacket);
+		m_realtimeClient.RegisterHandler(typeof(InitializeOpponentServer), CGameplayMessageInitializeOpponent.HandleInitializeOpponentServerPacket);
+		m_realtimeClient.RegisterHandler(typeof(OpponentDisconnectedServer), CGameplayMessageOpponentDisconnected.HandlePvPStateServerPacket);
+
+		string[] address = s_realtimeServer.Split(':');
+		CPlayer player = CHonorGlobals.Singleton.PlayerData;
+		m_realtimeClient.Connect(address[0], int.Parse(address[1]), matchID, player.m_pvpData.Count > 0 ? player.m_pvpData[0].m_points : 0);
+	}
+
+	/// <summary>Sends the message's packet to the opponent (and back here if the message asks).</summary>
+	public void SendGameplayMessage(CGameplayMessage message)
+	{
+		ClientPacket packet = message.CreateClientPacket();
+		if (packet != null && m_realtimeClient != null)
+		{
+			packet.sendToSelf = message.m_sendToSelf;
+			m_realtimeClient.Send(packet);
+		}
+	}
+
+	void Update()
+	{
+		if (m_realtimeClient != null)
+			m_realtimeClient.DispatchPackets();
+	}
+
+	public void DisconnectPvpServer()
+	{
+		if (m_realtimeClient != null)
+			m_realtimeClient.Disconnect();
+		m_realtimeClient = null;
+	}
+
+	/// <summary>The opponent's ship as the opponent reports it: its hull and shields at full.</summary>
+	public void InitializePvPOpponent(CGameplayMessageInitializeOpponent opponent)
+	{
+		CCombatShipBase ship = CEngagementManager.Singleton.GetAIShip();
+		ship.PlayerData.Ship.HullHealth = opponent.m_maxHullHealth;
+		ship.ShieldDefenseSystem.m_shieldHealth = opponent.m_maxShieldHits;
+	}
+
+	/// <summary>The opponent left: the match is won.</summary>
+	public void OpponentDisconnectedFromMatch(ePvPDisconnectionState state)
+	{
+		CIdolDebug.Print("PvP opponent left the match: " + state);
+		m_matchEndedDueToOpponentDisconnect = true;
+		CEngagementManager.Singleton.PlayerVictorious = true;
+		CEngagementManager.Singleton.EndEngagement();
+		DisconnectPvpServer();
+	}
+
+	/// <summary>The local player left: the match is lost.</summary>
+	public void LocalDisconnectedFromMatch(ePvPDisconnectionState state)
+	{
+		CIdolDebug.Print("PvP match left: " + state);
+		CEngagementManager.Singleton.PlayerVictorious = false;
+		CEngagementManager.Singleton.EndEngagement();
+		DisconnectPvpServer();
 	}
 }

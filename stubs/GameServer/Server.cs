@@ -106,12 +106,14 @@ namespace GameServer
 
 		public void Dispose() { m_listener.Close(); }
 
-		/// <summary>Arguments: the port (8765 if none) and the data folder (Data beside the program if none).</summary>
+		/// <summary>Arguments: the port (8765 if none) and the data folder (Data beside the program if none).
+		/// The realtime relay listens on the next port.</summary>
 		static void Main(string[] args)
 		{
 			Server server = new Server(args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "Data"));
 			server.Start(args.Length > 0 ? int.Parse(args[0]) : 8765);
-			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + server.Port + "/, data in " + server.DataPath);
+			new Relay().Start(server.Port + 1);
+			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + server.Port + "/ (relay on port " + (server.Port + 1) + "), data in " + server.DataPath);
 			Thread.Sleep(Timeout.Infinite);
 		}
 	}

@@ -41,6 +41,8 @@ namespace HonorStatic
         public Color m_radarColor;
         /// <summary>The effect each of its missiles makes when it hits.</summary>
         public CParticleManagerCombat.eParticleValue m_shipHitEffect;
+        /// <summary>The effect each of its missiles makes when a counter missile destroys it.</summary>
+        public CParticleManagerCombat.eParticleValue m_defenseHitEffect;
 
         public CMissileData m_missileData
         {
