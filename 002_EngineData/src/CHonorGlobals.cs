@@ -37,6 +37,7 @@ public class CHonorGlobals : MonoBehaviour
 		CWarpChargeManager.Create();
 		gameObject.AddComponent<CHintManager>();
 		m_tutorialManager = gameObject.AddComponent<CTutorialManager>();
+		gameObject.AddComponent<EncounterManager>();
 	}
 
 	/// <summary>
@@ -94,23 +95,44 @@ public class CHonorGlobals : MonoBehaviour
 	}
 
 	//--------------------------------------------------------------------------
-	// The ship and sector after login: members that CGameFlow names; their work is the next part's.
+	// The ship and sector after login.
+	/// <summary>The camera of the 3D ship view, made once with the first ship.</summary>
 	public Camera Camera3DView { get; set; }
+	/// <summary>True from CGameFlow.ChangeSector until the new sector has loaded.</summary>
 	public bool ChangingSectors { get; set; }
 	public string m_currentSectorFilename;
 	public string m_lastSectorToUnloadFileName;
+	/// <summary>The sector project loaded now, and the one that loaded while the splash screens were up.</summary>
 	public Ptr<ProjectObject> m_sectorPO;
 	public ProjectObject m_initialSectorProjectObject;
 
+	/// <summary>The loaded sector's data: its entries on the star map are its children.</summary>
+	public HonorData.SectorData m_sectorData
+	{
+		get { return m_sectorPO == null || m_sectorPO.m_ptr == null ? null : (HonorData.SectorData)m_sectorPO.m_ptr.GetChild(typeof(HonorData.SectorData)); }
+	}
+
+	/// <summary>Gives the player a ship if it has none, then calls back.</summary>
 	public void CreatePlayerShip(CallbackFunc shipLoaded)
 	{
+		if (PlayerData.m_ship == null)
+		{
+			PlayerData.m_ship = new CPlayerShip();
+		}
+		shipLoaded();
 	}
 
+	/// <summary>Makes the 3D view's camera, kept under this object.</summary>
 	public void Create3DViewCamera()
 	{
+		GameObject go = new GameObject("Camera3DView");
+		go.transform.parent = transform;
+		Camera3DView = go.AddComponent<Camera>();
 	}
 
+	/// <summary>Enters the loaded sector (m_sectorPO holds it): its star map opens.</summary>
 	public void SectorLoaded(ProjectObject po)
 	{
+		CWindowManager.Singleton.OpenWindow("StarMap");
 	}
 }

@@ -42,13 +42,16 @@ public class CPlayer
 		}
 	}
 
-	// The saved location: members that CGameFlow names; their work is the next part's.
+	/// <summary>Makes the saved location the current sector; with none saved, the filename is empty.</summary>
 	public void ParseLocationIDs()
 	{
+		CHonorGlobals.Singleton.m_currentSectorFilename = m_data.m_location;
 	}
 
+	/// <summary>Saves the current sector as the player's location.</summary>
 	public void PackLocationIDs()
 	{
+		m_data.m_location = CHonorGlobals.Singleton.m_currentSectorFilename;
 	}
 }
 
@@ -61,4 +64,6 @@ public class CPlayerData
 	public string PlayerPortrait { get; set; }
 	/// <summary>Amounts of each currency: Metal, Crystal, Prestige.</summary>
 	public int[] m_currency = new int[3];
+	/// <summary>The saved location: the sector project's filename, or null when none is saved.</summary>
+	public string m_location;
 }

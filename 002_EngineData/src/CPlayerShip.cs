@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// A ship the player owns.
 /// </summary>
@@ -7,9 +9,17 @@ public class CPlayerShip
 	/// <summary>The skin shown on the ship now (see CPlayer.ApplyShipSkin).</summary>
 	public int m_skinID;
 
-	// Named by CGameFlow.Travel; its work is the next part's.
+	/// <summary>The ship's tiles on fire.</summary>
+	public List<CShipRoomTile> m_fireTiles = new List<CShipRoomTile>();
+
+	/// <summary>Every fire still burning explodes, and the tiles are no longer on fire.</summary>
 	public void ExplodeAllFireTiles()
 	{
+		if (m_fireTiles.Count > 0)
+		{
+			CHonorGlobals.Singleton.PlaySound(HonorAudio.MINIGAME_TILE_EXPLODE);
+			m_fireTiles.Clear();
+		}
 	}
 }
 

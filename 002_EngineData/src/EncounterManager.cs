@@ -13,8 +13,12 @@ public class EncounterManager : MonoBehaviour
 		s_encounterManager = this;
 	}
 
-	// Named by CGameFlow.Travel; its work is the next part's.
+	/// <summary>The encounter traveled to.</summary>
+	public HonorData.Encounter m_encounterData;
+
+	/// <summary>Starts the encounter's dialogue: it becomes the current encounter.</summary>
 	public void StartDialogue(HonorData.Encounter encounter)
 	{
+		m_encounterData = encounter;
 	}
 }

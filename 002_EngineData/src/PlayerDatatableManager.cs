@@ -34,6 +34,7 @@ public class PlayerDatatableManager
 		Hashtable player = (Hashtable)reply["player"];
 		m_player = new CPlayer();
 		m_player.m_data.PlayerPortrait = (string)player["portrait"];
+		m_player.m_data.m_location = (string)player["location"];
 		callback(true, -1);
 	}
 }
