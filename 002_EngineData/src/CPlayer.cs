@@ -57,13 +57,16 @@ public class CPlayer
 		}
 	}
 
-	// The saved location: members that CGameFlow names; their work is the next part's.
+	/// <summary>Makes the saved location the current sector; with none saved, the filename is empty.</summary>
 	public void ParseLocationIDs()
 	{
+		CHonorGlobals.Singleton.m_currentSectorFilename = m_data.m_location;
 	}
 
+	/// <summary>Saves the current sector as the player's location.</summary>
 	public void PackLocationIDs()
 	{
+		m_data.m_location = CHonorGlobals.Singleton.m_currentSectorFilename;
 	}
 
 	/// <summary>True for the player's own data, false for an opponent's.</summary>
@@ -145,4 +148,6 @@ public class CPlayerData : PersistentDataObject
 	public int m_metal;
 	public int m_crystal;
 	public int m_premiumCurrency;
+	/// <summary>The saved location: the sector project's filename, or null when none is saved.</summary>
+	public string m_location;
 }
