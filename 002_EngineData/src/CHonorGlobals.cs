@@ -47,6 +47,12 @@ public class CHonorGlobals : MonoBehaviour
 		gameObject.AddComponent<EncounterManager>();
 	}
 
+	void Start()
+	{
+		// The bundle manifest: the packaged bundles on first boot, then the server's newer ones.
+		CBundleManifester.Singleton.LoadVersions();
+	}
+
 	/// <summary>
 	/// Plays a sound of the main sound bank by name.
 	/// </summary>

@@ -90,14 +90,15 @@ public class BundleTests : GameTest
 	}
 
 	/// <summary>Boots as the start does, with the manifester's start callback to a receiver, and checks the versions with gameServer.</summary>
-	static BundleStartReceiver Boot(string gameServer)
+	static BundleStartReceiver Boot(string gameServer, Action<CBundleManifester> hook = null)
 	{
 		MakeGlobals();
 		CWindowManager.Singleton.CacheWindow("ModalDialog"); // as CHonorUIRoot.Init caches it
 		IMGameFace.m_gameServerURL = gameServer;
 		BundleStartReceiver receiver = new GameObject("Flow").AddComponent<BundleStartReceiver>();
 		CBundleManifester.Singleton.SetStartCallback(receiver.gameObject, "BundlesChecked");
-		CBundleManifester.Singleton.LoadVersions();
+		if (hook != null) hook(CBundleManifester.Singleton);
+		Engine.Frame(0.02f); // the root object's Start loads the versions
 		return receiver;
 	}
 
@@ -106,9 +107,11 @@ public class BundleTests : GameTest
 	{
 		List<string> events = new List<string>();
 		bool done = false;
-		BundleStartReceiver receiver = Boot(gameServer);
-		CBundleManifester.Singleton.m_downloadsActiveDelegate = active => { events.Add("active " + active); done = !active; };
-		CBundleManifester.Singleton.m_downloadProgressDelegate = (name, progress) => events.Add(name + " " + progress);
+		BundleStartReceiver receiver = Boot(gameServer, manifester =>
+		{
+			manifester.m_downloadsActiveDelegate = active => { events.Add("active " + active); done = !active; };
+			manifester.m_downloadProgressDelegate = (name, progress) => events.Add(name + " " + progress);
+		});
 		RunUntil(() => done);
 		Assert.Equal(1, receiver.m_calls);
 		return events;
