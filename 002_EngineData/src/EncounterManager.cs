@@ -33,9 +33,10 @@ public class EncounterManager : MonoBehaviour
 		s_missileParticleHandlers.PreloadObject(s_sourceMissileParticleHandler, m_missilePoolSize, transform);
 	}
 
-	// Named by CGameFlow.Travel; its work is the next part's.
+	/// <summary>Starts the encounter's dialogue: it becomes the current encounter.</summary>
 	public void StartDialogue(HonorData.Encounter encounter)
 	{
+		m_encounterData = encounter;
 	}
 
 	/// <summary>The encounter being fought, or null.</summary>
