@@ -37,6 +37,8 @@ public class CHonorGlobals : MonoBehaviour
 		CWarpChargeManager.Create();
 		gameObject.AddComponent<CHintManager>();
 		m_tutorialManager = gameObject.AddComponent<CTutorialManager>();
+		CLiveEventManager.Create();
+		m_eval = new CExpressionEvaluator(CLiveEventManager.Singleton);
 	}
 
 	/// <summary>
@@ -65,6 +67,7 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Shutdown();
 		GetComponent<CAudioManager>().Shutdown();
 		CUIManager.Singleton.Shutdown();
+		CLiveEventManager.Shutdown();
 	}
 
 	/// <summary>The start-up and login flow, held by the same object.</summary>
@@ -113,4 +116,13 @@ public class CHonorGlobals : MonoBehaviour
 	public void SectorLoaded(ProjectObject po)
 	{
 	}
+
+	//--------------------------------------------------------------------------
+	// Read by the live events: the loaded sector's data (its entries) and whether the game is in;
+	// plain declarations, filled by the sector loading.
+	public EditableDataObject m_sectorData;
+	public bool GameLoaded { get; set; }
+
+	/// <summary>Works out the static data's formulas; its variables are the live event manager's scoring stats.</summary>
+	public CExpressionEvaluator m_eval;
 }

@@ -50,6 +50,22 @@ public class CPlayer
 	public void PackLocationIDs()
 	{
 	}
+
+	/// <summary>The sector's story mission being played; -1 for none.</summary>
+	public int m_currentStoryNum = -1;
+
+	/// <summary>
+	/// Sends the player's saved data (what LoadPlayer reads back) to the game server, which keeps it
+	/// for the account signed in.
+	/// </summary>
+	public void SavePlayer()
+	{
+		System.Collections.Hashtable player = new System.Collections.Hashtable();
+		player["portrait"] = m_data.PlayerPortrait;
+		UnityEngine.WWWForm form = new UnityEngine.WWWForm();
+		form.AddField("player", MiniJSON.jsonEncode(player));
+		IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "SavePlayer.php", form);
+	}
 }
 
 /// <summary>
@@ -59,6 +75,8 @@ public class CPlayerData
 {
 	public bool m_tutorialMode;
 	public string PlayerPortrait { get; set; }
+	/// <summary>The name shown on the leaderboard and in PvP.</summary>
+	public string PvpName { get; set; }
 	/// <summary>Amounts of each currency: Metal, Crystal, Prestige.</summary>
 	public int[] m_currency = new int[3];
 }

@@ -11,6 +11,14 @@ public class CPlayerShip
 	public void ExplodeAllFireTiles()
 	{
 	}
+
+	private CPlayerShipSystem[] m_systems = new CPlayerShipSystem[(int)CStaticDataCache.eShipSystemTypes.kMaxSystems];
+
+	/// <summary>The ship's systems by CStaticDataCache.eShipSystemTypes; null where the ship has none.</summary>
+	public CPlayerShipSystem[] Systems
+	{
+		get { return m_systems; }
+	}
 }
 
 /// <summary>

@@ -4,4 +4,6 @@
 public class CPlayerShipSystem
 {
 	public HonorStatic.CSystemDef m_def;
+	/// <summary>The damage the system took in the fight.</summary>
+	public float m_accumulatedDamage;
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -16,5 +17,15 @@ public class EncounterManager : MonoBehaviour
 	// Named by CGameFlow.Travel; its work is the next part's.
 	public void StartDialogue(HonorData.Encounter encounter)
 	{
+	}
+
+	/// <summary>
+	/// One of the entry's encounters (its Encounter children) at random; null for the current sector
+	/// entry. Null when it has none.
+	/// </summary>
+	public HonorData.Encounter GetRandomEncounter(HonorData.SectorEntry entry)
+	{
+		List<DataEditor.EditableDataObject> encounters = (entry ?? CHonorGlobals.Singleton.m_currentSectorEntry).GetChildren(typeof(HonorData.Encounter));
+		return encounters.Count == 0 ? null : (HonorData.Encounter)encounters[Random.Range(0, encounters.Count)];
 	}
 }

@@ -1,4 +1,4 @@
-// Game server stand-in: accounts and their players (CheckAccount.php, Auth.php, LoadPlayer.php),
+// Game server stand-in: accounts and their players (CheckAccount.php, Auth.php, LoadPlayer.php, SavePlayer.php),
 // kept in memory for the server's run. An account is found by its sign-in (method and id); it has
 // a player id, the access token of its last sign-in, and its player.
 using System;
@@ -12,7 +12,7 @@ namespace GameServer
 {
 	public static class Accounts
 	{
-		class Account
+		internal class Account
 		{
 			public int m_playerID;
 			public string m_accessToken;
@@ -76,14 +76,34 @@ namespace GameServer
 				["captainName"] = (string)account.m_player["captainName"] }.ToJsonString();
 		}
 
-		/// <summary>Form: playerID, accessToken of the last sign-in. Answers the account's player, or the error AUTH_FAILED.</summary>
-		public static string LoadPlayer(Server server, NameValueCollection form)
+		/// <summary>The account of the form's playerID, if its accessToken is that of the last sign-in; else null.</summary>
+		internal static Account SignedIn(Server server, NameValueCollection form)
 		{
 			List<Account> accounts = s_stores.GetOrCreateValue(server).m_byPlayerID;
 			int id;
 			if (!int.TryParse(form["playerID"], out id) || id < 1 || id > accounts.Count || accounts[id - 1].m_accessToken != form["accessToken"])
+				return null;
+			return accounts[id - 1];
+		}
+
+		/// <summary>Form: playerID, accessToken of the last sign-in. Answers the account's player, or the error AUTH_FAILED.</summary>
+		public static string LoadPlayer(Server server, NameValueCollection form)
+		{
+			Account account = SignedIn(server, form);
+			if (account == null)
 				return Error("AUTH_FAILED");
-			return new JsonObject { ["player"] = accounts[id - 1].m_player.DeepClone() }.ToJsonString();
+			return new JsonObject { ["player"] = account.m_player.DeepClone() }.ToJsonString();
+		}
+
+		/// <summary>Form: playerID, accessToken, player (JSON). Keeps each of the player's fields sent in the account's player.</summary>
+		public static string SavePlayer(Server server, NameValueCollection form)
+		{
+			Account account = SignedIn(server, form);
+			if (account == null)
+				return Error("AUTH_FAILED");
+			foreach (KeyValuePair<string, JsonNode> field in JsonNode.Parse(form["player"]).AsObject())
+				account.m_player[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			return "{}";
 		}
 	}
 }

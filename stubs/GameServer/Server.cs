@@ -28,6 +28,15 @@ namespace GameServer
 			{ "CheckAccount", Accounts.CheckAccount },
 			{ "Auth", Accounts.Auth },
 			{ "LoadPlayer", Accounts.LoadPlayer },
+			{ "SavePlayer", Accounts.SavePlayer },
+			{ "CheckForLiveEvent", LiveEvents.CheckForLiveEvent },
+			{ "CheckForPvPEvent", LiveEvents.CheckForPvPEvent },
+			{ "GetCurrentLeaderboardStandings", LiveEvents.GetCurrentLeaderboardStandings },
+			{ "SendBattleScoreToLeaderboard", LiveEvents.SendBattleScoreToLeaderboard },
+			{ "GetPostBattleLeaderboardRankAndScore", LiveEvents.GetPostBattleLeaderboardRankAndScore },
+			{ "IncrementLiveEventMode2VictoryCount", LiveEvents.IncrementLiveEventMode2VictoryCount },
+			{ "ProcessLiveEventMode2Start", LiveEvents.ProcessLiveEventMode2Start },
+			{ "CheckForPrizePod", LiveEvents.CheckForPrizePod },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

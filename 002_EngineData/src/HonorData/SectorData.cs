@@ -14,5 +14,9 @@ namespace HonorData
     /// </summary>
     public class SectorEntry : EditableDataObject
     {
+        /// <summary>The story mission played here; 0 for the public encounters, its children.</summary>
+        public int m_storyMissionNumber;
+        /// <summary>The entry's own encounter, such as a live event's boss.</summary>
+        public Encounter m_encounterPointer;
     }
 }

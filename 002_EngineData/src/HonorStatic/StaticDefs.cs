@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using DataEditor;
 using EngineData;
+using UnityEngine;
 
 namespace HonorStatic
 {
@@ -72,10 +73,29 @@ namespace HonorStatic
         /// <summary>Seconds between free plays.</summary>
         public int m_freePlayCooldown;
 
-        /// <summary>Start-up's check for the server's live event; the check itself is the live events' part.</summary>
+        /// <summary>Asks the game server for the live event it runs now: CStaticDataCache holds it, or null when none runs.</summary>
         public static IEnumerator CheckForLiveEvent(bool atStartup)
         {
-            yield break;
+            return CR_CheckForEvent("CheckForLiveEvent.php", typeof(CLiveEventDef),
+                found => CStaticDataCache.Singleton.m_currentLiveEvent = (CLiveEventDef)found);
+        }
+
+        /// <summary>
+        /// Posts to the server's event check, which answers {"event": row} or {} when no event runs;
+        /// a failed request leaves the event held as it was.
+        /// </summary>
+        internal static IEnumerator CR_CheckForEvent(string path, Type type, Action<DatabaseObject> found)
+        {
+            WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + path, new WWWForm());
+            yield return www;
+            Hashtable reply = www.error == null ? MiniJSON.jsonDecode(www.text) as Hashtable : null;
+            if (reply == null)
+            {
+                CIdolDebug.PrintError("Event check failed: " + www.error);
+                yield break;
+            }
+            Hashtable row = reply["event"] as Hashtable;
+            found(row == null ? null : (DatabaseObject)EditableDataObjectFactory.CreateObject(type, row, null, null, null));
         }
     }
 
@@ -84,10 +104,11 @@ namespace HonorStatic
     /// </summary>
     public class CPvPEventDef : DatabaseObject
     {
-        /// <summary>Start-up's check for the server's PvP event; the check itself is the live events' part.</summary>
+        /// <summary>Asks the game server for the PvP event it runs now: CStaticDataCache holds it, or null when none runs.</summary>
         public static IEnumerator CheckForPvPEvent(bool atStartup)
         {
-            yield break;
+            return CLiveEventDef.CR_CheckForEvent("CheckForPvPEvent.php", typeof(CPvPEventDef),
+                found => CStaticDataCache.Singleton.m_currentPvPEvent = (CPvPEventDef)found);
         }
     }
 }

@@ -1,0 +1,248 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Threading;
+using DataEditor;
+using GameServer;
+using HonorData;
+using UnityEngine;
+using Xunit;
+using eDifficulty = HonorStatic.CLiveEventDef.eDifficulty;
+using eType = HonorStatic.CLiveEventDef.eType;
+
+public class LiveEventTests : GameTest
+{
+	readonly string m_savedDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+	readonly string m_savedServerURL = IMGameFace.m_gameServerURL;
+	readonly string m_data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+	readonly Server m_server;
+
+	static CHonorGlobals Globals { get { return CHonorGlobals.Singleton; } }
+	static CWarpChargeManager Warp { get { return CWarpChargeManager.Singleton; } }
+	static CLiveEventManager Live { get { return CLiveEventManager.Singleton; } }
+	const string Boards = "Insatiable/Page/Leaderboards/";
+	static CNewsUI News { get { return (CNewsUI)CWindowManager.Singleton.GetWindow("NewsPage"); } }
+
+	/// <summary>Booted as the start does, against a server running a leaderboard event.</summary>
+	public LiveEventTests()
+	{
+		Directory.CreateDirectory(m_data);
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", m_data);
+		Schedule("2035-01-01 00:00:00");
+		m_server = new Server(m_data);
+		m_server.Start(0);
+		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + m_server.Port + "/";
+		EditableDataObjectFactory.s_objectRegistry.Clear();
+		EditableDataObjectFactory.s_pendingFixups.Clear();
+		GameObject root = MakeGlobals().gameObject;
+		root.AddComponent<CHonorNetworkManager>();
+		root.AddComponent<CGameFlow>();
+		root.AddComponent<EncounterManager>();
+		root.AddComponent<CEngagementManager>();
+		RunUntil(() => Globals.PlayerData != null && CStaticDataCache.Singleton.m_currentLiveEvent != null
+			&& CStaticDataCache.Singleton.m_currentPvPEvent != null);
+		CWindowManager.Singleton.CacheWindow("NewsPage");
+		SignIn("Ann");
+		Globals.PlayerData.m_data.m_tutorialMode = false;
+		Globals.PlayerData.m_ship = new CPlayerShip();
+		Globals.m_sectorPO = new Ptr<ProjectObject>();
+		Globals.m_currentSectorFilename = "Encounters/Home";
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		m_server.Dispose();
+		CStaticDataCache.Shutdown();
+		Language.settings = null;
+		Language.s_languageFiles = new List<EditableDataObjectAsset>();
+		Language.Init();
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", m_savedDataPath);
+		IMGameFace.m_gameServerURL = m_savedServerURL;
+		IMGameFace.m_account = null;
+	}
+
+	void Schedule(string end)
+	{
+		string times = "'start': '2025-01-01 00:00:00', 'end': '" + end + "'";
+		File.WriteAllText(Path.Combine(m_data, "LiveEvents.json"), ("{'live': [{" + times + ", 'victoryGates': [1, 1, 1], 'bossSeconds': 60, " +
+			"'row': {'key': 7, 'EventType': 2, 'SectorNameMedium': 'M', 'mediumPrizeID': 12, 'warpChargeCost': 2, " +
+			"'prestigeCost': 5, 'mediumWaveBaseScores': '300,400', 'freePlayCooldown': 3600}}], 'pvp': [{" + times + ", 'row': {}}]}").Replace('\'', '"'));
+	}
+
+	void SignIn(string name)
+	{
+		Hashtable reply = (Hashtable)MiniJSON.jsonDecode(Accounts.Auth(m_server,
+			new NameValueCollection { { "method", "kDebug" }, { "uniqueID", name }, { "captainName", name } }));
+		IMGameFace.m_account = new IMGameFace.CAccount { PlayerID = Convert.ToInt32(reply["playerID"]), AccessToken = (string)reply["accessToken"] };
+	}
+
+	static void RunUntil(Func<bool> done, float dt = 0.02f)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+		{
+			Engine.Frame(dt);
+			Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+
+	/// <summary>The server's answer to the signed-in account.</summary>
+	static string Ask(string path)
+	{
+		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + path + ".php", new WWWForm());
+		while (www.progress < 1) Thread.Sleep(2);
+		return www.text;
+	}
+
+	static string Text(string path)
+	{
+		return News.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>The leaderboard and a battle token fetched.</summary>
+	static void Standings()
+	{
+		News.m_leaderboardReady = false;
+		Live.DisplayLiveEventInstructionsUI(true);
+		RunUntil(() => News.m_leaderboardReady);
+	}
+
+	static void Battle(int score)
+	{
+		Standings();
+		Live.m_playingLiveEvent = true;
+		Live.m_aggregateScoreForThisEncounter = score;
+		Live.EventSpecificProcessPostEngagementPlayerInfo();
+		RunUntil(() => Ask("GetPostBattleLeaderboardRankAndScore") != "-1,0");
+	}
+
+	[Fact]
+	public void EnterAndLeaveFollowTheEventAndTheClock()
+	{
+		Globals.PlayerData.m_data.PlayerPortrait = "Saved";
+		Warp.WarpCharges = 1;
+		Assert.True(Live.LiveEventActive() && Live.IsLeaderboardEvent() && Live.ShouldChargeWarpAtInstructions());
+		Assert.False(Live.LiveEventEndsAfterBattle() || Live.CanWarpToLiveEvent() || Live.CanWarpToLiveEvent(false));
+
+		Live.StartLiveEvent(eDifficulty.kMedium);
+		Assert.True(Live.m_playingLiveEvent && Globals.ChangingSectors && Live.LiveEventEndsAfterBattle());
+		Assert.Equal("M", Globals.m_currentSectorFilename);
+		Assert.Equal(12, Live.GetLiveEventPrizeID());
+		Warp.WarpCharges = 2;
+		Assert.True(Live.CanWarpToLiveEvent());
+		RunUntil(() => Ask("LoadPlayer").Contains("Saved"));
+
+		Live.ExitLiveEvent();
+		Assert.False(Live.m_playingLiveEvent);
+		Assert.Equal("M", Globals.m_lastSectorToUnloadFileName);
+		Assert.True(Live.m_goBackToLiveEventInstructions);
+		Live.CurrentLiveEvent.m_EndTime = DateTime.UtcNow.AddSeconds(1);
+		Assert.False(Live.LiveEventActive());
+	}
+
+	[Fact]
+	public void AfterASectorLoadsTheEventTravelsToARandomEncounterOrItsBoss()
+	{
+		Live.CurrentLiveEvent.m_EventType = (int)eType.kMilitiaRallyRelentless;
+		SectorEntry commons = new SectorEntry { children = { new Encounter() } };
+		SectorEntry bossEntry = new SectorEntry { m_storyMissionNumber = 2, m_encounterPointer = new Encounter() };
+		Globals.m_sectorData = new EditableDataObject { children = { commons, bossEntry } };
+		Warp.WarpCharges = 5;
+		Live.StartLiveEvent(eDifficulty.kEasy);
+		Assert.True(Live.ShouldPerformEventSpecificPostSectorLoad());
+		Live.PerformEventSpecificPostSectorLoad();
+		Assert.Same(commons, Globals.m_currentSectorEntry);
+		Assert.Equal(4, Warp.WarpCharges);
+
+		// A victory at each difficulty unlocks the boss; the instructions show it.
+		CEngagementManager.Singleton.PlayerVictorious = true;
+		foreach (eDifficulty difficulty in Enum.GetValues<eDifficulty>())
+		{
+			Live.m_liveEventDifficulty = difficulty;
+			Live.EventSpecificProcessPostEngagementPlayerInfo();
+		}
+		RunUntil(() => Ask("ProcessLiveEventMode2Start").StartsWith("true"));
+		Live.DisplayLiveEventInstructionsUI(true);
+		RunUntil(() => News.transform.Find("Relentless/Boss").gameObject.activeSelf);
+		Live.PerformEventSpecificPostSectorLoad();
+		Assert.Same(bossEntry, Globals.m_currentSectorEntry);
+		Assert.Equal(3, Warp.WarpCharges);
+	}
+
+	[Fact]
+	public void LeaderboardScoresAreSignedRankedAndShownWithThePlayerHighlighted()
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			SignIn("P" + i);
+			Battle(1000 + i);
+		}
+		SignIn("Ann2");
+		Standings();
+		Assert.Equal("You are not yet ranked.", Text(Boards + "Local/Error"));
+
+		// A wave won: base score and damage through the win formula.
+		Live.m_playingLiveEvent = true;
+		Live.m_liveEventDifficulty = eDifficulty.kMedium;
+		CEngagementManager fight = CEngagementManager.Singleton;
+		fight.PlayerVictorious = true;
+		(fight.m_playerShip = fight.gameObject.AddComponent<CCombatShipBase>()).m_playerData = Globals.PlayerData;
+		(fight.m_aiShip = fight.gameObject.AddComponent<CAIShip>()).m_playerData = new CPlayer { m_ship = new CPlayerShip() };
+		fight.m_aiShip.PlayerData.Ship.Systems[1] = new CPlayerShipSystem { m_accumulatedDamage = 3 };
+		Live.ResetLeaderboardScoringStats(true);
+		Live.m_wavesDefeated = 1;
+		Live.m_enemyHullDamageTaken = 4;
+		Live.m_playerHullDamageTaken = 2;
+		Live.CalculateLeaderboardWaveScoreAndResetForNextWave();
+		Assert.Equal(360, Live.m_aggregateScoreForThisEncounter);
+
+		Live.EventSpecificProcessPostEngagementPlayerInfo();
+		RunUntil(() => Ask("GetPostBattleLeaderboardRankAndScore") == "10,360");
+		UILabel rank = new GameObject().AddComponent<UILabel>(), score = new GameObject().AddComponent<UILabel>();
+		Live.IncrementLeaderboardRankAndScoreUI(rank, score, true);
+		RunUntil(() => rank.text == "11", 0.1f);
+		Assert.Equal("360", score.text);
+
+		Standings();
+		Assert.Equal("[FFA500]11[FFFFFF]", Text(Boards + "Local/Ranks"));
+		Assert.Equal("[FFA500]Ann2[FFFFFF]", Text(Boards + "Local/Names"));
+		Assert.StartsWith("P9\nP8\n", Text(Boards + "Top/Names"));
+		Assert.True(Live.m_playerIsOnLeaderboard && News.m_leaderboardUI.activeSelf && News.m_paidEventObjects.activeSelf);
+	}
+
+	[Fact]
+	public void PrizePodOfAnEndedLeaderboardEventIsFoundOrCleared()
+	{
+		Live.m_liveEventDifficulty = eDifficulty.kMedium;
+		Battle(50);
+		Schedule("2025-06-01 00:00:00");
+		Live.StartCoroutine(Live.CheckForPrizePod());
+		RunUntil(() => Live.m_unclaimedPrizePod);
+		Assert.Equal(new[] { 12, 7, 1, 1, 1 }, new[] { Live.m_unclaimedPrizePodID, Live.m_prizePodEventID,
+			Live.m_prizePodFinalLeaderboardPosition, Live.m_prizePodLeaderboardNumPlayers, Live.m_prizePodRowID });
+
+		SignIn("Bob");
+		Live.m_unclaimedPrizePod = false;
+		Live.StartCoroutine(Live.CheckForPrizePod());
+		RunUntil(() => Live.m_prizePodEventID == -1 && Live.m_unclaimedPrizePodID == -1);
+	}
+
+	[Fact]
+	public void InstructionsShowTheModesProgressBars()
+	{
+		Live.CurrentLiveEvent.m_EventType = (int)eType.kMilitiaRallyRelentless;
+		Live.m_playingLiveEvent = true;
+		CEngagementManager.Singleton.PlayerVictorious = true;
+		Globals.PlayerData.m_currentStoryNum = 0;
+		Live.EventSpecificProcessPostEngagementPlayerInfo();
+		RunUntil(() => Ask("ProcessLiveEventMode2Start") == "false,1,1,0,1,0,1");
+		Live.DisplayLiveEventInstructionsUI(true);
+		Transform progress = News.transform.Find("Relentless/Progress");
+		RunUntil(() => progress.gameObject.activeSelf);
+		Assert.Equal(1f, progress.Find("EasyBar").GetComponent<UISlider>().value);
+		Assert.True(progress.Find("EasyDone").gameObject.activeSelf && !progress.Find("MediumDone").gameObject.activeSelf);
+	}
+}
