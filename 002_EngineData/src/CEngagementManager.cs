@@ -106,4 +106,7 @@ public class CEngagementManager : MonoBehaviour
 			m_aiShip.PlayerData.Ship.HullHealth = 0;
 		PlayerVictorious = true;
 	}
+
+	/// <summary>True when the player fled the fight; read by the live events.</summary>
+	public bool m_fledFromBattle;
 }

@@ -45,6 +45,7 @@ public class CHonorGlobals : MonoBehaviour
 		m_toggleLights = new GameObject("Lights").AddComponent<CToggleLights>();
 		m_toggleLights.transform.parent = transform;
 		gameObject.AddComponent<EncounterManager>();
+		m_eval = new CExpressionEvaluator(CLiveEventManager.Singleton);
 	}
 
 	void Start()
@@ -80,6 +81,7 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Shutdown();
 		GetComponent<CAudioManager>().Shutdown();
 		CUIManager.Singleton.Shutdown();
+		CLiveEventManager.Shutdown();
 	}
 
 	/// <summary>The start-up and login flow, held by the same object.</summary>
@@ -154,4 +156,10 @@ public class CHonorGlobals : MonoBehaviour
 	public CToggleLights m_toggleLights;
 	/// <summary>The tile set of the room shown now.</summary>
 	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
+
+	/// <summary>True once the game has loaded; read by the live events.</summary>
+	public bool GameLoaded { get; set; }
+
+	/// <summary>Works out the static data's formulas; its variables are the live event manager's scoring stats.</summary>
+	public CExpressionEvaluator m_eval;
 }

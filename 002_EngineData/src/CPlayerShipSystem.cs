@@ -13,4 +13,6 @@ public class CPlayerShipSystem
 		get { return m_effectiveness; }
 		set { m_effectiveness = value; }
 	}
+	/// <summary>The damage the system took in the fight.</summary>
+	public float m_accumulatedDamage;
 }

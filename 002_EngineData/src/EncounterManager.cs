@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -50,5 +51,15 @@ public class EncounterManager : MonoBehaviour
 	public void UnloadEncounter()
 	{
 		m_encounterData = null;
+	}
+
+	/// <summary>
+	/// One of the entry's encounters (its Encounter children) at random; null for the current sector
+	/// entry. Null when it has none.
+	/// </summary>
+	public HonorData.Encounter GetRandomEncounter(HonorData.SectorEntry entry)
+	{
+		List<DataEditor.EditableDataObject> encounters = (entry ?? CHonorGlobals.Singleton.m_currentSectorEntry).GetChildren(typeof(HonorData.Encounter));
+		return encounters.Count == 0 ? null : (HonorData.Encounter)encounters[Random.Range(0, encounters.Count)];
 	}
 }

@@ -29,6 +29,15 @@ namespace GameServer
 			{ "Auth", Accounts.Auth },
 			{ "LoadPlayer", Accounts.LoadPlayer },
 			{ "PvPAIVictory", PvP.PvPAIVictory },
+			{ "SavePlayer", Accounts.SavePlayer },
+			{ "CheckForLiveEvent", LiveEvents.CheckForLiveEvent },
+			{ "CheckForPvPEvent", LiveEvents.CheckForPvPEvent },
+			{ "GetCurrentLeaderboardStandings", LiveEvents.GetCurrentLeaderboardStandings },
+			{ "SendBattleScoreToLeaderboard", LiveEvents.SendBattleScoreToLeaderboard },
+			{ "GetPostBattleLeaderboardRankAndScore", LiveEvents.GetPostBattleLeaderboardRankAndScore },
+			{ "IncrementLiveEventMode2VictoryCount", LiveEvents.IncrementLiveEventMode2VictoryCount },
+			{ "ProcessLiveEventMode2Start", LiveEvents.ProcessLiveEventMode2Start },
+			{ "CheckForPrizePod", LiveEvents.CheckForPrizePod },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

@@ -45,9 +45,10 @@ public class SectorTests : GameTest
 
 	static void RunUntil(Func<bool> done)
 	{
-		for (int i = 0; i < 500 && !done(); i++)
+		// Short frames, so that the splash screens' two seconds outlast the server's answers.
+		for (int i = 0; i < 2000 && !done(); i++)
 		{
-			Engine.Frame(0.02f);
+			Engine.Frame(0.005f);
 			Thread.Sleep(5);
 		}
 		Assert.True(done());
