@@ -18,6 +18,9 @@ public class CCombatShipBase : MonoBehaviour
 
 	public CCombatGunnerySystem GunnerySystem { get; private set; }
 	public CCombatManeuveringSystem ManeuveringSystem { get; private set; }
+	public CCombatDefenseSystem LaserDefenseSystem { get; private set; }
+	/// <summary>The ship's defence ranges on the radar, where the HUD shows them.</summary>
+	public CRadarRangeGroup RadarRangeGroup { get; set; }
 
 	/// <summary>
 	/// Readies the ship for a fight: its locators go to the player ship, and its systems are made
@@ -37,6 +40,15 @@ public class CCombatShipBase : MonoBehaviour
 		ManeuveringSystem = gameObject.AddComponent<CCombatManeuveringSystem>();
 		GunnerySystem = gameObject.AddComponent<CCombatGunnerySystem>();
 		GunnerySystem.Init(this, def.m_weaponsSystemDef, CStaticDataCache.GetMissileDef(0));
+
+		if (playerData.Ship.Systems == null)
+			playerData.Ship.CreateSystems(playerData);
+		CPlayerShipSystem laser = playerData.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kLaserDefense);
+		if (laser != null)
+		{
+			LaserDefenseSystem = gameObject.AddComponent<CCombatDefenseSystem>();
+			LaserDefenseSystem.Init(laser);
+		}
 	}
 
 	public int GetMissileLayer()

@@ -77,4 +77,10 @@ public class CEngagementManager : MonoBehaviour
 		}
 		CHonorUIRoot.Singleton.StartCombat();
 	}
+
+	/// <summary>The combat window while it is loaded, else null.</summary>
+	public CCombatUI CombatUI
+	{
+		get { return CWindowManager.Singleton.GetWindow("CombatUI") as CCombatUI; }
+	}
 }

@@ -126,4 +126,6 @@ public class CHonorGlobals : MonoBehaviour
 	public CToggleLights m_toggleLights;
 	/// <summary>The tile set of the room shown now.</summary>
 	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
+	/// <summary>True while the ships fly in at the start of a fight.</summary>
+	public bool InFlyInIntro { get; set; }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The player: the account's data and the ship flown now.
@@ -132,6 +134,56 @@ public class CPlayer
 		m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_crystal), m_data.m_crystal);
 		m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_premiumCurrency), m_data.m_premiumCurrency);
 	}
+
+	/// <summary>The story mission reached; -1 while a live event's story is played.</summary>
+	public int m_currentStoryNum;
+
+	/// <summary>
+	/// True when as many components of the ship are upgrading as the player may upgrade at once.
+	/// </summary>
+	public bool AtMaxUpgrades()
+	{
+		int upgrading = 0;
+		if (Ship != null && Ship.Systems != null)
+		{
+			foreach (CPlayerShipSystem system in Ship.Systems)
+			{
+				if (system == null)
+					continue;
+				foreach (CShipRoomTile pad in system.ComponentTiles)
+				{
+					if (pad.m_currState.SlottedComponent != null && pad.m_currState.SlottedComponent.Upgrading)
+						upgrading++;
+				}
+			}
+		}
+		return upgrading >= CStaticDataCache.Singleton.m_globalStaticValues.m_maxComponentUpgrades;
+	}
+
+	/// <summary>
+	/// Sends the player data's pending save to the game server (SavePlayer.php). A tutorial player
+	/// has no account, so nothing is sent for one.
+	/// </summary>
+	public void SavePlayer()
+	{
+		Hashtable save = m_data.SaveObject();
+		if (!m_data.m_tutorialMode && save != null)
+		{
+			CHonorGlobals.Singleton.StartCoroutine(CR_SavePlayer(save));
+		}
+	}
+
+	private IEnumerator CR_SavePlayer(Hashtable save)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("data", MiniJSON.jsonEncode(save));
+		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "SavePlayer.php", form);
+		yield return www;
+		if (IMGameFace.ServerReply(www) != null)
+			m_data.SaveComplete();
+		else
+			CIdolDebug.PrintError("Player not saved: " + IMGameFace.s_lastServerFail);
+	}
 }
 
 /// <summary>
@@ -145,4 +197,11 @@ public class CPlayerData : PersistentDataObject
 	public int m_metal;
 	public int m_crystal;
 	public int m_premiumCurrency;
+	/// <summary>The premium currency (Prestige).</summary>
+	public int PremiumCurrency
+	{
+		get { return m_premiumCurrency; }
+	}
+	/// <summary>The index of the ship the player flies now.</summary>
+	public int m_currentPlayerShipIndex;
 }

@@ -19,6 +19,58 @@ public class CPlayerShip
 
 	/// <summary>The ship model's locators in a fight, by locator type (CShipLocator.m_type).</summary>
 	public List<CShipLocator>[] Locators { get; set; }
+
+	/// <summary>The ship's systems by CStaticDataCache.eShipSystemTypes; null for one the ship lacks.</summary>
+	public CPlayerShipSystem[] Systems { get; private set; }
+
+	/// <summary>
+	/// Makes the systems of the ship's ShipDef, each with its room and with the owner's officer of
+	/// its type (CPlayer.m_officers is by system).
+	/// </summary>
+	public void CreateSystems(CPlayer owner)
+	{
+		HonorStatic.ShipDef def = CStaticDataCache.GetShipDef(m_data.m_defID);
+		Systems = new CPlayerShipSystem[(int)CStaticDataCache.eShipSystemTypes.kMaxSystems];
+		for (int i = 0; i < Systems.Length; i++)
+		{
+			HonorStatic.CSystemDef systemDef = def.GetSystemDefOfType((CStaticDataCache.eShipSystemTypes)i);
+			if (systemDef == null)
+				continue;
+			CPlayerShipSystem system = new CPlayerShipSystem { m_def = systemDef, m_owner = this };
+			if (i < owner.m_officers.Count)
+			{
+				system.Officer = owner.m_officers[i];
+				system.Officer.Systems.Add(system);
+			}
+			system.CreateRoom();
+			Systems[i] = system;
+		}
+	}
+
+	public CPlayerShipSystem GetSystem(CStaticDataCache.eShipSystemTypes type)
+	{
+		return Systems != null && (int)type < Systems.Length ? Systems[(int)type] : null;
+	}
+
+	/// <summary>
+	/// The sum of the effect over the powered components fitted in the system of that type, leaving
+	/// out the component whose m_id is exceptID (-1 leaves none out).
+	/// </summary>
+	public float GetEffectParameter(eSystemEffect effect, CStaticDataCache.eShipSystemTypes systemType, int exceptID)
+	{
+		float total = 0;
+		CPlayerShipSystem system = GetSystem(systemType);
+		if (system != null)
+		{
+			foreach (CShipRoomTile pad in system.ComponentTiles)
+			{
+				CShipComponent component = pad.m_currState.SlottedComponent;
+				if (component != null && component.Slotted && pad.m_currState.Powered && component.m_id != exceptID)
+					total += component.EffectParameter(effect);
+			}
+		}
+		return total;
+	}
 }
 
 /// <summary>

@@ -7,6 +7,8 @@ public class CShipOverviewUI : CWindow
 	/// <summary>True in PvP until the player has chosen a first ship; till then the ship details stay open.</summary>
 	public bool m_initialPvPShipSelection;
 	public CShipDetailsUI m_shipDetails;
+	/// <summary>The label of the button that opens the sector map.</summary>
+	public UILabel m_sectorMapButtonLabel;
 
 	public void CloseShipDetails()
 	{

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The sector's star map window.
 /// </summary>
@@ -10,4 +12,8 @@ public class CStarMap : CWindow
 	{
 		m_needsReset = true;
 	}
+
+	public CStarMapMenu m_menu;
+	/// <summary>The places shown on the map.</summary>
+	public List<CMissionUI> MissionList { get; } = new List<CMissionUI>();
 }

@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class CWindow : MonoBehaviour
 {
+	/// <summary>The window's panel, where the window's prefab names one.</summary>
+	public UIPanel m_panel;
+
 	public virtual void Awake()
 	{
 	}

@@ -1,4 +1,4 @@
-// Game server stand-in: accounts and their players (CheckAccount.php, Auth.php, LoadPlayer.php),
+// Game server stand-in: accounts and their players (CheckAccount.php, Auth.php, LoadPlayer.php, SavePlayer.php),
 // kept in memory for the server's run. An account is found by its sign-in (method and id); it has
 // a player id, the access token of its last sign-in, and its player.
 using System;
@@ -84,6 +84,27 @@ namespace GameServer
 			if (!int.TryParse(form["playerID"], out id) || id < 1 || id > accounts.Count || accounts[id - 1].m_accessToken != form["accessToken"])
 				return Error("AUTH_FAILED");
 			return new JsonObject { ["player"] = accounts[id - 1].m_player.DeepClone() }.ToJsonString();
+		}
+
+		/// <summary>The player of the account the form's playerID and accessToken sign in to, or null.</summary>
+		internal static JsonObject SignedInPlayer(Server server, NameValueCollection form)
+		{
+			List<Account> accounts = s_stores.GetOrCreateValue(server).m_byPlayerID;
+			int id;
+			if (!int.TryParse(form["playerID"], out id) || id < 1 || id > accounts.Count || accounts[id - 1].m_accessToken != form["accessToken"])
+				return null;
+			return accounts[id - 1].m_player;
+		}
+
+		/// <summary>Form: playerID, accessToken, data (a JSON object of the player's changed fields). Takes the fields into the player; answers the player.</summary>
+		public static string SavePlayer(Server server, NameValueCollection form)
+		{
+			JsonObject player = SignedInPlayer(server, form);
+			if (player == null)
+				return Error("AUTH_FAILED");
+			foreach (KeyValuePair<string, JsonNode> field in JsonNode.Parse(form["data"]).AsObject())
+				player[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			return new JsonObject { ["player"] = player.DeepClone() }.ToJsonString();
 		}
 	}
 }

@@ -29,6 +29,11 @@ namespace GameServer
 			{ "Auth", Accounts.Auth },
 			{ "LoadPlayer", Accounts.LoadPlayer },
 			{ "PvPAIVictory", PvP.PvPAIVictory },
+			{ "SavePlayer", Accounts.SavePlayer },
+			{ "ComponentUpgrade", Inventory.ComponentUpgrade },
+			{ "ComponentUpgradeFinish", Inventory.ComponentUpgradeFinish },
+			{ "CollectGenerator", Inventory.CollectGenerator },
+			{ "ClearGenerator", Inventory.ClearGenerator },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

@@ -57,6 +57,9 @@ public class UITable : MonoBehaviour
 	public bool hideInactive = true;
 	public bool repositionNow = false;
 
+	/// <summary>The children laid out, in order.</summary>
+	public List<Transform> children { get { return UIGrid.Children(transform, hideInactive, sorted); } }
+
 	void Start() { Reposition(); }
 	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
 

@@ -12,7 +12,9 @@ namespace HonorData
             kFloor,
             kComponentBase,
             kConduit,
-            kComponent
+            kComponent,
+            /// <summary>Where power enters a room.</summary>
+            kOutlet
         }
 
         public TileType m_tileType;

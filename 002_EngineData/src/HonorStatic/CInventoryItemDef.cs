@@ -116,6 +116,24 @@ namespace HonorStatic
         {
             return CStaticDataCache.GetFirstCompDefInUpgrade(this) == CStaticDataCache.GetFirstCompDefInUpgrade(other);
         }
+
+        /// <summary>Runs once the atlas of the component's animations is ready.</summary>
+        public event CallbackFunc OnAtlasLoaded;
+
+        /// <summary>
+        /// Readies the atlas of the component's animations for a fitted component. The atlas comes
+        /// with the component project, so it is ready at once.
+        /// </summary>
+        public void LoadAtlas(CShipComponent component)
+        {
+            if (OnAtlasLoaded != null)
+                OnAtlasLoaded();
+        }
+
+        /// <summary>A fitted component no longer shows the atlas; it stays with the project.</summary>
+        public void UnloadAtlas(CShipComponent component)
+        {
+        }
     }
 
     /// <summary>

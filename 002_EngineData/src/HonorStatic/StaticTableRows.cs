@@ -118,5 +118,7 @@ namespace HonorStatic
         public int m_floorCurrencyCostType;
         public int m_padCurrencyCostType;
         public int m_conduitCurrencyCostType;
+        /// <summary>How many components may upgrade at once.</summary>
+        public int m_maxComponentUpgrades;
     }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// An item of the premium store; m_storedData holds its HonorStatic.CStoreItemData.
+/// </summary>
+public class CStoreItemUI : CUIEventReceiver
+{
+}
