@@ -629,12 +629,12 @@ public class CShipComponent : CPlayerItem
 			if(CurrentAmount1 > 0) {
 				float percentFull = ((float)CurrentAmount1)/((float)MaxAmount1);
 				if(percentFull > CStaticDataCache.Singleton.m_globalStaticValues.m_minCollectionPercent) {
-					m_slot.m_ui.ShowCollection(true, 0, CurrentAmount1);
+					m_slot.m_ui.ShowCollection(true, 0, Mathf.Min(CurrentAmount1, MaxAmount1));
 				}
 			} else if(CurrentAmount2 > 0) {
 				float percentFull = ((float)CurrentAmount2)/((float)MaxAmount2);
 				if(percentFull > CStaticDataCache.Singleton.m_globalStaticValues.m_minCollectionPercent) {
-					m_slot.m_ui.ShowCollection(true, 1, CurrentAmount2);
+					m_slot.m_ui.ShowCollection(true, 1, Mathf.Min(CurrentAmount2, MaxAmount2));
 				}
 			} else {
 				m_slot.m_ui.ShowCollection(false, -1, 0);
