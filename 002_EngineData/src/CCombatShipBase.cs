@@ -22,6 +22,8 @@ public class CCombatShipBase : MonoBehaviour
 	public CCombatDefenseSystem ECMDefenseSystem { get; private set; }
 	public CCombatDefenseSystem LaserDefenseSystem { get; private set; }
 	public CCombatShieldSystem ShieldDefenseSystem { get; private set; }
+	/// <summary>The ship's defence ranges on the radar, where the HUD shows them.</summary>
+	public CRadarRangeGroup RadarRangeGroup { get; set; }
 
 	/// <summary>
 	/// Readies the ship for a fight: its locators go to the player ship, and its systems are made
@@ -40,15 +42,7 @@ public class CCombatShipBase : MonoBehaviour
 			playerData.Ship.Locators[locator.m_type].Add(locator);
 
 		if (playerData.Ship.Systems == null)
-		{
-			playerData.Ship.Systems = new CPlayerShipSystem[(int)CStaticDataCache.eShipSystemTypes.kMaxSystems];
-			for (int i = 0; i < playerData.Ship.Systems.Length; i++)
-			{
-				CSystemDef systemDef = def.GetSystemDefOfType((CStaticDataCache.eShipSystemTypes)i);
-				if (systemDef != null)
-					playerData.Ship.Systems[i] = new CPlayerShipSystem { m_def = systemDef };
-			}
-		}
+			playerData.Ship.CreateSystems(playerData);
 
 		ManeuveringSystem = gameObject.AddComponent<CCombatManeuveringSystem>();
 		AMMDefenseSystem = gameObject.AddComponent<CCombatDefenseSystem>();
@@ -57,6 +51,9 @@ public class CCombatShipBase : MonoBehaviour
 		ShieldDefenseSystem = gameObject.AddComponent<CCombatShieldSystem>();
 		GunnerySystem = gameObject.AddComponent<CCombatGunnerySystem>();
 		GunnerySystem.Init(this, def.m_weaponsSystemDef, CStaticDataCache.GetMissileDef(0));
+		CPlayerShipSystem laser = playerData.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kLaserDefense);
+		if (laser != null)
+			LaserDefenseSystem.Init(laser);
 	}
 
 	public int GetMissileLayer()

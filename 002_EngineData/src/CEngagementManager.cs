@@ -109,4 +109,10 @@ public class CEngagementManager : MonoBehaviour
 
 	/// <summary>True when the player fled the fight; read by the live events.</summary>
 	public bool m_fledFromBattle;
+
+	/// <summary>The combat window while it is loaded, else null.</summary>
+	public CCombatUI CombatUI
+	{
+		get { return CWindowManager.Singleton.GetWindow("CombatUI") as CCombatUI; }
+	}
 }

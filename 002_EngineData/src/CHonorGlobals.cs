@@ -162,4 +162,6 @@ public class CHonorGlobals : MonoBehaviour
 
 	/// <summary>Works out the static data's formulas; its variables are the live event manager's scoring stats.</summary>
 	public CExpressionEvaluator m_eval;
+	/// <summary>True while the ships fly in at the start of a fight.</summary>
+	public bool InFlyInIntro { get; set; }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The player: the account's data and the ship flown now.
@@ -57,16 +59,31 @@ public class CPlayer
 		}
 	}
 
-	/// <summary>Makes the saved location the current sector; with none saved, the filename is empty.</summary>
+	/// <summary>
+	/// Makes the saved location the current sector (the live event's own while one is played); with
+	/// none saved, the filename is empty.
+	/// </summary>
 	public void ParseLocationIDs()
 	{
-		CHonorGlobals.Singleton.m_currentSectorFilename = m_data.m_location;
+		CHonorGlobals.Singleton.m_currentSectorFilename = CLiveEventManager.Singleton.m_playingLiveEvent ? m_data.m_liveEventLocation : m_data.m_location;
 	}
 
-	/// <summary>Saves the current sector as the player's location.</summary>
+	/// <summary>
+	/// Keeps the current sector as the player's location (the live event's own while one is played),
+	/// in the player data's pending save.
+	/// </summary>
 	public void PackLocationIDs()
 	{
-		m_data.m_location = CHonorGlobals.Singleton.m_currentSectorFilename;
+		if (CLiveEventManager.Singleton.m_playingLiveEvent)
+		{
+			m_data.m_liveEventLocation = CHonorGlobals.Singleton.m_currentSectorFilename;
+			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_liveEventLocation), m_data.m_liveEventLocation);
+		}
+		else
+		{
+			m_data.m_location = CHonorGlobals.Singleton.m_currentSectorFilename;
+			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_location), m_data.m_location);
+		}
 	}
 
 	/// <summary>True for the player's own data, false for an opponent's.</summary>
@@ -136,20 +153,54 @@ public class CPlayer
 		m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_premiumCurrency), m_data.m_premiumCurrency);
 	}
 
-	/// <summary>The sector's story mission being played; -1 for none.</summary>
-	public int m_currentStoryNum = -1;
+	/// <summary>The story mission reached; -1 while a live event's story is played.</summary>
+	public int m_currentStoryNum;
 
 	/// <summary>
-	/// Sends the player's saved data (what LoadPlayer reads back) to the game server, which keeps it
-	/// for the account signed in.
+	/// True when as many components of the ship are upgrading as the player may upgrade at once.
+	/// </summary>
+	public bool AtMaxUpgrades()
+	{
+		int upgrading = 0;
+		if (Ship != null && Ship.Systems != null)
+		{
+			foreach (CPlayerShipSystem system in Ship.Systems)
+			{
+				if (system == null)
+					continue;
+				foreach (CShipRoomTile pad in system.ComponentTiles)
+				{
+					if (pad.m_currState.SlottedComponent != null && pad.m_currState.SlottedComponent.Upgrading)
+						upgrading++;
+				}
+			}
+		}
+		return upgrading >= CStaticDataCache.Singleton.m_globalStaticValues.m_maxComponentUpgrades;
+	}
+
+	/// <summary>
+	/// Sends the player data's pending save to the game server (SavePlayer.php). A tutorial player
+	/// has no account, so nothing is sent for one.
 	/// </summary>
 	public void SavePlayer()
 	{
-		System.Collections.Hashtable player = new System.Collections.Hashtable();
-		player["portrait"] = m_data.PlayerPortrait;
-		UnityEngine.WWWForm form = new UnityEngine.WWWForm();
-		form.AddField("player", MiniJSON.jsonEncode(player));
-		IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "SavePlayer.php", form);
+		Hashtable save = m_data.SaveObject();
+		if (!m_data.m_tutorialMode && save != null)
+		{
+			CHonorGlobals.Singleton.StartCoroutine(CR_SavePlayer(save));
+		}
+	}
+
+	private IEnumerator CR_SavePlayer(Hashtable save)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("data", MiniJSON.jsonEncode(save));
+		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "SavePlayer.php", form);
+		yield return www;
+		if (IMGameFace.ServerReply(www) != null)
+			m_data.SaveComplete();
+		else
+			CIdolDebug.PrintError("Player not saved: " + IMGameFace.s_lastServerFail);
 	}
 }
 
@@ -167,4 +218,13 @@ public class CPlayerData : PersistentDataObject
 	public int m_premiumCurrency;
 	/// <summary>The saved location: the sector project's filename, or null when none is saved.</summary>
 	public string m_location;
+	/// <summary>The location while a live event is played, kept apart from the saved location.</summary>
+	public string m_liveEventLocation;
+	/// <summary>The premium currency (Prestige).</summary>
+	public int PremiumCurrency
+	{
+		get { return m_premiumCurrency; }
+	}
+	/// <summary>The index of the ship the player flies now.</summary>
+	public int m_currentPlayerShipIndex;
 }

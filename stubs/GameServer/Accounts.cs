@@ -95,15 +95,22 @@ namespace GameServer
 			return new JsonObject { ["player"] = account.m_player.DeepClone() }.ToJsonString();
 		}
 
-		/// <summary>Form: playerID, accessToken, player (JSON). Keeps each of the player's fields sent in the account's player.</summary>
-		public static string SavePlayer(Server server, NameValueCollection form)
+		/// <summary>The player of the account the form's playerID and accessToken sign in to, or null.</summary>
+		internal static JsonObject SignedInPlayer(Server server, NameValueCollection form)
 		{
 			Account account = SignedIn(server, form);
-			if (account == null)
+			return account == null ? null : account.m_player;
+		}
+
+		/// <summary>Form: playerID, accessToken, data (a JSON object of the player's changed fields). Takes the fields into the player; answers the player.</summary>
+		public static string SavePlayer(Server server, NameValueCollection form)
+		{
+			JsonObject player = SignedInPlayer(server, form);
+			if (player == null)
 				return Error("AUTH_FAILED");
-			foreach (KeyValuePair<string, JsonNode> field in JsonNode.Parse(form["player"]).AsObject())
-				account.m_player[field.Key] = field.Value == null ? null : field.Value.DeepClone();
-			return "{}";
+			foreach (KeyValuePair<string, JsonNode> field in JsonNode.Parse(form["data"]).AsObject())
+				player[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			return new JsonObject { ["player"] = player.DeepClone() }.ToJsonString();
 		}
 	}
 }

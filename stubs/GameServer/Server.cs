@@ -38,6 +38,10 @@ namespace GameServer
 			{ "IncrementLiveEventMode2VictoryCount", LiveEvents.IncrementLiveEventMode2VictoryCount },
 			{ "ProcessLiveEventMode2Start", LiveEvents.ProcessLiveEventMode2Start },
 			{ "CheckForPrizePod", LiveEvents.CheckForPrizePod },
+			{ "ComponentUpgrade", Inventory.ComponentUpgrade },
+			{ "ComponentUpgradeFinish", Inventory.ComponentUpgradeFinish },
+			{ "CollectGenerator", Inventory.CollectGenerator },
+			{ "ClearGenerator", Inventory.ClearGenerator },
 		};
 
 		/// <summary>Gives the bytes of the file asked for by name, or null if the server has none.</summary>

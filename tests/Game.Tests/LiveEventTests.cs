@@ -122,7 +122,6 @@ public class LiveEventTests : GameTest
 	[Fact]
 	public void EnterAndLeaveFollowTheEventAndTheClock()
 	{
-		Globals.PlayerData.m_data.PlayerPortrait = "Saved";
 		Warp.WarpCharges = 1;
 		Assert.True(Live.LiveEventActive() && Live.IsLeaderboardEvent() && Live.ShouldChargeWarpAtInstructions());
 		Assert.False(Live.LiveEventEndsAfterBattle() || Live.CanWarpToLiveEvent() || Live.CanWarpToLiveEvent(false));
@@ -133,7 +132,7 @@ public class LiveEventTests : GameTest
 		Assert.Equal(12, Live.GetLiveEventPrizeID());
 		Warp.WarpCharges = 2;
 		Assert.True(Live.CanWarpToLiveEvent());
-		RunUntil(() => Ask("LoadPlayer").Contains("Saved"));
+		RunUntil(() => Ask("LoadPlayer").Contains("Encounters/Home"));
 
 		Live.ExitLiveEvent();
 		Assert.False(Live.m_playingLiveEvent);

@@ -14,6 +14,13 @@ namespace HonorData
     /// </summary>
     public class SectorEntry : EditableDataObject
     {
+        public enum SectorEntryType
+        {
+            kStoryLocation,
+            kExitLocation
+        }
+
+        public SectorEntryType m_entryType;
         /// <summary>The story mission played here; 0 for the public encounters, its children.</summary>
         public int m_storyMissionNumber;
         /// <summary>The entry's own encounter, such as a live event's boss.</summary>
