@@ -68,6 +68,25 @@ public class CCombatShipBase : MonoBehaviour
 	{
 		PlayerData.Ship.HullHealth -= missile.m_numMissilesInSalvo;
 	}
+
+	/// <summary>
+	/// Takes away the damage of the fight: the systems work fully again at full strength, and with
+	/// repairHull the hull is whole again too.
+	/// </summary>
+	public void ClearDamage(bool repairHull)
+	{
+		m_incomingMissiles.Clear();
+		if (PlayerData.Ship.Systems != null)
+			foreach (CPlayerShipSystem system in PlayerData.Ship.Systems)
+				if (system != null)
+				{
+					system.m_accumulatedDamage = 0;
+					system.Effectiveness = 1f;
+					system.CurrentStrength = system.MaxStrength;
+				}
+		if (repairHull)
+			PlayerData.Ship.HullHealth = CStaticDataCache.GetShipDef(PlayerData.Ship.m_data.m_defID).m_shipData.m_hullHealth;
+	}
 }
 
 /// <summary>

@@ -107,6 +107,16 @@ public class CEngagementManager : MonoBehaviour
 		PlayerVictorious = true;
 	}
 
+	/// <summary>The fight's backdrop (BackdropDef's scene), while one is loaded.</summary>
+	public GameObject m_backdrop;
+
+	public void UnloadBackdrop()
+	{
+		if (m_backdrop != null)
+			Destroy(m_backdrop);
+		m_backdrop = null;
+	}
+
 	/// <summary>True when the player fled the fight; read by the live events.</summary>
 	public bool m_fledFromBattle;
 

@@ -81,6 +81,7 @@ public class CHonorGlobals : MonoBehaviour
 		CHonorAudioManager.Shutdown();
 		GetComponent<CAudioManager>().Shutdown();
 		CUIManager.Singleton.Shutdown();
+		CHonorUIRoot.Shutdown();
 		CLiveEventManager.Shutdown();
 	}
 
@@ -156,6 +157,15 @@ public class CHonorGlobals : MonoBehaviour
 	public CToggleLights m_toggleLights;
 	/// <summary>The tile set of the room shown now.</summary>
 	public HonorStatic.TileSetDef CurrentTileSet { get; set; }
+
+	/// <summary>True while the game runs as a combat demo: fights follow one another with no cleanup.</summary>
+	public bool IsCombatDemo { get; set; }
+
+	/// <summary>The demo's next fight: combat starts again.</summary>
+	public void StartNextDemoCombat()
+	{
+		CHonorUIRoot.Singleton.StartCombat();
+	}
 
 	/// <summary>True once the game has loaded; read by the live events.</summary>
 	public bool GameLoaded { get; set; }

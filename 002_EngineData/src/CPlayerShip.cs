@@ -33,6 +33,13 @@ public class CPlayerShip
 	/// <summary>The system being healed now, or null.</summary>
 	public CPlayerShipSystem m_systemHealing;
 
+	/// <summary>The fight is over: no system is being healed, and the fight's ship model is gone.</summary>
+	public void EndOfCombat()
+	{
+		m_systemHealing = null;
+		Locators = null;
+	}
+
 	/// <summary>
 	/// Makes the systems of the ship's ShipDef, each with its room and with the owner's officer of
 	/// its type (CPlayer.m_officers is by system).

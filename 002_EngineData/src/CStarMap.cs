@@ -13,7 +13,7 @@ public class CStarMap : CWindow
 		m_needsReset = true;
 	}
 
-	public CStarMapMenu m_menu;
+	public CMissionMenu m_menu;
 	/// <summary>The places shown on the map.</summary>
 	public List<CMissionUI> MissionList { get; } = new List<CMissionUI>();
 }

@@ -42,6 +42,12 @@ public class CTutorialManager : MonoBehaviour
 		return bridge.m_playerSystemSelectionButton.transform.FindChild(name).gameObject;
 	}
 
+	/// <summary>After a lost tutorial fight the same encounter begins again.</summary>
+	public void RestartCurrentEncounter()
+	{
+		EncounterManager.Singleton.StartDialogue(EncounterManager.Singleton.m_encounterData);
+	}
+
 	/// <summary>A click on a button that has handlers of its own ends the current step.</summary>
 	public void UIButtonEndConditionSatisfied()
 	{

@@ -45,6 +45,15 @@ public class EncounterManager : MonoBehaviour
 	/// <summary>Set while the next wave of a multi-wave encounter starts; StartCombat clears it.</summary>
 	public bool m_startingNextMultiWave;
 
+	/// <summary>The officers' combat bonuses taken for this encounter.</summary>
+	public List<HonorStatic.OfficerBonusDef> m_bonuses = new List<HonorStatic.OfficerBonusDef>();
+
+	/// <summary>The encounter's bonuses end with it.</summary>
+	public void ClearBonuses()
+	{
+		m_bonuses.Clear();
+	}
+
 	/// <summary>
 	/// Forgets the encounter once it is over.
 	/// </summary>

@@ -149,4 +149,23 @@ public class ScreenTests : GameTest
 		Engine.Frame(0.1f);
 		Assert.True(window == null);
 	}
+
+	[Fact]
+	public void UIRootCachesTheCommonWindowsHidesTheBackdropAndOpensSystems()
+	{
+		MakeGlobals();
+		CHonorUIRoot root = CHonorUIRoot.Singleton;
+		Assert.Null(CWindowManager.Singleton.GetWindow("ModalDialog"));
+		Engine.Frame(0.02f);
+		foreach (string name in new[] { "CommonUI", "ModalDialog", "LoginDialog" })
+			Assert.NotNull(CWindowManager.Singleton.GetWindow(name));
+		Assert.Equal("Meter", CWindowManager.s_backgroundWindowName);
+		Assert.False(root.BackdropCamera.gameObject.activeSelf);
+
+		Assert.Equal("[00BFFD]" + Language.Get("Rare"), CHonorUIRoot.GetRarityName(2));
+		Assert.Equal("[FFFFFF]" + Language.Get("Common"), CHonorUIRoot.GetRarityName(7));
+		Assert.True(root.OpenSystem(4));
+		Assert.Equal(4, root.m_roomType);
+		Assert.True(CWindowManager.Singleton.IsWindowOpen("RoomPanel"));
+	}
 }
