@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Threading;
 using DataEditor;
 using EngineData;
@@ -15,26 +14,18 @@ public class AfterCombatTests : GameTest
 
 	public AfterCombatTests()
 	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
 		CHonorGlobals globals = MakeGlobals();
 		globals.PlayerData = m_player;
-		StaticDatatableManager.Create(globals.gameObject);
-		StaticDatatableManager.Singleton.LoadVersions();
-		CStaticDataCache.Create(() => { });
 		globals.gameObject.AddComponent<EncounterManager>();
 		globals.gameObject.AddComponent<CEngagementManager>();
-		Engine.Frame(0.02f);
+		LoadStaticData(globals);
 	}
 
 	public override void Dispose()
 	{
 		if (m_server != null) m_server.Dispose();
 		IMGameFace.m_gameServerURL = m_savedServerURL;
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
+		ShutdownStaticData();
 		base.Dispose();
 	}
 
@@ -48,13 +39,6 @@ public class AfterCombatTests : GameTest
 		CWindowManager.Singleton.OpenWindow("AfterCombat");
 		return (CAfterCombatUI)CWindowManager.Singleton.GetWindow("AfterCombat");
 	}
-
-	static void Click(Component root, string path)
-	{
-		UICamera.Notify(path == null ? root.gameObject : root.transform.Find(path).gameObject, "OnClick", null);
-	}
-
-	static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
 
 	[Fact]
 	public void PvPRankShowsOldRankThenChangeAtItsStarThenLootOrDefeat()

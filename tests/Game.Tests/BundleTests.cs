@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -79,16 +78,6 @@ public class BundleTests : GameTest
 		return versions;
 	}
 
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			Engine.Frame(0.02f);
-			Thread.Sleep(10);
-		}
-		Assert.True(done());
-	}
-
 	/// <summary>Boots as the start does, with the manifester's start callback to a receiver, and checks the versions with gameServer.</summary>
 	static BundleStartReceiver Boot(string gameServer, Action<CBundleManifester> hook = null)
 	{
@@ -112,7 +101,7 @@ public class BundleTests : GameTest
 			manifester.m_downloadsActiveDelegate = active => { events.Add("active " + active); done = !active; };
 			manifester.m_downloadProgressDelegate = (name, progress) => events.Add(name + " " + progress);
 		});
-		RunUntil(() => done);
+		RunUntil(() => done, sleep: 10);
 		Assert.Equal(1, receiver.m_calls);
 		return events;
 	}
@@ -177,7 +166,7 @@ public class BundleTests : GameTest
 		Assert.Equal("Network Not Found", dialog.m_title.text);
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		UICamera.Notify(dialog.transform.Find("B0").gameObject, "OnClick", null);
-		RunUntil(() => receiver.m_calls == 1);
+		RunUntil(() => receiver.m_calls == 1, sleep: 10);
 		Assert.True(CBundleManifester.Singleton.m_initialized);
 	}
 

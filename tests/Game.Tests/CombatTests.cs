@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DataEditor;
 using HonorStatic;
 using UnityEngine;
 using Xunit;
@@ -14,32 +13,19 @@ public class CombatTests : GameTest
 
 	public CombatTests()
 	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
 		m_globals = MakeGlobals();
 	}
 
 	public override void Dispose()
 	{
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
+		ShutdownStaticData();
 		base.Dispose();
-	}
-
-	void LoadData()
-	{
-		StaticDatatableManager.Create(m_globals.gameObject);
-		StaticDatatableManager.Singleton.LoadVersions();
-		CStaticDataCache.Create(() => { });
-		Engine.Frame(0.02f);
 	}
 
 	/// <summary>The player's frigate (unlimited Mk1, no counter missiles, 2 BPLs) against an AI corvette 100 ahead.</summary>
 	void MakeFight()
 	{
-		LoadData();
+		LoadStaticData(m_globals);
 		new GameObject("Encounter").AddComponent<EncounterManager>();
 		CEngagementManager engagement = new GameObject("Engagement").AddComponent<CEngagementManager>();
 		m_player = engagement.m_playerShip = MakeShip<CCombatShipBase>(true, 2, Vector3.zero);
@@ -290,7 +276,7 @@ public class CombatTests : GameTest
 	[Fact]
 	public void OfficerAlertsKeepTheMostUrgentPerOfficerShowTheFirstFewAndOpenTheRoomOnClick()
 	{
-		LoadData();
+		LoadStaticData(m_globals);
 		CHonorUIRoot root = CHonorUIRoot.Singleton;
 		CCombatMessageQueue queue = Load<CCombatMessageQueue>("UI/Combat/CombatMessageQueue");
 		ShipDef ship = CStaticDataCache.GetShipDef(1);

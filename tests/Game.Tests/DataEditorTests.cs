@@ -35,12 +35,6 @@ public class StartReceiver : MonoBehaviour
 
 public class DataEditorTests : GameTest
 {
-	public DataEditorTests()
-	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
-	}
-
 	static ProjectObject LoadProject(string path)
 	{
 		MakeGlobals();

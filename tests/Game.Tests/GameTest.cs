@@ -1,18 +1,65 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
+using DataEditor;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from an empty scene and clocks at zero.</summary>
+/// <summary>Each test starts from an empty scene and object registry, and clocks at zero.</summary>
 public abstract class GameTest : IDisposable
 {
-	protected GameTest() { Engine.Reset(); }
+	protected GameTest()
+	{
+		Engine.Reset();
+		EditableDataObjectFactory.s_objectRegistry.Clear();
+		EditableDataObjectFactory.s_pendingFixups.Clear();
+	}
+
 	public virtual void Dispose() { Engine.Reset(); }
 
 	/// <summary>The first scene's root object, as the start makes it.</summary>
 	protected static CHonorGlobals MakeGlobals()
 	{
 		return new GameObject("HonorGlobals").AddComponent<CHonorGlobals>();
+	}
+
+	/// <summary>The tables loaded and the cache created as CGameFlow.StaticDataLoaded does; a frame loads the projects.</summary>
+	protected static CHonorGlobals LoadStaticData(CHonorGlobals globals, CStaticDataCache.LoadedCallback loaded = null)
+	{
+		StaticDatatableManager.Create(globals.gameObject);
+		StaticDatatableManager.Singleton.LoadVersions();
+		CStaticDataCache.Create(loaded);
+		Engine.Frame(0.02f);
+		return globals;
+	}
+
+	/// <summary>The cache gone and the languages back to none, for the next test.</summary>
+	protected static void ShutdownStaticData()
+	{
+		CStaticDataCache.Shutdown();
+		Language.settings = null;
+		Language.s_languageFiles = new List<EditableDataObjectAsset>();
+		Language.Init();
+	}
+
+	/// <summary>Runs frames of dt, sleeping between them for answers from other threads, until done holds.</summary>
+	protected static void RunUntil(Func<bool> done, float dt = 0.02f, int frames = 500, int sleep = 5)
+	{
+		for (int i = 0; i < frames && !done(); i++)
+		{
+			Engine.Frame(dt);
+			Thread.Sleep(sleep);
+		}
+		Assert.True(done());
+	}
+
+	protected static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
+
+	/// <summary>Clicks the child at path under root, or root itself for no path.</summary>
+	protected static void Click(Component root, string path)
+	{
+		UICamera.Notify(path == null ? root.gameObject : root.transform.Find(path).gameObject, "OnClick", null);
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Threading;
@@ -12,36 +11,21 @@ using Xunit;
 using eDifficulty = HonorStatic.CLiveEventDef.eDifficulty;
 using eType = HonorStatic.CLiveEventDef.eType;
 
-public class LiveEventTests : GameTest
+public class LiveEventTests : ServerTest
 {
-	readonly string m_savedDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-	readonly string m_savedServerURL = IMGameFace.m_gameServerURL;
-	readonly string m_data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-	readonly Server m_server;
-
-	static CHonorGlobals Globals { get { return CHonorGlobals.Singleton; } }
 	static CWarpChargeManager Warp { get { return CWarpChargeManager.Singleton; } }
 	static CLiveEventManager Live { get { return CLiveEventManager.Singleton; } }
 	const string Boards = "Insatiable/Page/Leaderboards/";
 	static CNewsUI News { get { return (CNewsUI)CWindowManager.Singleton.GetWindow("NewsPage"); } }
 
 	/// <summary>Booted as the start does, against a server running a leaderboard event.</summary>
-	public LiveEventTests()
+	public LiveEventTests() : base(true)
 	{
-		Directory.CreateDirectory(m_data);
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", m_data);
 		Schedule("2035-01-01 00:00:00");
-		m_server = new Server(m_data);
-		m_server.Start(0);
-		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + m_server.Port + "/";
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
-		GameObject root = MakeGlobals().gameObject;
-		root.AddComponent<CHonorNetworkManager>();
-		root.AddComponent<CGameFlow>();
+		GameObject root = Boot();
 		root.AddComponent<EncounterManager>();
 		root.AddComponent<CEngagementManager>();
-		RunUntil(() => Globals.PlayerData != null && CStaticDataCache.Singleton.m_currentLiveEvent != null
+		Until(() => Globals.PlayerData != null && CStaticDataCache.Singleton.m_currentLiveEvent != null
 			&& CStaticDataCache.Singleton.m_currentPvPEvent != null);
 		CWindowManager.Singleton.CacheWindow("NewsPage");
 		SignIn("Ann");
@@ -49,19 +33,6 @@ public class LiveEventTests : GameTest
 		Globals.PlayerData.m_ship = new CPlayerShip();
 		Globals.m_sectorPO = new Ptr<ProjectObject>();
 		Globals.m_currentSectorFilename = "Encounters/Home";
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		m_server.Dispose();
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", m_savedDataPath);
-		IMGameFace.m_gameServerURL = m_savedServerURL;
-		IMGameFace.m_account = null;
 	}
 
 	void Schedule(string end)
@@ -79,15 +50,7 @@ public class LiveEventTests : GameTest
 		IMGameFace.m_account = new IMGameFace.CAccount { PlayerID = Convert.ToInt32(reply["playerID"]), AccessToken = (string)reply["accessToken"] };
 	}
 
-	static void RunUntil(Func<bool> done, float dt = 0.02f)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			Engine.Frame(dt);
-			Thread.Sleep(2);
-		}
-		Assert.True(done());
-	}
+	static void Until(Func<bool> done, float dt = 0.02f) { RunUntil(done, dt, 1000, 2); }
 
 	/// <summary>The server's answer to the signed-in account.</summary>
 	static string Ask(string path)
@@ -107,7 +70,7 @@ public class LiveEventTests : GameTest
 	{
 		News.m_leaderboardReady = false;
 		Live.DisplayLiveEventInstructionsUI(true);
-		RunUntil(() => News.m_leaderboardReady);
+		Until(() => News.m_leaderboardReady);
 	}
 
 	static void Battle(int score)
@@ -116,7 +79,7 @@ public class LiveEventTests : GameTest
 		Live.m_playingLiveEvent = true;
 		Live.m_aggregateScoreForThisEncounter = score;
 		Live.EventSpecificProcessPostEngagementPlayerInfo();
-		RunUntil(() => Ask("GetPostBattleLeaderboardRankAndScore") != "-1,0");
+		Until(() => Ask("GetPostBattleLeaderboardRankAndScore") != "-1,0");
 	}
 
 	[Fact]
@@ -132,7 +95,7 @@ public class LiveEventTests : GameTest
 		Assert.Equal(12, Live.GetLiveEventPrizeID());
 		Warp.WarpCharges = 2;
 		Assert.True(Live.CanWarpToLiveEvent());
-		RunUntil(() => Ask("LoadPlayer").Contains("Encounters/Home"));
+		Until(() => Ask("LoadPlayer").Contains("Encounters/Home"));
 
 		Live.ExitLiveEvent();
 		Assert.False(Live.m_playingLiveEvent);
@@ -164,9 +127,9 @@ public class LiveEventTests : GameTest
 			Live.m_liveEventDifficulty = difficulty;
 			Live.EventSpecificProcessPostEngagementPlayerInfo();
 		}
-		RunUntil(() => Ask("ProcessLiveEventMode2Start").StartsWith("true"));
+		Until(() => Ask("ProcessLiveEventMode2Start").StartsWith("true"));
 		Live.DisplayLiveEventInstructionsUI(true);
-		RunUntil(() => News.transform.Find("Relentless/Boss").gameObject.activeSelf);
+		Until(() => News.transform.Find("Relentless/Boss").gameObject.activeSelf);
 		Globals.m_sectorPO.m_ptr = sector; // the event's sector loaded again
 		Live.PerformEventSpecificPostSectorLoad();
 		Assert.Same(bossEntry, Globals.m_currentSectorEntry);
@@ -202,10 +165,10 @@ public class LiveEventTests : GameTest
 		Assert.Equal(360, Live.m_aggregateScoreForThisEncounter);
 
 		Live.EventSpecificProcessPostEngagementPlayerInfo();
-		RunUntil(() => Ask("GetPostBattleLeaderboardRankAndScore") == "10,360");
+		Until(() => Ask("GetPostBattleLeaderboardRankAndScore") == "10,360");
 		UILabel rank = new GameObject().AddComponent<UILabel>(), score = new GameObject().AddComponent<UILabel>();
 		Live.IncrementLeaderboardRankAndScoreUI(rank, score, true);
-		RunUntil(() => rank.text == "11", 0.1f);
+		Until(() => rank.text == "11", 0.1f);
 		Assert.Equal("360", score.text);
 
 		Standings();
@@ -222,14 +185,14 @@ public class LiveEventTests : GameTest
 		Battle(50);
 		Schedule("2025-06-01 00:00:00");
 		Live.StartCoroutine(Live.CheckForPrizePod());
-		RunUntil(() => Live.m_unclaimedPrizePod);
+		Until(() => Live.m_unclaimedPrizePod);
 		Assert.Equal(new[] { 12, 7, 1, 1, 1 }, new[] { Live.m_unclaimedPrizePodID, Live.m_prizePodEventID,
 			Live.m_prizePodFinalLeaderboardPosition, Live.m_prizePodLeaderboardNumPlayers, Live.m_prizePodRowID });
 
 		SignIn("Bob");
 		Live.m_unclaimedPrizePod = false;
 		Live.StartCoroutine(Live.CheckForPrizePod());
-		RunUntil(() => Live.m_prizePodEventID == -1 && Live.m_unclaimedPrizePodID == -1);
+		Until(() => Live.m_prizePodEventID == -1 && Live.m_unclaimedPrizePodID == -1);
 	}
 
 	[Fact]
@@ -240,10 +203,10 @@ public class LiveEventTests : GameTest
 		CEngagementManager.Singleton.PlayerVictorious = true;
 		Globals.PlayerData.m_currentStoryNum = 0;
 		Live.EventSpecificProcessPostEngagementPlayerInfo();
-		RunUntil(() => Ask("ProcessLiveEventMode2Start") == "false,1,1,0,1,0,1");
+		Until(() => Ask("ProcessLiveEventMode2Start") == "false,1,1,0,1,0,1");
 		Live.DisplayLiveEventInstructionsUI(true);
 		Transform progress = News.transform.Find("Relentless/Progress");
-		RunUntil(() => progress.gameObject.activeSelf);
+		Until(() => progress.gameObject.activeSelf);
 		Assert.Equal(1f, progress.Find("EasyBar").GetComponent<UISlider>().value);
 		Assert.True(progress.Find("EasyDone").gameObject.activeSelf && !progress.Find("MediumDone").gameObject.activeSelf);
 	}

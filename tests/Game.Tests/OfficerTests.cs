@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using DataEditor;
 using UnityEngine;
 using Xunit;
 
@@ -11,15 +9,9 @@ public class OfficerTests : GameTest
 	/// <summary>The static data cache and the UI as the start makes them, and a player flying the Corvette.</summary>
 	public OfficerTests()
 	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
 		CShipDetailsUI.s_skinThumbnailsLoaded = CShipDetailsUI.s_skinThumbnailsLoading = CShipDetailsUI.s_previewingSkin = false;
 		CShipDetailsUI.s_shipThumbnailsLoaded = CShipDetailsUI.s_shipThumbnailsLoading = false;
-		CHonorGlobals globals = MakeGlobals();
-		StaticDatatableManager.Create(globals.gameObject);
-		StaticDatatableManager.Singleton.LoadVersions();
-		CStaticDataCache.Create(null);
-		Engine.Frame(0.02f);
+		CHonorGlobals globals = LoadStaticData(MakeGlobals());
 		m_player = globals.PlayerData = new CPlayer();
 		m_player.m_ship = new CPlayerShip();
 		m_player.m_ship.m_data.m_defID = 1;
@@ -29,16 +21,8 @@ public class OfficerTests : GameTest
 
 	public override void Dispose()
 	{
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
+		ShutdownStaticData();
 		base.Dispose();
-	}
-
-	static void Click(Component root, string path)
-	{
-		UICamera.Notify(root.transform.Find(path).gameObject, "OnClick", null);
 	}
 
 	static CPlayerOfficer Officer()

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using DataEditor;
 using HonorData;
 using HonorEnum;
 using pg.realtime;
@@ -21,13 +19,7 @@ public class PvPTests : GameTest
 	/// <summary>A PvP match 7 on the relay: the player (2 stars, a frigate) against an opponent (3 stars) whose corvette is 100 ahead.</summary>
 	public PvPTests()
 	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
-		CHonorGlobals globals = MakeGlobals();
-		StaticDatatableManager.Create(globals.gameObject);
-		StaticDatatableManager.Singleton.LoadVersions();
-		CStaticDataCache.Create(() => { });
-		Engine.Frame(0.02f);
+		CHonorGlobals globals = LoadStaticData(MakeGlobals());
 		new GameObject("Encounter").AddComponent<EncounterManager>().m_encounterData = new Encounter { m_encounterType = eEncounterType.kPVP };
 		m_engagement = new GameObject("Engagement").AddComponent<CEngagementManager>();
 		m_player = m_engagement.m_playerShip = Ship<CCombatShipBase>(true, 2, Vector3.zero);
@@ -46,10 +38,7 @@ public class PvPTests : GameTest
 		CPvPManager.Singleton.DisconnectPvpServer();
 		m_opponent.Disconnect();
 		m_relay.Dispose();
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
+		ShutdownStaticData();
 		base.Dispose();
 	}
 
@@ -66,11 +55,7 @@ public class PvPTests : GameTest
 	}
 
 	/// <summary>Runs short frames until done holds.</summary>
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 400 && !done(); i++) { Engine.Frame(0.001f); Thread.Sleep(5); }
-		Assert.True(done());
-	}
+	static void Until(Func<bool> done) { RunUntil(done, 0.001f, 400); }
 
 	void Send(BaseClientPacket packet)
 	{

@@ -12,11 +12,6 @@ public class ScreenTests : GameTest
 		return CUIManager.Singleton;
 	}
 
-	static void Click(Component window, string button)
-	{
-		UICamera.Notify(window.transform.Find(button).gameObject, "OnClick", null);
-	}
-
 	[Fact]
 	public void ModalDialogShowsItsTextsRunsCallbacksAndKeepsForcedDialogsUp()
 	{

@@ -1,58 +1,17 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.Threading;
 using DataEditor;
 using GameServer;
 using UnityEngine;
 using Xunit;
 
-public class SectorTests : GameTest
+public class SectorTests : ServerTest
 {
-	readonly string m_savedDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-	readonly string m_savedServerURL = IMGameFace.m_gameServerURL;
-	readonly Server m_server = new Server(Path.Combine(AppContext.BaseDirectory, "Data"));
-
-	/// <summary>Each test has an empty data folder and its own server.</summary>
-	public SectorTests()
-	{
-		string data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-		Directory.CreateDirectory(data);
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-		m_server.Start(0);
-		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + m_server.Port + "/";
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		m_server.Dispose();
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", m_savedDataPath);
-		IMGameFace.m_gameServerURL = m_savedServerURL;
-		IMGameFace.m_account = null;
-		IMGameFace.s_lastServerFail = string.Empty;
-	}
-
 	static CHonorGlobals G { get { return CHonorGlobals.Singleton; } }
-	static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
 
-	static void RunUntil(Func<bool> done)
-	{
-		// Short frames, so that the splash screens' two seconds outlast the server's answers.
-		for (int i = 0; i < 2000 && !done(); i++)
-		{
-			Engine.Frame(0.005f);
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
-	}
+	// Short frames, so that the splash screens' two seconds outlast the server's answers.
+	static void Until(Func<bool> done) { RunUntil(done, 0.005f, 2000); }
 
 	/// <summary>A signed-in player with no saved location, handed to the flow as PlayerLoaded does (no start-up).</summary>
 	static CHonorGlobals InSector()
@@ -74,29 +33,27 @@ public class SectorTests : GameTest
 	[Fact]
 	public void IntoTheGameTheShipCameraAndSectorComeAndTheStarMapOpens()
 	{
-		GameObject root = MakeGlobals().gameObject;
-		root.AddComponent<CHonorNetworkManager>();
-		root.AddComponent<CGameFlow>();
+		Boot();
 		// No saved login: the tutorial player's sector 01 loads behind the splash screens and waits for them.
-		RunUntil(() => G.m_initialSectorProjectObject != null);
+		Until(() => G.m_initialSectorProjectObject != null);
 		Assert.True(IsOpen("SplashScreens") && !IsOpen("StarMap") && G.PlayerData.Ship != null);
 		Camera camera = G.Camera3DView;
 		Assert.NotNull(camera);
-		RunUntil(() => IsOpen("StarMap"));
+		Until(() => IsOpen("StarMap"));
 		Assert.Equal("sector_01", G.m_sectorData.uniqueId);
 
 		// A signed-in player without a saved location goes to sector 02, with the same camera.
 		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
 		File.WriteAllText(Application.persistentDataPath + "/HonorLogin", "ANON:\tid\n");
 		CHonorNetworkManager.Singleton.Login(null);
-		RunUntil(() => G.m_sectorData.uniqueId == "sector_02");
+		Until(() => G.m_sectorData.uniqueId == "sector_02");
 		Assert.True(IsOpen("StarMap") && !G.PlayerData.m_data.m_tutorialMode && G.PlayerData.Ship != null);
 		Assert.Same(camera, G.Camera3DView);
 
 		// A saved location is where the player goes.
 		G.PlayerData.m_data.m_location = "Encounters/Honor_Sector_01";
 		G.GameFlow.PlayerShipLoaded();
-		RunUntil(() => G.m_sectorData.uniqueId == "sector_01");
+		Until(() => G.m_sectorData.uniqueId == "sector_01");
 	}
 
 	[Fact]

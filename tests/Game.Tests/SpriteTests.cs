@@ -7,8 +7,6 @@ public class SpriteTests : GameTest
 {
 	public SpriteTests()
 	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
 		MakeGlobals();
 		Ptr<ProjectObject> project = null;
 		CAssetManager.Singleton.LoadProject("Tests/SpriteProject", null, ref project, null);

@@ -1,59 +1,21 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.Threading;
-using DataEditor;
 using GameServer;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
-public class StartupTests : GameTest
+public class StartupTests : ServerTest
 {
-	readonly string m_savedDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-	readonly string m_savedServerURL = IMGameFace.m_gameServerURL;
-	readonly Server m_server = new Server(Path.Combine(AppContext.BaseDirectory, "Data"));
-
-	/// <summary>Each test boots with an empty data folder, against its own server.</summary>
-	public StartupTests()
-	{
-		string data = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-		Directory.CreateDirectory(data);
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-		m_server.Start(0);
-		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + m_server.Port + "/";
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
-	}
-
 	public override void Dispose()
 	{
 		base.Dispose();
-		m_server.Dispose();
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", m_savedDataPath);
-		IMGameFace.m_gameServerURL = m_savedServerURL;
-		IMGameFace.m_account = null;
-		IMGameFace.s_lastServerFail = string.Empty;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		PlayGamesPlatform.s_deviceAccountId = PlayGamesPlatform.s_deviceAccountName = null;
 	}
 
-	static CHonorGlobals Globals { get { return CHonorGlobals.Singleton; } }
 	static CHonorNetworkManager Net { get { return CHonorNetworkManager.Singleton; } }
 	static string LoginFile { get { return Application.persistentDataPath + "/HonorLogin"; } }
-
-	/// <summary>The first scene's root object with the flow, as the start makes it.</summary>
-	static void Boot()
-	{
-		GameObject root = MakeGlobals().gameObject;
-		root.AddComponent<CHonorNetworkManager>();
-		root.AddComponent<CGameFlow>();
-	}
 
 	/// <summary>Boots and runs until someone plays: with no saved login, the tutorial player.</summary>
 	static void StartUp()
@@ -62,22 +24,7 @@ public class StartupTests : GameTest
 		RunUntil(() => Globals.PlayerData != null);
 	}
 
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 500 && !done(); i++)
-		{
-			Engine.Frame(0.02f);
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
-	}
-
-	static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
-
-	static void Click(string window, string button)
-	{
-		UICamera.Notify(CWindowManager.Singleton.GetWindow(window).transform.Find(button).gameObject, "OnClick", null);
-	}
+	static void Click(string window, string button) { Click(CWindowManager.Singleton.GetWindow(window), button); }
 
 	static string Text(string window, string label)
 	{

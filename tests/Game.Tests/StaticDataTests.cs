@@ -10,30 +10,15 @@ public class StaticDataTests : GameTest
 {
 	int m_loadedCalls;
 
-	public StaticDataTests()
-	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
-	}
-
 	public override void Dispose()
 	{
-		CStaticDataCache.Shutdown();
-		Language.settings = null;
-		Language.s_languageFiles = new List<EditableDataObjectAsset>();
-		Language.Init();
+		ShutdownStaticData();
 		base.Dispose();
 	}
 
-	/// <summary>The tables loaded and the cache created as CGameFlow.StaticDataLoaded does; a frame loads the projects.</summary>
 	CHonorGlobals BuildCache()
 	{
-		CHonorGlobals globals = MakeGlobals();
-		StaticDatatableManager.Create(globals.gameObject);
-		StaticDatatableManager.Singleton.LoadVersions();
-		CStaticDataCache.Create(() => m_loadedCalls++);
-		Engine.Frame(0.02f);
-		return globals;
+		return LoadStaticData(MakeGlobals(), () => m_loadedCalls++);
 	}
 
 	[Fact]

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Text.Json.Nodes;
-using System.Threading;
-using DataEditor;
 using HonorData;
 using HonorStatic;
 using UnityEngine;
@@ -24,15 +22,10 @@ public class TutorialTests : GameTest
 	/// <summary>The player flies the Corvette, with its systems and officers; the room panel is open.</summary>
 	public TutorialTests()
 	{
-		EditableDataObjectFactory.s_objectRegistry.Clear();
-		EditableDataObjectFactory.s_pendingFixups.Clear();
 		CHonorGlobals globals = MakeGlobals();
 		globals.PlayerData = m_player;
-		StaticDatatableManager.Create(globals.gameObject);
-		StaticDatatableManager.Singleton.LoadVersions();
-		CStaticDataCache.Create(null);
 		globals.gameObject.AddComponent<CEngagementManager>();
-		Engine.Frame(0.02f);
+		LoadStaticData(globals);
 		m_tutorial = globals.m_tutorialManager;
 		globals.m_currentSectorEntry = new SectorEntry { m_storyMissionNumber = 2 };
 		m_player.m_ship = new CPlayerShip();
@@ -51,7 +44,7 @@ public class TutorialTests : GameTest
 		IMGameFace.m_gameServerURL = m_savedServerURL;
 		IMGameFace.m_account = null;
 		CNotificationManager.Singleton.m_scheduled.Clear();
-		CStaticDataCache.Shutdown();
+		ShutdownStaticData();
 		base.Dispose();
 	}
 
@@ -106,11 +99,7 @@ public class TutorialTests : GameTest
 		return JsonNode.Parse(GameServer.Accounts.LoadPlayer(m_server, form))["player"]["components"]?[c.m_id.ToString()];
 	}
 
-	static void Await(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++) { Engine.Frame(0.001f); Thread.Sleep(10); }
-		Assert.True(done());
-	}
+	static void Await(Func<bool> done) { RunUntil(done, 0.001f, 300, 10); }
 
 	[Fact]
 	public void StepConditionsAnswerFromTheGameStateAndWindowsMapToScreens()
