@@ -117,13 +117,13 @@ namespace GameServer
 			return CheckForEvent(server, "pvp");
 		}
 
-		/// <summary>The signed-in player's state in the live event running now; null with the reply's error otherwise.</summary>
-		static EventState Playing(Server server, NameValueCollection form, out Accounts.Account account, out JsonNode liveEvent, out string error)
+		/// <summary>The answer for the signed-in player, the live event running now and the player's state in it; an error when no one is signed in or no event runs.</summary>
+		static string Playing(Server server, NameValueCollection form, Func<Accounts.Account, JsonNode, EventState, string> answer)
 		{
-			account = Accounts.SignedIn(server, form);
-			liveEvent = Current(server, "live");
-			error = account == null ? Error("AUTH_FAILED") : liveEvent == null ? Error("NO_EVENT") : null;
-			return error == null ? State(server, liveEvent) : null;
+			Accounts.Account account = Accounts.SignedIn(server, form);
+			JsonNode liveEvent = Current(server, "live");
+			string error = account == null ? Error("AUTH_FAILED") : liveEvent == null ? Error("NO_EVENT") : null;
+			return error ?? answer(account, liveEvent, State(server, liveEvent));
 		}
 
 		static List<Score> Standings(EventState state)
@@ -148,31 +148,28 @@ namespace GameServer
 		/// </summary>
 		public static string GetCurrentLeaderboardStandings(Server server, NameValueCollection form)
 		{
-			Accounts.Account account;
-			JsonNode liveEvent;
-			string error;
-			EventState state = Playing(server, form, out account, out liveEvent, out error);
-			if (state == null)
-				return error;
-			List<Score> standings = Standings(state);
-			List<string> fields = new List<string>();
-			AddRows(fields, standings, 0, Math.Min(TopRows, standings.Count));
-			int rank = standings.FindIndex(s => s.m_playerID == account.m_playerID);
-			if (rank >= TopRows)
+			return Playing(server, form, (account, liveEvent, state) =>
 			{
-				int from = Math.Max(TopRows, rank - RowsAroundPlayer);
-				fields.Add("BREAK");
-				fields.Add(from.ToString(CultureInfo.InvariantCulture));
-				AddRows(fields, standings, from, Math.Min(standings.Count, rank + RowsAroundPlayer + 1));
-			}
-			if (fields.Count == 0)
-				fields.Add("");
-			DateTime lastFreePlay;
-			fields.Add(state.m_lastFreePlay.TryGetValue(account.m_playerID, out lastFreePlay) ? lastFreePlay.ToString(TimeFormat, CultureInfo.InvariantCulture) : "");
-			int token = ++s_stores.GetOrCreateValue(server).m_lastBattleToken;
-			state.m_battleTokens[account.m_playerID] = token;
-			fields.Add(token.ToString(CultureInfo.InvariantCulture));
-			return string.Join(",", fields);
+				List<Score> standings = Standings(state);
+				List<string> fields = new List<string>();
+				AddRows(fields, standings, 0, Math.Min(TopRows, standings.Count));
+				int rank = standings.FindIndex(s => s.m_playerID == account.m_playerID);
+				if (rank >= TopRows)
+				{
+					int from = Math.Max(TopRows, rank - RowsAroundPlayer);
+					fields.Add("BREAK");
+					fields.Add(from.ToString(CultureInfo.InvariantCulture));
+					AddRows(fields, standings, from, Math.Min(standings.Count, rank + RowsAroundPlayer + 1));
+				}
+				if (fields.Count == 0)
+					fields.Add("");
+				DateTime lastFreePlay;
+				fields.Add(state.m_lastFreePlay.TryGetValue(account.m_playerID, out lastFreePlay) ? lastFreePlay.ToString(TimeFormat, CultureInfo.InvariantCulture) : "");
+				int token = ++s_stores.GetOrCreateValue(server).m_lastBattleToken;
+				state.m_battleTokens[account.m_playerID] = token;
+				fields.Add(token.ToString(CultureInfo.InvariantCulture));
+				return string.Join(",", fields);
+			});
 		}
 
 		/// <summary>
@@ -183,46 +180,40 @@ namespace GameServer
 		/// </summary>
 		public static string SendBattleScoreToLeaderboard(Server server, NameValueCollection form)
 		{
-			Accounts.Account account;
-			JsonNode liveEvent;
-			string error;
-			EventState state = Playing(server, form, out account, out liveEvent, out error);
-			if (state == null)
-				return error;
-			int token;
-			if (!state.m_battleTokens.TryGetValue(account.m_playerID, out token))
-				return Error("NO_BATTLE_TOKEN");
-			HMACSHA1 hmac = new HMACSHA1(Encoding.ASCII.GetBytes(LeaderboardKey));
-			string signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(token + form["ticks"] + account.m_accessToken)));
-			if (signature != form["data"])
-				return Error("BAD_SIGNATURE");
-			state.m_battleTokens.Remove(account.m_playerID);
+			return Playing(server, form, (account, liveEvent, state) =>
+			{
+				int token;
+				if (!state.m_battleTokens.TryGetValue(account.m_playerID, out token))
+					return Error("NO_BATTLE_TOKEN");
+				HMACSHA1 hmac = new HMACSHA1(Encoding.ASCII.GetBytes(LeaderboardKey));
+				string signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.ASCII.GetBytes(token + form["ticks"] + account.m_accessToken)));
+				if (signature != form["data"])
+					return Error("BAD_SIGNATURE");
+				state.m_battleTokens.Remove(account.m_playerID);
 
-			Score score = state.m_scores.Find(s => s.m_playerID == account.m_playerID);
-			if (score == null)
-				state.m_scores.Add(score = new Score { m_playerID = account.m_playerID });
-			score.m_name = (string)account.m_player["captainName"];
-			score.m_score += int.Parse(form["ticks"], CultureInfo.InvariantCulture);
-			score.m_difficulty = int.Parse(form["df"], CultureInfo.InvariantCulture);
-			DateTime lastFreePlay;
-			if (!state.m_lastFreePlay.TryGetValue(account.m_playerID, out lastFreePlay)
-				|| lastFreePlay.AddSeconds((int)liveEvent["row"]["freePlayCooldown"]) <= DateTime.UtcNow)
-				state.m_lastFreePlay[account.m_playerID] = DateTime.UtcNow;
-			return "{}";
+				Score score = state.m_scores.Find(s => s.m_playerID == account.m_playerID);
+				if (score == null)
+					state.m_scores.Add(score = new Score { m_playerID = account.m_playerID });
+				score.m_name = (string)account.m_player["captainName"];
+				score.m_score += int.Parse(form["ticks"], CultureInfo.InvariantCulture);
+				score.m_difficulty = int.Parse(form["df"], CultureInfo.InvariantCulture);
+				DateTime lastFreePlay;
+				if (!state.m_lastFreePlay.TryGetValue(account.m_playerID, out lastFreePlay)
+					|| lastFreePlay.AddSeconds((int)liveEvent["row"]["freePlayCooldown"]) <= DateTime.UtcNow)
+					state.m_lastFreePlay[account.m_playerID] = DateTime.UtcNow;
+				return "{}";
+			});
 		}
 
 		/// <summary>Answers the player's zero-based rank and score, or -1,0 when not ranked.</summary>
 		public static string GetPostBattleLeaderboardRankAndScore(Server server, NameValueCollection form)
 		{
-			Accounts.Account account;
-			JsonNode liveEvent;
-			string error;
-			EventState state = Playing(server, form, out account, out liveEvent, out error);
-			if (state == null)
-				return error;
-			List<Score> standings = Standings(state);
-			int rank = standings.FindIndex(s => s.m_playerID == account.m_playerID);
-			return rank + "," + (rank < 0 ? 0 : standings[rank].m_score);
+			return Playing(server, form, (account, liveEvent, state) =>
+			{
+				List<Score> standings = Standings(state);
+				int rank = standings.FindIndex(s => s.m_playerID == account.m_playerID);
+				return rank + "," + (rank < 0 ? 0 : standings[rank].m_score);
+			});
 		}
 
 		/// <summary>
@@ -231,26 +222,23 @@ namespace GameServer
 		/// </summary>
 		public static string IncrementLiveEventMode2VictoryCount(Server server, NameValueCollection form)
 		{
-			Accounts.Account account;
-			JsonNode liveEvent;
-			string error;
-			EventState state = Playing(server, form, out account, out liveEvent, out error);
-			if (state == null)
-				return error;
-			int difficulty = Array.IndexOf(s_difficulties, form["difficulty"]);
-			if (difficulty < 0)
-				return Error("BAD_DIFFICULTY");
-			int[] victories;
-			if (!state.m_victories.TryGetValue(account.m_playerID, out victories))
-				state.m_victories[account.m_playerID] = victories = new int[s_difficulties.Length];
-			victories[difficulty]++;
-			JsonArray gates = liveEvent["victoryGates"].AsArray();
-			bool allReached = true;
-			for (int i = 0; i < victories.Length; i++)
-				allReached &= victories[i] >= (int)gates[i];
-			if (allReached && !state.m_bossUnlocked.ContainsKey(account.m_playerID))
-				state.m_bossUnlocked[account.m_playerID] = DateTime.UtcNow;
-			return "{}";
+			return Playing(server, form, (account, liveEvent, state) =>
+			{
+				int difficulty = Array.IndexOf(s_difficulties, form["difficulty"]);
+				if (difficulty < 0)
+					return Error("BAD_DIFFICULTY");
+				int[] victories;
+				if (!state.m_victories.TryGetValue(account.m_playerID, out victories))
+					state.m_victories[account.m_playerID] = victories = new int[s_difficulties.Length];
+				victories[difficulty]++;
+				JsonArray gates = liveEvent["victoryGates"].AsArray();
+				bool allReached = true;
+				for (int i = 0; i < victories.Length; i++)
+					allReached &= victories[i] >= (int)gates[i];
+				if (allReached && !state.m_bossUnlocked.ContainsKey(account.m_playerID))
+					state.m_bossUnlocked[account.m_playerID] = DateTime.UtcNow;
+				return "{}";
+			});
 		}
 
 		/// <summary>
@@ -259,29 +247,26 @@ namespace GameServer
 		/// </summary>
 		public static string ProcessLiveEventMode2Start(Server server, NameValueCollection form)
 		{
-			Accounts.Account account;
-			JsonNode liveEvent;
-			string error;
-			EventState state = Playing(server, form, out account, out liveEvent, out error);
-			if (state == null)
-				return error;
-			DateTime unlocked;
-			if (state.m_bossUnlocked.TryGetValue(account.m_playerID, out unlocked))
+			return Playing(server, form, (account, liveEvent, state) =>
 			{
-				TimeSpan left = unlocked.AddSeconds((int)liveEvent["bossSeconds"]) - DateTime.UtcNow;
-				if (left > TimeSpan.Zero)
-					return "true," + left.ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
-				state.m_bossUnlocked.Remove(account.m_playerID);
-				state.m_victories.Remove(account.m_playerID);
-			}
-			int[] victories;
-			if (!state.m_victories.TryGetValue(account.m_playerID, out victories))
-				victories = new int[s_difficulties.Length];
-			JsonArray gates = liveEvent["victoryGates"].AsArray();
-			StringBuilder reply = new StringBuilder("false");
-			for (int i = 0; i < victories.Length; i++)
-				reply.Append(",").Append(victories[i]).Append(",").Append((int)gates[i]);
-			return reply.ToString();
+				DateTime unlocked;
+				if (state.m_bossUnlocked.TryGetValue(account.m_playerID, out unlocked))
+				{
+					TimeSpan left = unlocked.AddSeconds((int)liveEvent["bossSeconds"]) - DateTime.UtcNow;
+					if (left > TimeSpan.Zero)
+						return "true," + left.ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
+					state.m_bossUnlocked.Remove(account.m_playerID);
+					state.m_victories.Remove(account.m_playerID);
+				}
+				int[] victories;
+				if (!state.m_victories.TryGetValue(account.m_playerID, out victories))
+					victories = new int[s_difficulties.Length];
+				JsonArray gates = liveEvent["victoryGates"].AsArray();
+				StringBuilder reply = new StringBuilder("false");
+				for (int i = 0; i < victories.Length; i++)
+					reply.Append(",").Append(victories[i]).Append(",").Append((int)gates[i]);
+				return reply.ToString();
+			});
 		}
 
 		/// <summary>
