@@ -29,14 +29,14 @@ public class AfterCombatTests : GameTest
 		base.Dispose();
 	}
 
-	/// <summary>The fight ends and, as CHonorUIRoot.EndCombat does, opens AfterCombat.</summary>
+	/// <summary>The fight ends: CHonorUIRoot.EndCombat opens AfterCombat, or ends the encounter.</summary>
 	static CAfterCombatUI EndCombat(eEncounterType type, string startResponse, bool won)
 	{
 		Encounter e = new Encounter { m_encounterType = type };
 		if (startResponse != null) e.m_victory = new EncounterOutcome { m_startResponse = startResponse };
 		EncounterManager.Singleton.m_encounterData = e;
 		CEngagementManager.Singleton.PlayerVictorious = won;
-		CWindowManager.Singleton.OpenWindow("AfterCombat");
+		CHonorUIRoot.Singleton.EndCombat();
 		return (CAfterCombatUI)CWindowManager.Singleton.GetWindow("AfterCombat");
 	}
 

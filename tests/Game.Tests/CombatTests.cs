@@ -279,6 +279,7 @@ public class CombatTests : GameTest
 		LoadStaticData(m_globals);
 		CHonorUIRoot root = CHonorUIRoot.Singleton;
 		CCombatMessageQueue queue = Load<CCombatMessageQueue>("UI/Combat/CombatMessageQueue");
+		queue.transform.parent = root.transform;
 		ShipDef ship = CStaticDataCache.GetShipDef(1);
 		Func<CStaticDataCache.eShipSystemTypes, CPlayerOfficer> officer = type =>
 		{
@@ -291,12 +292,11 @@ public class CombatTests : GameTest
 		CPlayerOfficer engineering = officer(CStaticDataCache.eShipSystemTypes.kEngineering);
 		Func<string[]> shown = () => queue.GetComponentsInChildren<CCombatMessageUI>().OrderBy(m => m.name).Select(m => m.m_title.text).ToArray();
 
-		// As CHonorUIRoot.AddCombatMessage hands them on.
-		queue.AddMessage(eCombatMessageType.kComponentUnpowered, weapons);
-		queue.AddMessage(eCombatMessageType.kNoCrew, weapons);
-		queue.AddMessage(eCombatMessageType.kHullBreach, bridge);
-		queue.AddMessage(eCombatMessageType.kComponentUnpowered, engineering);
-		queue.AddMessage(eCombatMessageType.kHullBreach, engineering);
+		root.AddCombatMessage(eCombatMessageType.kComponentUnpowered, weapons);
+		root.AddCombatMessage(eCombatMessageType.kNoCrew, weapons);
+		root.AddCombatMessage(eCombatMessageType.kHullBreach, bridge);
+		root.AddCombatMessage(eCombatMessageType.kComponentUnpowered, engineering);
+		root.AddCombatMessage(eCombatMessageType.kHullBreach, engineering);
 		Assert.Equal(new[] { "WEAPONS", "BRIDGE" }, shown());
 		Assert.Equal(Language.Get("MSG_UNPOWERED_CALM"), queue.GetComponentsInChildren<CCombatMessageUI>()[0].m_message.text);
 
