@@ -87,7 +87,7 @@ namespace UnityEngine
 			object mapped;
 			if (map.TryGetValue(v, out mapped)) return mapped;
 			Type t = v.GetType();
-			if (v is Object || t.IsPrimitive || t.IsEnum || v is string || Delegate.IsDelegate(t)) return v;
+			if (v is Object || t.IsPrimitive || t.IsEnum || v is string || v is System.Delegate) return v;
 			if (t.IsValueType) return v;
 			if (v is Array)
 			{
@@ -112,11 +112,6 @@ namespace UnityEngine
 			}
 			return v;
 		}
-	}
-
-	static class Delegate
-	{
-		public static bool IsDelegate(Type t) { return typeof(System.Delegate).IsAssignableFrom(t); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
