@@ -189,10 +189,11 @@ public class CombatTests : GameTest
 	{
 		MakeFight();
 		CMissileBattery battery = m_player.GunnerySystem.m_missileBatteries[0];
-		CBatteryButton button = Load<CBatteryButton>("UI/Combat/BatteryButton");
+		CHonorUIRoot.Singleton.StartCombat();
+		CBatteryButton button = CEngagementManager.Singleton.CombatUI.m_batteryButton;
+		Assert.Same(battery, button.m_battery);
 		List<CUIEventReceiver> clicks = new List<CUIEventReceiver>();
 		button.m_clickedCallback = r => clicks.Add(r);
-		button.SetBattery(battery);
 		m_globals.InCombat = true;
 		Engine.Frame(0.02f);
 		Assert.Equal("Mk1 Missile", button.m_missileName.text);
