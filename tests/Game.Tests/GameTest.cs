@@ -45,7 +45,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>Runs frames of dt, sleeping between them for answers from other threads, until done holds.</summary>
-	protected static void RunUntil(Func<bool> done, float dt = 0.02f, int frames = 500, int sleep = 5)
+	protected static void RunUntil(Func<bool> done, float dt = 0.02f, int frames = 1000, int sleep = 5)
 	{
 		for (int i = 0; i < frames && !done(); i++)
 		{

@@ -35,7 +35,8 @@ public class SectorTests : ServerTest
 	{
 		Boot();
 		// No saved login: the tutorial player's sector 01 loads behind the splash screens and waits for them.
-		Until(() => G.m_initialSectorProjectObject != null);
+		// Very short frames here: the splash's two seconds of game time outlast the server's answers even on a busy machine.
+		RunUntil(() => G.m_initialSectorProjectObject != null, 0.0005f, 20000);
 		Assert.True(IsOpen("SplashScreens") && !IsOpen("StarMap") && G.PlayerData.Ship != null);
 		Camera camera = G.Camera3DView;
 		Assert.NotNull(camera);
