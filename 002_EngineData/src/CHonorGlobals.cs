@@ -95,13 +95,15 @@ public class CHonorGlobals : MonoBehaviour
 	public HonorData.SectorEntry m_currentSectorEntry;
 
 	/// <summary>
-	/// A new player without an account plays the tutorial: a tutorial player is made here and its
-	/// ship created.
+	/// A new player without an account plays the tutorial: a tutorial player is made here with the
+	/// tutorial table's start, and its ship created.
 	/// </summary>
 	public void LoadTutorialPlayer()
 	{
-		PlayerData = new CPlayer();
+		PlayerData = new CPlayer { m_player = true };
 		PlayerData.m_data.m_tutorialMode = true;
+		PlayerData.InitFromTutorialData(CStaticDataCache.Singleton.m_tutorialInitializationData);
+		TakeWarpCharges();
 		CreatePlayerShip(GameFlow.PlayerShipLoaded);
 	}
 
@@ -109,6 +111,17 @@ public class CHonorGlobals : MonoBehaviour
 	public void LoadPlayerData()
 	{
 		PlayerData = PlayerDatatableManager.Singleton.m_player;
+		TakeWarpCharges();
+	}
+
+	/// <summary>
+	/// The warp charge manager gets the player's charges; a full set is the tutorial table's, what
+	/// a new player starts with.
+	/// </summary>
+	void TakeWarpCharges()
+	{
+		CWarpChargeManager.Singleton.MaxWarpCharges = CStaticDataCache.Singleton.m_tutorialInitializationData.m_numWarpCharges;
+		CWarpChargeManager.Singleton.WarpCharges = PlayerData.m_data.m_numWarpCharges;
 	}
 
 	//--------------------------------------------------------------------------
@@ -129,12 +142,19 @@ public class CHonorGlobals : MonoBehaviour
 		get { return m_sectorPO == null || m_sectorPO.m_ptr == null ? null : (HonorData.SectorData)m_sectorPO.m_ptr.GetChild(typeof(HonorData.SectorData)); }
 	}
 
-	/// <summary>Gives the player a ship if it has none, then calls back.</summary>
+	/// <summary>
+	/// Gives the player a ship if it has none, builds its systems (rooms, tiles and the player's
+	/// officers) from its ShipDef as a fight does, then calls back.
+	/// </summary>
 	public void CreatePlayerShip(CallbackFunc shipLoaded)
 	{
 		if (PlayerData.m_ship == null)
 		{
 			PlayerData.m_ship = new CPlayerShip();
+		}
+		if (PlayerData.m_ship.Systems == null)
+		{
+			PlayerData.m_ship.CreateSystems(PlayerData);
 		}
 		shipLoaded();
 	}

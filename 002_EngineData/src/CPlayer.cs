@@ -86,6 +86,28 @@ public class CPlayer
 		}
 	}
 
+	/// <summary>
+	/// A new player's start, from the tutorial table: its currencies, missiles (the hull missile is
+	/// the basic missile, key 0; the counter missile key 1; the laser missile the bomb-pumped laser,
+	/// key 2), warp charges, a ship of the table's ShipDef and the first-level officer of each system.
+	/// </summary>
+	public void InitFromTutorialData(HonorStatic.CTutorialInitializationData init)
+	{
+		m_data.m_metal = init.m_metalCount;
+		m_data.m_crystal = init.m_crystalCount;
+		m_data.m_premiumCurrency = init.m_gemCount;
+		m_data.m_numWarpCharges = init.m_numWarpCharges;
+		m_missileStock[0] = init.m_hullMissileCount;
+		m_missileStock[1] = init.m_counterMissileCount;
+		m_missileStock[2] = init.m_laserMissileCount;
+		m_ship = new CPlayerShip();
+		m_ship.m_data.m_defID = init.m_userShipDefKey;
+		for (int i = 0; i < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; i++)
+		{
+			m_officers.Add(new CPlayerOfficer { m_data = CStaticDataCache.GetOfficerData((eOfficerType)i, 1) });
+		}
+	}
+
 	/// <summary>True for the player's own data, false for an opponent's.</summary>
 	public bool m_player;
 	/// <summary>Missiles in stock by missile key; a negative count is unlimited.</summary>
@@ -227,4 +249,6 @@ public class CPlayerData : PersistentDataObject
 	}
 	/// <summary>The index of the ship the player flies now.</summary>
 	public int m_currentPlayerShipIndex;
+	/// <summary>The warp charges the player holds.</summary>
+	public int m_numWarpCharges;
 }

@@ -32,7 +32,8 @@ public class PlayerDatatableManager
 			yield break;
 		}
 		Hashtable player = (Hashtable)reply["player"];
-		m_player = new CPlayer();
+		m_player = new CPlayer { m_player = true };
+		m_player.InitFromTutorialData(CStaticDataCache.Singleton.m_tutorialInitializationData);
 		m_player.m_data.PlayerPortrait = (string)player["portrait"];
 		m_player.m_data.m_location = (string)player["location"];
 		callback(true, -1);

@@ -16,9 +16,10 @@ public class SectorTests : ServerTest
 	/// <summary>A signed-in player with no saved location, handed to the flow as PlayerLoaded does (no start-up).</summary>
 	static CHonorGlobals InSector()
 	{
-		CHonorGlobals g = MakeGlobals();
+		CHonorGlobals g = LoadStaticData(MakeGlobals());
 		g.gameObject.AddComponent<CGameFlow>().enabled = false;
 		g.PlayerData = new CPlayer();
+		g.PlayerData.InitFromTutorialData(CStaticDataCache.Singleton.m_tutorialInitializationData);
 		g.CreatePlayerShip(g.GameFlow.PlayerShipLoaded);
 		Engine.Frame(0.02f);
 		return g;
@@ -42,6 +43,18 @@ public class SectorTests : ServerTest
 		Assert.NotNull(camera);
 		Until(() => IsOpen("StarMap"));
 		Assert.Equal("sector_01", G.m_sectorData.uniqueId);
+
+		// The tutorial table's start: the player's own ship of def 1 with its systems, rooms and first-level officers.
+		CPlayer p = G.PlayerData;
+		Assert.True(p.m_player && p.Ship.m_data.m_defID == 1);
+		Assert.Equal("500 100 10 10 10", p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " " + p.GetNumMissiles(0) + " " + p.GetNumMissiles(1));
+		foreach (CPlayerShipSystem system in p.Ship.Systems)
+			Assert.True(system.m_grid != null && system.Officer.m_data.m_level == 1 && system.Officer.Systems.Contains(system));
+		Assert.Equal(eOfficerType.kEngineering, p.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kEngineering).Officer.m_data.m_type);
+		// 3 warp charges of 3: a travel uses one.
+		Assert.Equal("3 3", CWarpChargeManager.Singleton.WarpCharges + " " + CWarpChargeManager.Singleton.MaxWarpCharges);
+		G.GameFlow.Travel(new HonorData.Encounter());
+		Assert.Equal(2, CWarpChargeManager.Singleton.WarpCharges);
 
 		// A signed-in player without a saved location goes to sector 02, with the same camera.
 		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });

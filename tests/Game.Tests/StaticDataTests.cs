@@ -38,7 +38,7 @@ public class StaticDataTests : GameTest
 			cache.m_roomLayouts.Count, cache.m_backgroundDefs.Count, cache.m_bridgeBackgroundDefs.Count, cache.m_cargoPodDefs.Count,
 			cache.m_characterPortraits.Count, cache.m_hintEventData.Count, cache.m_officerBonusDefs.Count, cache.m_pvpOfficerBonusSetDefs.Count });
 		Assert.IsType<GameObject>(cache.m_componentInvAtlas.m_prefabAsset.m_asset);
-		Assert.Equal(5, cache.m_officerDefs.Count);
+		Assert.Equal(9, cache.m_officerDefs.Count);
 		Assert.Equal(3, cache.m_pvpRankData.Count);
 		Assert.Equal(2, cache.m_outpostData[0].m_items.Count);
 		Assert.Equal(3, cache.m_tutorialInitializationData.m_numWarpCharges);
