@@ -437,9 +437,11 @@ public class CHonorNetworkManager : MonoBehaviour
                              CHonorUIRoot.s_rarityColorCodes[0] + ".";
 
             m_abortOverwriteAccountCallback = HandleExistingOnAccountCreation;
+            // In the silent boot path there is no login UI to go back to, so the exit falls back
+            // to the tutorial player, as the no-account dialog's abort does.
             CUIManager.Singleton.EnableLoginDialog("EXISTING_ACCOUNT_TITLE", authStr, "LOG_INTO_EXISTING",
                                                    "SWITCH_GOOGLE_ACCOUNT", LogIntoExistingAccount, SwitchGoogleAccount,
-                                                   true, NoAccountDialogClosed);
+                                                   true, m_loginWithModalDialogs ? (OKPressedCallback)NoAccountDialogClosed : BootHonorLoginFailedCallback);
         }
         else
         {

@@ -11,6 +11,8 @@ public class CLoginUI : CModalWindow
     public UILabel m_benefits;
     public UILabel m_loginWith;
     public UILabel m_loginWithout;
+    /// <summary>Asks for an account the player already has, with or without Google Play.</summary>
+    public GameObject m_existingAccountButton;
 
     protected float m_portraitSpacing = 265.0f;
 
@@ -51,6 +53,8 @@ public class CLoginUI : CModalWindow
 		m_benefits.gameObject.SetActive(false);
 		m_loginWith.textKey = "Login with Google Play";
 		m_loginWithout.textKey = "Login without Google Play";
+		// The network manager shows the button again when no account is found.
+		CHonorGlobals.Singleton.m_tutorialManager.m_existingAccountButton = m_existingAccountButton;
     }
     
     public override void Open()
@@ -122,6 +126,18 @@ public class CLoginUI : CModalWindow
 		}
 	}
     
+    public void ExistingAccountClicked()
+    {
+        m_existingAccountButton.SetActive(false);
+        CHonorNetworkManager.Singleton.ExistingAccountConfirm();
+    }
+
+    public void ExistingAnonAccountClicked()
+    {
+        m_existingAccountButton.SetActive(false);
+        CHonorNetworkManager.Singleton.ExistingAnonAccountConfirm();
+    }
+
     //Player Portrait Selection
     public void PortraitSelected(CUIEventReceiver selectedPortrait)
     {

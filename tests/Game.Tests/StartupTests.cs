@@ -183,20 +183,47 @@ public class StartupTests : ServerTest
 	}
 
 	[Fact]
-	public void NoAccountFoundForgetsTheLoginAndTellsThePlayer()
+	public void LoginScreenAsksForAnExistingAccountAndTellsWhenThereIsNone()
 	{
 		StartUp();
+		Net.GoBackToLoginUI();
+		GameObject button = CWindowManager.Singleton.GetWindow("LoginUI").transform.Find("ExistingAccount").gameObject;
+		// No account for this device: the saved login is forgotten and OK comes back to the login screen.
 		File.WriteAllText(LoginFile, "ANON:\tx\n");
-		GameObject button = new GameObject("ExistingAccount");
-		button.SetActive(false);
-		Globals.m_tutorialManager.m_existingAccountButton = button;
-		Net.ExistingAnonAccountConfirm();
+		Click("LoginUI", "ExistingAccount/Anon");
+		Assert.False(button.activeSelf);
 		RunUntil(() => !File.Exists(LoginFile));
 		Assert.Equal("No account", Text("ModalDialog", "Title"));
-
 		Click("ModalDialog", "B0");
-		Assert.True(button.activeSelf);
+		Assert.True(button.activeSelf && IsOpen("LoginUI") && !IsOpen("ModalDialog"));
 		Assert.False(Globals.m_tutorialManager.m_loggingInToExistingAccount);
-		Assert.False(IsOpen("ModalDialog"));
+
+		// A Google account with no captain: ABORT comes back to the login screen too.
+		PlayGamesPlatform.s_deviceAccountId = "g-2";
+		Click("LoginUI", "ExistingAccount/Google");
+		RunUntil(() => IsOpen("LoginDialog"));
+		Click("LoginDialog", "Two/B2");
+		Assert.True(button.activeSelf && IsOpen("LoginUI") && !IsOpen("LoginDialog") && !IsOpen("ModalDialog"));
+		Assert.False(Globals.m_tutorialManager.m_loggingInToExistingAccount);
+
+		// Once the device has an account, the same button loads its player.
+		CreateAccount("kAnonymous", SystemInfo.deviceUniqueIdentifier, "Ann", "Portrait2");
+		Click("LoginUI", "ExistingAccount/Anon");
+		RunUntil(() => !Globals.PlayerData.m_data.m_tutorialMode);
+		Assert.Equal("Portrait2", Globals.PlayerData.m_data.PlayerPortrait);
+	}
+
+	[Fact]
+	public void AtBootTheDialogForAnotherGoogleAccountExitsToTheTutorialPlayer()
+	{
+		CreateAccount("kGoogle", "g-2", "Gil", "Portrait1");
+		PlayGamesPlatform.s_deviceAccountId = "g-2";
+		File.WriteAllText(LoginFile, "GOOGLE_PLAY:\tg-1\n");
+		Boot();
+		RunUntil(() => IsOpen("LoginDialog"));
+		Assert.Contains("Gil", Text("LoginDialog", "Text"));
+		Click("LoginDialog", "Exit");
+		RunUntil(() => IsOpen("StarMap"));
+		Assert.True(Globals.PlayerData.m_data.m_tutorialMode && Net.m_loginWithModalDialogs);
 	}
 }
