@@ -11,12 +11,14 @@ using HonorStatic;
 public class CFiredMissileBase : CPausableMonoBehaviour
 {
 	/// <summary>
-	/// One missile of the salvo: its place beside the salvo's centre, and whether it still flies.
+	/// One missile of the salvo: its place beside the salvo's centre, whether it still flies, and the
+	/// trail it carries (a pooled effect of the particle manager), if one was free.
 	/// </summary>
 	public class CSalvoMissile
 	{
 		public Vector3 m_offset;
 		public bool m_isAlive;
+		public ParticleAutoRelease m_trail;
 	}
 
 	public float m_speed = 20f;
@@ -60,12 +62,19 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		m_flightSpeed = m_speed * speedMod;
 		transform.position = position;
 
+		CParticleManagerCombat particles = CParticleManagerCombat.GetInstance();
 		m_missiles = new CSalvoMissile[m_initialNumMissilesInSalvo];
 		for (int i = 0; i < m_missiles.Length; i++)
 		{
 			m_missiles[i] = new CSalvoMissile();
 			m_missiles[i].m_offset = new Vector3((i - (m_missiles.Length - 1) * 0.5f) * m_missileSpacing, 0, 0);
 			m_missiles[i].m_isAlive = true;
+			GameObject trail = particles != null ? particles.PlayEffect(CParticleManagerCombat.eParticleValue.kMissileTrail, GetMissilePosition(i)) : null;
+			if (trail != null)
+			{
+				trail.transform.parent = transform;
+				m_missiles[i].m_trail = trail.GetComponent<ParticleAutoRelease>();
+			}
 		}
 
 		m_targetPoint = TargetPosition();
@@ -131,7 +140,7 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		{
 			if (m_missiles[i].m_isAlive && particles != null)
 				particles.PlayEffect(effect, GetMissilePosition(i));
-			m_missiles[i].m_isAlive = false;
+			EndMissile(m_missiles[i]);
 		}
 		m_numMissilesInSalvo = 0;
 
@@ -161,7 +170,7 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		if (index < 0)
 			return;
 
-		m_missiles[index].m_isAlive = false;
+		EndMissile(m_missiles[index]);
 		m_numMissilesInSalvo--;
 		if (CParticleManagerCombat.GetInstance() != null)
 			CParticleManagerCombat.GetInstance().PlayEffect(effect, GetMissilePosition(index));
@@ -192,7 +201,7 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		{
 			if (m_missiles[i].m_isAlive)
 			{
-				m_missiles[i].m_isAlive = false;
+				EndMissile(m_missiles[i]);
 				m_numMissilesInSalvo--;
 				numAffected--;
 			}
@@ -201,9 +210,19 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 			MissileHit(m_def.m_shipHitEffect);
 	}
 
+	/// <summary>The missile stops flying; its trail, if it still has it, goes back to the particle manager.</summary>
+	private void EndMissile(CSalvoMissile missile)
+	{
+		missile.m_isAlive = false;
+		if (missile.m_trail != null)
+			missile.m_trail.ReturnObject();
+		missile.m_trail = null;
+	}
+
 	/// <summary>
 	/// Takes one flying missile out of the salvo for a counter missile to chase: a missile particle
-	/// handler stands for it where it was. Null when none flies or no handler is free.
+	/// handler stands for it where it was and takes its trail, no longer emitting, to shrink once the
+	/// counter missile reaches it. Null when none flies or no handler is free.
 	/// </summary>
 	public GameObject RemoveMissileForCMDestruction(out Vector3 position)
 	{
@@ -212,11 +231,20 @@ public class CFiredMissileBase : CPausableMonoBehaviour
 		if (index < 0)
 			return null;
 
-		m_missiles[index].m_isAlive = false;
-		m_numMissilesInSalvo--;
 		GameObject handler = EncounterManager.s_missileParticleHandlers.GetNextObject(EncounterManager.s_sourceMissileParticleHandler, true);
+		ParticleAutoRelease trail = m_missiles[index].m_trail;
 		if (handler != null)
+		{
 			handler.transform.position = position;
+			if (trail != null)
+			{
+				trail.transform.parent = handler.transform;
+				trail.GetComponent<ParticleSystem>().enableEmission = false;
+				m_missiles[index].m_trail = null;
+			}
+		}
+		EndMissile(m_missiles[index]);
+		m_numMissilesInSalvo--;
 		return handler;
 	}
 

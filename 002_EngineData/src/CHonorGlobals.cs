@@ -167,9 +167,10 @@ public class CHonorGlobals : MonoBehaviour
 		Camera3DView = go.AddComponent<Camera>();
 	}
 
-	/// <summary>Enters the loaded sector (m_sectorPO holds it): its star map opens.</summary>
+	/// <summary>Enters the loaded sector (m_sectorPO holds it): its star map opens, and the game has loaded.</summary>
 	public void SectorLoaded(ProjectObject po)
 	{
+		GameLoaded = true;
 		CWindowManager.Singleton.OpenWindow("StarMap");
 	}
 

@@ -12,6 +12,7 @@ public class CParticleManagerCombat : MonoBehaviour
 		kSmallExplode,
 		kECM_Activate,
 		kMissileShieldHit,
+		kMissileTrail,
 	}
 
 	public int m_poolSize = 8;
@@ -46,12 +47,21 @@ public class CParticleManagerCombat : MonoBehaviour
 			go.transform.parent = transform;
 			go.transform.position = position;
 			go.GetComponent<ParticleSystem>().Play();
+			// A trail that its last holder shrank and hid starts again as the effect's prefab has it.
+			TrailRenderer trail = go.GetComponent<TrailRenderer>();
+			if (trail != null)
+			{
+				trail.time = m_sources[(int)effect].GetComponent<TrailRenderer>().time;
+				trail.enabled = true;
+			}
 		}
 		return go;
 	}
 
+	/// <summary>The effect goes back to its pool, under this object again (a missile may have carried it).</summary>
 	public void ReleaseEffect(GameObject effect)
 	{
+		effect.transform.parent = transform;
 		m_pools.ReleaseObject(effect);
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Net.Sockets;
 using pg.realtime;
 using RealtimeServer.Client.Lib;
 using UnityEngine;
@@ -100,7 +101,18 @@ public class CPvPManager : MonoBehaviour
 
 		string[] address = s_realtimeServer.Split(':');
 		CPlayer player = CHonorGlobals.Singleton.PlayerData;
-		m_realtimeClient.Connect(address[0], int.Parse(address[1]), matchID, player.m_pvpData.Count > 0 ? player.m_pvpData[0].m_points : 0);
+		try
+		{
+			m_realtimeClient.Connect(address[0], int.Parse(address[1]), matchID, player.m_pvpData.Count > 0 ? player.m_pvpData[0].m_points : 0);
+		}
+		catch (SocketException e)
+		{
+			// A relay that cannot be reached is a network failure: the game stays out of PvP.
+			CIdolDebug.PrintError("PvP server not reached: " + e.Message);
+			IMGameFace.s_lastServerFail = "NETWORK_ERROR";
+			m_realtimeClient = null;
+			ExitPvP();
+		}
 	}
 
 	/// <summary>Sends the message's packet to the opponent (and back here if the message asks).</summary>

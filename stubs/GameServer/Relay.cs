@@ -4,8 +4,8 @@
 // packet one sends (type "<Name>Client") reaches the other as "<Name>Server", its shipID turned to
 // the receiver's view (0 is one's own ship), and the sender too when it asks for it (sendToSelf).
 // A match ends when a client reports its hull at 0 (BattleFinishedServer to both) or leaves
-// (ClientDisconnectFromServer: OpponentDisconnectedServer to both); the winner gains a star, the
-// loser loses one.
+// (ClientDisconnectFromServer, or its connection drops: OpponentDisconnectedServer to both); the
+// winner gains a star, the loser loses one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +24,9 @@ namespace GameServer
 			public long m_matchID;
 			public int m_stars;
 		}
+
+		/// <summary>The game's ePvPDisconnectionState for a dropped connection.</summary>
+		const int kConnectionLost = 1;
 
 		TcpListener m_listener;
 		readonly Dictionary<long, List<Player>> m_matches = new Dictionary<long, List<Player>>();
@@ -129,14 +132,21 @@ namespace GameServer
 			catch (ObjectDisposedException) { }
 		}
 
+		/// <summary>
+		/// A connection that ends while its match is on loses the match to the other player
+		/// (kConnectionLost); alone in it, the player only leaves.
+		/// </summary>
 		void Leave(Player player)
 		{
 			List<Player> match;
-			if (m_matches.TryGetValue(player.m_matchID, out match))
+			if (m_matches.TryGetValue(player.m_matchID, out match) && match.Contains(player))
 			{
-				match.Remove(player);
-				if (match.Count == 0)
-					m_matches.Remove(player.m_matchID);
+				if (match.Count > 1)
+				{
+					Finish(match, player, "OpponentDisconnectedServer", "localWin", JsonValue.Create(kConnectionLost));
+					return;
+				}
+				m_matches.Remove(player.m_matchID);
 			}
 		}
 

@@ -91,7 +91,9 @@ public class CombatTests : GameTest
 		MakeFight();
 		CMissileBattery battery = m_player.GunnerySystem.m_missileBatteries[0];
 		int free = FreeMissiles();
-		Assert.True(battery.FireSalvo(m_ai.gameObject.GetInstanceID(), 0, "MissileLaunch", 7));
+		Assert.True(m_player.GunnerySystem.FireBattery(0, 0, 7));
+		Transform voices = CAudioManager.Singleton.GetMusicVoice().AudioSource.transform.parent;
+		Assert.Contains(voices.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name == "MissileLaunch");
 
 		CFiredMissileBase salvo = Assert.Single(m_ai.m_incomingMissiles);
 		Assert.Equal(free - 1, FreeMissiles());
@@ -138,6 +140,36 @@ public class CombatTests : GameTest
 		Assert.False(incoming.gameObject.activeSelf || shot.gameObject.activeSelf);
 		Assert.Empty(m_player.m_incomingMissiles);
 		Assert.Equal(100f, m_player.PlayerData.Ship.HullHealth);
+	}
+
+	[Fact]
+	public void MissileTakenOutByACounterMissileLeavesItsTrailShrinkingUnderAHandlerThatGoesBackToItsPool()
+	{
+		MakeFight();
+		m_ai.GunnerySystem.m_missileBatteries[0].FireSalvo(m_player.gameObject.GetInstanceID(), 0, "", 5);
+		CFiredMissileBase salvo = m_player.m_incomingMissiles[0];
+		ParticleAutoRelease trail = salvo.m_missiles[0].m_trail;
+		Assert.Same(salvo.transform, trail.transform.parent);
+		Assert.Equal(0.5f, trail.GetTrailRenderer().time);
+
+		new CGameplayMessageActivateDefense(0, CStaticDataCache.eShipSystemTypes.kAMMDefense, 6, new Dictionary<int, int> { { 5, 1 } }).Process();
+		GameObject handler = trail.transform.parent.gameObject;
+		Assert.NotNull(handler.GetComponent<CMissileParticleHandler>());
+		Assert.False(trail.GetComponent<ParticleSystem>().enableEmission);
+		Assert.Null(salvo.m_missiles[0].m_trail);
+
+		RunUntil(() => trail.GetTrailRenderer().time < 0.5f, 0.02f, 500, 0);
+		Assert.True(trail.gameObject.activeSelf && handler.activeSelf);
+		RunUntil(() => !handler.activeSelf, 0.02f, 100, 0);
+		Assert.False(trail.gameObject.activeSelf || trail.GetTrailRenderer().enabled);
+		Assert.True(trail.GetComponent<ParticleSystem>().enableEmission);
+		Assert.Same(CParticleManagerCombat.GetInstance().transform, trail.transform.parent);
+		Assert.Equal(10, EncounterManager.s_missileParticleHandlers.GetNumFreeObjects(EncounterManager.s_sourceMissileParticleHandler));
+
+		// Played again, the trail is whole.
+		m_ai.GunnerySystem.m_missileBatteries[1].FireSalvo(m_player.gameObject.GetInstanceID(), 0, "", 6);
+		Assert.Contains(m_player.m_incomingMissiles.Last().m_missiles, m => m.m_trail == trail);
+		Assert.True(trail.GetTrailRenderer().time == 0.5f && trail.GetTrailRenderer().enabled);
 	}
 
 	[Fact]
@@ -274,20 +306,28 @@ public class CombatTests : GameTest
 		Assert.Empty(shown());
 	}
 
+	/// <summary>An officer of the given personality in charge of the ship's system of that type.</summary>
+	static CPlayerOfficer Officer(CStaticDataCache.eShipSystemTypes type, eOfficerPersonality personality = eOfficerPersonality.kCalm)
+	{
+		CPlayerOfficer o = new CPlayerOfficer { m_data = new COfficerData(), m_personality = personality };
+		o.Systems.Add(new CPlayerShipSystem { m_def = CStaticDataCache.GetShipDef(1).GetSystemDefOfType(type) });
+		return o;
+	}
+
+	/// <summary>The officer alert queue of the combat window, opened as a fight opens it.</summary>
+	CCombatMessageQueue CombatAlerts()
+	{
+		MakeFight();
+		CHonorUIRoot.Singleton.StartCombat();
+		return CEngagementManager.Singleton.CombatUI.GetComponentInChildren<CCombatMessageQueue>();
+	}
+
 	[Fact]
 	public void OfficerAlertsKeepTheMostUrgentPerOfficerShowTheFirstFewAndOpenTheRoomOnClick()
 	{
-		LoadStaticData(m_globals);
+		CCombatMessageQueue queue = CombatAlerts();
 		CHonorUIRoot root = CHonorUIRoot.Singleton;
-		CCombatMessageQueue queue = Load<CCombatMessageQueue>("UI/Combat/CombatMessageQueue");
-		queue.transform.parent = root.transform;
-		ShipDef ship = CStaticDataCache.GetShipDef(1);
-		Func<CStaticDataCache.eShipSystemTypes, CPlayerOfficer> officer = type =>
-		{
-			CPlayerOfficer o = new CPlayerOfficer { m_data = new COfficerData() };
-			o.Systems.Add(new CPlayerShipSystem { m_def = ship.GetSystemDefOfType(type) });
-			return o;
-		};
+		Func<CStaticDataCache.eShipSystemTypes, CPlayerOfficer> officer = type => Officer(type);
 		CPlayerOfficer weapons = officer(CStaticDataCache.eShipSystemTypes.kWeapons);
 		CPlayerOfficer bridge = officer(CStaticDataCache.eShipSystemTypes.kBridge);
 		CPlayerOfficer engineering = officer(CStaticDataCache.eShipSystemTypes.kEngineering);
@@ -306,6 +346,22 @@ public class CombatTests : GameTest
 		Assert.Equal(new object[] { "ENGINEERING", eCombatMessageType.kHullBreach }, new object[] { last.m_title.text, last.MessageType });
 		UICamera.Notify(last.gameObject, "OnClick", null);
 		Assert.Equal((int)CStaticDataCache.eShipSystemTypes.kEngineering, root.m_roomType);
+		Assert.True(IsOpen("RoomPanel"));
 		Assert.Empty(shown());
+	}
+
+	[Fact]
+	public void EveryPersonalityHasItsOwnAlertForEveryMessageType()
+	{
+		CCombatMessageQueue queue = CombatAlerts();
+		List<string> texts = new List<string>();
+		foreach (eOfficerPersonality personality in Enum.GetValues(typeof(eOfficerPersonality)))
+			foreach (eCombatMessageType type in Enum.GetValues(typeof(eCombatMessageType)))
+			{
+				queue.Reset();
+				CHonorUIRoot.Singleton.AddCombatMessage(type, Officer(CStaticDataCache.eShipSystemTypes.kWeapons, personality));
+				texts.Add(Assert.Single(queue.GetComponentsInChildren<CCombatMessageUI>()).m_message.text);
+			}
+		Assert.Equal(6, texts.Distinct().Count(t => !t.StartsWith("MSG_")));
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using HonorData;
 using HonorEnum;
 using pg.realtime;
@@ -137,6 +138,33 @@ public class PvPTests : GameTest
 		Assert.Equal(2, Stars.m_previousPoints);
 		Assert.False(m_engagement.PlayerVictorious || CPvPManager.Singleton.m_matchEndedDueToOpponentDisconnect);
 		Assert.True(CWindowManager.Singleton.IsWindowOpen("AfterCombat"));
+	}
+
+	[Fact]
+	public void AnOpponentWhoseConnectionDropsLosesTheMatch()
+	{
+		m_opponent.Disconnect();
+		Until(() => Stars.m_points == 3);
+		Assert.True(m_engagement.PlayerVictorious && CPvPManager.Singleton.m_matchEndedDueToOpponentDisconnect);
+		Assert.True(CWindowManager.Singleton.IsWindowOpen("AfterCombat"));
+	}
+
+	[Fact]
+	public void APvPStartWithNoRelayIsLoggedAndLeavesTheGameOutOfPvP()
+	{
+		CPvPManager pvp = CPvPManager.Singleton;
+		pvp.DisconnectPvpServer();
+		pvp.ExitPvP();
+		m_relay.Dispose();
+		TextWriter stdout = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		pvp.ConnectPvpServer(8);
+		Console.SetOut(stdout);
+		Assert.False(pvp.m_playingPvP || pvp.m_playingPvPAgainstPlayer);
+		Assert.Contains("PvP server not reached", log.ToString());
+		Assert.Equal("NETWORK_ERROR", IMGameFace.s_lastServerFail);
+		IMGameFace.s_lastServerFail = string.Empty;
 	}
 
 	[Fact]

@@ -38,11 +38,14 @@ public class SectorTests : ServerTest
 		// No saved login: the tutorial player's sector 01 loads behind the splash screens and waits for them.
 		// Very short frames here: the splash's two seconds of game time outlast the server's answers even on a busy machine.
 		RunUntil(() => G.m_initialSectorProjectObject != null, 0.0005f, 20000);
-		Assert.True(IsOpen("SplashScreens") && !IsOpen("StarMap") && G.PlayerData.Ship != null);
+		Assert.True(IsOpen("SplashScreens") && !IsOpen("StarMap") && G.PlayerData.Ship != null && !G.GameLoaded);
 		Camera camera = G.Camera3DView;
 		Assert.NotNull(camera);
 		Until(() => IsOpen("StarMap"));
 		Assert.Equal("sector_01", G.m_sectorData.uniqueId);
+		// Loaded, the game uses the running event's ID whatever its mode.
+		Until(() => CStaticDataCache.Singleton.m_currentLiveEvent != null);
+		Assert.True(CLiveEventManager.Singleton.ShouldAttemptToUseLiveEventID());
 
 		// The tutorial table's start: the player's own ship of def 1 with its systems, rooms and first-level officers.
 		CPlayer p = G.PlayerData;
