@@ -1015,6 +1015,7 @@ public class CStaticDataCache : EditableDataObject
 		// Replaces the singleton outright; the loaded cache has no callback and its ignored fields
 		// keep their defaults.
 		s_instance = (CStaticDataCache)EditableDataObjectFactory.LoadData(json);
+		EditableDataObjectFactory.FixupPointers();
 	}
 
 

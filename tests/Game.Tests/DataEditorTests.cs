@@ -6,6 +6,8 @@ using System.Threading;
 using DataEditor;
 using EngineData;
 using GameServer;
+using HonorData;
+using HonorStatic;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +87,34 @@ public class DataEditorTests : GameTest
 		PointerHolder back = (PointerHolder)EditableDataObjectFactory.CreateObject(typeof(PointerHolder), saved, null, null, null);
 		EditableDataObjectFactory.FixupPointers();
 		Assert.Same(holder.m_saved, back.m_saved);
+	}
+
+	/// <summary>The project saved, unloaded as the game unloads one, and read back from what was saved.</summary>
+	static ProjectObject SavedAndReadBack(string path)
+	{
+		ProjectObject po = LoadProject(path);
+		string json = EditableDataObjectFactory.SaveProject(po);
+		CAssetManager.Singleton.UnloadProject(path, po);
+		ProjectObject copy = EditableDataObjectFactory.LoadProjectDebug(json);
+		Assert.True(EditableDataObjectFactory.FixupPointers());
+		return copy;
+	}
+
+	[Fact]
+	public void SavedProjectsReadBackPointAtTheirOwnObjects()
+	{
+		ProjectObject rooms = SavedAndReadBack("StaticData/Engagements/EngagementDefs");
+		List<RoomData> layouts = rooms.GetChildrenOfType<RoomData>();
+		Assert.Same(rooms.GetChildrenOfType<TileDef>()[1], layouts[0].m_roomTiles[0, 1].tile);
+		Assert.Same(layouts[1], rooms.GetChildrenOfType<EngineeringSystemDef>()[0].m_roomLayout);
+		Assert.Same(rooms.GetChildrenOfType<ECMSystemDef>()[0], rooms.GetChildrenOfType<ShipDef>()[0].m_ecmSystemDef);
+
+		ProjectObject bonuses = SavedAndReadBack("StaticData/OfficerBonus/OfficerBonus");
+		List<OfficerBonusDef> defs = bonuses.GetChildrenOfType<OfficerBonusDef>();
+		List<OfficerBonusDef> listed = bonuses.GetChildrenOfType<OfficerBonusSetDef>()[0].m_bonusDefs;
+		Assert.Equal(2, listed.Count);
+		Assert.Same(defs[0], listed[0]);
+		Assert.Same(defs[1], listed[1]);
 	}
 
 	[Fact]

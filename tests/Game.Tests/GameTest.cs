@@ -55,6 +55,17 @@ public abstract class GameTest : IDisposable
 		Assert.True(done());
 	}
 
+	/// <summary>What action writes to the log.</summary>
+	protected static string Log(Action action)
+	{
+		System.IO.TextWriter stdout = Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		Console.SetOut(log);
+		action();
+		Console.SetOut(stdout);
+		return log.ToString();
+	}
+
 	protected static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
 
 	/// <summary>Clicks the child at path under root, or root itself for no path.</summary>

@@ -158,6 +158,13 @@ public class StaticDataTests : GameTest
 		Assert.Equal(202, CStaticDataCache.GetComponentDef(200).m_nextLevel.m_nextLevel.m_componentData.key);
 		Assert.Equal("Lieutenant", CStaticDataCache.GetRankData(12).m_rankName);
 		Assert.Equal(4f, CStaticDataCache.GetShieldDefenseDef(1).m_systemData.m_refreshTimer);
+		Assert.Equal(TileDef.TileType.kComponentBase, CStaticDataCache.GetShipDef(2).m_bridgeSystemDef.m_roomLayout.m_roomTiles[1, 1].tile.m_tileType);
 		Assert.False(CStaticDataCache.Singleton.m_dataCached);
+
+		// Read back at a fresh start, with nothing registered: the ships hold the dump's own systems.
+		EditableDataObjectFactory.s_objectRegistry.Clear();
+		Assert.DoesNotContain("clash", Log(CStaticDataCache.LoadFile));
+		Assert.Same(CStaticDataCache.GetGunneryDef(2), CStaticDataCache.GetShipDef(2).m_weaponsSystemDef);
+		Assert.Same(CStaticDataCache.GetComponentDef(201), CStaticDataCache.GetComponentDef(200).m_nextLevel);
 	}
 }

@@ -72,16 +72,6 @@ public class TutorialTests : GameTest
 	static List<object> Targets(T t) { return CTutorialUtilities.GetUIButtonsOrEventReceivers(t); }
 	static void Click(GameObject go) { UICamera.Notify(go, "OnClick", null); }
 
-	static string Log(Action action)
-	{
-		TextWriter stdout = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		action();
-		Console.SetOut(stdout);
-		return log.ToString();
-	}
-
 	// Signs in to a server stand-in of its own.
 	void SignIn()
 	{

@@ -30,6 +30,7 @@ namespace HonorData
     /// </summary>
     public class RoomTile
     {
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public TileDef tile;
     }
 

@@ -81,9 +81,12 @@ namespace HonorStatic
     /// </summary>
     public class ShipComponentDef : CInventoryItemDef
     {
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public ShipComponentDef m_nextLevel;
         public string m_shortDescription;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public SpriteAnimData m_onAnimData;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public SpriteAnimData m_offAnimData;
 
         public CShipComponentData m_componentData

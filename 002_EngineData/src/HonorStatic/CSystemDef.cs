@@ -23,6 +23,7 @@ namespace HonorStatic
                                                   "ECM Defense", "Engineering" };
 
         public CSystemData m_baseSystemData;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public RoomData m_roomLayout;
         public List<CSystemLevelData> m_levelData;
 

@@ -31,6 +31,7 @@ namespace HonorStatic
     public class OfficerBonusSetDef : EditableDataObject
     {
         public int m_chapterNum;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public List<OfficerBonusDef> m_bonusDefs;
     }
 }

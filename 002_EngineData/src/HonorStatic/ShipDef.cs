@@ -15,12 +15,19 @@ namespace HonorStatic
         public string m_name;
         public string m_shipClass;
         public CShipData m_shipData;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public WeaponsSystemDef m_weaponsSystemDef;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public BridgeSystemDef m_bridgeSystemDef;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public ShieldSystemDef m_shieldsSystemDef;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public LaserSystemDef m_laserSystemDef;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public AMMSystemDef m_ammSystemDef;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public ECMSystemDef m_ecmSystemDef;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public EngineeringSystemDef m_engineeringSystemDef;
 
         public CSystemDef GetSystemDefOfType(CStaticDataCache.eShipSystemTypes type)

@@ -34,6 +34,7 @@ namespace HonorStatic
     public class HintEventData : EditableDataObject
     {
         public CHintManager.eHintFlags m_hintEvent;
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public ImageData m_charIcon;
     }
 
