@@ -383,6 +383,10 @@ public class CGameFlow : MonoBehaviour
     private void SectorChanged(DataEditor.ProjectObject po, object o)
     {
         CHonorGlobals.Singleton.ChangingSectors = false;
+
+        // the new sector is in: the transition closes and its star map opens
+        CWindowManager.Singleton.CloseWindow("TransitionOverview");
+        CHonorGlobals.Singleton.SectorLoaded(po);
     }
     public void Travel(HonorData.Encounter encounter)
     {

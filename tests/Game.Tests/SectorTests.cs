@@ -112,6 +112,18 @@ public class SectorTests : ServerTest
 	}
 
 	[Fact]
+	public void OnceTheNewSectorIsInTheTransitionClosesAndItsStarMapOpens()
+	{
+		CHonorGlobals g = InSector();
+		CWindowManager.Singleton.CloseWindow("StarMap");
+		g.GameFlow.ChangeSector("Honor_Sector_01");
+		Assert.True(IsOpen("TransitionOverview") && !IsOpen("StarMap"));
+		Engine.Frame(0.02f);
+		Assert.True(!IsOpen("TransitionOverview") && IsOpen("StarMap"));
+		Assert.Equal("sector_01", g.m_sectorData.uniqueId);
+	}
+
+	[Fact]
 	public void TravelNeedsAWarpChargeThenStartsTheEncounterTellsTheWindowsAndExplodesTheFires()
 	{
 		CHonorGlobals g = InSector();
