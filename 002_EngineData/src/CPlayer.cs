@@ -166,13 +166,14 @@ public class CPlayer
 	}
 
 	/// <summary>
-	/// Puts the three currencies in the player data's pending save.
+	/// Puts the three currencies in the player data's pending save and sends it at once.
 	/// </summary>
 	public void SaveCurrency()
 	{
 		m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_metal), m_data.m_metal);
 		m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_crystal), m_data.m_crystal);
 		m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_data.m_premiumCurrency), m_data.m_premiumCurrency);
+		SavePlayer();
 	}
 
 	/// <summary>The story mission reached; -1 while a live event's story is played.</summary>
@@ -201,11 +202,23 @@ public class CPlayer
 	}
 
 	/// <summary>
-	/// Sends the player data's pending save to the game server (SavePlayer.php). A tutorial player
-	/// has no account, so nothing is sent for one.
+	/// Sends the player data's pending save to the game server (SavePlayer.php), with the ship's def,
+	/// the officers' levels (by system), the missiles in stock (by key) and the PvP stars. A tutorial
+	/// player has no account, so nothing is sent for one.
 	/// </summary>
 	public void SavePlayer()
 	{
+		if (!m_data.m_tutorialMode && m_ship != null)
+		{
+			m_data.AddPendingSave("shipDefID", m_ship.m_data.m_defID);
+			ArrayList officers = new ArrayList();
+			foreach (CPlayerOfficer officer in m_officers)
+				officers.Add(officer.m_data.m_level);
+			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_officers), officers);
+			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_missileStock), new Dictionary<int, int>(m_missileStock));
+			if (m_pvpData.Count > 0)
+				m_data.AddPendingSave("pvpStars", m_pvpData[0].m_points);
+		}
 		Hashtable save = m_data.SaveObject();
 		if (!m_data.m_tutorialMode && save != null)
 		{

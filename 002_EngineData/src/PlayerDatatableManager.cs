@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -34,8 +35,33 @@ public class PlayerDatatableManager
 		Hashtable player = (Hashtable)reply["player"];
 		m_player = new CPlayer { m_player = true };
 		m_player.InitFromTutorialData(CStaticDataCache.Singleton.m_tutorialInitializationData);
-		m_player.m_data.PlayerPortrait = (string)player["portrait"];
-		m_player.m_data.m_location = (string)player["location"];
+		// What CPlayer.SavePlayer sent goes over the tutorial table's start.
+		CPlayerData data = m_player.m_data;
+		data.PvpName = (string)player["captainName"];
+		data.PlayerPortrait = (string)player["portrait"];
+		data.m_location = (string)player["location"];
+		data.m_liveEventLocation = (string)player["liveEventLocation"];
+		data.m_metal = Saved(player, "metal", data.m_metal);
+		data.m_crystal = Saved(player, "crystal", data.m_crystal);
+		data.m_premiumCurrency = Saved(player, "premiumCurrency", data.m_premiumCurrency);
+		m_player.m_ship.m_data.m_defID = Saved(player, "shipDefID", m_player.m_ship.m_data.m_defID);
+		ArrayList officers = player["officers"] as ArrayList;
+		for (int i = 0; officers != null && i < officers.Count && i < m_player.m_officers.Count; i++)
+			m_player.m_officers[i].m_data = CStaticDataCache.GetOfficerData((eOfficerType)i, Convert.ToInt32(officers[i]));
+		Hashtable missiles = player["missileStock"] as Hashtable;
+		if (missiles != null)
+		{
+			foreach (DictionaryEntry missile in missiles)
+				m_player.m_missileStock[int.Parse((string)missile.Key)] = Convert.ToInt32(missile.Value);
+		}
+		if (player["pvpStars"] != null)
+			m_player.m_pvpData.Add(new CPvPData(Saved(player, "pvpStars", 0)));
 		callback(true, -1);
+	}
+
+	/// <summary>The saved number of that name, or value when none is saved.</summary>
+	static int Saved(Hashtable player, string name, int value)
+	{
+		return player[name] == null ? value : Convert.ToInt32(player[name]);
 	}
 }
