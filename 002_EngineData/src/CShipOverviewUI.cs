@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The ship overview window (the bridge): the ship's rooms, inventory and ship details.
 /// </summary>
@@ -9,6 +11,16 @@ public class CShipOverviewUI : CWindow
 	public CShipDetailsUI m_shipDetails;
 	/// <summary>The label of the button that opens the sector map.</summary>
 	public UILabel m_sectorMapButtonLabel;
+
+	/// <summary>Finds the camera that shows the ship, making it the first time the overview opens.</summary>
+	public override void Open()
+	{
+		base.Open();
+		if (CCameraManager.Singleton.GetCameraObject("ShipOverview") == null)
+		{
+			CCameraManager.Singleton.NewActiveCamera(new CFixedCamera(new Vector3(0, 0, -10), Vector3.forward, Vector3.up), "ShipOverview", 60);
+		}
+	}
 
 	public void CloseShipDetails()
 	{

@@ -143,7 +143,8 @@ public class OfficerTests : GameTest
 	public void SkinsAndShipsFillOnceAndAPreviewEndsOnTheOverlay()
 	{
 		CShipDetailsUI details = OpenDetails();
-		Camera shipCamera = CCameraManager.Singleton.NewActiveCamera(new CFixedCamera(Vector3.zero, Vector3.forward, Vector3.up), "ShipOverview", 45).GetComponent<Camera>();
+		// The overview made the camera that shows the ship when it opened.
+		Camera shipCamera = CCameraManager.Singleton.GetCameraObject("ShipOverview").GetComponent<Camera>();
 		details.SetupItems();
 		Assert.True(CShipDetailsUI.s_skinThumbnailsLoading && CShipDetailsUI.s_shipThumbnailsLoading);
 		Engine.Frame(0.02f);
