@@ -65,6 +65,8 @@ public class CHonorGlobals : MonoBehaviour
 	void Update()
 	{
 		CIdolInputManager.Singleton.Frame();
+		if (PlayerData != null && PlayerData.Ship != null)
+			PlayerData.Ship.Frame();
 	}
 
 	void FixedUpdate()

@@ -64,6 +64,23 @@ public class CPlayerShip
 		}
 	}
 
+	/// <summary>Steps the components fitted in the ship's rooms: their fitting, upgrades and collection.</summary>
+	public void Frame()
+	{
+		if (Systems == null)
+			return;
+		foreach (CPlayerShipSystem system in Systems)
+		{
+			if (system == null)
+				continue;
+			foreach (CShipRoomTile pad in system.ComponentTiles)
+			{
+				if (pad.m_currState.SlottedComponent != null)
+					pad.m_currState.SlottedComponent.Frame();
+			}
+		}
+	}
+
 	public CPlayerShipSystem GetSystem(CStaticDataCache.eShipSystemTypes type)
 	{
 		return Systems != null && (int)type < Systems.Length ? Systems[(int)type] : null;
