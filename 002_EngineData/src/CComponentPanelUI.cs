@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+
 /// <summary>
 /// The RoomPanel window: a system room with its grid.
 /// </summary>
@@ -10,4 +13,69 @@ public class CComponentPanelUI : CWindow
 	public CInventoryUI m_inventory;
 	public CSlidingUI m_systemInfo;
 	public CCurrencyBarUI m_currencyBar;
+	/// <summary>The card of the room's officer; a click on it opens the officer's popup.</summary>
+	public COfficerUI m_officer;
+
+	private CPlayerShipSystem m_system;
+	private List<CShipComponent> m_inventoryComponents = new List<CShipComponent>();
+
+	/// <summary>
+	/// Shows the room of the system that CHonorUIRoot.OpenSystem asked for: its tiles in the tile set
+	/// of the static data, its officer, and the player's components that fit it.
+	/// </summary>
+	public override void Open()
+	{
+		base.Open();
+		m_systemType = CHonorUIRoot.Singleton.m_roomType;
+		m_system = CHonorGlobals.Singleton.PlayerData.Ship.GetSystem((CStaticDataCache.eShipSystemTypes)m_systemType);
+		CHonorGlobals.Singleton.CurrentTileSet = CStaticDataCache.Singleton.m_tileSetDefs[0];
+		m_grid.ShowRoom(m_system);
+		m_officer.gameObject.SetActive(m_system.Officer != null);
+		if (m_system.Officer != null)
+		{
+			m_officer.Setup(m_system.Officer);
+		}
+		FillInventory();
+	}
+
+	public override void Close()
+	{
+		m_grid.ShowRoom(null);
+		base.Close();
+	}
+
+	/// <summary>
+	/// One inventory item for each of the player's components that is fitted nowhere and fits this
+	/// room's system (or any system).
+	/// </summary>
+	public void FillInventory()
+	{
+		m_inventoryComponents.Clear();
+		foreach (CShipComponent component in CHonorGlobals.Singleton.PlayerData.Components)
+		{
+			CStaticDataCache.eShipSystemTypes type = component.Def.m_componentData.m_systemType;
+			if (component.m_slot == null && ((int)type == m_systemType || type == CStaticDataCache.eShipSystemTypes.kNone))
+			{
+				m_inventoryComponents.Add(component);
+			}
+		}
+		m_inventory.Reset();
+		m_inventory.AddItems(m_inventoryComponents.Count, SetupInventoryItem);
+	}
+
+	private void SetupInventoryItem(CUIEventReceiver item, int index)
+	{
+		CShipComponent component = m_inventoryComponents[index];
+		item.m_storedData = component;
+		component.NguiSprite = item.GetComponent<UISprite>();
+		component.UpdateSprite();
+	}
+
+	/// <summary>The officer's card was clicked: the officer's popup opens for the room's officer.</summary>
+	public void OfficerClicked()
+	{
+		CWindowManager.Singleton.CacheWindow("OfficerPopup");
+		((COfficerPopup)CWindowManager.Singleton.GetWindow("OfficerPopup")).Setup(m_system.Officer);
+		CWindowManager.Singleton.OpenWindow("OfficerPopup");
+	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Officer upgrade popup: shows the upgrade price, or while an upgrade runs, the finish-early
 /// price, a countdown and a cancel button.
 /// </summary>
-public class COfficerPopup : MonoBehaviour
+public class COfficerPopup : CWindow
 {
 	public COfficerUI m_officerUI;
 	public UIButton m_upgradeButton;

@@ -118,6 +118,19 @@ public class CPlayer
 	// Missiles taken from stock into batteries and not yet fired, by missile key.
 	private Dictionary<int, int> m_missilesLoaded = new Dictionary<int, int>();
 
+	private LinkedList<CShipComponent> m_components;
+
+	/// <summary>The components the player owns, fitted or not; a tutorial player's are the tutorial's, made on first use.</summary>
+	public LinkedList<CShipComponent> Components
+	{
+		get
+		{
+			if (m_components == null)
+				m_components = m_data.m_tutorialMode ? CShipComponent.LoadTutorialComponents() : new LinkedList<CShipComponent>();
+			return m_components;
+		}
+	}
+
 	public CPlayerOfficer GetOfficer(int index)
 	{
 		return m_officers[index];

@@ -26,6 +26,8 @@ public class CStaticDataCache : EditableDataObject
 	public List<BackdropDef> m_bridgeBackgroundDefs;
 	public QuestFlagsData m_globalQuestFlag;
 	public List<ShipDef> m_shipDefs;
+	/// <summary>The looks of the ship's room tiles; a room shows the first.</summary>
+	public List<TileSetDef> m_tileSetDefs;
 	[EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kIgnore)]
 	public List<RoomData> m_roomLayouts;
 	public List<ShipComponentDef> m_componentDefs;
@@ -317,6 +319,7 @@ public class CStaticDataCache : EditableDataObject
 		SetupSystemLevelDataLists();
 
 		m_shipDefs = m_engagementDefsProject.m_ptr.GetChildrenOfType<ShipDef>();
+		m_tileSetDefs = m_engagementDefsProject.m_ptr.GetChildrenOfType<TileSetDef>();
 		m_aiDefs = m_engagementDefsProject.m_ptr.GetChildrenOfType<AIDef>();
 		m_engagementDefs = m_engagementDefsProject.m_ptr.GetChildrenOfType<EngagementDef>();
 

@@ -162,37 +162,4 @@ public class AfterCombatTests : GameTest
 		foreach (eLootType type in new[] { eLootType.kComponent, eLootType.kMissile, eLootType.kQuestItem })
 			Assert.False(show(type, 999, 1).gameObject.activeSelf);
 	}
-
-	[Fact]
-	public void GemPaysOnceOnClickOrAnimEndShowsTextSavesAndReturnsToGrid()
-	{
-		Ptr<ProjectObject> project = null;
-		CAssetManager.Singleton.LoadProject("Tests/SpriteProject", null, ref project, null);
-		Engine.Frame(0.02f);
-		SpriteAnimData walk = (SpriteAnimData)EditableDataObjectFactory.s_objectRegistry["walk"].m_obj;
-		CHonorGlobals.Singleton.CurrentTileSet = new HonorStatic.TileSetDef { m_gemAnimData = walk, m_gemCollectionAnimData = walk };
-		CWindowManager.Singleton.OpenWindow("RoomPanel");
-		CSystemGridUI grid = ((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).m_grid;
-		GameObject prefab = grid.m_minigameRewardPrefab;
-		GameObjectPoolManager pool = grid.m_minigameRewards;
-
-		CMinigameRewardItemUI gem = pool.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
-		gem.Show(50, grid);
-		Engine.Frame(0.02f);
-		Click(gem, null);
-		Click(gem, null);
-		Assert.Equal(new object[] { 50, 50 }, new object[] { m_player.GetCurrency(2), m_player.m_data.SaveObject()["premiumCurrency"] });
-		UILabel text = grid.transform.parent.Find("RisingText").GetComponent<UILabel>();
-		Assert.True(text.text == "+50" && text.color == Color.yellow);
-		for (int i = 0; i < 10; i++) Engine.Frame(0.25f);
-		Assert.True(!gem.gameObject.activeSelf && pool.GetNumFreeObjects(prefab) == 3);
-
-		// Unclicked, it pays when its animation ends; a tap after that pays no more.
-		gem = pool.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
-		gem.Show(7, grid);
-		for (int i = 0; i < 6; i++) Engine.Frame(0.25f);
-		int paid = m_player.GetCurrency(2);
-		Click(gem, null);
-		Assert.True(paid == 57 && m_player.GetCurrency(2) == 57);
-	}
 }

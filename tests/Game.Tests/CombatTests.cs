@@ -344,8 +344,11 @@ public class CombatTests : GameTest
 		Engine.Run(5.1f);
 		CCombatMessageUI last = Assert.Single(queue.GetComponentsInChildren<CCombatMessageUI>());
 		Assert.Equal(new object[] { "ENGINEERING", eCombatMessageType.kHullBreach }, new object[] { last.m_title.text, last.MessageType });
+		m_globals.PlayerData = new CPlayer { m_ship = new CPlayerShip() };
+		m_globals.PlayerData.m_ship.m_data.m_defID = 1;
+		m_globals.PlayerData.m_ship.CreateSystems(m_globals.PlayerData);
 		UICamera.Notify(last.gameObject, "OnClick", null);
-		Assert.Equal((int)CStaticDataCache.eShipSystemTypes.kEngineering, root.m_roomType);
+		Assert.Equal((int)CStaticDataCache.eShipSystemTypes.kEngineering, ((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).m_systemType);
 		Assert.True(IsOpen("RoomPanel"));
 		Assert.Empty(shown());
 	}

@@ -146,7 +146,7 @@ public class ScreenTests : GameTest
 	}
 
 	[Fact]
-	public void UIRootCachesTheCommonWindowsHidesTheBackdropAndOpensSystems()
+	public void UIRootCachesTheCommonWindowsAndHidesTheBackdrop()
 	{
 		MakeGlobals();
 		CHonorUIRoot root = CHonorUIRoot.Singleton;
@@ -159,8 +159,5 @@ public class ScreenTests : GameTest
 
 		Assert.Equal("[00BFFD]" + Language.Get("Rare"), CHonorUIRoot.GetRarityName(2));
 		Assert.Equal("[FFFFFF]" + Language.Get("Common"), CHonorUIRoot.GetRarityName(7));
-		Assert.True(root.OpenSystem(4));
-		Assert.Equal(4, root.m_roomType);
-		Assert.True(CWindowManager.Singleton.IsWindowOpen("RoomPanel"));
 	}
 }

@@ -33,7 +33,7 @@ public class TutorialTests : GameTest
 		for (int i = 0; i < 7; i++)
 			m_player.m_officers.Add(new CPlayerOfficer { m_data = new COfficerData { m_level = 1 } });
 		m_player.m_ship.CreateSystems(m_player);
-		CWindowManager.Singleton.OpenWindow("RoomPanel");
+		CHonorUIRoot.Singleton.OpenSystem(6);
 		m_room = (CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel");
 		Engine.Frame(0.02f);
 	}
@@ -53,18 +53,6 @@ public class TutorialTests : GameTest
 	static CShipComponent Component(int itemID)
 	{
 		return new CShipComponent { m_id = itemID, m_itemID = itemID, m_itemType = 1, m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
-	}
-
-	/// <summary>A view for the tile, as the room's grid shows one.</summary>
-	static CShipRoomTileUI View(CShipRoomTile tile)
-	{
-		CShipRoomTileUI ui = new GameObject("Tile").AddComponent<CShipRoomTileUI>();
-		ui.gameObject.AddComponent<UISprite>();
-		ui.m_progressBar = new GameObject("Bar").AddComponent<UISlider>();
-		ui.m_collection = new GameObject("Collection");
-		ui.m_collectionIcon = ui.m_collection.AddComponent<UISprite>();
-		ui.m_collectionAmount = ui.m_collection.AddComponent<UILabel>();
-		return tile.m_ui = ui;
 	}
 
 	static bool Is(E e) { return CTutorialUtilities.CheckEventStatus(e); }
@@ -115,7 +103,7 @@ public class TutorialTests : GameTest
 
 		Assert.False(Is(E.kInventoryOpened));
 		m_room.m_inventory.GetComponent<CSlidingUI>().ToggleHideShow(true);
-		Engine.Frame(0.02f);
+		Engine.Frame(0.5f);
 		Assert.True(Is(E.kInventoryOpened));
 		Assert.False(Is(E.kUserHasPrestige) || Is(E.kSystemDamage));
 		m_player.m_data.m_premiumCurrency = 5;
@@ -138,8 +126,8 @@ public class TutorialTests : GameTest
 		CRoomPanelTutorial room = m_room.GetComponent<CRoomPanelTutorial>();
 		Assert.Same(m_room.transform.Find("Right/ComponentInventory/ComponentMenuButton").GetComponent<UIButton>(), Assert.Single(Targets(T.kInventoryButton)));
 		Assert.Same(room.m_upgrade.GetComponent<UIButton>(), Assert.Single(Targets(T.kUpgradeComponentButton)));
-		Assert.Same(View(Tile(2, 2)), Assert.Single(Targets(T.kEmptyComponentPad)));
-		Assert.Same(View(Tile(1, 1)), Assert.Single(Targets(T.kPowerCenterpiece)));
+		Assert.Same(Tile(2, 2).m_ui, Assert.Single(Targets(T.kEmptyComponentPad)));
+		Assert.Same(Tile(1, 1).m_ui, Assert.Single(Targets(T.kPowerCenterpiece)));
 		CWindowManager.Singleton.CacheWindow("PremiumStore");
 		Assert.Same(CWindowManager.Singleton.GetWindow("PremiumStore").transform.Find("Leave").GetComponent<UIButton>(), Assert.Single(Targets(T.kExitStoreButton)));
 		Assert.Contains("unsupported target: 99", Log(() => Assert.Empty(Targets((T)99))));
@@ -212,7 +200,7 @@ public class TutorialTests : GameTest
 
 		Assert.True(extractor.Slot(pad, false));
 		Assert.True(extractor.SlottingTimerRunning && !extractor.Slotted && !extractor.CanSlot(Tile(2, 0)));
-		CShipRoomTileUI view = View(pad);
+		CShipRoomTileUI view = pad.m_ui;
 		extractor.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
 		extractor.Frame();
 		Assert.True(extractor.Slotted && pad.m_currState.Powered && extractor.Collecting && !view.m_progressBar.gameObject.activeSelf);
@@ -263,7 +251,7 @@ public class TutorialTests : GameTest
 	{
 		SignIn();
 		CShipComponent extractor = Component(200);
-		CShipRoomTileUI view = View(Tile(2, 0));
+		CShipRoomTileUI view = Tile(2, 0).m_ui;
 		Tile(1, 1).TileType = Tile(2, 1).TileType = TileDef.TileType.kConduit;
 		extractor.Slot(Tile(2, 0), false);
 		extractor.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
@@ -281,7 +269,7 @@ public class TutorialTests : GameTest
 
 		extractor.CollectResources();
 		Assert.Equal(500, m_player.GetCurrency(0));
-		Assert.Equal("+500", m_room.m_panel.GetComponentInChildren<UILabel>().text);
+		Assert.Equal("+500", m_room.m_panel.transform.Find("RisingText").GetComponent<UILabel>().text);
 		Assert.InRange((Assert.Single(CNotificationManager.Singleton.m_scheduled).m_time - DateTime.UtcNow).TotalMinutes, 249, 250);
 		Await(() => Saved(extractor)?["lastCollected"] != null);
 		extractor.Frame();

@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using HonorStatic;
+using UnityEngine;
+using Xunit;
+using S = CStaticDataCache.eShipSystemTypes;
+
+public class RoomTests : ServerTest
+{
+	static CHonorGlobals G { get { return CHonorGlobals.Singleton; } }
+	static CComponentPanelUI Room { get { return (CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel"); } }
+
+	/// <summary>From the start to the star map with the tutorial player, then the room of the system opened.</summary>
+	public RoomTests()
+	{
+		Boot();
+		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		if (G.PlayerData.Ship.Systems == null) // TEMP until the player after login has its ship
+		{
+			G.PlayerData.m_ship.m_data.m_defID = 1;
+			for (int i = 0; i < 7; i++)
+				G.PlayerData.m_officers.Add(new CPlayerOfficer { m_data = new COfficerData { m_level = 1 } });
+			G.PlayerData.m_ship.CreateSystems(G.PlayerData);
+		}
+	}
+
+	static CPlayerShipSystem Open(S type)
+	{
+		CHonorUIRoot.Singleton.OpenSystem((int)type);
+		Engine.Frame(0.02f);
+		return G.PlayerData.Ship.GetSystem(type);
+	}
+
+	static CUIEventReceiver[] Items() { return Room.m_inventory.m_itemTable.GetComponentsInChildren<CUIEventReceiver>(); }
+
+	[Fact]
+	public void EachSystemShowsItsOwnRoomWithItsTilesInventoryAndOfficer()
+	{
+		CPlayerShipSystem last = null;
+		foreach (S type in new[] { S.kWeapons, S.kBridge, S.kShields, S.kLaserDefense, S.kAMMDefense, S.kECMDefense, S.kEngineering })
+		{
+			CPlayerShipSystem system = Open(type);
+			Assert.Equal((int)type, Room.m_systemType);
+			CShipRoomTile[] tiles = system.m_grid.Cast<CShipRoomTile>().Where(t => t != null).ToArray();
+			Assert.Equal(tiles.Select(t => t.m_ui), Room.m_grid.GetComponentsInChildren<CShipRoomTileUI>());
+			Assert.All(last == null ? new CShipRoomTile[0] : last.m_grid.Cast<CShipRoomTile>().Where(t => t != null), t => Assert.Null(t.m_ui));
+			Assert.All(Items(), i => Assert.Contains(((CShipComponent)i.m_storedData).Def.m_componentData.m_systemType, new[] { type, S.kNone }));
+			Assert.Equal(G.PlayerData.Components.Count(c => c.Def.m_componentData.m_systemType == type || c.Def.m_componentData.m_systemType == S.kNone), Items().Length);
+			Assert.Same(CStaticDataCache.Singleton.m_tileSetDefs[0], G.CurrentTileSet);
+			last = system;
+		}
+		// Engineering's three pads, and the extractors and refinery of the tutorial's components.
+		Assert.Equal(new[] { 200, 201, 202, 400, 200, 201, 202 }, Items().Select(i => ((CShipComponent)i.m_storedData).m_itemID));
+
+		// The inventory slides in by its distance.
+		CSlidingUI inventory = Room.m_inventory.GetComponent<CSlidingUI>();
+		inventory.ToggleHideShow(true);
+		Engine.Frame(0.5f);
+		Assert.Equal(-300, inventory.transform.localPosition.x);
+
+		// The room's officer opens the popup for that officer.
+		Click(Room, "Officer");
+		Assert.True(IsOpen("OfficerPopup"));
+		Assert.Same(last.Officer, ((COfficerPopup)CWindowManager.Singleton.GetWindow("OfficerPopup")).m_officer);
+		CWindowManager.Singleton.OpenWindow("PremiumStore");
+		Click(CWindowManager.Singleton.GetWindow("PremiumStore"), "Leave");
+		Assert.False(IsOpen("PremiumStore"));
+	}
+
+	[Fact]
+	public void AComponentDroppedOnAPadFitsThenCollectsAndUpgradesOnItsTimers()
+	{
+		CPlayerShipSystem engine = Open(S.kEngineering);
+		CShipRoomTile pad = engine.m_grid[0, 0];
+		CUIEventReceiver item = Items()[0];
+		CShipComponent extractor = (CShipComponent)item.m_storedData;
+		UICamera.Notify(item.gameObject, "OnDragStart", null);
+		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", item.gameObject);
+		Assert.Same(pad, extractor.m_slot);
+		Assert.DoesNotContain(extractor, Items().Select(i => i.m_storedData));
+		Engine.Frame(0.02f);
+		Assert.True(extractor.SlottingTimerRunning && pad.m_ui.m_progressBar.gameObject.activeSelf);
+
+		// The ship steps its components each frame: the fitting ends after its time, and the extractor fills.
+		extractor.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
+		Engine.Frame(0.02f);
+		Assert.True(extractor.Slotted && extractor.Collecting && !pad.m_ui.m_progressBar.gameObject.activeSelf);
+		extractor.m_timeLastCollected = DateTime.UtcNow.AddMinutes(-400);
+		Engine.Frame(0.02f);
+		Assert.True(pad.m_ui.m_collection.activeSelf && pad.m_ui.m_collectionAmount.text == "500");
+		int metal = G.PlayerData.GetCurrency(0);
+		Click(pad.m_ui, null);
+		Assert.Equal(metal + 500, G.PlayerData.GetCurrency(0));
+		Assert.Equal("+500", Room.m_panel.transform.Find("RisingText").GetComponent<UILabel>().text);
+		Engine.Frame(0.02f);
+		Assert.False(pad.m_ui.m_collection.activeSelf);
+
+		G.m_tutorialManager.m_componentsCanUpgradeOnTimer = true;
+		extractor.Upgrade();
+		Assert.True(extractor.Upgrading);
+		Engine.Frame(0.02f);
+		Assert.True(pad.m_ui.m_progressBar.gameObject.activeSelf && extractor.Level == 1);
+		extractor.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-121);
+		Engine.Frame(0.02f);
+		Assert.True(extractor.Level == 2 && !extractor.Upgrading && !pad.m_ui.m_progressBar.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AGemOfTheRoomPaysOnceOnClickOrAnimEndAndReturnsToTheGrid()
+	{
+		Open(S.kEngineering);
+		CSystemGridUI grid = Room.m_grid;
+		GameObject prefab = grid.m_minigameRewardPrefab;
+		CMinigameRewardItemUI gem = grid.m_minigameRewards.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
+		int gems = G.PlayerData.GetCurrency(2);
+		gem.Show(50, grid);
+		Engine.Frame(0.02f);
+		Click(gem, null);
+		Click(gem, null);
+		Assert.Equal(gems + 50, G.PlayerData.GetCurrency(2));
+		UILabel text = grid.transform.parent.Find("RisingText").GetComponent<UILabel>();
+		Assert.True(text.text == "+50" && text.color == Color.yellow);
+		Assert.True(gem.m_sprite.IsPlayingAnim(G.CurrentTileSet.m_gemCollectionAnimData));
+		for (int i = 0; i < 3; i++) Engine.Frame(0.25f);
+		Assert.False(gem.gameObject.activeSelf);
+		Assert.Equal(3, grid.m_minigameRewards.GetNumFreeObjects(prefab));
+
+		// Unclicked, it pays when its animation ends; a tap after that pays no more.
+		gem = grid.m_minigameRewards.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
+		gem.Show(7, grid);
+		for (int i = 0; i < 13; i++) Engine.Frame(0.25f);
+		Click(gem, null);
+		Assert.Equal(gems + 57, G.PlayerData.GetCurrency(2));
+	}
+}
