@@ -29,7 +29,7 @@ public class CSystemGridUI : MonoBehaviour
 
 	/// <summary>
 	/// Shows one view for each tile of the system's room, in place of the room shown before; null
-	/// shows none. A click on a tile collects what its component holds, and a component of the
+	/// shows none. A click on a tile collects what its component holds, if anything, and a component of the
 	/// inventory dropped on an empty pad is fitted there.
 	/// </summary>
 	public void ShowRoom(CPlayerShipSystem system)
@@ -75,7 +75,7 @@ public class CSystemGridUI : MonoBehaviour
 	private void TileClicked(CUIEventReceiver receiver)
 	{
 		CShipComponent component = ((CShipRoomTile)receiver.m_storedData).m_currState.SlottedComponent;
-		if (component != null && component.Slotted)
+		if (component != null && component.Slotted && (component.CurrentAmount1 > 0 || component.CurrentAmount2 > 0))
 		{
 			component.CollectResources();
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using HonorStatic;
 using UnityEngine;
 using Xunit;
 using S = CStaticDataCache.eShipSystemTypes;
@@ -15,13 +14,6 @@ public class RoomTests : ServerTest
 	{
 		Boot();
 		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
-		if (G.PlayerData.Ship.Systems == null) // TEMP until the player after login has its ship
-		{
-			G.PlayerData.m_ship.m_data.m_defID = 1;
-			for (int i = 0; i < 7; i++)
-				G.PlayerData.m_officers.Add(new CPlayerOfficer { m_data = new COfficerData { m_level = 1 } });
-			G.PlayerData.m_ship.CreateSystems(G.PlayerData);
-		}
 	}
 
 	static CPlayerShipSystem Open(S type)
