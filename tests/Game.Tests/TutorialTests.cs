@@ -171,12 +171,10 @@ public class TutorialTests : GameTest
 		Assert.True(glow == null && m_tutorial.m_activeGlow == null);
 
 		// An inventory item flickers instead of glowing, and is left opaque after.
-		GameObject item = new GameObject("Item");
-		item.transform.parent = room.m_componentTableButton.transform;
-		item.AddComponent<UISprite>();
-		item.AddComponent<UIButton>();
-		TweenAlpha flicker = item.AddComponent<TweenAlpha>();
-		flicker.enabled = false;
+		m_player.Components.AddLast(Component(200));
+		m_room.FillInventory();
+		TweenAlpha flicker = room.m_componentTableButton.transform.GetChild(0).GetComponent<TweenAlpha>();
+		Assert.False(flicker.enabled);
 		CTutorialUtilities.StartButtonFlash(T.kInventoryComponentButton);
 		Assert.True(flicker.enabled && !m_tutorial.m_activeGlow.activeSelf);
 		flicker.value = 0.3f;
