@@ -4,12 +4,25 @@ using HonorEnum;
 namespace HonorData
 {
     /// <summary>
-    /// An encounter of a sector: its kind and what follows a victory.
+    /// An encounter of a sector: its kind, the fight it starts (the key of its EngagementDef), the
+    /// text key of its dialogue and what follows a victory. Its loot is its EncounterLoot children.
     /// </summary>
     public class Encounter : EditableDataObject
     {
         public eEncounterType m_encounterType;
         public EncounterOutcome m_victory;
+        public int m_engagementDefKey;
+        public string m_dialogue;
+    }
+
+    /// <summary>
+    /// What an encounter's victory hands in: the kind of loot, the item's key and how many.
+    /// </summary>
+    public class EncounterLoot : EditableDataObject
+    {
+        public eLootType m_itemType;
+        public int m_itemKey;
+        public int m_number;
     }
 
     /// <summary>

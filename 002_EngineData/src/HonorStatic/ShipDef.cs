@@ -48,6 +48,8 @@ namespace HonorStatic
 
     public class CAIData : DatabaseObject
     {
+        /// <summary>The key of the ShipDef the captain flies.</summary>
+        public int m_shipDefKey;
     }
 
     /// <summary>
@@ -60,6 +62,8 @@ namespace HonorStatic
 
     public class CEngagementData : DatabaseObject
     {
+        /// <summary>The key of the AIDef fought.</summary>
+        public int m_aiDefKey;
     }
 
     /// <summary>
