@@ -45,6 +45,7 @@ public class CHonorGlobals : MonoBehaviour
 		m_toggleLights = new GameObject("Lights").AddComponent<CToggleLights>();
 		m_toggleLights.transform.parent = transform;
 		gameObject.AddComponent<EncounterManager>();
+		gameObject.AddComponent<CEngagementManager>();
 		m_eval = new CExpressionEvaluator(CLiveEventManager.Singleton);
 	}
 
