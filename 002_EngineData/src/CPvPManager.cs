@@ -62,6 +62,16 @@ public class CPvPManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A match begins: the stars held now are those the rank screen counts the match's change from.
+	/// </summary>
+	public void KeepPreviousPoints()
+	{
+		CPlayer player = CHonorGlobals.Singleton.PlayerData;
+		if (player.m_pvpData.Count > 0)
+			player.m_pvpData[0].m_previousPoints = player.m_pvpData[0].m_points;
+	}
+
+	/// <summary>
 	/// Leaves PvP once its match is over.
 	/// </summary>
 	public void ExitPvP()

@@ -34,7 +34,7 @@ public class StaticDataTests : GameTest
 		Assert.Equal(2, cache.m_systemDefs[(int)CStaticDataCache.eShipSystemTypes.kWeapons].Count);
 		Assert.Equal(5, cache.m_componentDefs.Count);
 		Assert.Equal(2, CCrewController.s_crewDefs.Count);
-		Assert.Equal(new[] { 3, 2, 2, 2, 1, 2, 1, 2, 2, 1 }, new[] { cache.m_missileDefs.Count, cache.m_shipDefs.Count,
+		Assert.Equal(new[] { 3, 3, 2, 2, 1, 2, 1, 2, 2, 1 }, new[] { cache.m_missileDefs.Count, cache.m_shipDefs.Count,
 			cache.m_roomLayouts.Count, cache.m_backgroundDefs.Count, cache.m_bridgeBackgroundDefs.Count, cache.m_cargoPodDefs.Count,
 			cache.m_characterPortraits.Count, cache.m_hintEventData.Count, cache.m_officerBonusDefs.Count, cache.m_pvpOfficerBonusSetDefs.Count });
 		Assert.IsType<GameObject>(cache.m_componentInvAtlas.m_prefabAsset.m_asset);
@@ -77,7 +77,7 @@ public class StaticDataTests : GameTest
 		Assert.Same(CStaticDataCache.GetPvPGoldOfficerBonusDefSet().m_bonusDefs[0], CStaticDataCache.GetPvPOfficerBonusDef(31));
 
 		Assert.Equal("Ensign", CStaticDataCache.GetRankData(0).m_rankName);
-		Assert.Equal("Lieutenant", CStaticDataCache.GetRankData(12).m_rankName);
+		Assert.Equal("Lieutenant", CStaticDataCache.GetRankData(4).m_rankName);
 		Assert.Equal("MSG_HULL_BREACH_EXCITABLE", CStaticDataCache.GetCombatMessage(eCombatMessageType.kHullBreach, eOfficerPersonality.kExcitable).m_message);
 		Assert.Equal("pod_Rare", CStaticDataCache.GetCargoPodDef(eItemRarity.kRare).uniqueId);
 		Assert.Equal(0.25f, CStaticDataCache.GetEffectData(eSystemEffect.kSystemBooster).m_max);
@@ -156,7 +156,7 @@ public class StaticDataTests : GameTest
 		Assert.NotSame(written, CStaticDataCache.Singleton);
 		Assert.Equal(3, CStaticDataCache.GetShipDef(2).m_weaponsSystemDef.m_systemData.m_numMissileBatteries);
 		Assert.Equal(202, CStaticDataCache.GetComponentDef(200).m_nextLevel.m_nextLevel.m_componentData.key);
-		Assert.Equal("Lieutenant", CStaticDataCache.GetRankData(12).m_rankName);
+		Assert.Equal("Lieutenant", CStaticDataCache.GetRankData(4).m_rankName);
 		Assert.Equal(4f, CStaticDataCache.GetShieldDefenseDef(1).m_systemData.m_refreshTimer);
 		Assert.Equal(TileDef.TileType.kComponentBase, CStaticDataCache.GetShipDef(2).m_bridgeSystemDef.m_roomLayout.m_roomTiles[1, 1].tile.m_tileType);
 		Assert.False(CStaticDataCache.Singleton.m_dataCached);
