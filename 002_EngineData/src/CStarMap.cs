@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// The sector's star map window.
+/// The sector's star map window: one place (CMissionUI) for each of the sector's entries, and the
+/// mission menu that warps to the place chosen.
 /// </summary>
 public class CStarMap : CWindow
 {
@@ -14,6 +16,34 @@ public class CStarMap : CWindow
 	}
 
 	public CMissionMenu m_menu;
+	/// <summary>Where the places are laid out, and the place's prefab.</summary>
+	public UIGrid m_missionGrid;
+	public GameObject m_missionPrefab;
 	/// <summary>The places shown on the map.</summary>
 	public List<CMissionUI> MissionList { get; } = new List<CMissionUI>();
+
+	/// <summary>
+	/// Opens on the loaded sector's places, built again when the sector has changed.
+	/// </summary>
+	public override void Open()
+	{
+		base.Open();
+		if (m_needsReset || MissionList.Count == 0)
+		{
+			m_needsReset = false;
+			foreach (CMissionUI mission in MissionList)
+				Destroy(mission.gameObject);
+			MissionList.Clear();
+			m_menu.Show(null);
+			foreach (HonorData.SectorEntry entry in CHonorGlobals.Singleton.m_sectorData.GetChildren(typeof(HonorData.SectorEntry)))
+			{
+				GameObject go = (GameObject)Instantiate(m_missionPrefab);
+				go.transform.parent = m_missionGrid.transform;
+				CMissionUI mission = go.GetComponent<CMissionUI>();
+				mission.Setup(entry, m_menu);
+				MissionList.Add(mission);
+			}
+			m_missionGrid.Reposition();
+		}
+	}
 }

@@ -34,10 +34,11 @@ public class EncounterManager : MonoBehaviour
 		s_missileParticleHandlers.PreloadObject(s_sourceMissileParticleHandler, m_missilePoolSize, transform);
 	}
 
-	/// <summary>Starts the encounter's dialogue: it becomes the current encounter.</summary>
+	/// <summary>Starts the encounter's dialogue: it becomes the current encounter and its dialogue shows.</summary>
 	public void StartDialogue(HonorData.Encounter encounter)
 	{
 		m_encounterData = encounter;
+		CWindowManager.Singleton.OpenWindow("HonorDialog");
 	}
 
 	/// <summary>The encounter being fought, or null.</summary>
