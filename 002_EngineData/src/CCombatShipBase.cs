@@ -94,4 +94,17 @@ public class CCombatShipBase : MonoBehaviour
 /// </summary>
 public class CAIShip : CCombatShipBase
 {
+	/// <summary>
+	/// The computer's tactics in their plainest form: while the fight is on, each loaded battery
+	/// fires at the player's ship. An opponent player's ship fires through the realtime server.
+	/// </summary>
+	void Update()
+	{
+		CEngagementManager engagement = CEngagementManager.Singleton;
+		if (!CHonorGlobals.Singleton.InCombat || engagement.m_fightOver || CPvPManager.Singleton.m_playingPvPAgainstPlayer || engagement.GetAIShip() != this)
+			return;
+		for (int i = 0; i < GunnerySystem.m_missileBatteries.Count; i++)
+			if (GunnerySystem.m_missileBatteries[i].m_loadedMissile != null)
+				GunnerySystem.FireBattery(i, m_missileLayer, 0);
+	}
 }

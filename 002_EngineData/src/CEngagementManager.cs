@@ -53,20 +53,30 @@ public class CEngagementManager : MonoBehaviour
 	public bool PlayerVictorious { get; set; }
 
 	/// <summary>
-	/// Ends the encounter once the after-combat screens are done: PvP is left, the encounter
-	/// unloaded and the windows closed.
+	/// Ends the encounter once the after-combat screens are done: the windows close, the UI root
+	/// cleans the encounter up (CHonorUIRoot.ShutdownEncounter, which leaves PvP or opens the screen
+	/// that follows), combat ends, the combat ships go and the encounter is unloaded, unless a lost
+	/// tutorial fight has just begun it again.
 	/// </summary>
 	public void EndEncounter()
 	{
-		if (CPvPManager.Singleton.m_playingPvP)
-			CPvPManager.Singleton.ExitPvP();
-		EncounterManager.Singleton.UnloadEncounter();
+		bool beginsAgain = CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode && !PlayerVictorious;
 		CWindowManager.Singleton.ClearWindowStack();
+		CHonorUIRoot.Singleton.ShutdownEncounter(false);
+		CHonorGlobals.Singleton.InCombat = false;
+		if (m_playerShip != null)
+			Destroy(m_playerShip.gameObject);
+		if (m_aiShip != null)
+			Destroy(m_aiShip.gameObject);
+		m_playerShip = null;
+		m_aiShip = null;
+		if (!beginsAgain)
+			EncounterManager.Singleton.UnloadEncounter();
 	}
 
 	/// <summary>
 	/// After a loss the player fights on: the continue cost is paid in premium currency (free in
-	/// the tutorial) and saved, and combat starts again.
+	/// the tutorial) and saved, the player's hull is whole again and combat starts again.
 	/// </summary>
 	public void ContinueAfterLoss()
 	{
@@ -76,7 +86,67 @@ public class CEngagementManager : MonoBehaviour
 			player.SpendCurrency(CStaticDataCache.Singleton.m_globalStaticValues.m_continueCombatCost, 2);
 			player.SaveCurrency();
 		}
+		m_playerShip.ClearDamage(true);
+		m_fightOver = false;
 		CHonorUIRoot.Singleton.StartCombat();
+	}
+
+	//--------------------------------------------------------------------------
+	// The fight of an encounter.
+
+	/// <summary>True once a hull has reached 0, until the fight goes on after a loss.</summary>
+	public bool m_fightOver;
+
+	/// <summary>
+	/// Starts the encounter's fight: the player's combat ship from the player's ship and officers,
+	/// the AI's from the ShipDef of the AIDef of the encounter's EngagementDef, both whole; combat
+	/// begins in the combat window.
+	/// </summary>
+	public void StartEngagement(HonorData.Encounter encounter)
+	{
+		HonorStatic.AIDef ai = CStaticDataCache.GetAIDef(CStaticDataCache.GetEngagementDef(encounter.m_engagementDefKey).m_engagementData.m_aiDefKey);
+		CPlayer aiPlayer = new CPlayer { m_ship = new CPlayerShip() };
+		aiPlayer.m_ship.m_data.m_defID = ai.m_aiData.m_shipDefKey;
+		// The AI's basic missiles never run out.
+		aiPlayer.m_missileStock[0] = -1;
+		m_playerShip = MakeShip<CCombatShipBase>(CHonorGlobals.Singleton.PlayerData, Vector3.zero);
+		m_aiShip = MakeShip<CAIShip>(aiPlayer, new Vector3(0f, 0f, 100f));
+		if (CPvPManager.Singleton.m_playingPvP)
+			CPvPManager.Singleton.KeepPreviousPoints();
+		m_fightOver = false;
+		PlayerVictorious = false;
+		CHonorGlobals.Singleton.InCombat = true;
+		CHonorUIRoot.Singleton.StartCombat();
+	}
+
+	T MakeShip<T>(CPlayer playerData, Vector3 position) where T : CCombatShipBase
+	{
+		GameObject go = (GameObject)Instantiate(Resources.Load("Combat/CombatShip"));
+		go.transform.parent = transform;
+		go.transform.position = position;
+		T ship = go.AddComponent<T>();
+		ship.Init(playerData);
+		ship.ClearDamage(true);
+		return ship;
+	}
+
+	/// <summary>
+	/// The victory screen gets the fight's loot: the encounter's, and in the tutorial the tutorial's
+	/// drops for the story mission; a loss wins none.
+	/// </summary>
+	void HandInLoot()
+	{
+		CWindowManager.Singleton.CacheWindow("AfterCombat");
+		List<CLootItem> loot = ((CAfterCombatUI)CWindowManager.Singleton.GetWindow("AfterCombat")).m_victoryScreen.m_loot;
+		loot.Clear();
+		if (!PlayerVictorious)
+			return;
+		foreach (HonorData.EncounterLoot item in EncounterManager.Singleton.m_encounterData.GetChildren(typeof(HonorData.EncounterLoot)))
+			loot.Add(new CLootItem(item.m_itemType, item.m_itemKey, item.m_number));
+		if (CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode)
+			foreach (HonorStatic.CTutorialLootDropData drop in CStaticDataCache.Singleton.m_tutorialLootDropData)
+				if (drop.m_encounterStoryNumber == CHonorGlobals.Singleton.PlayerData.m_currentStoryNum)
+					loot.Add(new CLootItem((eLootType)drop.m_itemType, drop.m_itemKey, drop.m_number));
 	}
 
 	//--------------------------------------------------------------------------
@@ -91,6 +161,16 @@ public class CEngagementManager : MonoBehaviour
 	{
 		while (m_gameplayMessageQueue.Count > 0)
 			m_gameplayMessageQueue.Dequeue().Process();
+
+		// A hull at 0 ends a fight against the AI (the realtime server ends a match against a player).
+		if (CHonorGlobals.Singleton.InCombat && !m_fightOver && m_aiShip != null && !CPvPManager.Singleton.m_playingPvPAgainstPlayer
+			&& (m_playerShip.PlayerData.Ship.HullHealth <= 0 || m_aiShip.PlayerData.Ship.HullHealth <= 0))
+		{
+			m_fightOver = true;
+			PlayerVictorious = m_aiShip.PlayerData.Ship.HullHealth <= 0;
+			HandInLoot();
+			EndEngagement();
+		}
 	}
 
 	/// <summary>Ends the fight: the after-combat screens follow.</summary>

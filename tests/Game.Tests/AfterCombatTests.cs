@@ -8,7 +8,7 @@ using Xunit;
 
 public class AfterCombatTests : GameTest
 {
-	readonly CPlayer m_player = new CPlayer();
+	readonly CPlayer m_player = new CPlayer { m_ship = new CPlayerShip() };
 	readonly string m_savedServerURL = IMGameFace.m_gameServerURL;
 	GameServer.Server m_server;
 
@@ -16,8 +16,6 @@ public class AfterCombatTests : GameTest
 	{
 		CHonorGlobals globals = MakeGlobals();
 		globals.PlayerData = m_player;
-		globals.gameObject.AddComponent<EncounterManager>();
-		globals.gameObject.AddComponent<CEngagementManager>();
 		LoadStaticData(globals);
 	}
 
@@ -90,12 +88,15 @@ public class AfterCombatTests : GameTest
 		EndCombat(eEncounterType.kStory, null, true);
 		Assert.False(IsOpen("AfterCombat"));
 
-		// Out of a match a PvP loss shows defeat; continuing costs 20 gems, saved.
+		// Out of a match a PvP loss shows defeat; continuing costs 20 gems, saved, and mends the hull.
 		m_player.AddCurrency(25, 2);
+		m_player.m_ship.m_data.m_defID = 1;
+		CEngagementManager.Singleton.m_playerShip = new GameObject("Ship").AddComponent<CCombatShipBase>();
+		CEngagementManager.Singleton.m_playerShip.m_playerData = m_player;
 		ui = EndCombat(eEncounterType.kPVP, null, false);
 		Assert.True(ui.m_defeatScreen.gameObject.activeSelf);
 		Click(ui, "Defeat/Continue");
-		Assert.Equal(new object[] { 5, 5 }, new object[] { m_player.GetCurrency(2), m_player.m_data.SaveObject()["premiumCurrency"] });
+		Assert.Equal(new object[] { 5, 5, 1000f }, new object[] { m_player.GetCurrency(2), m_player.m_data.SaveObject()["premiumCurrency"], m_player.m_ship.HullHealth });
 		Assert.False(IsOpen("AfterCombat"));
 
 		ui = EndCombat(eEncounterType.kPVP, null, false);
