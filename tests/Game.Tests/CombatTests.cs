@@ -26,8 +26,7 @@ public class CombatTests : GameTest
 	void MakeFight()
 	{
 		LoadStaticData(m_globals);
-		new GameObject("Encounter").AddComponent<EncounterManager>();
-		CEngagementManager engagement = new GameObject("Engagement").AddComponent<CEngagementManager>();
+		CEngagementManager engagement = CEngagementManager.Singleton;
 		m_player = engagement.m_playerShip = MakeShip<CCombatShipBase>(true, 2, Vector3.zero);
 		m_ai = engagement.m_aiShip = MakeShip<CAIShip>(false, 1, new Vector3(0, 0, 100));
 	}
@@ -196,8 +195,6 @@ public class CombatTests : GameTest
 	[Fact]
 	public void ParticleHandlerShrinksTheTrailThenReturnsItsParticlesAndItself()
 	{
-		new GameObject("Encounter").AddComponent<EncounterManager>();
-		new GameObject("Engagement").AddComponent<CEngagementManager>();
 		GameObject handler = EncounterManager.s_missileParticleHandlers.GetNextObject(EncounterManager.s_sourceMissileParticleHandler, true);
 		GameObject particle = CParticleManagerCombat.GetInstance().PlayEffect(CParticleManagerCombat.eParticleValue.kSmallExplode, Vector3.zero);
 		particle.transform.parent = handler.transform;

@@ -22,9 +22,7 @@ public class LiveEventTests : ServerTest
 	public LiveEventTests() : base(true)
 	{
 		Schedule("2035-01-01 00:00:00");
-		GameObject root = Boot();
-		root.AddComponent<EncounterManager>();
-		root.AddComponent<CEngagementManager>();
+		Boot();
 		Until(() => Globals.PlayerData != null && CStaticDataCache.Singleton.m_currentLiveEvent != null
 			&& CStaticDataCache.Singleton.m_currentPvPEvent != null);
 		CWindowManager.Singleton.CacheWindow("NewsPage");

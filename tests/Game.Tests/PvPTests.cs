@@ -21,8 +21,8 @@ public class PvPTests : GameTest
 	public PvPTests()
 	{
 		CHonorGlobals globals = LoadStaticData(MakeGlobals());
-		new GameObject("Encounter").AddComponent<EncounterManager>().m_encounterData = new Encounter { m_encounterType = eEncounterType.kPVP };
-		m_engagement = new GameObject("Engagement").AddComponent<CEngagementManager>();
+		EncounterManager.Singleton.m_encounterData = new Encounter { m_encounterType = eEncounterType.kPVP };
+		m_engagement = CEngagementManager.Singleton;
 		m_player = m_engagement.m_playerShip = Ship<CCombatShipBase>(true, 2, Vector3.zero);
 		m_ai = m_engagement.m_aiShip = Ship<CAIShip>(false, 1, new Vector3(0, 0, 100));
 		globals.PlayerData = m_player.PlayerData;

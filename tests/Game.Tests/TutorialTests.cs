@@ -24,7 +24,6 @@ public class TutorialTests : GameTest
 	{
 		CHonorGlobals globals = MakeGlobals();
 		globals.PlayerData = m_player;
-		globals.gameObject.AddComponent<CEngagementManager>();
 		LoadStaticData(globals);
 		m_tutorial = globals.m_tutorialManager;
 		globals.m_currentSectorEntry = new SectorEntry { m_storyMissionNumber = 2 };
