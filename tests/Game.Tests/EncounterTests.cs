@@ -91,4 +91,39 @@ public class EncounterTests : ServerTest
 		Assert.True(IsOpen("HonorDialog") && !Globals.InCombat && Fight.GetAIShip() == null);
 		Assert.Equal("encounter_01_exit", EncounterManager.Singleton.m_encounterData.uniqueId);
 	}
+
+	[Fact]
+	public void PvPRankCountsTheChangeFromTheStarsHeldBeforeEachMatch()
+	{
+		Boot();
+		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		CPvPData stars = new CPvPData(1);
+		Globals.PlayerData.m_pvpData.Add(stars);
+
+		// A win against the AI: the server's star more.
+		CPvPManager.Singleton.m_playingPvP = true;
+		WarpTo("Story 1");
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
+		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
+		RunUntil(() => stars.m_points == 2, 0.001f, 900, 10);
+		Engine.Run(1.1f, 0.1f);
+		Assert.Equal("+1", after.m_starDelta.text);
+		Click(after, "Rank/Continue");
+		Click(after, "Victory/Continue");
+		Assert.False(CPvPManager.Singleton.m_playingPvP || Globals.InCombat);
+
+		// A loss against the AI changes nothing.
+		CPvPManager.Singleton.m_playingPvP = true;
+		CWindowManager.Singleton.OpenWindow("StarMap");
+		WarpTo("Story 1");
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		Globals.PlayerData.Ship.HullHealth = 1;
+		RunUntil(() => IsOpen("AfterCombat"), 0.05f, 400, 0);
+		Engine.Run(1.1f, 0.1f);
+		Assert.True(after.m_pvpRankLossGroup.activeSelf && after.m_starDelta.text == "-0" && after.m_starDelta.color == Color.blue);
+		Assert.Equal(new[] { 2, 2 }, new[] { stars.m_previousPoints, stars.m_points });
+	}
 }
