@@ -101,7 +101,7 @@ public class CAIShip : CCombatShipBase
 	void Update()
 	{
 		CEngagementManager engagement = CEngagementManager.Singleton;
-		if (!CHonorGlobals.Singleton.InCombat || engagement.m_fightOver || CPvPManager.Singleton.m_playingPvPAgainstPlayer || engagement.GetAIShip() != this)
+		if (!CHonorGlobals.Singleton.InCombat || engagement.m_fightOver || CPvPManager.Singleton.m_playingPvPAgainstPlayer)
 			return;
 		for (int i = 0; i < GunnerySystem.m_missileBatteries.Count; i++)
 			if (GunnerySystem.m_missileBatteries[i].m_loadedMissile != null)
