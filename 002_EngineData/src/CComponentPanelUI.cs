@@ -15,8 +15,13 @@ public class CComponentPanelUI : CWindow
 	public CCurrencyBarUI m_currencyBar;
 	/// <summary>The card of the room's officer; a click on it opens the officer's popup.</summary>
 	public COfficerUI m_officer;
+	/// <summary>Slides in when a fitted component is selected, with the buttons that upgrade it.</summary>
+	public TweenPosition m_selection;
+	public UIButton m_upgradeButton;
+	public UIButton m_finishUpgradeButton;
 
 	private CPlayerShipSystem m_system;
+	private CShipComponent m_selectedComponent;
 	private List<CShipComponent> m_inventoryComponents = new List<CShipComponent>();
 
 	/// <summary>
@@ -40,6 +45,9 @@ public class CComponentPanelUI : CWindow
 
 	public override void Close()
 	{
+		m_selectedComponent = null;
+		m_selection.ResetToBeginning();
+		m_selection.enabled = false;
 		m_grid.ShowRoom(null);
 		base.Close();
 	}
@@ -77,5 +85,54 @@ public class CComponentPanelUI : CWindow
 		CWindowManager.Singleton.CacheWindow("OfficerPopup");
 		((COfficerPopup)CWindowManager.Singleton.GetWindow("OfficerPopup")).Setup(m_system.Officer);
 		CWindowManager.Singleton.OpenWindow("OfficerPopup");
+	}
+
+	/// <summary>
+	/// A tile's fitted component was clicked: the selection slides in, showing Upgrade when the player
+	/// can upgrade it and FinishUpgrade while its upgrade runs.
+	/// </summary>
+	public void SelectComponent(CShipComponent component)
+	{
+		m_selectedComponent = component;
+		m_selection.enabled = true;
+		UpdateSelection();
+	}
+
+	private void UpdateSelection()
+	{
+		m_upgradeButton.gameObject.SetActive(m_selectedComponent != null && m_selectedComponent.PlayerCanUpgrade);
+		m_finishUpgradeButton.gameObject.SetActive(m_selectedComponent != null && m_selectedComponent.Upgrading);
+	}
+
+	void CompUpgradeBegan(CShipComponent component)
+	{
+		UpdateSelection();
+	}
+
+	void CompUpgradeDone(CShipComponent component)
+	{
+		UpdateSelection();
+	}
+
+	/// <summary>The Upgrade button: starts the selected component's upgrade.</summary>
+	public void UpgradeClicked()
+	{
+		m_selectedComponent.Upgrade();
+	}
+
+	/// <summary>
+	/// The FinishUpgrade button: pays the selected component's finish price in premium currency
+	/// (Prestige, currency 2) and finishes its upgrade now; nothing when the player is short of it.
+	/// </summary>
+	public void FinishUpgradeClicked()
+	{
+		CPlayer player = CHonorGlobals.Singleton.PlayerData;
+		int price = m_selectedComponent.FinishUpgradePrice;
+		if (m_selectedComponent.Upgrading && player.GetCurrency(2) >= price)
+		{
+			player.SpendCurrency(price, 2);
+			CHonorGlobals.Singleton.PlaySound(HonorAudio.PAY_TO_FINISH_UPGRADE);
+			m_selectedComponent.FinishedUpgrading();
+		}
 	}
 }

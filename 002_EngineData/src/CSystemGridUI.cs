@@ -29,7 +29,8 @@ public class CSystemGridUI : MonoBehaviour
 
 	/// <summary>
 	/// Shows one view for each tile of the system's room, in place of the room shown before; null
-	/// shows none. A click on a tile collects what its component holds, if anything, and a component of the
+	/// shows none. A click on a tile collects what its component holds, if anything, else selects its fitted
+	/// component for upgrading, and a component of the
 	/// inventory dropped on an empty pad is fitted there.
 	/// </summary>
 	public void ShowRoom(CPlayerShipSystem system)
@@ -78,6 +79,10 @@ public class CSystemGridUI : MonoBehaviour
 		if (component != null && component.Slotted && (component.CurrentAmount1 > 0 || component.CurrentAmount2 > 0))
 		{
 			component.CollectResources();
+		}
+		else if (component != null && component.Slotted)
+		{
+			((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).SelectComponent(component);
 		}
 	}
 

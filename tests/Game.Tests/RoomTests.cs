@@ -87,14 +87,38 @@ public class RoomTests : ServerTest
 		Engine.Frame(0.02f);
 		Assert.False(pad.m_ui.m_collection.activeSelf);
 
+		// With nothing to collect, a click selects the extractor: the selection slides in, and Upgrade starts its upgrade.
+		Click(pad.m_ui, null);
+		Engine.Frame(0.5f);
+		Assert.True(Room.m_selection.value == Room.m_selection.to && Room.m_upgradeButton.gameObject.activeSelf && !Room.m_finishUpgradeButton.gameObject.activeSelf);
 		G.m_tutorialManager.m_componentsCanUpgradeOnTimer = true;
-		extractor.Upgrade();
-		Assert.True(extractor.Upgrading);
+		Click(Room, "Selection/Upgrade");
+		Assert.True(extractor.Upgrading && Room.m_finishUpgradeButton.gameObject.activeSelf && !Room.m_upgradeButton.gameObject.activeSelf);
 		Engine.Frame(0.02f);
 		Assert.True(pad.m_ui.m_progressBar.gameObject.activeSelf && extractor.Level == 1);
 		extractor.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-121);
 		Engine.Frame(0.02f);
 		Assert.True(extractor.Level == 2 && !extractor.Upgrading && !pad.m_ui.m_progressBar.gameObject.activeSelf);
+		// Level 3 needs an officer of level 2: no Upgrade for it.
+		Assert.True(!Room.m_upgradeButton.gameObject.activeSelf && !Room.m_finishUpgradeButton.gameObject.activeSelf);
+
+		// FinishUpgrade pays the finish price in Prestige, when the player has it, and ends the upgrade at once: a second extractor.
+		item = Items().First(i => ((CShipComponent)i.m_storedData).m_itemID == 200);
+		CShipComponent second = (CShipComponent)item.m_storedData;
+		pad = engine.ComponentTiles.First(t => t.m_currState.SlottedComponent == null);
+		UICamera.Notify(item.gameObject, "OnDragStart", null);
+		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", item.gameObject);
+		second.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
+		Engine.Frame(0.02f);
+		Click(pad.m_ui, null);
+		Click(Room, "Selection/Upgrade");
+		int prestige = G.PlayerData.GetCurrency(2);
+		Click(Room, "Selection/FinishUpgrade");
+		Assert.True(second.Upgrading && second.FinishUpgradePrice > prestige && G.PlayerData.GetCurrency(2) == prestige);
+		second.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-60);
+		int price = second.FinishUpgradePrice;
+		Click(Room, "Selection/FinishUpgrade");
+		Assert.True(second.Level == 2 && !second.Upgrading && price > 0 && G.PlayerData.GetCurrency(2) == prestige - price);
 	}
 
 	[Fact]
