@@ -133,13 +133,13 @@ public class TutorialTests : GameTest
 
 		// A button with handlers keeps them and ends the manager's step; an empty one ends the given step.
 		int clicks = 0;
-		UIButton upgrade = room.m_upgrade.GetComponent<UIButton>(), bridge = room.m_bridgeButton;
-		EventDelegate.Add(upgrade.onClick, () => clicks++);
+		UIButton info = room.m_info.GetComponent<UIButton>(), bridge = room.m_bridgeButton;
+		EventDelegate.Add(info.onClick, () => clicks++);
 		TutorialData step = new TutorialData(), current = new TutorialData();
 		m_tutorial.m_currentStep = current;
-		List<object> targets = new List<object> { upgrade, bridge, Tile(2, 2).m_ui };
+		List<object> targets = new List<object> { info, bridge, Tile(2, 2).m_ui };
 		CTutorialUtilities.HandleCallbacks(targets, true, step);
-		Click(upgrade.gameObject);
+		Click(info.gameObject);
 		Assert.True(clicks == 1 && current.m_endConditionSatisfied && !step.m_endConditionSatisfied);
 		Click(bridge.gameObject);
 		Assert.True(step.m_endConditionSatisfied);
@@ -152,7 +152,7 @@ public class TutorialTests : GameTest
 		Click(Tile(2, 2).m_ui.gameObject);
 		Assert.True(clicks == 1 && step.m_endConditionSatisfied);
 		CTutorialUtilities.HandleCallbacks(targets, false, step);
-		Assert.True(upgrade.onClick.Count == 1 && bridge.onClick.Count == 0 && Tile(2, 2).m_ui.m_clickedCallback == own);
+		Assert.True(info.onClick.Count == 1 && bridge.onClick.Count == 0 && Tile(2, 2).m_ui.m_clickedCallback == own);
 	}
 
 	[Fact]
