@@ -170,11 +170,15 @@ public class CHonorGlobals : MonoBehaviour
 		Camera3DView = go.AddComponent<Camera>();
 	}
 
-	/// <summary>Enters the loaded sector (m_sectorPO holds it): its star map opens, and the game has loaded.</summary>
+	/// <summary>Enters the loaded sector (m_sectorPO holds it): its star map opens, and the game has loaded; the tutorial player's tutorial starts.</summary>
 	public void SectorLoaded(ProjectObject po)
 	{
 		GameLoaded = true;
 		CWindowManager.Singleton.OpenWindow("StarMap");
+		if (PlayerData.m_data.m_tutorialMode)
+		{
+			m_tutorialManager.StartTutorial();
+		}
 	}
 
 	/// <summary>The 3D scene's lights, off while a 2D menu covers the scene.</summary>

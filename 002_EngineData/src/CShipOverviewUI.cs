@@ -26,4 +26,22 @@ public class CShipOverviewUI : CWindow
 	{
 		m_shipDetails.gameObject.SetActive(false);
 	}
+
+	/// <summary>A system button of the bridge, named after its system: that system's room opens.</summary>
+	public void SystemClicked(UnityEngine.GameObject button)
+	{
+		for (int type = 0; type < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; type++)
+		{
+			if (HonorStatic.CSystemDef.GetSystemName((CStaticDataCache.eShipSystemTypes)type) == button.name)
+			{
+				CHonorUIRoot.Singleton.OpenSystem(type);
+			}
+		}
+	}
+
+	/// <summary>The sector map button: the star map opens.</summary>
+	public void OpenSectorMap()
+	{
+		CWindowManager.Singleton.OpenWindow("StarMap");
+	}
 }

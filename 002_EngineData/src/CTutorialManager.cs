@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using DataEditor;
 using UnityEngine;
 
 /// <summary>
@@ -26,9 +28,83 @@ public class CTutorialManager : MonoBehaviour
 	public GameObject m_activeGlow;
 	public GameObject m_glowPrefab;
 
+	/// <summary>The tutorial's steps, in order: the TutorialData children of the HonorTutorialData project.</summary>
+	public Ptr<ProjectObject> m_tutorialProject;
+	List<HonorData.TutorialData> m_steps;
+	int m_stepIndex;
+	/// <summary>True once the current step's window is open (and its target flashed and hooked).</summary>
+	bool m_stepShown;
+	List<object> m_stepTargets;
+
 	void Awake()
 	{
 		m_glowPrefab = Resources.Load("UI/TutorialGlow") as GameObject;
+	}
+
+	/// <summary>The tutorial player has reached the game: its tutorial data loads and its first step begins.</summary>
+	public void StartTutorial()
+	{
+		CAssetManager.Singleton.LoadProject("StaticData/Tutorial/HonorTutorialData", TutorialLoaded, ref m_tutorialProject, transform);
+	}
+
+	void TutorialLoaded(ProjectObject po, object o)
+	{
+		m_steps = po.GetChildrenOfType<HonorData.TutorialData>();
+		StartStep(0);
+	}
+
+	void StartStep(int index)
+	{
+		m_stepIndex = index;
+		m_currentStep = m_steps[index];
+		m_currentStep.m_endConditionSatisfied = false;
+		m_stepShown = false;
+	}
+
+	/// <summary>
+	/// The current step shows once its window is open (a click step once its target is there too:
+	/// the target flashes and its clicks end the step); it ends when its end condition is met, and
+	/// the next begins. The last one ends tutorial mode.
+	/// </summary>
+	void Update()
+	{
+		HonorData.TutorialData step = m_currentStep;
+		if (step == null || m_steps == null)
+			return;
+		bool clickStep = step.m_endCondition == HonorData.TutorialData.eEndCondition.kTargetClicked;
+		if (!m_stepShown)
+		{
+			if (!CTutorialUtilities.IsWindowOpen(step.m_window))
+				return;
+			if (clickStep)
+			{
+				m_stepTargets = CTutorialUtilities.GetUIButtonsOrEventReceivers(step.m_target);
+				if (m_stepTargets.Count == 0)
+					return;
+				CTutorialUtilities.StartButtonFlash(step.m_target);
+				CTutorialUtilities.HandleCallbacks(m_stepTargets, true, step);
+			}
+			m_stepShown = true;
+		}
+		else if (clickStep ? step.m_endConditionSatisfied
+			: step.m_endCondition == HonorData.TutorialData.eEndCondition.kEvent ? CTutorialUtilities.CheckEventStatus(step.m_endEvent)
+			: CTutorialUtilities.IsWindowOpen(step.m_endWindow))
+		{
+			if (clickStep)
+			{
+				CTutorialUtilities.HandleCallbacks(m_stepTargets, false, step);
+				CTutorialUtilities.StopButtonFlash(step.m_target);
+			}
+			if (m_stepIndex + 1 < m_steps.Count)
+			{
+				StartStep(m_stepIndex + 1);
+			}
+			else
+			{
+				m_currentStep = null;
+				CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode = false;
+			}
+		}
 	}
 
 	/// <summary>

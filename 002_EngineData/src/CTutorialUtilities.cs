@@ -645,7 +645,10 @@ public static class CTutorialUtilities
                         // the next story mission is wanted, e.g. the current mission 3 points at
                         // mission 4. The loop stops at the first match, so at most one button is
                         // added.
-                        bool firstEntryInStoryline = CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber == 1;
+                        // Before the first travel there is no current entry: the next story
+                        // mission is the first.
+                        int currentStoryMission = CHonorGlobals.Singleton.m_currentSectorEntry != null ? CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber : 0;
+                        bool firstEntryInStoryline = currentStoryMission == 1;
 
                         for( int i = 0; i < starMap.MissionList.Count; i++ )
                         {
@@ -658,7 +661,7 @@ public static class CTutorialUtilities
                                 break;
                             }
 
-                            if( mission.m_entry.m_entryType == HonorData.SectorEntry.SectorEntryType.kStoryLocation && mission.m_entry.m_storyMissionNumber == ( CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber + 1 ) )
+                            if( mission.m_entry.m_entryType == HonorData.SectorEntry.SectorEntryType.kStoryLocation && mission.m_entry.m_storyMissionNumber == ( currentStoryMission + 1 ) )
                             {
                                 addedButtons.Add( mission.gameObject.GetComponent<UIButton>() );
                                 break;
@@ -816,7 +819,8 @@ public static class CTutorialUtilities
         // still tracked and StopButtonFlash can destroy it.
         tutorialManager.m_activeGlow = actualGlow;
 
-        bool firstEntryInStoryline = CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber == 1;
+        // Before the first travel there is no current entry, and so no first story entry.
+        bool firstEntryInStoryline = CHonorGlobals.Singleton.m_currentSectorEntry != null && CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber == 1;
         UISprite glowSprite = ( tutorialManager.m_activeGlow.GetComponent<UISprite>() as UISprite );
         string spriteName = null;
 

@@ -3,8 +3,9 @@ using DataEditor;
 namespace HonorData
 {
     /// <summary>
-    /// One step of the tutorial: the window it waits on, the target it points at, and the events
-    /// that end it. A click on the step's target ends it through the handlers below.
+    /// One step of the tutorial (a child of the HonorTutorialData project, in order): the window it
+    /// waits on, the target it points at, and what ends it. A click on the step's target ends it
+    /// through the handlers below.
     /// </summary>
     public class TutorialData : EditableDataObject
     {
@@ -80,6 +81,22 @@ namespace HonorData
             kTutorialPrestigeItem,
             kCashBar
         }
+
+        /// <summary>What ends a step: a click on its target, its event, or its end window opening.</summary>
+        public enum eEndCondition
+        {
+            kTargetClicked,
+            kEvent,
+            kWindow
+        }
+
+        /// <summary>The step begins once this window is open.</summary>
+        public eWindow m_window;
+        public eEndCondition m_endCondition;
+        /// <summary>The target flashed and hooked while a kTargetClicked step is on.</summary>
+        public eTarget m_target;
+        public eEvent m_endEvent;
+        public eWindow m_endWindow;
 
         /// <summary>True once the player has clicked the step's target.</summary>
         public bool m_endConditionSatisfied;
