@@ -280,4 +280,33 @@ public class TutorialTests : GameTest
 		extractor.m_timeLastCollected = DateTime.UtcNow.AddMinutes(-100);
 		Assert.Equal(20, extractor.CurrentAmount1);
 	}
+
+	[Fact]
+	public void TheBridgeAndCombatTargetsAreTheirWindowsButtonsAndFlashBeforeAnyTravel()
+	{
+		CWindowManager.Singleton.OpenWindow("ShipOverview");
+		CWindow bridge = CWindowManager.Singleton.GetWindow("ShipOverview");
+		UIButton weapons = bridge.transform.Find("SystemButtons/Weapons").GetComponent<UIButton>();
+		Assert.Same(weapons, Assert.Single(Targets(T.kSystemButton)));
+		Assert.Same(bridge.transform.Find("SectorMapButton").GetComponent<UIButton>(), Assert.Single(Targets(T.kSectorMapButton)));
+		m_tutorial.m_damagedSystem = m_player.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kEngineering);
+		Assert.Same(bridge.transform.Find("SystemButtons/Engineering").GetComponent<UIButton>(), Assert.Single(Targets(T.kDamagedSystemButton)));
+		CWindowManager.Singleton.CacheWindow("CombatUI");
+		Assert.Same(CWindowManager.Singleton.GetWindow("CombatUI").transform.Find("MissileMenu").GetComponent<UIButton>(), Assert.Single(Targets(T.kLoadMissileButton)));
+
+		// Before any travel there is no sector entry: the flash shows, the system's icon pulsing in place of the glow.
+		CHonorGlobals.Singleton.m_currentSectorEntry = null;
+		TweenColor pulse = weapons.transform.Find("SystemIcon").GetComponent<TweenColor>();
+		Assert.False(pulse.enabled);
+		CTutorialUtilities.StartButtonFlash(T.kSystemButton);
+		Assert.True(pulse.enabled && !m_tutorial.m_activeGlow.activeSelf);
+		CTutorialUtilities.StopButtonFlash(T.kSystemButton);
+		Assert.True(!pulse.enabled && m_tutorial.m_activeGlow == null);
+
+		// A system button opens its own room.
+		Click(bridge.transform.Find("SystemButtons/Engineering").gameObject);
+		Assert.Equal(6, CHonorUIRoot.Singleton.m_roomType);
+		Click(weapons.gameObject);
+		Assert.True(CHonorUIRoot.Singleton.m_roomType == 0 && Open(W.kRoom));
+	}
 }
