@@ -64,9 +64,10 @@ public class CTutorialManager : MonoBehaviour
 	/// <summary>
 	/// The current step shows once its window is open (a click step once its target is there too:
 	/// the target flashes and its clicks end the step); it ends when its end condition is met, and
-	/// the next begins. The last one ends tutorial mode.
+	/// the next begins. The last one ends tutorial mode. Checked after each frame's updates, so a
+	/// window that was open at the end of any frame is seen.
 	/// </summary>
-	void Update()
+	void LateUpdate()
 	{
 		HonorData.TutorialData step = m_currentStep;
 		if (step == null || m_steps == null)
