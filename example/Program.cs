@@ -32,6 +32,9 @@ static class Program
 		CPlayer player = CHonorGlobals.Singleton.PlayerData;
 		Debug.Log(player == null ? "No player yet" : player.m_data.m_tutorialMode ? "New player: the tutorial player" : "Signed in: player " + IMGameFace.m_account.PlayerID);
 		Debug.Log(CWindowManager.Singleton.IsWindowOpen("StarMap") ? "At the star map of " + CHonorGlobals.Singleton.m_currentSectorFilename : "Not at the star map yet");
+		CTutorialManager tutorial = CHonorGlobals.Singleton.m_tutorialManager;
+		if (tutorial.m_currentStep != null)
+			Debug.Log("Tutorial step: " + tutorial.m_currentStep.m_nodeName + (tutorial.m_activeGlow != null ? ", its target flashing" : ""));
 		Debug.Log("Ran " + Time.frameCount + " frames, " + TickManager.TimeInSeconds.ToString("F1", CultureInfo.InvariantCulture) + " s of game time, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s in all");
 		return 0;
 	}

@@ -28,7 +28,7 @@ public class CShipOverviewUI : CWindow
 	}
 
 	/// <summary>A system button of the bridge, named after its system: that system's room opens.</summary>
-	public void SystemClicked(UnityEngine.GameObject button)
+	public void SystemClicked(GameObject button)
 	{
 		for (int type = 0; type < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; type++)
 		{
