@@ -79,6 +79,12 @@ public class CComponentPanelUI : CWindow
 		component.UpdateSprite();
 	}
 
+	/// <summary>The bridge button: the room closes, back to the ship overview (the bridge) under it.</summary>
+	public void BridgeClicked()
+	{
+		CWindowManager.Singleton.CloseWindow("RoomPanel");
+	}
+
 	/// <summary>The officer's card was clicked: the officer's popup opens for the room's officer.</summary>
 	public void OfficerClicked()
 	{

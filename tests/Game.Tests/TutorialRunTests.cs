@@ -53,6 +53,7 @@ public class TutorialRunTests : ServerTest
 		Assert.True(IsOpen("RoomPanel") && CHonorUIRoot.Singleton.m_roomType == 0);
 		Flashed("tut_room_bridge", Window("RoomPanel").GetComponent<CRoomPanelTutorial>().m_bridgeButton);
 		Click(Window("RoomPanel").GetComponent<CRoomPanelTutorial>().m_bridgeButton, null);
+		Assert.True(!IsOpen("RoomPanel") && IsOpen("ShipOverview"));
 		Flashed("tut_sector_map", bridge.transform.Find("SectorMapButton"));
 		Click(bridge, "SectorMapButton");
 

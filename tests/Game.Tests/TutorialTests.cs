@@ -133,15 +133,15 @@ public class TutorialTests : GameTest
 
 		// A button with handlers keeps them and ends the manager's step; an empty one ends the given step.
 		int clicks = 0;
-		UIButton info = room.m_info.GetComponent<UIButton>(), bridge = room.m_bridgeButton;
+		UIButton info = room.m_info.GetComponent<UIButton>(), next = room.m_nextRoomButton;
 		EventDelegate.Add(info.onClick, () => clicks++);
 		TutorialData step = new TutorialData(), current = new TutorialData();
 		m_tutorial.m_currentStep = current;
-		List<object> targets = new List<object> { info, bridge, Tile(2, 2).m_ui };
+		List<object> targets = new List<object> { info, next, Tile(2, 2).m_ui };
 		CTutorialUtilities.HandleCallbacks(targets, true, step);
 		Click(info.gameObject);
 		Assert.True(clicks == 1 && current.m_endConditionSatisfied && !step.m_endConditionSatisfied);
-		Click(bridge.gameObject);
+		Click(next.gameObject);
 		Assert.True(step.m_endConditionSatisfied);
 
 		// A receiver's own handler is replaced while hooked and comes back after.
@@ -152,7 +152,7 @@ public class TutorialTests : GameTest
 		Click(Tile(2, 2).m_ui.gameObject);
 		Assert.True(clicks == 1 && step.m_endConditionSatisfied);
 		CTutorialUtilities.HandleCallbacks(targets, false, step);
-		Assert.True(info.onClick.Count == 1 && bridge.onClick.Count == 0 && Tile(2, 2).m_ui.m_clickedCallback == own);
+		Assert.True(info.onClick.Count == 1 && next.onClick.Count == 0 && Tile(2, 2).m_ui.m_clickedCallback == own);
 	}
 
 	[Fact]
