@@ -157,10 +157,12 @@ public class CGameFlow : MonoBehaviour
             }
             else
             {
-                // Returning players on an existing account get every hint flag set.
+                // Returning players on an existing account get every hint flag set, and leave the
+                // login screen they asked from.
                 if (CHonorGlobals.Singleton.m_tutorialManager != null && CHonorGlobals.Singleton.m_tutorialManager.m_loggingInToExistingAccount)
                 {
                     CHintManager.Singleton.SetAllFlags();
+                    CWindowManager.Singleton.CloseWindow("LoginUI");
                 }
 
                 CHonorGlobals.Singleton.GameFlow.m_isInAccountCreationFlow = false;

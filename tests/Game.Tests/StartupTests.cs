@@ -209,6 +209,7 @@ public class StartupTests : ServerTest
 	public void LoginScreenAsksForAnExistingAccountAndTellsWhenThereIsNone()
 	{
 		StartUp();
+		RunUntil(() => IsOpen("StarMap"));
 		Net.GoBackToLoginUI();
 		GameObject button = CWindowManager.Singleton.GetWindow("LoginUI").transform.Find("ExistingAccount").gameObject;
 		// No account for this device: the saved login is forgotten and OK comes back to the login screen.
@@ -229,11 +230,13 @@ public class StartupTests : ServerTest
 		Assert.True(button.activeSelf && IsOpen("LoginUI") && !IsOpen("LoginDialog") && !IsOpen("ModalDialog"));
 		Assert.False(Globals.m_tutorialManager.m_loggingInToExistingAccount);
 
-		// Once the device has an account, the same button loads its player.
+		// Once the device has an account, the same button loads its player: the login screen and its dialog close over the star map.
 		CreateAccount("kAnonymous", SystemInfo.deviceUniqueIdentifier, "Ann", "Portrait2");
 		Click("LoginUI", "ExistingAccount/Anon");
 		RunUntil(() => !Globals.PlayerData.m_data.m_tutorialMode);
 		Assert.Equal("Portrait2", Globals.PlayerData.m_data.PlayerPortrait);
+		RunUntil(() => !IsOpen("ModalDialog"));
+		Assert.True(IsOpen("StarMap") && !IsOpen("LoginUI"));
 	}
 
 	[Fact]
