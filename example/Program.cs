@@ -12,10 +12,23 @@ static class Program
 	{
 		float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 3f;
 
-		// The game server stand-in, in this process on a free port of 127.0.0.1, is the game's server.
-		GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "Data"));
-		server.Start(0);
-		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + server.Port + "/";
+		// The game's server: the one at the address given (a game server stand-in already running, its
+		// relay on the next port), else the stand-in and its relay in this process on free ports of 127.0.0.1.
+		if (args.Length > 1)
+		{
+			Uri address = new Uri(args[1]);
+			IMGameFace.m_gameServerURL = address.ToString();
+			CPvPManager.s_realtimeServer = address.Host + ":" + (address.Port + 1);
+		}
+		else
+		{
+			GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "Data"));
+			server.Start(0);
+			IMGameFace.m_gameServerURL = "http://127.0.0.1:" + server.Port + "/";
+			GameServer.Relay relay = new GameServer.Relay();
+			relay.Start(0);
+			CPvPManager.s_realtimeServer = "127.0.0.1:" + relay.Port;
+		}
 
 		new GameObject("Main Camera").AddComponent<Camera>();
 		GameObject root = new GameObject("HonorGlobals");

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Net.Sockets;
 using pg.realtime;
@@ -81,6 +82,88 @@ public class CPvPManager : MonoBehaviour
 		m_playingPvPAgainstPlayer = false;
 		m_matchEndedDueToOpponentDisconnect = false;
 		m_localUserPvPState = eLocalUserPvPState.kNone;
+	}
+
+	//--------------------------------------------------------------------------
+	// Entering PvP from the star map, and the match the game server finds.
+
+	/// <summary>The ship def of the PvP ship the player chose in the ship details, 0 before a choice.</summary>
+	public int m_pvpShipDefID;
+	/// <summary>How long the player waits for an opponent before fighting the AI, in seconds.</summary>
+	public float m_matchSearchTime = 10f;
+
+	/// <summary>
+	/// Enters PvP while a PvP event runs: the ship overview opens with the ship details, which in
+	/// PvP list the PvP ships; choosing one starts the search for a match.
+	/// </summary>
+	public void EnterPvP()
+	{
+		m_inPvpMode = true;
+		CWindowManager.Singleton.ClearWindowStack();
+		CWindowManager.Singleton.OpenWindow("ShipOverview");
+		CShipOverviewUI overview = (CShipOverviewUI)CWindowManager.Singleton.GetWindow("ShipOverview");
+		overview.m_initialPvPShipSelection = true;
+		overview.m_shipDetails.gameObject.SetActive(true);
+		overview.m_shipDetails.SetupItems();
+	}
+
+	/// <summary>The player chose the ship to fly in PvP: the game asks the server for a match.</summary>
+	public void ChoosePvPShip(HonorStatic.CPvpShipData ship)
+	{
+		if (m_playingPvP || m_searching)
+			return;
+		m_pvpShipDefID = ship.key;
+		CShipOverviewUI overview = (CShipOverviewUI)CWindowManager.Singleton.GetWindow("ShipOverview");
+		overview.m_initialPvPShipSelection = false;
+		overview.m_shipDetails.SetCurrentShipDef(CStaticDataCache.GetShipDef(ship.key));
+		StartCoroutine(CR_FindMatch());
+	}
+
+	private bool m_searching;
+
+	/// <summary>
+	/// Asks the game server for a match in the running PvP event, again each second while no
+	/// opponent has joined, until the search time is over. With an opponent the game joins the
+	/// match on the realtime server; with none, or when the server cannot be asked, it fights the AI.
+	/// </summary>
+	IEnumerator CR_FindMatch()
+	{
+		m_searching = true;
+		float start = Time.time;
+		long matchID = 0;
+		bool opponent = false;
+		while (true)
+		{
+			bool last = Time.time - start >= m_matchSearchTime;
+			WWWForm form = new WWWForm();
+			if (matchID != 0)
+				form.AddField("matchID", matchID.ToString());
+			if (last)
+				form.AddField("wait", 0);
+			WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "RequestPvPMatch.php", form);
+			yield return www;
+			Hashtable reply = IMGameFace.ServerReply(www);
+			if (reply == null)
+			{
+				CIdolDebug.PrintError("PvP match request failed: " + IMGameFace.s_lastServerFail);
+				break;
+			}
+			matchID = Convert.ToInt64(reply["matchID"]);
+			opponent = (bool)reply["opponent"];
+			if (opponent || last)
+				break;
+			yield return new WaitForSeconds(1f);
+		}
+		m_searching = false;
+		if (opponent)
+			ConnectPvpServer(matchID);
+		m_playingPvP = true;
+		StartPvPFight();
+	}
+
+	/// <summary>Starts the fight of the PvP encounter: against the opponent of the match, or the AI.</summary>
+	void StartPvPFight()
+	{
 	}
 
 	//--------------------------------------------------------------------------

@@ -12,6 +12,7 @@ public class CSkinItemUI : CUIEventReceiver
 	public GameObject m_previewButton;
 
 	private HonorStatic.CSkinsData m_skin;
+	private HonorStatic.CPvpShipData m_ship;
 	private UIPanel m_clickBlockingOverlay;
 	private string m_thumbnailName;
 
@@ -32,6 +33,7 @@ public class CSkinItemUI : CUIEventReceiver
 	/// </summary>
 	public void Setup(HonorStatic.CPvpShipData ship, CallbackFunc itemsChanged, UIPanel clickBlockingOverlay, bool selected)
 	{
+		m_ship = ship;
 		m_previewButton.SetActive(false);
 		Setup(ship.m_name, selected, CShipDetailsUI.s_shipThumbnailsLoaded, CHonorGlobals.Singleton.m_pvpShipIconsProject);
 	}
@@ -49,6 +51,14 @@ public class CSkinItemUI : CUIEventReceiver
 		{
 			SetupThumbnail(thumbnails.m_ptr.GetChild(typeof(GenericFilesData)) as GenericFilesData);
 		}
+	}
+
+	/// <summary>A click on a PvP ship chooses it as the ship to fly in PvP.</summary>
+	public override void OnClick()
+	{
+		base.OnClick();
+		if (m_ship != null)
+			CPvPManager.Singleton.ChoosePvPShip(m_ship);
 	}
 
 	public void SetupThumbnail(GenericFilesData filesData)

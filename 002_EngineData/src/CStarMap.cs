@@ -22,12 +22,17 @@ public class CStarMap : CWindow
 	/// <summary>The places shown on the map.</summary>
 	public List<CMissionUI> MissionList { get; } = new List<CMissionUI>();
 
+	/// <summary>The button that enters PvP, shown while a PvP event runs.</summary>
+	public GameObject m_pvpButton;
+
 	/// <summary>
-	/// Opens on the loaded sector's places, built again when the sector has changed.
+	/// Opens on the loaded sector's places, built again when the sector has changed, and with the
+	/// PvP button while a PvP event runs.
 	/// </summary>
 	public override void Open()
 	{
 		base.Open();
+		m_pvpButton.SetActive(CStaticDataCache.Singleton.m_currentPvPEvent != null);
 		if (m_needsReset || MissionList.Count == 0)
 		{
 			m_needsReset = false;
@@ -45,5 +50,10 @@ public class CStarMap : CWindow
 			}
 			m_missionGrid.Reposition();
 		}
+	}
+
+	public void PvPClicked()
+	{
+		CPvPManager.Singleton.EnterPvP();
 	}
 }

@@ -80,7 +80,7 @@ namespace GameServer
 		}
 
 		/// <summary>The event of a kind running now, or null.</summary>
-		static JsonNode Current(Server server, string kind)
+		internal static JsonNode Current(Server server, string kind)
 		{
 			DateTime now = DateTime.UtcNow;
 			return Schedule(server, kind).FirstOrDefault(e => Time(e["start"]) <= now && now < Time(e["end"]));

@@ -29,6 +29,7 @@ namespace GameServer
 			{ "Auth", Accounts.Auth },
 			{ "LoadPlayer", Accounts.LoadPlayer },
 			{ "PvPAIVictory", PvP.PvPAIVictory },
+			{ "RequestPvPMatch", PvP.RequestPvPMatch },
 			{ "SavePlayer", Accounts.SavePlayer },
 			{ "CheckForLiveEvent", LiveEvents.CheckForLiveEvent },
 			{ "CheckForPvPEvent", LiveEvents.CheckForPvPEvent },
