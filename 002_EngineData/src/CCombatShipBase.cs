@@ -67,6 +67,10 @@ public class CCombatShipBase : MonoBehaviour
 	public void MissileHit(CFiredMissileBase missile)
 	{
 		PlayerData.Ship.HullHealth -= missile.m_numMissilesInSalvo;
+		// Against another player each game reports its own ship's hull; the relay ends the match at 0.
+		if (CPvPManager.Singleton.m_playingPvPAgainstPlayer && this == CEngagementManager.Singleton.GetPlayerShip())
+			CPvPManager.Singleton.SendGameplayMessage(new CGameplayMessageDamageShip(0,
+				new Dictionary<CStaticDataCache.eShipSystemTypes, float> { { CStaticDataCache.eShipSystemTypes.kHull, PlayerData.Ship.HullHealth } }));
 	}
 
 	/// <summary>

@@ -23,6 +23,16 @@ public class CCombatUI : CWindow
 	void BatteryClicked(CUIEventReceiver button)
 	{
 		CCombatShipBase ship = CEngagementManager.Singleton.GetPlayerShip();
-		ship.GunnerySystem.FireBattery(ship.GunnerySystem.m_missileBatteries.IndexOf(m_batteryButton.m_battery), ship.m_missileLayer, 0);
+		int index = ship.GunnerySystem.m_missileBatteries.IndexOf(m_batteryButton.m_battery);
+		CMissileBattery battery = m_batteryButton.m_battery;
+		if (!CPvPManager.Singleton.m_playingPvPAgainstPlayer)
+			ship.GunnerySystem.FireBattery(index, ship.m_missileLayer, 0);
+		else if (battery.m_loadedMissile != null)
+		{
+			// Against another player the salvo fires here and in the opponent's game under one salvo ID.
+			CGameplayMessageFireMissiles fire = new CGameplayMessageFireMissiles(0, index, battery.m_loadedMissile.m_missileData.key, battery.m_numMissilesLoaded);
+			fire.Process();
+			CPvPManager.Singleton.SendGameplayMessage(fire);
+		}
 	}
 }

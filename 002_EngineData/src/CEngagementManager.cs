@@ -98,8 +98,8 @@ public class CEngagementManager : MonoBehaviour
 	public bool m_fightOver;
 
 	/// <summary>
-	/// Starts the encounter's fight: the player's combat ship from the player's ship and officers,
-	/// the AI's from the ShipDef of the AIDef of the encounter's EngagementDef, both whole; combat
+	/// Starts the encounter's fight: the player's combat ship from the player's ship and officers
+	/// (in PvP, the chosen PvP ship), the AI's from the ShipDef of the AIDef of the encounter's EngagementDef, both whole; combat
 	/// begins in the combat window.
 	/// </summary>
 	public void StartEngagement(HonorData.Encounter encounter)
@@ -109,7 +109,7 @@ public class CEngagementManager : MonoBehaviour
 		aiPlayer.m_ship.m_data.m_defID = ai.m_aiData.m_shipDefKey;
 		// The AI's basic missiles never run out.
 		aiPlayer.m_missileStock[0] = -1;
-		m_playerShip = MakeShip<CCombatShipBase>(CHonorGlobals.Singleton.PlayerData, Vector3.zero);
+		m_playerShip = MakeShip<CCombatShipBase>(CPvPManager.Singleton.m_playingPvP ? CPvPManager.Singleton.PvPPilot() : CHonorGlobals.Singleton.PlayerData, Vector3.zero);
 		m_aiShip = MakeShip<CAIShip>(aiPlayer, new Vector3(0f, 0f, 100f));
 		if (CPvPManager.Singleton.m_playingPvP)
 			CPvPManager.Singleton.KeepPreviousPoints();
@@ -168,14 +168,14 @@ public class CEngagementManager : MonoBehaviour
 		{
 			m_fightOver = true;
 			PlayerVictorious = m_aiShip.PlayerData.Ship.HullHealth <= 0;
-			HandInLoot();
 			EndEngagement();
 		}
 	}
 
-	/// <summary>Ends the fight: the after-combat screens follow.</summary>
+	/// <summary>Ends the fight: the victory screen gets its loot and the after-combat screens follow.</summary>
 	public void EndEngagement()
 	{
+		HandInLoot();
 		CHonorUIRoot.Singleton.EndCombat();
 	}
 

@@ -73,7 +73,7 @@ public class CPvPManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves PvP once its match is over.
+	/// Leaves PvP once its match is over: the player is back at the ship overview.
 	/// </summary>
 	public void ExitPvP()
 	{
@@ -82,6 +82,8 @@ public class CPvPManager : MonoBehaviour
 		m_playingPvPAgainstPlayer = false;
 		m_matchEndedDueToOpponentDisconnect = false;
 		m_localUserPvPState = eLocalUserPvPState.kNone;
+		CWindowManager.Singleton.OpenWindow("ShipOverview");
+		((CShipOverviewUI)CWindowManager.Singleton.GetWindow("ShipOverview")).CloseShipDetails();
 	}
 
 	//--------------------------------------------------------------------------
@@ -99,10 +101,11 @@ public class CPvPManager : MonoBehaviour
 	public void EnterPvP()
 	{
 		m_inPvpMode = true;
+		CAssetManager.Singleton.LoadProject("Encounters/PvP", null, ref m_pvpEncounterProject, transform);
 		CWindowManager.Singleton.ClearWindowStack();
 		CWindowManager.Singleton.OpenWindow("ShipOverview");
 		CShipOverviewUI overview = (CShipOverviewUI)CWindowManager.Singleton.GetWindow("ShipOverview");
-		overview.m_initialPvPShipSelection = true;
+		overview.m_initialPvPShipSelection = m_pvpShipDefID == 0;
 		overview.m_shipDetails.gameObject.SetActive(true);
 		overview.m_shipDetails.SetupItems();
 	}
@@ -156,14 +159,39 @@ public class CPvPManager : MonoBehaviour
 		}
 		m_searching = false;
 		if (opponent)
+		{
 			ConnectPvpServer(matchID);
+			if (!m_playingPvPAgainstPlayer)
+				yield break;
+		}
 		m_playingPvP = true;
 		StartPvPFight();
 	}
 
-	/// <summary>Starts the fight of the PvP encounter: against the opponent of the match, or the AI.</summary>
+	/// <summary>The PvP encounter's project: its encounter is the PvP fight, its engagement the AI's ship.</summary>
+	private Ptr<DataEditor.ProjectObject> m_pvpEncounterProject = new Ptr<DataEditor.ProjectObject>();
+
+	/// <summary>
+	/// Starts the fight of the PvP encounter: against the opponent of the match, who is told the
+	/// player's ship, or against the AI.
+	/// </summary>
 	void StartPvPFight()
 	{
+		HonorData.Encounter encounter = (HonorData.Encounter)m_pvpEncounterProject.m_ptr.GetChild(typeof(HonorData.Encounter));
+		EncounterManager.Singleton.m_encounterData = encounter;
+		CEngagementManager.Singleton.StartEngagement(encounter);
+		if (m_playingPvPAgainstPlayer)
+			SendInitializeOpponent();
+	}
+
+	/// <summary>The player as PvP fights: in the chosen PvP ship, with the player's officers, missiles and stars.</summary>
+	public CPlayer PvPPilot()
+	{
+		CPlayer player = CHonorGlobals.Singleton.PlayerData;
+		CPlayer pilot = new CPlayer { m_player = true, m_data = player.m_data, m_ship = new CPlayerShip(), m_pvpData = player.m_pvpData,
+			m_missileStock = player.m_missileStock, m_officers = player.m_officers };
+		pilot.m_ship.m_data.m_defID = m_pvpShipDefID;
+		return pilot;
 	}
 
 	//--------------------------------------------------------------------------
@@ -184,6 +212,7 @@ public class CPvPManager : MonoBehaviour
 		m_pvpMatchID = matchID;
 		m_playingPvP = true;
 		m_playingPvPAgainstPlayer = true;
+		m_opponentInitialized = false;
 		m_realtimeClient = new RealtimeClient();
 		m_realtimeClient.RegisterHandler(typeof(ActivateDefenseServer), CGameplayMessageActivateDefense.HandleActivateDefenseServerPacket);
 		m_realtimeClient.RegisterHandler(typeof(BattleFinishedServer), CGameplayMessageBattleFinished.HandlePvPStateServerPacket);
@@ -238,6 +267,23 @@ public class CPvPManager : MonoBehaviour
 		CCombatShipBase ship = CEngagementManager.Singleton.GetAIShip();
 		ship.PlayerData.Ship.HullHealth = opponent.m_maxHullHealth;
 		ship.ShieldDefenseSystem.m_shieldHealth = opponent.m_maxShieldHits;
+		// The player's own report goes out when its fight starts, which can be before the opponent
+		// has joined the match; the opponent's first report is answered with it again.
+		if (!m_opponentInitialized)
+		{
+			m_opponentInitialized = true;
+			SendInitializeOpponent();
+		}
+	}
+
+	private bool m_opponentInitialized;
+
+	/// <summary>Reports the player's ship to the opponent: its hull and shields at full.</summary>
+	public void SendInitializeOpponent()
+	{
+		CCombatShipBase ship = CEngagementManager.Singleton.GetPlayerShip();
+		SendGameplayMessage(new CGameplayMessageInitializeOpponent(0, (int)ship.PlayerData.Ship.HullHealth, 0f, 0f, 0f, 0f,
+			null, null, null, (int)ship.ShieldDefenseSystem.m_shieldHealth, null));
 	}
 
 	/// <summary>The opponent left: the match is won.</summary>

@@ -53,7 +53,9 @@ namespace GameServer
 					store.m_paired.Add(waiting);
 					return Answer(waiting, true);
 				}
-				store.m_waiting[eventID] = matchID = ++store.m_lastMatchID;
+				matchID = ++store.m_lastMatchID;
+				if (form["wait"] != "0")
+					store.m_waiting[eventID] = matchID;
 			}
 			else if (matchID == waiting && form["wait"] == "0")
 				store.m_waiting.Remove(eventID);

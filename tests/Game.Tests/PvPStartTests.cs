@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using pg.realtime;
+using RealtimeServer.Client.Lib;
+using UnityEngine;
+using Xunit;
+using Sys = CStaticDataCache.eShipSystemTypes;
+
+/// <summary>PvP as the player starts it: from the star map into PvP, a PvP ship chosen, a match or the AI.</summary>
+public class PvPStartTests : ServerTest
+{
+	readonly string m_savedRealtimeServer = CPvPManager.s_realtimeServer;
+	readonly GameServer.Relay m_relay = new GameServer.Relay();
+
+	public PvPStartTests()
+	{
+		CShipDetailsUI.s_skinThumbnailsLoaded = CShipDetailsUI.s_skinThumbnailsLoading = false;
+		CShipDetailsUI.s_shipThumbnailsLoaded = CShipDetailsUI.s_shipThumbnailsLoading = false;
+		m_relay.Start(0);
+		CPvPManager.s_realtimeServer = "127.0.0.1:" + m_relay.Port;
+	}
+
+	public override void Dispose()
+	{
+		CPvPManager.Singleton.DisconnectPvpServer();
+		m_relay.Dispose();
+		CPvPManager.s_realtimeServer = m_savedRealtimeServer;
+		base.Dispose();
+	}
+
+	static CPvPManager PvP { get { return CPvPManager.Singleton; } }
+	static CEngagementManager Fight { get { return CEngagementManager.Singleton; } }
+	static Component Window(string name) { return CWindowManager.Singleton.GetWindow(name); }
+
+	/// <summary>From the start to the star map, into PvP there, and the first PvP ship chosen.</summary>
+	static CShipDetailsUI EnterPvPAndChooseAShip(float searchTime)
+	{
+		Boot();
+		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		CStarMap map = (CStarMap)Window("StarMap");
+		Assert.True(map.m_pvpButton.activeSelf);
+		PvP.m_matchSearchTime = searchTime;
+		Click(map.m_pvpButton.transform, null);
+		Assert.True(IsOpen("ShipOverview") && PvP.m_inPvpMode && !IsOpen("StarMap"));
+		CShipDetailsUI details = ((CShipOverviewUI)Window("ShipOverview")).m_shipDetails;
+		Assert.True(details.m_shipsPanel.activeSelf && details.m_firstSelectionMessage.activeSelf && !details.m_closeButton.activeSelf);
+		Click(details.m_shipsInventory.m_itemTable.transform.GetChild(1), null);
+		return details;
+	}
+
+	/// <summary>A second player's match request, as the game posts it.</summary>
+	JsonNode RequestMatch(long matchID)
+	{
+		using (HttpClient http = new HttpClient())
+		{
+			Dictionary<string, string> form = new Dictionary<string, string> { { "matchID", matchID.ToString() } };
+			string reply = http.PostAsync(IMGameFace.m_gameServerURL + "RequestPvPMatch.php", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+			return JsonNode.Parse(reply);
+		}
+	}
+
+	[Fact]
+	public void AloneThePlayerFightsThePvPAIAndGetsItsStarFromTheServer()
+	{
+		CShipDetailsUI details = EnterPvPAndChooseAShip(1f);
+		Assert.Equal("Frigate", details.m_shipName.text);
+		RunUntil(() => IsOpen("CombatUI"), 0.05f, 400);
+		Assert.True(PvP.m_playingPvP && !PvP.m_playingPvPAgainstPlayer);
+		Assert.Equal(HonorEnum.eEncounterType.kPVP, EncounterManager.Singleton.m_encounterData.m_encounterType);
+		// The player flies the chosen PvP ship; the AI the PvP encounter's.
+		Assert.Equal(new[] { 2, 3 }, new[] { Fight.GetPlayerShip().PlayerData.Ship.m_data.m_defID, Fight.GetAIShip().PlayerData.Ship.m_data.m_defID });
+		Assert.Equal(1, Globals.PlayerData.Ship.m_data.m_defID);
+
+		RunUntil(() => { if (IsOpen("CombatUI")) Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null); return IsOpen("AfterCombat"); }, 0.05f, 2000, 0);
+		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
+		Assert.True(after.m_pvpRankScreen.activeSelf && after.m_pvpRankWinGroup.activeSelf);
+		RunUntil(() => Globals.PlayerData.m_pvpData.Count == 1 && Globals.PlayerData.m_pvpData[0].m_points == 1);
+
+		Click(after, "Rank/Continue");
+		Click(after, "Victory/Continue");
+		Assert.True(IsOpen("ShipOverview") && !IsOpen("AfterCombat") && !details.gameObject.activeSelf);
+		Assert.False(PvP.m_inPvpMode || PvP.m_playingPvP || Globals.InCombat);
+	}
+
+	[Fact]
+	public void TwoPlayersWhoAskMeetInOneMatchAndTheOneWhoseHullEmptiesLosesAStar()
+	{
+		EnterPvPAndChooseAShip(10f);
+		// The other player asks too: whichever asked first waits, and both get the same match.
+		JsonNode theirs = RequestMatch(0);
+		long matchID = (long)theirs["matchID"];
+		RunUntil(() => (bool)theirs["opponent"] || (bool)(theirs = RequestMatch(matchID))["opponent"]);
+		RealtimeClient opponent = new RealtimeClient();
+		List<BaseServerPacket> received = new List<BaseServerPacket>();
+		foreach (System.Type type in new[] { typeof(InitializeOpponentServer), typeof(FireMissilesServer), typeof(DamageShipServer), typeof(BattleFinishedServer) })
+			opponent.RegisterHandler(type, (packet, basePacket) => received.Add(basePacket));
+		opponent.Connect("127.0.0.1", m_relay.Port, matchID, 3);
+		RunUntil(() => Globals.InCombat, 0.05f, 400);
+		Assert.True(PvP.m_playingPvPAgainstPlayer && PvP.m_pvpMatchID == matchID);
+
+		// Its ship reaches the game, which answers with the player's own.
+		opponent.Send(new ClientPacket(new InitializeOpponentClient { matchID = matchID, maxHullHealth = 900, maxShieldHits = 2 }));
+		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is InitializeOpponentServer) && Fight.GetAIShip().PlayerData.Ship.HullHealth == 900; });
+		Assert.Equal(1500, ((InitializeOpponentServer)received.Find(p => p is InitializeOpponentServer)).maxHullHealth);
+
+		// The player's salvo flies in both games under one id; the opponent's salvo hits and the game reports its hull.
+		Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null);
+		int ours = Assert.Single(Fight.m_activeSalvos.Keys);
+		opponent.Send(new ClientPacket(new FireMissilesClient { matchID = matchID, batteryID = 0, type = 0, numMissiles = 2, salvoID = 9 }));
+		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is DamageShipServer); }, 0.05f, 1000);
+		FireMissilesServer fired = (FireMissilesServer)received.Find(p => p is FireMissilesServer);
+		Assert.Equal(new[] { 1, 0, ours }, new[] { fired.shipID, fired.batteryID, fired.salvoID });
+		Assert.Equal(1498f, ((DamageShipServer)received.Find(p => p is DamageShipServer)).damageTaken[Sys.kHull]);
+
+		// The opponent's hull empties: the player wins a star, and the rank screen leads out of PvP.
+		opponent.Send(new ClientPacket(new DamageShipClient { matchID = matchID, damageTaken = new Dictionary<Sys, float> { { Sys.kHull, 0 } } }));
+		RunUntil(() => IsOpen("AfterCombat"));
+		opponent.DispatchPackets();
+		Assert.Equal(new[] { 1, 2 }, new[] { Globals.PlayerData.m_pvpData[0].m_points, ((BattleFinishedServer)received.Find(p => p is BattleFinishedServer)).newNumStars });
+		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
+		Assert.True(after.m_pvpRankScreen.activeSelf && after.m_pvpRankWinGroup.activeSelf && Fight.PlayerVictorious);
+		Click(after, "Rank/Continue");
+		Click(after, "Victory/Continue");
+		Assert.True(IsOpen("ShipOverview") && !PvP.m_inPvpMode && !PvP.m_playingPvPAgainstPlayer);
+		opponent.Disconnect();
+	}
+}
