@@ -14,9 +14,10 @@ static class Program
 
 		// The game's server: the one at the address given (a game server stand-in already running, its
 		// relay on the next port), else the stand-in and its relay in this process on free ports of 127.0.0.1.
-		if (args.Length > 1)
+		string serverURL = Array.Find(args, arg => arg.StartsWith("http://"));
+		if (serverURL != null)
 		{
-			Uri address = new Uri(args[1]);
+			Uri address = new Uri(serverURL);
 			IMGameFace.m_gameServerURL = address.ToString();
 			CPvPManager.s_realtimeServer = address.Host + ":" + (address.Port + 1);
 		}
@@ -36,10 +37,14 @@ static class Program
 		root.AddComponent<CHonorNetworkManager>();
 		root.AddComponent<CGameFlow>();
 
-		// Frames at their real pace, so the server's answers arrive as they would in a game.
+		// Frames at their real pace, so the server's answers arrive as they would in a game; with "pvp",
+		// the player's clicks into a PvP fight.
+		bool pvp = Array.IndexOf(args, "pvp") > 0;
 		for (int frame = 0; frame < seconds * 30; frame++)
 		{
 			Engine.Frame(1f / 30f);
+			if (pvp)
+				PlayPvP();
 			Thread.Sleep(33);
 		}
 		CPlayer player = CHonorGlobals.Singleton.PlayerData;
@@ -48,7 +53,34 @@ static class Program
 		CTutorialManager tutorial = CHonorGlobals.Singleton.m_tutorialManager;
 		if (tutorial.m_currentStep != null)
 			Debug.Log("Tutorial step: " + tutorial.m_currentStep.m_nodeName + (tutorial.m_activeGlow != null ? ", its target flashing" : ""));
+		if (pvp)
+			Debug.Log("PvP stars: " + (player.m_pvpData.Count > 0 ? player.m_pvpData[0].m_points : 0));
 		Debug.Log("Ran " + Time.frameCount + " frames, " + TickManager.TimeInSeconds.ToString("F1", CultureInfo.InvariantCulture) + " s of game time, " + Time.time.ToString("F1", CultureInfo.InvariantCulture) + " s in all");
 		return 0;
+	}
+
+	static bool s_enteredPvP;
+
+	/// <summary>
+	/// Clicks as a player would: at the star map into PvP once a PvP event runs, the first PvP ship,
+	/// and in the fight the battery whenever it is loaded.
+	/// </summary>
+	static void PlayPvP()
+	{
+		CWindowManager windows = CWindowManager.Singleton;
+		if (windows == null)
+			return;
+		CStarMap map = windows.GetWindow("StarMap") as CStarMap;
+		if (!s_enteredPvP && windows.IsWindowOpen("StarMap") && map.m_pvpButton.activeSelf)
+		{
+			s_enteredPvP = true;
+			UICamera.Notify(map.m_pvpButton, "OnClick", null);
+		}
+		CShipOverviewUI overview = windows.GetWindow("ShipOverview") as CShipOverviewUI;
+		if (CPvPManager.Singleton.m_inPvpMode && CPvPManager.Singleton.m_pvpShipDefID == 0 && overview.m_shipDetails.m_shipsInventory.m_itemTable.transform.childCount > 0)
+			UICamera.Notify(overview.m_shipDetails.m_shipsInventory.m_itemTable.transform.GetChild(0).gameObject, "OnClick", null);
+		CCombatUI combat = windows.GetWindow("CombatUI") as CCombatUI;
+		if (windows.IsWindowOpen("CombatUI") && combat.m_batteryButton.m_battery != null && combat.m_batteryButton.m_battery.m_loadedMissile != null)
+			UICamera.Notify(combat.m_batteryButton.gameObject, "OnClick", null);
 	}
 }

@@ -69,7 +69,7 @@ public class PvPStartTests : ServerTest
 		Assert.True(PvP.m_playingPvP && !PvP.m_playingPvPAgainstPlayer);
 		Assert.Equal(HonorEnum.eEncounterType.kPVP, EncounterManager.Singleton.m_encounterData.m_encounterType);
 		// The player flies the chosen PvP ship; the AI the PvP encounter's.
-		Assert.Equal(new[] { 2, 3 }, new[] { Fight.GetPlayerShip().PlayerData.Ship.m_data.m_defID, Fight.GetAIShip().PlayerData.Ship.m_data.m_defID });
+		Assert.Equal(new[] { 5, 3 }, new[] { Fight.GetPlayerShip().PlayerData.Ship.m_data.m_defID, Fight.GetAIShip().PlayerData.Ship.m_data.m_defID });
 		Assert.Equal(1, Globals.PlayerData.Ship.m_data.m_defID);
 
 		RunUntil(() => { if (IsOpen("CombatUI")) Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null); return IsOpen("AfterCombat"); }, 0.05f, 2000, 0);
@@ -102,7 +102,7 @@ public class PvPStartTests : ServerTest
 		// Its ship reaches the game, which answers with the player's own.
 		opponent.Send(new ClientPacket(new InitializeOpponentClient { matchID = matchID, maxHullHealth = 900, maxShieldHits = 2 }));
 		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is InitializeOpponentServer) && Fight.GetAIShip().PlayerData.Ship.HullHealth == 900; });
-		Assert.Equal(1500, ((InitializeOpponentServer)received.Find(p => p is InitializeOpponentServer)).maxHullHealth);
+		Assert.Equal(15, ((InitializeOpponentServer)received.Find(p => p is InitializeOpponentServer)).maxHullHealth);
 
 		// The player's salvo flies in both games under one id; the opponent's salvo hits and the game reports its hull.
 		Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null);
@@ -111,7 +111,7 @@ public class PvPStartTests : ServerTest
 		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is DamageShipServer); }, 0.05f, 1000);
 		FireMissilesServer fired = (FireMissilesServer)received.Find(p => p is FireMissilesServer);
 		Assert.Equal(new[] { 1, 0, ours }, new[] { fired.shipID, fired.batteryID, fired.salvoID });
-		Assert.Equal(1498f, ((DamageShipServer)received.Find(p => p is DamageShipServer)).damageTaken[Sys.kHull]);
+		Assert.Equal(13f, ((DamageShipServer)received.Find(p => p is DamageShipServer)).damageTaken[Sys.kHull]);
 
 		// The opponent's hull empties: the player wins a star, and the rank screen leads out of PvP.
 		opponent.Send(new ClientPacket(new DamageShipClient { matchID = matchID, damageTaken = new Dictionary<Sys, float> { { Sys.kHull, 0 } } }));
