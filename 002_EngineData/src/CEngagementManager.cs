@@ -60,7 +60,7 @@ public class CEngagementManager : MonoBehaviour
 	/// </summary>
 	public void EndEncounter()
 	{
-		bool beginsAgain = CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode && !PlayerVictorious;
+		bool beginsAgain = CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode && !PlayerVictorious && !CPvPManager.Singleton.m_playingPvP;
 		CWindowManager.Singleton.ClearWindowStack();
 		CHonorUIRoot.Singleton.ShutdownEncounter(false);
 		CHonorGlobals.Singleton.InCombat = false;
@@ -99,8 +99,8 @@ public class CEngagementManager : MonoBehaviour
 
 	/// <summary>
 	/// Starts the encounter's fight: the player's combat ship from the player's ship and officers
-	/// (in PvP, the chosen PvP ship), the AI's from the ShipDef of the AIDef of the encounter's EngagementDef, both whole; combat
-	/// begins in the combat window.
+	/// (in PvP, the chosen PvP ship), the AI's from the ShipDef of the AIDef of the encounter's
+	/// EngagementDef, both whole; combat begins in the combat window.
 	/// </summary>
 	public void StartEngagement(HonorData.Encounter encounter)
 	{

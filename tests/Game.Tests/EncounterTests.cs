@@ -92,6 +92,15 @@ public class EncounterTests : ServerTest
 		Assert.Equal("encounter_01_exit", EncounterManager.Singleton.m_encounterData.uniqueId);
 	}
 
+	/// <summary>From the star map into PvP, a PvP ship chosen, and no opponent: the fight against the PvP AI.</summary>
+	static void FightThePvPAI()
+	{
+		CPvPManager.Singleton.m_matchSearchTime = 0;
+		Click(((CStarMap)Window("StarMap")).m_pvpButton.transform, null);
+		Click(((CShipOverviewUI)Window("ShipOverview")).m_shipDetails.m_shipsInventory.m_itemTable.transform.GetChild(0), null);
+		RunUntil(() => IsOpen("CombatUI"), 0.05f, 400);
+	}
+
 	[Fact]
 	public void PvPRankCountsTheChangeFromTheStarsHeldBeforeEachMatch()
 	{
@@ -101,10 +110,7 @@ public class EncounterTests : ServerTest
 		Globals.PlayerData.m_pvpData.Add(stars);
 
 		// A win against the AI: the server's star more.
-		CPvPManager.Singleton.m_playingPvP = true;
-		WarpTo("Story 1");
-		Click(Window("HonorDialog"), "Continue");
-		Click(Window("StartEncounterScreen"), "Engage");
+		FightThePvPAI();
 		RunUntil(FireUntilOver, 0.05f, 2000, 0);
 		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
 		RunUntil(() => stars.m_points == 2, 0.001f, 900, 10);
@@ -115,12 +121,9 @@ public class EncounterTests : ServerTest
 		Assert.False(CPvPManager.Singleton.m_playingPvP || Globals.InCombat);
 
 		// A loss against the AI changes nothing.
-		CPvPManager.Singleton.m_playingPvP = true;
 		CWindowManager.Singleton.OpenWindow("StarMap");
-		WarpTo("Story 1");
-		Click(Window("HonorDialog"), "Continue");
-		Click(Window("StartEncounterScreen"), "Engage");
-		Globals.PlayerData.Ship.HullHealth = 1;
+		FightThePvPAI();
+		Fight.GetPlayerShip().PlayerData.Ship.HullHealth = 1;
 		RunUntil(() => IsOpen("AfterCombat"), 0.05f, 400, 0);
 		Engine.Run(1.1f, 0.1f);
 		Assert.True(after.m_pvpRankLossGroup.activeSelf && after.m_starDelta.text == "-0" && after.m_starDelta.color == Color.blue);

@@ -15,6 +15,9 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		EditableDataObjectFactory.s_objectRegistry.Clear();
 		EditableDataObjectFactory.s_pendingFixups.Clear();
+		// The ship details load their thumbnail projects once a session, into the root object of that session.
+		CShipDetailsUI.s_skinThumbnailsLoaded = CShipDetailsUI.s_skinThumbnailsLoading = false;
+		CShipDetailsUI.s_shipThumbnailsLoaded = CShipDetailsUI.s_shipThumbnailsLoading = false;
 	}
 
 	public virtual void Dispose() { Engine.Reset(); }

@@ -9,8 +9,7 @@ public class OfficerTests : GameTest
 	/// <summary>The static data cache and the UI as the start makes them, and a player flying the Corvette.</summary>
 	public OfficerTests()
 	{
-		CShipDetailsUI.s_skinThumbnailsLoaded = CShipDetailsUI.s_skinThumbnailsLoading = CShipDetailsUI.s_previewingSkin = false;
-		CShipDetailsUI.s_shipThumbnailsLoaded = CShipDetailsUI.s_shipThumbnailsLoading = false;
+		CShipDetailsUI.s_previewingSkin = false;
 		CHonorGlobals globals = LoadStaticData(MakeGlobals());
 		m_player = globals.PlayerData = new CPlayer();
 		m_player.m_ship = new CPlayerShip();

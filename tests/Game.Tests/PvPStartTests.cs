@@ -15,8 +15,6 @@ public class PvPStartTests : ServerTest
 
 	public PvPStartTests()
 	{
-		CShipDetailsUI.s_skinThumbnailsLoaded = CShipDetailsUI.s_skinThumbnailsLoading = false;
-		CShipDetailsUI.s_shipThumbnailsLoaded = CShipDetailsUI.s_shipThumbnailsLoading = false;
 		m_relay.Start(0);
 		CPvPManager.s_realtimeServer = "127.0.0.1:" + m_relay.Port;
 	}
@@ -87,6 +85,7 @@ public class PvPStartTests : ServerTest
 	public void TwoPlayersWhoAskMeetInOneMatchAndTheOneWhoseHullEmptiesLosesAStar()
 	{
 		EnterPvPAndChooseAShip(10f);
+		Globals.PlayerData.m_pvpData.Add(new CPvPData(2));
 		// The other player asks too: whichever asked first waits, and both get the same match.
 		JsonNode theirs = RequestMatch(0);
 		long matchID = (long)theirs["matchID"];
@@ -104,25 +103,27 @@ public class PvPStartTests : ServerTest
 		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is InitializeOpponentServer) && Fight.GetAIShip().PlayerData.Ship.HullHealth == 900; });
 		Assert.Equal(15, ((InitializeOpponentServer)received.Find(p => p is InitializeOpponentServer)).maxHullHealth);
 
-		// The player's salvo flies in both games under one id; the opponent's salvo hits and the game reports its hull.
+		// The player's salvo flies in both games under one id; the opponent's empties the player's hull,
+		// which the game reports: the relay ends the match, a star off the player and one to the opponent.
 		Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null);
 		int ours = Assert.Single(Fight.m_activeSalvos.Keys);
+		Fight.GetPlayerShip().PlayerData.Ship.HullHealth = 2;
 		opponent.Send(new ClientPacket(new FireMissilesClient { matchID = matchID, batteryID = 0, type = 0, numMissiles = 2, salvoID = 9 }));
-		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is DamageShipServer); }, 0.05f, 1000);
+		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is BattleFinishedServer); }, 0.05f, 1000);
 		FireMissilesServer fired = (FireMissilesServer)received.Find(p => p is FireMissilesServer);
 		Assert.Equal(new[] { 1, 0, ours }, new[] { fired.shipID, fired.batteryID, fired.salvoID });
-		Assert.Equal(13f, ((DamageShipServer)received.Find(p => p is DamageShipServer)).damageTaken[Sys.kHull]);
-
-		// The opponent's hull empties: the player wins a star, and the rank screen leads out of PvP.
-		opponent.Send(new ClientPacket(new DamageShipClient { matchID = matchID, damageTaken = new Dictionary<Sys, float> { { Sys.kHull, 0 } } }));
+		Assert.Equal(0f, ((DamageShipServer)received.Find(p => p is DamageShipServer)).damageTaken[Sys.kHull]);
 		RunUntil(() => IsOpen("AfterCombat"));
-		opponent.DispatchPackets();
-		Assert.Equal(new[] { 1, 2 }, new[] { Globals.PlayerData.m_pvpData[0].m_points, ((BattleFinishedServer)received.Find(p => p is BattleFinishedServer)).newNumStars });
+		CPvPData stars = Globals.PlayerData.m_pvpData[0];
+		Assert.Equal(new[] { 2, 1, 4 }, new[] { stars.m_previousPoints, stars.m_points, ((BattleFinishedServer)received.Find(p => p is BattleFinishedServer)).newNumStars });
+
+		// The rank screen shows the loss and leads out of PvP, though the player is in the tutorial.
 		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
-		Assert.True(after.m_pvpRankScreen.activeSelf && after.m_pvpRankWinGroup.activeSelf && Fight.PlayerVictorious);
+		Assert.True(after.m_pvpRankScreen.activeSelf && after.m_pvpRankLossGroup.activeSelf && !Fight.PlayerVictorious);
 		Click(after, "Rank/Continue");
 		Click(after, "Victory/Continue");
-		Assert.True(IsOpen("ShipOverview") && !PvP.m_inPvpMode && !PvP.m_playingPvPAgainstPlayer);
+		Assert.True(IsOpen("ShipOverview") && !IsOpen("HonorDialog") && Globals.PlayerData.m_data.m_tutorialMode);
+		Assert.False(PvP.m_inPvpMode || PvP.m_playingPvPAgainstPlayer || EncounterManager.Singleton.m_encounterData != null);
 		opponent.Disconnect();
 	}
 }
