@@ -1,5 +1,6 @@
 // The start: does the engine's part and no more. It builds the first scene's root object with the
-// game's own components and runs frames through the engine stand-in.
+// game's own components and runs frames through the engine stand-in; with "pvp", it also clicks as
+// a player into a PvP fight.
 using System;
 using System.Globalization;
 using System.IO;
