@@ -31,6 +31,8 @@ static class Program
 			relay.Start(0);
 			CPvPManager.s_realtimeServer = "127.0.0.1:" + relay.Port;
 		}
+		// The same server is the bundle host.
+		CBundleManifester.DOWNLOAD_SERVER_URL = IMGameFace.m_gameServerURL;
 
 		new GameObject("Main Camera").AddComponent<Camera>();
 		GameObject root = new GameObject("HonorGlobals");

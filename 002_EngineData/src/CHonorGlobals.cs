@@ -1,3 +1,4 @@
+using System.Collections;
 using DataEditor;
 using UnityEngine;
 
@@ -49,9 +50,12 @@ public class CHonorGlobals : MonoBehaviour
 		m_eval = new CExpressionEvaluator(CLiveEventManager.Singleton);
 	}
 
-	void Start()
+	IEnumerator Start()
 	{
-		// The bundle manifest: the packaged bundles on first boot, then the server's newer ones.
+		// The bundle manifest: the packaged bundles on first boot, then the server's newer ones. It
+		// waits a frame, until the UI root's first Update has cached the dialog that the check
+		// shows when there is no network.
+		yield return null;
 		CBundleManifester.Singleton.LoadVersions();
 	}
 

@@ -52,7 +52,8 @@ namespace UnityEngine
 		{
 			AnimationState state = this[name];
 			if (state == null) return false;
-			Stop();
+			// The others stop and rewind; this one plays on from its time, as one set before Play.
+			foreach (AnimationState s in m_states) if (s != state) { s.enabled = false; s.time = 0f; }
 			state.enabled = true;
 			return true;
 		}
@@ -62,6 +63,7 @@ namespace UnityEngine
 			foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; }
 		}
 
+		/// <summary>An enabled Animation that plays automatically starts its clip (the engine calls it before the first frame).</summary>
 		void Start()
 		{
 			if (playAutomatically && clip != null) Play();

@@ -15,7 +15,7 @@ namespace UnityEngine
 		static List<GameObject> s_objects = new List<GameObject>();
 		static List<Coroutine> s_coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
-		static List<MonoBehaviour> s_pendingStart = new List<MonoBehaviour>();
+		static List<Behaviour> s_pendingStart = new List<Behaviour>();
 		static Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 		internal static bool s_buildingAsset;
 
@@ -79,9 +79,10 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>A lifecycle message: scripts' methods, and the engine's own behaviours' (Animation's Start).</summary>
 		static void Message(Component c, string name)
 		{
-			if (c is MonoBehaviour) Invoke(c, name, null, false);
+			if (c is Behaviour) Invoke(c, name, null, false);
 		}
 
 		//----------------------------------------------------------------------------------------
@@ -109,7 +110,7 @@ namespace UnityEngine
 		static void Enabled(Component c)
 		{
 			Message(c, "OnEnable");
-			if (c is MonoBehaviour && !c.m_started && !s_pendingStart.Contains((MonoBehaviour)c)) s_pendingStart.Add((MonoBehaviour)c);
+			if (c is Behaviour && !c.m_started && !s_pendingStart.Contains((Behaviour)c)) s_pendingStart.Add((Behaviour)c);
 		}
 
 		static void Disabled(Component c)
@@ -296,7 +297,7 @@ namespace UnityEngine
 			float scaled = dt * Time.timeScale;
 			Time.s_time += scaled;
 
-			foreach (MonoBehaviour b in s_pendingStart.ToArray())
+			foreach (Behaviour b in s_pendingStart.ToArray())
 			{
 				if (!Live(b)) continue;
 				s_pendingStart.Remove(b);

@@ -82,12 +82,11 @@ public class BundleTests : GameTest
 	static BundleStartReceiver Boot(string gameServer, Action<CBundleManifester> hook = null)
 	{
 		MakeGlobals();
-		CWindowManager.Singleton.CacheWindow("ModalDialog"); // as CHonorUIRoot.Init caches it
 		IMGameFace.m_gameServerURL = gameServer;
 		BundleStartReceiver receiver = new GameObject("Flow").AddComponent<BundleStartReceiver>();
 		CBundleManifester.Singleton.SetStartCallback(receiver.gameObject, "BundlesChecked");
 		if (hook != null) hook(CBundleManifester.Singleton);
-		Engine.Frame(0.02f); // the root object's Start loads the versions
+		Engine.Frame(0.02f); // the root object loads the versions once the UI root has cached its dialog
 		return receiver;
 	}
 

@@ -4,27 +4,30 @@ using Xunit;
 
 public class CoreTests : GameTest
 {
-	static Animation AnimationWith(string clipName, float length)
+	/// <summary>A prop whose Animation plays its looping clip automatically, with the script first when scriptFirst.</summary>
+	static Animation Prop<T>(string clipName, float length, bool scriptFirst) where T : MonoBehaviour
 	{
 		GameObject go = new GameObject("Prop");
+		if (scriptFirst) go.AddComponent<T>();
 		Animation anim = go.AddComponent<Animation>();
-		anim.AddClip(new AnimationClip { length = length }, clipName);
+		anim.clip = new AnimationClip { length = length, wrapMode = WrapMode.Loop };
+		anim.AddClip(anim.clip, clipName);
+		if (!scriptFirst) go.AddComponent<T>();
 		return anim;
 	}
 
 	[Fact]
-	public void PropAnimationsSetSpeedOnLoadAndOffsetOnStart()
+	public void PropsPlayTheirClipsAtTheSpeedSetOnLoadFromTheTimeSetOnStart()
 	{
-		Animation spin = AnimationWith("SlowSpin", 10f);
-		spin.gameObject.AddComponent<AnimationSpeed_Sun>();
-		Assert.Equal(3.0E-3f, spin["SlowSpin"].speed);
-
-		Animation tumble = AnimationWith("AstroidTumble", 4f);
-		tumble.gameObject.AddComponent<AnimationOffset>();
-		Assert.Equal(0f, tumble["AstroidTumble"].time);
+		Animation spin = Prop<AnimationSpeed_Sun>("SlowSpin", 10f, false);
+		Animation tumble = Prop<AnimationOffset>("AstroidTumble", 4f, true);
 		Engine.Frame(0.02f);
-		float t = tumble["AstroidTumble"].time;
-		Assert.InRange(t, 0f, 4f);
+		float start = tumble["AstroidTumble"].time;
+		Assert.NotEqual(0.02f, start); // the random time that AnimationOffset's Start set, not a rewind
+		Engine.Run(2f, 0.02f);
+		Assert.True(spin.isPlaying && tumble.isPlaying);
+		Assert.Equal(2.02f * 3.0E-3f, spin["SlowSpin"].time, 4);
+		Assert.Equal(2f, Mathf.Repeat(tumble["AstroidTumble"].time - start, 4f), 3);
 	}
 
 	[Fact]

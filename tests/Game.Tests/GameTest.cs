@@ -10,9 +10,13 @@ using Xunit;
 /// <summary>Each test starts from an empty scene and object registry, and clocks at zero.</summary>
 public abstract class GameTest : IDisposable
 {
+	/// <summary>The game's server for tests without one of their own: a file:// address fails at once, so no answer lands in a later frame.</summary>
+	const string k_noServerURL = "file:///no-server/";
+
 	protected GameTest()
 	{
 		Engine.Reset();
+		IMGameFace.m_gameServerURL = k_noServerURL;
 		EditableDataObjectFactory.s_objectRegistry.Clear();
 		EditableDataObjectFactory.s_pendingFixups.Clear();
 		// The ship details load their thumbnail projects once a session, into the root object of that session.
