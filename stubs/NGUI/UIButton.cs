@@ -4,30 +4,22 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A call to run on an event: a code callback, or a method named on a target (as prefabs set it).</summary>
+/// <summary>A call to run on an event: a code callback.</summary>
 [Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
-	public MonoBehaviour target;
-	public string methodName;
 	Callback mCallback;
 
-	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; }
 
-	public void Execute()
-	{
-		if (mCallback != null) mCallback();
-		else if (target != null && !string.IsNullOrEmpty(methodName))
-			((Callback)Delegate.CreateDelegate(typeof(Callback), target, methodName))();
-	}
+	public void Execute() { mCallback(); }
 
 	/// <summary>Adds the callback unless the list already holds it.</summary>
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
-		foreach (EventDelegate d in list) if (d.mCallback != null && d.mCallback.Equals(callback)) return d;
+		foreach (EventDelegate d in list) if (d.mCallback == callback) return d;
 		EventDelegate ed = new EventDelegate(callback);
 		list.Add(ed);
 		return ed;
@@ -35,7 +27,7 @@ public class EventDelegate
 
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
-		int i = list.FindIndex(d => d.mCallback != null && d.mCallback.Equals(callback));
+		int i = list.FindIndex(d => d.mCallback == callback);
 		if (i < 0) return false;
 		list.RemoveAt(i);
 		return true;

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UISlider and UIInput: a value from 0 to 1, and an input field's text shown on
-// its label. No keyboard is opened; the value is set by code.
+// Stand-in for NGUI's UISlider and UIInput: a value from 0 to 1, and an input field's text. No
+// keyboard is opened; the value is set by code.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
@@ -11,16 +11,7 @@ public class UISlider : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public UILabel label;
 	[SerializeField] string mValue = "";
 
-	public string value
-	{
-		get { return mValue; }
-		set
-		{
-			mValue = value ?? "";
-			if (label != null) label.text = mValue;
-		}
-	}
+	public string value { get { return mValue; } set { mValue = value ?? ""; } }
 }

@@ -11,35 +11,28 @@ public class UIGrid : MonoBehaviour
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	/// <summary>Cells in a line before the next one starts; 0 keeps all in one line.</summary>
-	public int maxPerLine = 0;
-	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	void Start() { Reposition(); }
 	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
 
-	/// <summary>The children to lay out, in order (by name when sorted).</summary>
-	internal static List<Transform> Children(Transform parent, bool hideInactive, bool sorted)
+	/// <summary>The active children to lay out, in order.</summary>
+	internal static List<Transform> Children(Transform parent)
 	{
 		List<Transform> list = new List<Transform>();
-		foreach (Transform t in parent) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		foreach (Transform t in parent) if (t.gameObject.activeSelf) list.Add(t);
 		return list;
 	}
 
-	/// <summary>Puts the i-th child in cell (i mod maxPerLine, i div maxPerLine), lines running right then down (down then right when vertical).</summary>
+	/// <summary>Puts the i-th child in the i-th cell of one line, running right (down when vertical).</summary>
 	public void Reposition()
 	{
-		List<Transform> list = Children(transform, hideInactive, sorted);
+		List<Transform> list = Children(transform);
 		for (int i = 0; i < list.Count; i++)
 		{
-			int along = maxPerLine > 0 ? i % maxPerLine : i;
-			int line = maxPerLine > 0 ? i / maxPerLine : 0;
 			Vector3 p = list[i].localPosition;
-			if (arrangement == Arrangement.Horizontal) { p.x = cellWidth * along; p.y = -cellHeight * line; }
-			else { p.x = cellWidth * line; p.y = -cellHeight * along; }
+			if (arrangement == Arrangement.Horizontal) { p.x = cellWidth * i; p.y = 0f; }
+			else { p.x = 0f; p.y = -cellHeight * i; }
 			list[i].localPosition = p;
 		}
 	}
@@ -47,18 +40,12 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
-
 	/// <summary>Children in a row before the next row starts; 0 keeps all in one row.</summary>
 	public int columns = 0;
-	public Direction direction = Direction.Down;
-	public Vector2 padding = Vector2.zero;
-	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	/// <summary>The children laid out, in order.</summary>
-	public List<Transform> children { get { return UIGrid.Children(transform, hideInactive, sorted); } }
+	public List<Transform> children { get { return UIGrid.Children(transform); } }
 
 	void Start() { Reposition(); }
 	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
@@ -82,10 +69,10 @@ public class UITable : MonoBehaviour
 		return new Rect(x0, y0, x1 - x0, y1 - y0);
 	}
 
-	/// <summary>Lays the children out in a grid whose column widths and row heights fit the largest child in each, plus padding on every side.</summary>
+	/// <summary>Lays the children out in a grid, rows running down, whose column widths and row heights fit the largest child in each.</summary>
 	public void Reposition()
 	{
-		List<Transform> list = UIGrid.Children(transform, hideInactive, sorted);
+		List<Transform> list = UIGrid.Children(transform);
 		int n = list.Count;
 		if (n == 0) return;
 		int cols = columns > 0 ? columns : n;
@@ -99,20 +86,20 @@ public class UITable : MonoBehaviour
 			rowHeight[i / cols] = Mathf.Max(rowHeight[i / cols], bounds[i].height);
 		}
 
-		float y = padding.y;
+		float y = 0f;
 		for (int row = 0; row < rowHeight.Length; row++)
 		{
-			float x = padding.x;
+			float x = 0f;
 			for (int col = 0; col < cols && row * cols + col < n; col++)
 			{
 				int i = row * cols + col;
 				Vector3 p = list[i].localPosition;
 				p.x = x - bounds[i].xMin;
-				p.y = direction == Direction.Down ? -y - bounds[i].yMax : y - bounds[i].yMin;
+				p.y = -y - bounds[i].yMax;
 				list[i].localPosition = p;
-				x += colWidth[col] + padding.x * 2f;
+				x += colWidth[col];
 			}
-			y += rowHeight[row] + padding.y * 2f;
+			y += rowHeight[row];
 		}
 	}
 }

@@ -128,8 +128,6 @@ namespace RealtimeServer.Client.Lib
 		TcpClient m_tcp;
 		StreamWriter m_writer;
 
-		public bool IsConnected { get { return m_tcp != null && m_tcp.Connected; } }
-
 		public void RegisterHandler(Type packetType, ServerPacketHandler handler)
 		{
 			m_handlers[packetType.Name] = handler;

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Atan(float f) { return (float)Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -28,7 +27,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_random = new System.Random();
-		public static int seed { set { s_random = new System.Random(value); } }
 		/// <summary>The upper bound is exclusive for ints, as in Unity.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
 		/// <summary>The upper bound is inclusive for floats, as in Unity.</summary>

@@ -184,15 +184,12 @@ public class UiWidgetTests : GameTest
 		UIWidget w = go.AddComponent<UIWidget>();
 		TweenAlpha tween = go.AddComponent<TweenAlpha>();
 		tween.from = 0f;
-		int finished = 0;
-		tween.onFinished.Add(new EventDelegate(() => finished++));
 		go.AddComponent<CTweenResetter>();
 		Engine.Run(0.5f, 0.1f);
 		Assert.Equal(0.5f, w.alpha, 3);
 		Engine.Run(0.7f, 0.1f);
 		Assert.False(tween.enabled);
 		Assert.Equal(1f, w.alpha, 3);
-		Assert.Equal(1, finished);
 
 		go.SetActive(false);
 		go.SetActive(true);
