@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animation, AnimationState and AnimationClip: clips by name whose time advances each frame.
+// Stand-in for UnityEngine.Animation, AnimationState and AnimationClip: clips by name whose time advances each frame; playAutomatically plays the clip on Start.
 using System;
 using System.Collections.Generic;
 
