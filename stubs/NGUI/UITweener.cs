@@ -1,31 +1,41 @@
 // Stand-in for NGUI's UITweener, TweenAlpha, TweenColor and TweenPosition: a factor from 0 to 1
 // advanced by Time.deltaTime over the duration while the tween is enabled, applied linearly
-// between from and to. The tween plays once and disables itself at the end.
+// between from and to. A one-shot tween disables itself at the end; a ping-pong one turns back at each end.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
+	public enum Style { Once, PingPong }
+
+	public Style style = Style.Once;
 	public float duration = 1f;
 
-	/// <summary>How far along the tween is, from 0 (from) to 1 (to).</summary>
 	float mFactor = 0f;
+	float mDirection = 1f;
 
 	void Update()
 	{
-		mFactor += duration > 0f ? Time.deltaTime / duration : 1f;
-		if (mFactor > 1f)
+		float step = duration > 0f ? Time.deltaTime / duration : 1f;
+		mFactor += step * mDirection;
+		if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
 		{
-			mFactor = 1f;
+			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
+			mDirection = -mDirection;
+		}
+
+		if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
+		{
+			mFactor = Mathf.Clamp01(mFactor);
 			OnUpdate(mFactor, true);
 			enabled = false;
 		}
 		else OnUpdate(mFactor, false);
 	}
 
-	/// <summary>Goes back to the start and applies it.</summary>
+	/// <summary>Goes back to the start of the current direction and applies it.</summary>
 	public void ResetToBeginning()
 	{
-		mFactor = 0f;
+		mFactor = mDirection < 0f ? 1f : 0f;
 		OnUpdate(mFactor, false);
 	}
 
