@@ -69,11 +69,12 @@ public class TutorialTests : GameTest
 		IMGameFace.m_account = new IMGameFace.CAccount { PlayerID = (int)auth["playerID"], AccessToken = (string)auth["accessToken"] };
 	}
 
-	JsonNode Saved(CShipComponent c)
+	// The server's copy of the component, asked through the server so that it is read between its other requests.
+	static JsonNode Saved(CShipComponent c)
 	{
-		IMGameFace.CAccount a = IMGameFace.m_account;
-		NameValueCollection form = new NameValueCollection { { "playerID", a.PlayerID.ToString() }, { "accessToken", a.AccessToken } };
-		return JsonNode.Parse(GameServer.Accounts.LoadPlayer(m_server, form))["player"]["components"]?[c.m_id.ToString()];
+		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "LoadPlayer.php", new WWWForm());
+		while (www.progress < 1f) System.Threading.Thread.Sleep(1);
+		return JsonNode.Parse(www.text)["player"]["components"]?[c.m_id.ToString()];
 	}
 
 	static void Await(Func<bool> done) { RunUntil(done, 0.001f, 300, 10); }
