@@ -53,6 +53,15 @@ public class CEngagementManager : MonoBehaviour
 	public bool PlayerVictorious { get; set; }
 
 	/// <summary>
+	/// A lost tutorial fight out of PvP begins its encounter again (CHonorUIRoot.ShutdownEncounter)
+	/// instead of leaving it; read before PvP is left.
+	/// </summary>
+	public bool LossBeginsEncounterAgain
+	{
+		get { return CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode && !PlayerVictorious && !CPvPManager.Singleton.m_playingPvP; }
+	}
+
+	/// <summary>
 	/// Ends the encounter once the after-combat screens are done: the windows close, the UI root
 	/// cleans the encounter up (CHonorUIRoot.ShutdownEncounter, which leaves PvP or opens the screen
 	/// that follows), combat ends, the combat ships go and the encounter is unloaded, unless a lost
@@ -60,7 +69,7 @@ public class CEngagementManager : MonoBehaviour
 	/// </summary>
 	public void EndEncounter()
 	{
-		bool beginsAgain = CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode && !PlayerVictorious && !CPvPManager.Singleton.m_playingPvP;
+		bool beginsAgain = LossBeginsEncounterAgain;
 		CWindowManager.Singleton.ClearWindowStack();
 		CHonorUIRoot.Singleton.ShutdownEncounter(false);
 		CHonorGlobals.Singleton.InCombat = false;

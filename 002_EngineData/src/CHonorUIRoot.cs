@@ -158,7 +158,7 @@ public class CHonorUIRoot : MonoBehaviour
             CHonorGlobals.Singleton.m_toggleLights.Show();
 
             // A tutorial loss restarts the same encounter rather than leaving it; a lost PvP match leaves PvP.
-            if (CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode && !CEngagementManager.Singleton.PlayerVictorious && !CPvPManager.Singleton.m_playingPvP)
+            if (CEngagementManager.Singleton.LossBeginsEncounterAgain)
             {
                 CWindowManager.Singleton.ClearWindowStack();
                 CHonorGlobals.Singleton.m_tutorialManager.RestartCurrentEncounter();
