@@ -76,11 +76,15 @@ public class CSystemGridUI : MonoBehaviour
 	private void TileClicked(CUIEventReceiver receiver)
 	{
 		CShipComponent component = ((CShipRoomTile)receiver.m_storedData).m_currState.SlottedComponent;
-		if (component != null && component.Slotted && (component.CurrentAmount1 > 0 || component.CurrentAmount2 > 0))
+		if (component == null || !component.Slotted)
+		{
+			return;
+		}
+		if (component.CurrentAmount1 > 0 || component.CurrentAmount2 > 0)
 		{
 			component.CollectResources();
 		}
-		else if (component != null && component.Slotted)
+		else
 		{
 			((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).SelectComponent(component);
 		}
