@@ -8,19 +8,8 @@ public class UIRoot : MonoBehaviour
 	/// <summary>The screen's height in UI units.</summary>
 	public int activeHeight { get { return Screen.height; } }
 
-	/// <summary>UI units per screen pixel.</summary>
-	public float pixelSizeAdjustment { get { return (float)activeHeight / Screen.height; } }
-
-	/// <summary>The pixel size adjustment of the root above the object, or 1 without one.</summary>
-	public static float GetPixelSizeAdjustment(GameObject go)
-	{
-		for (Transform t = go.transform; t != null; t = t.parent)
-		{
-			UIRoot root = t.GetComponent<UIRoot>();
-			if (root != null) return root.pixelSizeAdjustment;
-		}
-		return 1f;
-	}
+	/// <summary>UI units per screen pixel under any root: 1, as the root is pixel-perfect.</summary>
+	public static float GetPixelSizeAdjustment(GameObject go) { return 1f; }
 
 	void Update()
 	{
