@@ -4,15 +4,16 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial's state that the login reads: whether the player is signing in to an existing
-/// account, and the button that starts it. It also holds the state the tutorial's steps are
-/// checked against (CTutorialUtilities) and the glow that points at a step's target.
+/// account, and the button that starts it. It also runs the tutorial player's steps in order
+/// (StartTutorial), and holds the state the steps are checked against (CTutorialUtilities) and
+/// the glow that points at a step's target.
 /// </summary>
 public class CTutorialManager : MonoBehaviour
 {
 	public bool m_loggingInToExistingAccount;
 	public GameObject m_existingAccountButton;
 
-	/// <summary>The step shown now; a click on its target ends it.</summary>
+	/// <summary>The current step, shown once its window is open; its click, event or end window ends it.</summary>
 	public HonorData.TutorialData m_currentStep;
 	/// <summary>The component the player fitted in the tutorial, and its level when fitted.</summary>
 	public CShipComponent m_slottedComponent;
