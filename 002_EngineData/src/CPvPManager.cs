@@ -13,7 +13,8 @@ public enum ePvPDisconnectionState
 }
 
 /// <summary>
-/// Player-against-player play: whether the game is in PvP mode.
+/// Player-against-player play: PvP mode (entered from the star map), the match the game server
+/// finds, and the fight against its opponent on the realtime server or against the PvP AI.
 /// </summary>
 public class CPvPManager : MonoBehaviour
 {
