@@ -324,10 +324,9 @@ public class CombatTests : GameTest
 	{
 		CCombatMessageQueue queue = CombatAlerts();
 		CHonorUIRoot root = CHonorUIRoot.Singleton;
-		Func<CStaticDataCache.eShipSystemTypes, CPlayerOfficer> officer = type => Officer(type);
-		CPlayerOfficer weapons = officer(CStaticDataCache.eShipSystemTypes.kWeapons);
-		CPlayerOfficer bridge = officer(CStaticDataCache.eShipSystemTypes.kBridge);
-		CPlayerOfficer engineering = officer(CStaticDataCache.eShipSystemTypes.kEngineering);
+		CPlayerOfficer weapons = Officer(CStaticDataCache.eShipSystemTypes.kWeapons);
+		CPlayerOfficer bridge = Officer(CStaticDataCache.eShipSystemTypes.kBridge);
+		CPlayerOfficer engineering = Officer(CStaticDataCache.eShipSystemTypes.kEngineering);
 		Func<string[]> shown = () => queue.GetComponentsInChildren<CCombatMessageUI>().OrderBy(m => m.name).Select(m => m.m_title.text).ToArray();
 
 		root.AddCombatMessage(eCombatMessageType.kComponentUnpowered, weapons);

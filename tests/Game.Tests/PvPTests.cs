@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using HonorData;
 using HonorEnum;
 using pg.realtime;
@@ -156,13 +155,9 @@ public class PvPTests : GameTest
 		pvp.DisconnectPvpServer();
 		pvp.ExitPvP();
 		m_relay.Dispose();
-		TextWriter stdout = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		pvp.ConnectPvpServer(8);
-		Console.SetOut(stdout);
+		string log = Log(() => pvp.ConnectPvpServer(8));
 		Assert.False(pvp.m_playingPvP || pvp.m_playingPvPAgainstPlayer);
-		Assert.Contains("PvP server not reached", log.ToString());
+		Assert.Contains("PvP server not reached", log);
 		Assert.Equal("NETWORK_ERROR", IMGameFace.s_lastServerFail);
 		IMGameFace.s_lastServerFail = string.Empty;
 	}
