@@ -6,9 +6,7 @@ public class EncounterTests : ServerTest
 {
 	static CEngagementManager Fight { get { return CEngagementManager.Singleton; } }
 
-	static Component Window(string name) { return CWindowManager.Singleton.GetWindow(name); }
-
-	/// <summary>From the start to the star map, then the place named there chosen and warped to.</summary>
+	/// <summary>At the star map, the place named there chosen and warped to.</summary>
 	static void WarpTo(string place)
 	{
 		CStarMap map = (CStarMap)Window("StarMap");
@@ -16,19 +14,10 @@ public class EncounterTests : ServerTest
 		Click(map.m_menu.m_tutorialWarpButton, null);
 	}
 
-	/// <summary>Clicks the battery button while the combat window is open; false until the fight has ended.</summary>
-	static bool FireUntilOver()
-	{
-		if (IsOpen("CombatUI"))
-			Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null);
-		return !IsOpen("CombatUI");
-	}
-
 	[Fact]
 	public void FromTheStarMapThroughDialogueAndFightToLootAndBackToTheShip()
 	{
-		Boot();
-		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		BootToStarMap();
 		CStarMap map = (CStarMap)Window("StarMap");
 		Assert.Equal(new[] { "Story 1", "Exit" }, map.MissionList.Select(m => m.m_name.text));
 		Assert.False(map.m_menu.gameObject.activeSelf);
@@ -68,8 +57,7 @@ public class EncounterTests : ServerTest
 	[Fact]
 	public void ALostFightOffersContinueThenATutorialLossBeginsTheEncounterAgain()
 	{
-		Boot();
-		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		BootToStarMap();
 		WarpTo("Exit");
 		Click(Window("HonorDialog"), "Continue");
 		Click(Window("StartEncounterScreen"), "Engage");
@@ -104,8 +92,7 @@ public class EncounterTests : ServerTest
 	[Fact]
 	public void PvPRankCountsTheChangeFromTheStarsHeldBeforeEachMatch()
 	{
-		Boot();
-		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		BootToStarMap();
 		CPvPData stars = new CPvPData(1);
 		Globals.PlayerData.m_pvpData.Add(stars);
 

@@ -75,6 +75,16 @@ public abstract class GameTest : IDisposable
 
 	protected static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
 
+	protected static CWindow Window(string name) { return CWindowManager.Singleton.GetWindow(name); }
+
+	/// <summary>Clicks the battery button while the combat window is open; false until the after-combat screens show.</summary>
+	protected static bool FireUntilOver()
+	{
+		if (IsOpen("CombatUI"))
+			Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null);
+		return IsOpen("AfterCombat");
+	}
+
 	/// <summary>Clicks the child at path under root, or root itself for no path.</summary>
 	protected static void Click(Component root, string path)
 	{

@@ -29,13 +29,11 @@ public class PvPStartTests : ServerTest
 
 	static CPvPManager PvP { get { return CPvPManager.Singleton; } }
 	static CEngagementManager Fight { get { return CEngagementManager.Singleton; } }
-	static Component Window(string name) { return CWindowManager.Singleton.GetWindow(name); }
 
 	/// <summary>From the start to the star map, into PvP there, and the first PvP ship chosen.</summary>
 	static CShipDetailsUI EnterPvPAndChooseAShip(float searchTime)
 	{
-		Boot();
-		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		BootToStarMap();
 		CStarMap map = (CStarMap)Window("StarMap");
 		Assert.True(map.m_pvpButton.activeSelf);
 		PvP.m_matchSearchTime = searchTime;
@@ -70,7 +68,7 @@ public class PvPStartTests : ServerTest
 		Assert.Equal(new[] { 5, 3 }, new[] { Fight.GetPlayerShip().PlayerData.Ship.m_data.m_defID, Fight.GetAIShip().PlayerData.Ship.m_data.m_defID });
 		Assert.Equal(1, Globals.PlayerData.Ship.m_data.m_defID);
 
-		RunUntil(() => { if (IsOpen("CombatUI")) Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null); return IsOpen("AfterCombat"); }, 0.05f, 2000, 0);
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
 		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
 		Assert.True(after.m_pvpRankScreen.activeSelf && after.m_pvpRankWinGroup.activeSelf);
 		RunUntil(() => Globals.PlayerData.m_pvpData.Count == 1 && Globals.PlayerData.m_pvpData[0].m_points == 1);

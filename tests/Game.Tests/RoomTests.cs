@@ -9,11 +9,10 @@ public class RoomTests : ServerTest
 	static CHonorGlobals G { get { return CHonorGlobals.Singleton; } }
 	static CComponentPanelUI Room { get { return (CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel"); } }
 
-	/// <summary>From the start to the star map with the tutorial player, then the room of the system opened.</summary>
+	/// <summary>From the start to the star map with the tutorial player.</summary>
 	public RoomTests()
 	{
-		Boot();
-		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		BootToStarMap();
 	}
 
 	static CPlayerShipSystem Open(S type)

@@ -42,4 +42,11 @@ public abstract class ServerTest : GameTest
 		root.AddComponent<CGameFlow>();
 		return root;
 	}
+
+	/// <summary>The start run until its star map opens.</summary>
+	protected static void BootToStarMap()
+	{
+		Boot();
+		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+	}
 }

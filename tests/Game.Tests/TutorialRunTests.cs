@@ -5,8 +5,6 @@ using Xunit;
 
 public class TutorialRunTests : ServerTest
 {
-	static Component Window(string name) { return CWindowManager.Singleton.GetWindow(name); }
-
 	/// <summary>Runs frames until the current step is the one named and its glow is on the object.</summary>
 	static void Flashed(string step, Component target)
 	{
@@ -20,8 +18,7 @@ public class TutorialRunTests : ServerTest
 	[Fact]
 	public void ANewPlayersStepsFlashTheirTargetsThroughTheStarMapAFightAndARoomAndEndTheTutorial()
 	{
-		Boot();
-		RunUntil(() => IsOpen("StarMap"), 0.005f, 4000);
+		BootToStarMap();
 		CStarMap map = (CStarMap)Window("StarMap");
 		CMissionUI story = map.MissionList.Single(m => m.m_entry.m_entryType == SectorEntry.SectorEntryType.kStoryLocation);
 		CMissionUI exit = map.MissionList.Single(m => m.m_entry.m_entryType == SectorEntry.SectorEntryType.kExitLocation);
@@ -38,11 +35,7 @@ public class TutorialRunTests : ServerTest
 		// In the fight the battery flashes; its first click ends the step, the next ones fire.
 		CCombatUI combat = (CCombatUI)Window("CombatUI");
 		Flashed("tut_fire", combat.m_batteryButton);
-		RunUntil(() =>
-		{
-			if (IsOpen("CombatUI")) Click(combat.m_batteryButton, null);
-			return IsOpen("AfterCombat");
-		}, 0.05f, 2000, 0);
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
 		Click(Window("AfterCombat"), "Victory/Continue");
 
 		// The bridge's weapons button pulses and opens its room, whose bridge button is the next target.
