@@ -322,8 +322,10 @@ public class CGameFlow : MonoBehaviour
         }
         else
         {
-            // close window that was loading
+            // close window that was loading, and the transition of the tutorial's sector change
+            // that the new account's player ends
             CWindowManager.Singleton.CloseLastWindow();
+            CWindowManager.Singleton.CloseWindow("TransitionOverview");
 
             // go to star map, we might be coming from a loading screen
             CHonorGlobals.Singleton.m_initialSectorProjectObject = po;
@@ -350,6 +352,8 @@ public class CGameFlow : MonoBehaviour
 
             CWindowManager.Singleton.OpenWindow("TransitionOverview");
             CHonorGlobals.Singleton.PlayerData.PackLocationIDs();
+            // the tutorial ends at the login screen: the account made there loads its own player
+            CWindowManager.Singleton.OpenWindow("LoginUI");
         }
         else
         {

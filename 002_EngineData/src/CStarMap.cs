@@ -26,13 +26,14 @@ public class CStarMap : CWindow
 	public GameObject m_pvpButton;
 
 	/// <summary>
-	/// Opens on the loaded sector's places, built again when the sector has changed, and with the
-	/// PvP button while a PvP event runs.
+	/// Opens on the loaded sector's places, built again when the sector has changed, with the
+	/// PvP button while a PvP event runs and the change-sector button while the sector has a next one.
 	/// </summary>
 	public override void Open()
 	{
 		base.Open();
 		m_pvpButton.SetActive(CStaticDataCache.Singleton.m_currentPvPEvent != null);
+		GetComponent<CStarMapTutorial>().m_changeSector.SetActive(!string.IsNullOrEmpty(CHonorGlobals.Singleton.m_sectorData.m_nextSector));
 		if (m_needsReset || MissionList.Count == 0)
 		{
 			m_needsReset = false;
@@ -55,5 +56,10 @@ public class CStarMap : CWindow
 	public void PvPClicked()
 	{
 		CPvPManager.Singleton.EnterPvP();
+	}
+
+	public void ChangeSectorClicked()
+	{
+		CHonorGlobals.Singleton.GameFlow.ChangeSector(CHonorGlobals.Singleton.m_sectorData.m_nextSector);
 	}
 }

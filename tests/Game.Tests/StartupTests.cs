@@ -128,7 +128,7 @@ public class StartupTests : ServerTest
 
 		Login("ANON:", "x");
 		p = Globals.PlayerData;
-		Assert.Equal("Ann 500 100 35 2 6 10 5", p.m_data.PvpName + " " + p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " "
+		Assert.Equal("Ann 500 100 35 2 16 10 5", p.m_data.PvpName + " " + p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " "
 			+ p.Ship.m_data.m_defID + " " + p.GetNumMissiles(0) + " " + p.GetNumMissiles(1) + " " + p.m_pvpData[0].m_points);
 		Assert.Equal(2, p.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kBridge).Officer.m_data.m_level);
 	}

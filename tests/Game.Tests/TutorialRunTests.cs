@@ -55,7 +55,26 @@ public class TutorialRunTests : ServerTest
 		Click(exit, null);
 		Flashed("tut_warp_exit", map.m_menu.m_tutorialWarpButton);
 		Click(map.m_menu.m_tutorialWarpButton, null);
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
+		Click(Window("AfterCombat"), "Victory/Continue");
+		Click(Window("AfterCombat"), "Story/Continue");
+
+		// Won, the bridge's sector map button and then the star map's change-sector button flash; the sector change opens the login screen, which ends the tutorial.
+		Flashed("tut_exit_sector_map", bridge.transform.Find("SectorMapButton"));
+		Click(bridge, "SectorMapButton");
+		Flashed("tut_change_sector", map.transform.Find("ChangeSector"));
+		Click(map, "ChangeSector");
 		RunUntil(() => Globals.m_tutorialManager.m_currentStep == null, 0.02f, 10);
-		Assert.True(!Globals.PlayerData.m_data.m_tutorialMode && Globals.m_tutorialManager.m_activeGlow == null && IsOpen("HonorDialog"));
+		Assert.True(!Globals.PlayerData.m_data.m_tutorialMode && Globals.m_tutorialManager.m_activeGlow == null && IsOpen("LoginUI"));
+
+		// The account made there loads its player at sector 02's star map, with no change-sector button.
+		((CLoginUI)Window("LoginUI")).m_nameInput.value = "Jo";
+		Click(Window("LoginUI"), "Anon");
+		RunUntil(() => map.MissionList.Count > 0 && map.MissionList.All(m => m.m_entry.uniqueId.StartsWith("entry_02")), 0.02f, 500);
+		Assert.Equal("Jo", Globals.PlayerData.m_data.PvpName);
+		Assert.Equal("Encounters/Honor_Sector_02", Globals.m_currentSectorFilename);
+		Assert.True(IsOpen("StarMap") && !IsOpen("LoginUI") && !IsOpen("TransitionOverview") && !IsOpen("ModalDialog") && !map.transform.Find("ChangeSector").gameObject.activeSelf);
 	}
 }

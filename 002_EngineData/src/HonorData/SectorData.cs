@@ -7,6 +7,8 @@ namespace HonorData
     /// </summary>
     public class SectorData : EditableDataObject
     {
+        /// <summary>The sector that the star map's change-sector button goes to (a name under Encounters/); none hides the button.</summary>
+        public string m_nextSector;
     }
 
     /// <summary>
