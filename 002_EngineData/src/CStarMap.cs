@@ -53,6 +53,12 @@ public class CStarMap : CWindow
 		}
 	}
 
+	/// <summary>The outpost button: the outpost opens.</summary>
+	public void OutpostClicked()
+	{
+		CHonorUIRoot.Singleton.OpenOutpost();
+	}
+
 	public void PvPClicked()
 	{
 		CPvPManager.Singleton.EnterPvP();
