@@ -50,13 +50,13 @@ public class COutpostUI : CWindow
 		CInventoryItemDef def = (CInventoryItemDef)item.m_storedData;
 		Buy(def.ItemName, Price(def), () =>
 		{
-			CPlayer player = CHonorGlobals.Singleton.PlayerData;
 			if (def is MissileDef)
 			{
 				GiveMissiles(def.m_baseData.key, 1);
 			}
 			else
 			{
+				CPlayer player = CHonorGlobals.Singleton.PlayerData;
 				CShipComponent component = new CShipComponent { m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 }, m_itemType = (int)eInventoryItemType.kComponent, ItemDef = def };
 				component.m_id = player.Components.Count == 0 ? 0 : player.Components.Max(c => c.m_id) + 1;
 				player.Components.AddLast(component);
