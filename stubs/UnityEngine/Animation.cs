@@ -46,7 +46,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return m_states.Exists(s => s.enabled); } }
 
 		public bool Play() { return clip != null && Play(m_states.Find(s => s.clip == clip).name, PlayMode.StopSameLayer); }
-		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode)
 		{
 			AnimationState state = this[name];

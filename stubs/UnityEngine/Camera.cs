@@ -37,12 +37,5 @@ namespace UnityEngine
 			Vector3 local = new Vector3((position.x * 2f - 1f) * halfHeight * aspect, (position.y * 2f - 1f) * halfHeight, position.z);
 			return transform.position + transform.rotation * local;
 		}
-
-		/// <summary>x and y in pixels from the screen's bottom left; z is the distance in front of the camera.</summary>
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			float w = Screen.width * rect.width, h = Screen.height * rect.height;
-			return ViewportToWorldPoint(new Vector3((position.x - Screen.width * rect.x) / w, (position.y - Screen.height * rect.y) / h, position.z));
-		}
 	}
 }

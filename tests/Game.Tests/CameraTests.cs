@@ -66,7 +66,7 @@ public class CameraTests : GameTest
 		m_manager.AddCamera(new CFixedCamera(Vector3.zero, Vector3.forward, Vector3.up));
 		Engine.Frame(0.02f);
 		// The middle of the screen lies straight ahead of the camera.
-		Near(new Vector3(0, 0, 10), m_main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 10)));
+		Near(new Vector3(0, 0, 10), m_main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 10)));
 	}
 
 	[Fact]
@@ -177,8 +177,8 @@ public class CameraTests : GameTest
 		free.Enable();
 		m_manager.AddCamera(free);
 
-		Engine.SetTouches(new Touch { fingerId = 0, position = new Vector2(150, 100), phase = TouchPhase.Moved },
-			new Touch { fingerId = 1, position = new Vector2(Screen.width - 50, 100), phase = TouchPhase.Moved });
+		Engine.SetTouches(new Touch { position = new Vector2(150, 100), phase = TouchPhase.Moved },
+			new Touch { position = new Vector2(Screen.width - 50, 100), phase = TouchPhase.Moved });
 		Engine.Run(1, 0.02f);
 		// The sticks are read in Update, so the first fixed step of the run still saw them at rest.
 		Assert.Equal(24.5f, m_main.transform.eulerAngles.y, 2);
