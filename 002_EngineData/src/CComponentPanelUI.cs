@@ -41,6 +41,7 @@ public class CComponentPanelUI : CWindow
 			m_officer.Setup(m_system.Officer);
 		}
 		FillInventory();
+		m_inventory.GetComponent<CUIEventReceiver>().m_dropCallback = TileDropped;
 	}
 
 	public override void Close()
@@ -77,6 +78,31 @@ public class CComponentPanelUI : CWindow
 		item.m_storedData = component;
 		component.NguiSprite = item.GetComponent<UISprite>();
 		component.UpdateSprite();
+	}
+
+	/// <summary>
+	/// A tile dragged to the inventory: its fitted component is taken out (a generator no longer
+	/// collects) and goes back to the inventory.
+	/// </summary>
+	private void TileDropped(GameObject dropped, CUIEventReceiver receiver)
+	{
+		CShipRoomTile tile = dropped.GetComponent<CUIEventReceiver>().m_storedData as CShipRoomTile;
+		CShipComponent component = tile != null ? tile.m_currState.SlottedComponent : null;
+		if (component != null && component.Unslot())
+		{
+			component.UpdateCollecting();
+			CHonorGlobals.Singleton.PlayerData.SavePlayer();
+			FillInventory();
+		}
+	}
+
+	/// <summary>An officer changed (OfficerPopup's message): the room's officer card shows the officer again.</summary>
+	void SetupOfficers()
+	{
+		if (m_system.Officer != null)
+		{
+			m_officer.Setup(m_system.Officer);
+		}
 	}
 
 	/// <summary>The bridge button: the room closes, back to the ship overview (the bridge) under it.</summary>

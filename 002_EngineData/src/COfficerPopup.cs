@@ -135,6 +135,7 @@ public class COfficerPopup : CWindow
 		// gems.
 		if (m_officer.FinishUpgradeNow())
 		{
+			CWindowManager.Singleton.MessageOpenWindows("SetupOfficers");
 			Close();
 		}
 		else
@@ -192,12 +193,26 @@ public class COfficerPopup : CWindow
 		Close();
 	}
 	
-	public virtual void Close()
+	public override void Close()
 	{
 		// Clearing m_officer makes later cancel calls no-ops; FixedUpdate and UpdateButtons still
 		// need it, so the object is deactivated here.
 		m_officer = null;
 		CWindowManager.Singleton.MessageOpenWindows("ClearSelectedOfficer");
-		gameObject.SetActive(false);
+		// Closed by itself, the popup's window is closed through the window manager, which calls back here.
+		if (CWindowManager.Singleton.IsWindowOpen("OfficerPopup"))
+		{
+			CWindowManager.Singleton.CloseWindow("OfficerPopup");
+		}
+		else
+		{
+			base.Close();
+		}
+	}
+
+	/// <summary>An officer changed: the popup's card shows its officer again.</summary>
+	void SetupOfficers()
+	{
+		UpdateOfficer();
 	}
 }

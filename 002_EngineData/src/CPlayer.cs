@@ -89,7 +89,8 @@ public class CPlayer
 	/// <summary>
 	/// A new player's start, from the tutorial table: its currencies, missiles (the hull missile is
 	/// the basic missile, key 0; the counter missile key 1; the laser missile the bomb-pumped laser,
-	/// key 2), warp charges, a ship of the table's ShipDef and the first-level officer of each system.
+	/// key 2), warp charges, a ship of the table's ShipDef and the first-level officer of each system, named
+	/// by the key Officer_&lt;type&gt;_Name of the CharacterNames texts.
 	/// </summary>
 	public void InitFromTutorialData(HonorStatic.CTutorialInitializationData init)
 	{
@@ -104,7 +105,7 @@ public class CPlayer
 		m_ship.m_data.m_defID = init.m_userShipDefKey;
 		for (int i = 0; i < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; i++)
 		{
-			m_officers.Add(new CPlayerOfficer { m_data = CStaticDataCache.GetOfficerData((eOfficerType)i, 1) });
+			m_officers.Add(new CPlayerOfficer { m_name = "Officer_" + ((eOfficerType)i).ToString().Substring(1) + "_Name", m_data = CStaticDataCache.GetOfficerData((eOfficerType)i, 1) });
 		}
 	}
 
@@ -216,7 +217,8 @@ public class CPlayer
 
 	/// <summary>
 	/// Sends the player data's pending save to the game server (SavePlayer.php), with the ship's def,
-	/// the officers' levels (by system), the missiles in stock (by key) and the PvP stars. A tutorial
+	/// the officers' levels (by system), the missiles in stock (by key), the PvP stars and the
+	/// components (each with the tile, system and ship it is fitted on; -1 and kNone when none). A tutorial
 	/// player has no account, so nothing is sent for one.
 	/// </summary>
 	public void SavePlayer()
@@ -231,6 +233,11 @@ public class CPlayer
 			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_missileStock), new Dictionary<int, int>(m_missileStock));
 			if (m_pvpData.Count > 0)
 				m_data.AddPendingSave("pvpStars", m_pvpData[0].m_points);
+			ArrayList inventory = new ArrayList();
+			foreach (CShipComponent component in Components)
+				inventory.Add(new Hashtable { { "id", component.m_id }, { "itemID", component.m_itemID }, { "row", component.m_row }, { "col", component.m_col },
+					{ "system", (int)component.m_system }, { "ship", component.m_slottedShipIndex } });
+			m_data.AddPendingSave("inventory", inventory);
 		}
 		Hashtable save = m_data.SaveObject();
 		if (!m_data.m_tutorialMode && save != null)

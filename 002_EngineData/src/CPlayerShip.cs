@@ -42,7 +42,8 @@ public class CPlayerShip
 
 	/// <summary>
 	/// Makes the systems of the ship's ShipDef, each with its room and with the owner's officer of
-	/// its type (CPlayer.m_officers is by system).
+	/// its type (CPlayer.m_officers is by system); the owner's components fitted on this ship (as
+	/// saved) are fitted on their tiles again.
 	/// </summary>
 	public void CreateSystems(CPlayer owner)
 	{
@@ -61,6 +62,17 @@ public class CPlayerShip
 			}
 			system.CreateRoom();
 			Systems[i] = system;
+		}
+		foreach (CShipComponent component in owner.Components)
+		{
+			CPlayerShipSystem system = GetSystem(component.m_system);
+			if (component.m_row >= 0 && system != null && component.m_slottedShipIndex == owner.m_data.m_currentPlayerShipIndex)
+			{
+				// A generator that was collecting goes on from its saved time.
+				component.m_poweredBefore = component.m_timeLastCollected != System.DateTime.MinValue;
+				component.Slot(system.m_grid[component.m_row, component.m_col], true);
+				component.PostLoad();
+			}
 		}
 	}
 

@@ -12,13 +12,20 @@ public class CShipOverviewUI : CWindow
 	/// <summary>The label of the button that opens the sector map.</summary>
 	public UILabel m_sectorMapButtonLabel;
 
-	/// <summary>Finds the camera that shows the ship, making it the first time the overview opens.</summary>
+	/// <summary>
+	/// Finds the camera that shows the ship, making it the first time the overview opens; outside PvP
+	/// the ship details, when shown, are filled (PvP fills them itself).
+	/// </summary>
 	public override void Open()
 	{
 		base.Open();
 		if (CCameraManager.Singleton.GetCameraObject("ShipOverview") == null)
 		{
 			CCameraManager.Singleton.NewActiveCamera(new CFixedCamera(new Vector3(0, 0, -10), Vector3.forward, Vector3.up), "ShipOverview", 60);
+		}
+		if (!CPvPManager.Singleton.m_inPvpMode && m_shipDetails.gameObject.activeSelf)
+		{
+			m_shipDetails.SetupItems();
 		}
 	}
 

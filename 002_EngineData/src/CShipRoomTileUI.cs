@@ -2,9 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// A room tile in the room panel: the fitted component's sprite over the tile, a progress bar for
-/// fitting and upgrading, and the currency waiting to be collected.
+/// fitting and upgrading, and the currency waiting to be collected. It can be dragged to the room's
+/// inventory, which takes its fitted component out.
 /// </summary>
-public class CShipRoomTileUI : CUIEventReceiver
+public class CShipRoomTileUI : CDragDropUI
 {
 	public IMAnimatedSprite m_overlaySprite;
 	public UISlider m_progressBar;

@@ -97,6 +97,12 @@ public class CSystemGridUI : MonoBehaviour
 		if (component != null && tile.TileType == HonorData.TileDef.TileType.kComponentBase && tile.m_currState.SlottedComponent == null
 			&& component.Slot(tile, false))
 		{
+			if (CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode)
+			{
+				CHonorGlobals.Singleton.m_tutorialManager.m_slottedComponent = component;
+				CHonorGlobals.Singleton.m_tutorialManager.m_slottedComponentOriginalLevel = component.Level;
+			}
+			CHonorGlobals.Singleton.PlayerData.SavePlayer();
 			((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).FillInventory();
 		}
 	}

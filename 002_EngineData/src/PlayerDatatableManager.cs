@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -56,6 +57,24 @@ public class PlayerDatatableManager
 		}
 		if (player["pvpStars"] != null)
 			m_player.m_pvpData.Add(new CPvPData(Saved(player, "pvpStars", 0)));
+		// The components as SavePlayer sent them; what a generator holds as the inventory paths (CInventorySaves) left it.
+		ArrayList inventory = player["inventory"] as ArrayList;
+		Hashtable records = player["components"] as Hashtable;
+		for (int i = 0; inventory != null && i < inventory.Count; i++)
+		{
+			Hashtable saved = (Hashtable)inventory[i];
+			CShipComponent component = new CShipComponent { m_id = Saved(saved, "id", 0), m_itemID = Saved(saved, "itemID", 0),
+				m_itemType = (int)eInventoryItemType.kComponent, m_invItem = new CHonorInvItem { m_row = Saved(saved, "row", -1), m_col = Saved(saved, "col", -1) },
+				m_system = (CStaticDataCache.eShipSystemTypes)Saved(saved, "system", (int)CStaticDataCache.eShipSystemTypes.kNone), m_slottedShipIndex = Saved(saved, "ship", -1) };
+			Hashtable record = records != null ? records[component.m_id.ToString()] as Hashtable : null;
+			if (record != null && record["lastCollected"] != null)
+			{
+				component.m_timeLastCollected = DateTime.Parse((string)record["lastCollected"], null, DateTimeStyles.RoundtripKind);
+				component.Amount1Stored = Saved(record, "amount1", 0);
+				component.Amount2Stored = Saved(record, "amount2", 0);
+			}
+			m_player.Components.AddLast(component);
+		}
 		callback(true, -1);
 	}
 
