@@ -73,6 +73,14 @@ public abstract class GameTest : IDisposable
 		return log.ToString();
 	}
 
+	/// <summary>The server's copy of the component, asked through the server so that it is read between its other requests.</summary>
+	protected static System.Text.Json.Nodes.JsonNode Saved(CShipComponent c)
+	{
+		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "LoadPlayer.php", new WWWForm());
+		while (www.progress < 1f) Thread.Sleep(1);
+		return System.Text.Json.Nodes.JsonNode.Parse(www.text)["player"]["components"]?[c.m_id.ToString()];
+	}
+
 	protected static bool IsOpen(string window) { return CWindowManager.Singleton.IsWindowOpen(window); }
 
 	protected static CWindow Window(string name) { return CWindowManager.Singleton.GetWindow(name); }

@@ -144,7 +144,7 @@ public class OfficerTests : GameTest
 		CShipDetailsUI details = OpenDetails();
 		// The overview made the camera that shows the ship when it opened.
 		Camera shipCamera = CCameraManager.Singleton.GetCameraObject("ShipOverview").GetComponent<Camera>();
-		details.SetupItems();
+		// Outside PvP it filled its details, shown from the start, as it opened.
 		Assert.True(CShipDetailsUI.s_skinThumbnailsLoading && CShipDetailsUI.s_shipThumbnailsLoading);
 		Engine.Frame(0.02f);
 		Transform skins = details.m_skinInventory.m_itemTable.transform, ships = details.m_shipsInventory.m_itemTable.transform;

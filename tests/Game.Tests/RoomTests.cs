@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
+using GameServer;
 using UnityEngine;
 using Xunit;
 using S = CStaticDataCache.eShipSystemTypes;
@@ -22,6 +25,14 @@ public class RoomTests : ServerTest
 		return G.PlayerData.Ship.GetSystem(type);
 	}
 
+	/// <summary>Logs in from the saved login file, as start-up does, until the player's sector opens its star map.</summary>
+	static void LoginAtTheStarMap()
+	{
+		CWindowManager.Singleton.CloseWindow("StarMap");
+		CHonorNetworkManager.Singleton.Login(null);
+		RunUntil(() => IsOpen("StarMap"));
+	}
+
 	static CUIEventReceiver[] Items() { return Room.m_inventory.m_itemTable.GetComponentsInChildren<CUIEventReceiver>(); }
 
 	[Fact]
@@ -38,16 +49,21 @@ public class RoomTests : ServerTest
 			Assert.All(Items(), i => Assert.Contains(((CShipComponent)i.m_storedData).Def.m_componentData.m_systemType, new[] { type, S.kNone }));
 			Assert.Equal(G.PlayerData.Components.Count(c => c.Def.m_componentData.m_systemType == type || c.Def.m_componentData.m_systemType == S.kNone), Items().Length);
 			Assert.Same(CStaticDataCache.Singleton.m_tileSetDefs[0], G.CurrentTileSet);
+			Assert.Equal(Language.Get(system.Officer.m_name, "CharacterNames"), Room.m_officer.m_name.text);
+			Assert.NotEqual(system.Officer.m_name, Room.m_officer.m_name.text);
 			last = system;
 		}
 		// Engineering's three pads, and the extractors and refinery of the tutorial's components.
 		Assert.Equal(new[] { 200, 201, 202, 400, 200, 201, 202 }, Items().Select(i => ((CShipComponent)i.m_storedData).m_itemID));
 
-		// The inventory slides in by its distance.
+		// The inventory button slides the inventory in by its distance, and out again.
 		CSlidingUI inventory = Room.m_inventory.GetComponent<CSlidingUI>();
-		inventory.ToggleHideShow(true);
+		Click(Room, "Right/ComponentInventory/ComponentMenuButton");
 		Engine.Frame(0.5f);
 		Assert.Equal(-300, inventory.transform.localPosition.x);
+		Click(Room, "Right/ComponentInventory/ComponentMenuButton");
+		Engine.Frame(0.5f);
+		Assert.Equal(0, inventory.transform.localPosition.x);
 
 		// The room's officer opens the popup for that officer.
 		Click(Room, "Officer");
@@ -69,6 +85,7 @@ public class RoomTests : ServerTest
 		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", item.gameObject);
 		Assert.Same(pad, extractor.m_slot);
 		Assert.DoesNotContain(extractor, Items().Select(i => i.m_storedData));
+		Assert.True(CTutorialUtilities.CheckEventStatus(HonorData.TutorialData.eEvent.kComponentPlaced) && G.m_tutorialManager.m_slottedComponentOriginalLevel == 1);
 		Engine.Frame(0.02f);
 		Assert.True(extractor.SlottingTimerRunning && pad.m_ui.m_progressBar.gameObject.activeSelf);
 
@@ -118,6 +135,62 @@ public class RoomTests : ServerTest
 		int price = second.FinishUpgradePrice;
 		Click(Room, "Selection/FinishUpgrade");
 		Assert.True(second.Level == 2 && !second.Upgrading && price > 0 && G.PlayerData.GetCurrency(2) == prestige - price);
+	}
+
+	[Fact]
+	public void OfficerCardsAndTheCancelQuestionNameTheOfficerAndAFinishedUpgradeShowsOnTheRoomsCard()
+	{
+		CPlayerOfficer officer = Open(S.kWeapons).Officer;
+		string name = Room.m_officer.m_name.text;
+		Click(Room, "Officer");
+		COfficerPopup popup = (COfficerPopup)Window("OfficerPopup");
+		Assert.Equal(name, popup.m_officerUI.m_name.text);
+		Click(popup, "Upgrade");
+		Assert.True(officer.Upgrading && !IsOpen("OfficerPopup"));
+		Click(Room, "Officer");
+		Click(popup, "Cancel");
+		Assert.Equal("Cancel the upgrade of " + name + "?", CUIManager.Singleton.m_popup.m_message.text);
+		CUIManager.Singleton.DisableDialog();
+		Click(popup, "Finish");
+		Assert.True(officer.m_data.m_level == 2 && !IsOpen("OfficerPopup") && IsOpen("RoomPanel"));
+		Assert.Equal("Level 2", Room.m_officer.m_level.text);
+	}
+
+	[Fact]
+	public void ASignedInPlayersFittedUpgradedComponentIsBackAfterALoginAndUnfittedItsGeneratorIsCleared()
+	{
+		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
+		File.WriteAllText(Application.persistentDataPath + "/HonorLogin", "ANON:\tid\n");
+		LoginAtTheStarMap();
+		// A component in the inventory, as a fight's loot or the store give one.
+		CShipComponent extractor = new CShipComponent { m_id = 7, m_itemID = 200, m_itemType = 1, m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
+		G.PlayerData.Components.AddLast(extractor);
+
+		CShipRoomTile pad = Open(S.kEngineering).m_grid[0, 0];
+		UICamera.Notify(Items().Single().gameObject, "OnDragStart", null);
+		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", Items().Single().gameObject);
+		extractor.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
+		Engine.Frame(0.02f);
+		Click(pad.m_ui, null);
+		Click(Room, "Selection/Upgrade");
+		RunUntil(() => extractor.Upgrading);
+		extractor.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-121);
+		RunUntil(() => extractor.Level == 2 && G.PlayerData.m_data.SaveObject() == null);
+
+		// Logged in again, the player's component is back, fitted and upgraded, its generator collecting.
+		CWindowManager.Singleton.CloseWindow("RoomPanel");
+		LoginAtTheStarMap();
+		CShipComponent back = G.PlayerData.Components.Single();
+		pad = G.PlayerData.Ship.GetSystem(S.kEngineering).m_grid[0, 0];
+		Assert.True(back.m_id == 7 && back.Level == 2 && back.Slotted && back.Collecting && pad.m_currState.SlottedComponent == back);
+		Assert.NotNull(Saved(back)["lastCollected"]);
+
+		// Its tile dragged to the room's inventory, it is unfitted and its generator cleared on the server.
+		Open(S.kEngineering);
+		UICamera.Notify(pad.m_ui.gameObject, "OnDragStart", null);
+		UICamera.Notify(Room.m_inventory.gameObject, "OnDrop", pad.m_ui.gameObject);
+		Assert.True(back.Unslotted && pad.m_currState.SlottedComponent == null && Items().Single().m_storedData == back);
+		RunUntil(() => Saved(back)["lastCollected"] == null);
 	}
 
 	[Fact]

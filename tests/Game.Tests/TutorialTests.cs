@@ -69,14 +69,6 @@ public class TutorialTests : GameTest
 		IMGameFace.m_account = new IMGameFace.CAccount { PlayerID = (int)auth["playerID"], AccessToken = (string)auth["accessToken"] };
 	}
 
-	// The server's copy of the component, asked through the server so that it is read between its other requests.
-	static JsonNode Saved(CShipComponent c)
-	{
-		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "LoadPlayer.php", new WWWForm());
-		while (www.progress < 1f) System.Threading.Thread.Sleep(1);
-		return JsonNode.Parse(www.text)["player"]["components"]?[c.m_id.ToString()];
-	}
-
 	static void Await(Func<bool> done) { RunUntil(done, 0.001f, 300, 10); }
 
 	[Fact]
