@@ -25,6 +25,10 @@ public class CAfterCombatUI : CWindow
     public UILabel m_rankDelta;
     public UILabel m_starDelta;
     public UISprite[] m_stars;
+    /// <summary>A leaderboard event's rank and score, counted up after its battle.</summary>
+    public GameObject m_leaderboard;
+    public UILabel m_leaderboardRank;
+    public UILabel m_leaderboardScore;
 	
     private Camera m_backdropCamera;
     public Transform m_hintLocatorLootPopUp;
@@ -42,6 +46,11 @@ public class CAfterCombatUI : CWindow
 	public override void Open()
 	{
         base.Open();
+
+        bool leaderboardBattle = CLiveEventManager.Singleton.m_playingLiveEvent && CLiveEventManager.Singleton.IsLeaderboardEvent();
+        m_leaderboard.SetActive(leaderboardBattle);
+        if (leaderboardBattle)
+            CLiveEventManager.Singleton.IncrementLeaderboardRankAndScoreUI(m_leaderboardRank, m_leaderboardScore, CEngagementManager.Singleton.PlayerVictorious);
 
 		// Only PvP shows result screens here. Other encounters skip straight to the story screen
 		// or end.

@@ -11,6 +11,9 @@ public class CCargoPodPopupUI : CModalWindow
 	public override void Open()
 	{
 		base.Open();
+        // A live event's prize pod is the pod of the rarity the server named as its prize.
+        if (CLiveEventManager.Singleton.m_claimingPrizePod)
+            m_podUI.m_rarity = (eItemRarity)CLiveEventManager.Singleton.m_unclaimedPrizePodID;
         m_podUI.Setup();
         CHonorGlobals.Singleton.m_toggleLights.Hide(); // Turn off lights when in 2D menu	
 		
@@ -29,6 +32,12 @@ public class CCargoPodPopupUI : CModalWindow
         }
 	}
 	
+	/// <summary>The close button: the popup closes through the window manager.</summary>
+	public void CloseClicked()
+	{
+		CWindowManager.Singleton.CloseWindow("CargoPodPopup");
+	}
+
 	public override void Close()
 	{
         // On pod closing, if it's a pod given out from a live event, refresh the inventory 

@@ -62,11 +62,18 @@ public class CCombatShipBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A salvo reached the ship: each of its missiles takes one point off the hull.
+	/// A salvo reached the ship: each of its missiles takes one point off the hull, which a live event's scoring counts.
 	/// </summary>
 	public void MissileHit(CFiredMissileBase missile)
 	{
 		PlayerData.Ship.HullHealth -= missile.m_numMissilesInSalvo;
+		if (CLiveEventManager.Singleton.m_playingLiveEvent)
+		{
+			if (this == CEngagementManager.Singleton.GetPlayerShip())
+				CLiveEventManager.Singleton.m_playerHullDamageTaken += missile.m_numMissilesInSalvo;
+			else
+				CLiveEventManager.Singleton.m_enemyHullDamageTaken += missile.m_numMissilesInSalvo;
+		}
 		// Against another player each game reports its own ship's hull; the relay ends the match at 0.
 		if (CPvPManager.Singleton.m_playingPvPAgainstPlayer && this == CEngagementManager.Singleton.GetPlayerShip())
 			CPvPManager.Singleton.SendGameplayMessage(new CGameplayMessageDamageShip(0,

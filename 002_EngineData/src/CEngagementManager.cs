@@ -125,6 +125,7 @@ public class CEngagementManager : MonoBehaviour
 		m_fightOver = false;
 		PlayerVictorious = false;
 		CHonorGlobals.Singleton.InCombat = true;
+		CLiveEventManager.Singleton.EngagementStarted();
 		CHonorUIRoot.Singleton.StartCombat();
 	}
 
@@ -181,9 +182,10 @@ public class CEngagementManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>Ends the fight: the victory screen gets its loot and the after-combat screens follow.</summary>
+	/// <summary>Ends the fight: a live event scores it, the victory screen gets its loot and the after-combat screens follow.</summary>
 	public void EndEngagement()
 	{
+		CLiveEventManager.Singleton.EngagementEnded();
 		HandInLoot();
 		CHonorUIRoot.Singleton.EndCombat();
 	}

@@ -174,14 +174,27 @@ public class CHonorGlobals : MonoBehaviour
 		Camera3DView = go.AddComponent<Camera>();
 	}
 
-	/// <summary>Enters the loaded sector (m_sectorPO holds it): its star map opens, and the game has loaded; the tutorial player's tutorial starts.</summary>
+	/// <summary>
+	/// Enters the loaded sector (m_sectorPO holds it): its star map opens, and the game has loaded; the
+	/// tutorial player's tutorial starts, a signed-in player's prize pod is looked for once, and a live
+	/// event's sector goes on to the event's encounter where the event says so.
+	/// </summary>
 	public void SectorLoaded(ProjectObject po)
 	{
+		bool firstLoad = !GameLoaded;
 		GameLoaded = true;
 		CWindowManager.Singleton.OpenWindow("StarMap");
 		if (PlayerData.m_data.m_tutorialMode)
 		{
 			m_tutorialManager.StartTutorial();
+		}
+		else if (firstLoad)
+		{
+			CLiveEventManager.Singleton.StartCoroutine(CLiveEventManager.Singleton.CR_ClaimPrizePod());
+		}
+		if (CLiveEventManager.Singleton.ShouldPerformEventSpecificPostSectorLoad())
+		{
+			CLiveEventManager.Singleton.PerformEventSpecificPostSectorLoad();
 		}
 	}
 

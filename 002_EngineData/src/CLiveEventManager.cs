@@ -47,6 +47,8 @@ public class CLiveEventManager : MonoBehaviour
 	public System.DateTime m_timeOfNextFreePlay = System.DateTime.UtcNow;
 	
 	private int m_leaderboardBattleToken = -1;
+	/// <summary>True while the battle's score is on its way to the leaderboard; the new rank is asked after it.</summary>
+	private bool m_sendingBattleScore;
 	
 	private CLiveEventManager()
 	{
@@ -68,6 +70,47 @@ public class CLiveEventManager : MonoBehaviour
 		s_instance = null;
 	}
 	
+	void Update()
+	{
+		m_waveTimer.Update(Time.deltaTime);
+	}
+
+	/// <summary>A fight of the live event begins (CEngagementManager.StartEngagement): its scoring stats start at zero and its wave timer runs.</summary>
+	public void EngagementStarted()
+	{
+		if (m_playingLiveEvent)
+		{
+			ResetLeaderboardScoringStats(true);
+			m_waveTimer.Start();
+		}
+	}
+
+	/// <summary>
+	/// A fight of the live event has ended (CEngagementManager.EndEngagement): a won one counts as a
+	/// wave defeated, the wave is scored, and the event's type takes the result to the server.
+	/// </summary>
+	public void EngagementEnded()
+	{
+		if (m_playingLiveEvent)
+		{
+			if (CEngagementManager.Singleton.PlayerVictorious)
+				m_wavesDefeated++;
+			CalculateLeaderboardWaveScoreAndResetForNextWave();
+			EventSpecificProcessPostEngagementPlayerInfo();
+		}
+	}
+
+	/// <summary>Once the game has loaded: a prize pod waiting on the server opens the cargo pod popup, which claims it.</summary>
+	public IEnumerator CR_ClaimPrizePod()
+	{
+		yield return StartCoroutine(CheckForPrizePod());
+		if (m_unclaimedPrizePod)
+		{
+			m_claimingPrizePod = true;
+			CWindowManager.Singleton.OpenWindow("CargoPodPopup");
+		}
+	}
+
 	//this function will return NULL when no live event is active
 	public HonorStatic.CLiveEventDef CurrentLiveEvent
 	{
@@ -560,7 +603,9 @@ public class CLiveEventManager : MonoBehaviour
 			string URL = IMGameFace.m_gameServerURL + "SendBattleScoreToLeaderboard.php";
 			WWW www = IMGameFace.OpenURL(URL, form);
 			
+			m_sendingBattleScore = true;
 			yield return www;
+			m_sendingBattleScore = false;
 			if (www.error != null)
 			{
 				CIdolDebug.PrintErrorConsole(www.error);//exit early on connection failure
@@ -939,6 +984,8 @@ public class CLiveEventManager : MonoBehaviour
 	
 	private IEnumerator CR_GetNewLeaderboardPositionAndIncrementNameAndScore(UILabel rankLabel, UILabel scoreLabel, bool playerVictorious)
 	{
+		while (m_sendingBattleScore)
+			yield return null;
 		var form = new WWWForm();
 		string URL = IMGameFace.m_gameServerURL + "GetPostBattleLeaderboardRankAndScore.php";
 		int scoreDelta = (int)m_aggregateScoreForThisEncounter;

@@ -1,9 +1,11 @@
 using UnityEngine;
+using eDifficulty = HonorStatic.CLiveEventDef.eDifficulty;
 
 /// <summary>
 /// The news page (window "NewsPage"): the current live event's instructions, one part per event
 /// type (CLiveEventDef.eType), with the leaderboard event's rules or standings and its battle costs,
-/// as the live event manager fills them.
+/// as the live event manager fills them; the event's prize pod, and its easy, medium and hard
+/// buttons that start the event.
 /// </summary>
 public class CNewsUI : CWindow
 {
@@ -24,4 +26,55 @@ public class CNewsUI : CWindow
 	public UILabel m_hardEventCost;
 	public UILabel m_freeEventTimer;
 	public UILabel m_freeEventTimerTitle;
+	/// <summary>The pod of the event's prize (its ID is the pod's rarity).</summary>
+	public CCargoPodUI m_prize;
+
+	/// <summary>Opens on the event's instructions and its prize.</summary>
+	public override void Open()
+	{
+		base.Open();
+		CLiveEventManager.Singleton.DisplayLiveEventInstructionsUI(true);
+		m_prize.m_rarity = (eItemRarity)CLiveEventManager.Singleton.GetLiveEventPrizeID();
+		m_prize.Setup();
+	}
+
+	public void EasyClicked() { DifficultyClicked(eDifficulty.kEasy); }
+	public void MediumClicked() { DifficultyClicked(eDifficulty.kMedium); }
+	public void HardClicked() { DifficultyClicked(eDifficulty.kHard); }
+
+	/// <summary>
+	/// Starts the event at the difficulty when the player can pay: the event's warp charges and, for
+	/// a battle that is not free, its prestige, as the event says it charges them here; else the
+	/// not-enough dialog shows and the player stays out of the event.
+	/// </summary>
+	void DifficultyClicked(eDifficulty difficulty)
+	{
+		CLiveEventManager live = CLiveEventManager.Singleton;
+		HonorStatic.CLiveEventDef liveEvent = live.CurrentLiveEvent;
+		bool chargeWarp = live.ShouldChargeWarpAtInstructions();
+		bool chargePrestige = live.ShouldChargePrestigeAtInstructions() && !live.m_freeLiveEventStart;
+		string missing = !live.CanWarpToLiveEvent(false) ? "WarpCharges"
+			: chargePrestige && !COutpostUI.PlayerHasSufficientCurrency(liveEvent.m_prestigeCost, 2) ? "Prestige" : null;
+		if (missing != null)
+		{
+			string title = CUtilFunctions.LocalizeString("OUT_OF_RESOURCE", "Main", missing, "Main");
+			string message = CUtilFunctions.LocalizeString("MISSING_RESOURCE_MSG", "Main", missing, "Main");
+			CUIManager.Singleton.EnableDialog(title, message, "Cancel", "Marketplace", null, GoToMarketPlace, false, null, ModalDialogScript.eModalType.kNone);
+			return;
+		}
+		if (chargeWarp)
+			CWarpChargeManager.Singleton.WarpCharges -= liveEvent.m_warpChargeCost;
+		if (chargePrestige)
+		{
+			CHonorGlobals.Singleton.PlayerData.SpendCurrency(liveEvent.m_prestigeCost, 2);
+			CHonorGlobals.Singleton.PlayerData.SaveCurrency();
+		}
+		CWindowManager.Singleton.CloseWindow("NewsPage");
+		live.StartLiveEvent(difficulty);
+	}
+
+	void GoToMarketPlace()
+	{
+		CWindowManager.Singleton.OpenWindow("PremiumStore");
+	}
 }

@@ -24,15 +24,19 @@ public class CStarMap : CWindow
 
 	/// <summary>The button that enters PvP, shown while a PvP event runs.</summary>
 	public GameObject m_pvpButton;
+	/// <summary>The button that opens the news page of the live event, shown while one runs and is not being played.</summary>
+	public GameObject m_liveEventButton;
 
 	/// <summary>
 	/// Opens on the loaded sector's places, built again when the sector has changed, with the
-	/// PvP button while a PvP event runs and the change-sector button while the sector has a next one.
+	/// PvP button while a PvP event runs, the live-event button while a live event runs, and the change-sector button while the sector has a next one.
 	/// </summary>
 	public override void Open()
 	{
 		base.Open();
 		m_pvpButton.SetActive(CStaticDataCache.Singleton.m_currentPvPEvent != null);
+		m_liveEventButton.SetActive(CStaticDataCache.Singleton.m_currentLiveEvent != null && !CLiveEventManager.Singleton.m_playingLiveEvent
+			&& !CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode);
 		GetComponent<CStarMapTutorial>().m_changeSector.SetActive(!string.IsNullOrEmpty(CHonorGlobals.Singleton.m_sectorData.m_nextSector));
 		if (m_needsReset || MissionList.Count == 0)
 		{
@@ -56,6 +60,11 @@ public class CStarMap : CWindow
 	public void PvPClicked()
 	{
 		CPvPManager.Singleton.EnterPvP();
+	}
+
+	public void LiveEventClicked()
+	{
+		CWindowManager.Singleton.OpenWindow("NewsPage");
 	}
 
 	public void ChangeSectorClicked()

@@ -2,7 +2,7 @@
 // the leaderboard event's standings, battle tokens, signed scores and free plays
 // (GetCurrentLeaderboardStandings.php, SendBattleScoreToLeaderboard.php, GetPostBattleLeaderboardRankAndScore.php),
 // the second mode's victory counts and boss (IncrementLiveEventMode2VictoryCount.php, ProcessLiveEventMode2Start.php),
-// and the prize pods of ended leaderboard events (CheckForPrizePod.php).
+// and the prize pods of ended leaderboard events, each handed out once (CheckForPrizePod.php).
 // The events are scheduled in <data folder>/LiveEvents.json, read at each request:
 // {"live": [{"start", "end" (UTC, yyyy-MM-dd HH:mm:ss), "victoryGates": [easy, medium, hard], "bossSeconds",
 //   "row": the event's CLiveEventDef row, its key the event's id}], "pvp": [{"start", "end", "row"}]}.
@@ -271,7 +271,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Gives each player ranked on a leaderboard event that has ended a prize pod for the
-		/// difficulty last played, then answers the player's first pod: pod id, event id, zero-based
+		/// difficulty last played, then hands out the player's first pod, once: pod id, event id, zero-based
 		/// final position, number of players, alert title and message, pod row id; empty for none.
 		/// </summary>
 		public static string CheckForPrizePod(Server server, NameValueCollection form)
@@ -296,6 +296,7 @@ namespace GameServer
 			Pod pod = store.m_pods.Find(p => p.m_playerID == account.m_playerID);
 			if (pod == null)
 				return "";
+			store.m_pods.Remove(pod);
 			return string.Join(",", pod.m_podID, pod.m_eventID, pod.m_position, pod.m_numPlayers, "Live event over",
 				"You finished " + (pod.m_position + 1) + " of " + pod.m_numPlayers + ".", pod.m_rowID);
 		}

@@ -115,6 +115,7 @@ public class AfterCombatTests : GameTest
 		CLiveEventManager live = CLiveEventManager.Singleton;
 		GameObject lights = CHonorGlobals.Singleton.m_toggleLights.gameObject;
 		live.m_claimingPrizePod = true;
+		live.m_unclaimedPrizePodID = 3;
 		live.m_prizePodFinalLeaderboardPosition = 1204;
 		live.m_prizePodLeaderboardNumPlayers = 5000;
 		wm.OpenWindow("ShipOverview");
@@ -125,7 +126,7 @@ public class AfterCombatTests : GameTest
 
 		wm.OpenWindow("CargoPodPopup");
 		CCargoPodPopupUI popup = (CCargoPodPopupUI)wm.GetWindow("CargoPodPopup");
-		Assert.Equal("[FFFFFF]Common Pod User 1,204 / 5,000", popup.m_podUI.m_name.text + " " + popup.m_leaderboardPlayerName.text + " " + popup.m_leaderboardRank.text);
+		Assert.Equal("[D703FD]Very Rare Pod User 1,204 / 5,000", popup.m_podUI.m_name.text + " " + popup.m_leaderboardPlayerName.text + " " + popup.m_leaderboardRank.text);
 		Assert.True(popup.m_leaderboardStandings.activeSelf && !lights.activeSelf);
 
 		wm.CloseWindow("CargoPodPopup");

@@ -15,8 +15,14 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Engine.Reset();
 		IMGameFace.m_gameServerURL = k_noServerURL;
+		NewScene();
+	}
+
+	/// <summary>An empty scene and object registry, and clocks at zero, as at a fresh start of the program.</summary>
+	protected static void NewScene()
+	{
+		Engine.Reset();
 		EditableDataObjectFactory.s_objectRegistry.Clear();
 		EditableDataObjectFactory.s_pendingFixups.Clear();
 		// The ship details load their thumbnail projects once a session, into the root object of that session.

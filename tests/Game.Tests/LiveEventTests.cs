@@ -51,7 +51,7 @@ public class LiveEventTests : ServerTest
 	static void Until(Func<bool> done, float dt = 0.02f) { RunUntil(done, dt, 1000, 2); }
 
 	/// <summary>The server's answer to the signed-in account.</summary>
-	static string Ask(string path)
+	internal static string Ask(string path)
 	{
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + path + ".php", new WWWForm());
 		while (www.progress < 1) Thread.Sleep(2);
@@ -207,5 +207,100 @@ public class LiveEventTests : ServerTest
 		Until(() => progress.gameObject.activeSelf);
 		Assert.Equal(1f, progress.Find("EasyBar").GetComponent<UISlider>().value);
 		Assert.True(progress.Find("EasyDone").gameObject.activeSelf && !progress.Find("MediumDone").gameObject.activeSelf);
+	}
+}
+
+/// <summary>Live events as a returning player meets them at the start: by clicks, from the star map.</summary>
+public class LiveEventPlayTests : ServerTest
+{
+	static CLiveEventManager Live { get { return CLiveEventManager.Singleton; } }
+
+	/// <summary>A player with an account on this device, saved as the start's login.</summary>
+	public LiveEventPlayTests() : base(true)
+	{
+		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
+		File.WriteAllText(Path.Combine(m_data, "HonorLogin"), "ANON:\tid\n");
+	}
+
+	/// <summary>The server's one live event: of the type, until end, played at easy in sector 01.</summary>
+	void Schedule(int type, string end, int warpChargeCost = 1)
+	{
+		File.WriteAllText(Path.Combine(m_data, "LiveEvents.json"), ("{'live': [{'start': '2025-01-01 00:00:00', 'end': '" + end + "', 'victoryGates': [1, 1, 1], " +
+			"'bossSeconds': 60, 'row': {'key': 3, 'EventType': " + type + ", 'SectorNameEasy': 'Encounters/Honor_Sector_01', 'easyPrizeID': 2, " +
+			"'warpChargeCost': " + warpChargeCost + ", 'prestigeCost': 5, 'easyWaveBaseScores': '400', 'freePlayCooldown': 3600}}]}").Replace('\'', '"'));
+	}
+
+	/// <summary>The start, run to its star map, whose live-event button opens the news page.</summary>
+	static CNewsUI StartAndOpenTheNews()
+	{
+		BootToStarMap();
+		Click(((CStarMap)Window("StarMap")).m_liveEventButton.transform, null);
+		return (CNewsUI)Window("NewsPage");
+	}
+
+	static void Restart()
+	{
+		NewScene();
+		ShutdownStaticData();
+		BootToStarMap();
+	}
+
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void TheStarMapsButtonOpensTheEventsNewsAndADifficultyPlaysItThenItsPrizePodComesOnce(int type)
+	{
+		Schedule(type, "2035-01-01 00:00:00");
+		CNewsUI news = StartAndOpenTheNews();
+		Assert.True(IsOpen("NewsPage") && news.m_uiForLiveEventModes[type].gameObject.activeSelf);
+		RunUntil(() => news.m_uiForLiveEventModes[type].m_instructionPages[0].gameObject.activeSelf);
+		Assert.Equal("[00BFFD]Rare Pod", news.m_prize.m_name.text);
+
+		// Easy: the event's warp charge (but off duty's), its sector, and for modes 2 and 3 the travel (a charge) to its encounter.
+		Click(news, "Easy");
+		RunUntil(() => Globals.m_currentSectorFilename == "Encounters/Honor_Sector_01" && !Globals.ChangingSectors);
+		Assert.True(Live.m_playingLiveEvent && IsOpen("StarMap") && !IsOpen("NewsPage"));
+		Assert.Equal(type != 0, IsOpen("HonorDialog"));
+		Assert.Equal(type == 0 ? 3 : 1, CWarpChargeManager.Singleton.WarpCharges);
+		if (type == 0)
+			return;
+
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
+		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
+		if (type == 1)
+		{
+			// The win counts at easy on the server.
+			RunUntil(() => LiveEventTests.Ask("ProcessLiveEventMode2Start") == "false,1,1,0,1,0,1");
+			return;
+		}
+		// The battle's score reaches the leaderboard, and the after-combat screen counts up to the new rank and score.
+		int score = (int)Live.m_aggregateScoreForThisEncounter;
+		Assert.True(score > 400);
+		RunUntil(() => LiveEventTests.Ask("GetPostBattleLeaderboardRankAndScore") == "0," + score);
+		RunUntil(() => after.m_leaderboardRank.text == "1" && after.m_leaderboardScore.text == string.Format("{0:n0}", score), 0.1f, 100);
+
+		// Once the event has ended, the next start opens the pod of its easy prize; the server hands it out once.
+		Schedule(type, "2025-06-01 00:00:00");
+		Restart();
+		RunUntil(() => IsOpen("CargoPodPopup"));
+		CCargoPodPopupUI popup = (CCargoPodPopupUI)Window("CargoPodPopup");
+		Assert.Equal("[00BFFD]Rare Pod 1 / 1", popup.m_podUI.m_name.text + " " + popup.m_leaderboardRank.text);
+		Click(popup, "Close");
+		Assert.False(IsOpen("CargoPodPopup") || Live.m_claimingPrizePod);
+		Restart();
+		RunUntil(() => Live.m_prizePodFinalLeaderboardPosition == -1);
+		Assert.False(IsOpen("CargoPodPopup"));
+	}
+
+	[Fact]
+	public void APlayerShortOfTheEventsWarpChargesGetsTheDialogAndStaysOut()
+	{
+		Schedule(1, "2035-01-01 00:00:00", 4);
+		Click(StartAndOpenTheNews(), "Easy");
+		Assert.True(IsOpen("ModalDialog") && CUIManager.Singleton.m_popup.m_title.text == "Not enough warp charges");
+		Assert.True(!Live.m_playingLiveEvent && !Globals.ChangingSectors && CWarpChargeManager.Singleton.WarpCharges == 3);
 	}
 }

@@ -34,7 +34,7 @@ public class StaticDataTests : GameTest
 		Assert.Equal(2, cache.m_systemDefs[(int)CStaticDataCache.eShipSystemTypes.kWeapons].Count);
 		Assert.Equal(5, cache.m_componentDefs.Count);
 		Assert.Equal(2, CCrewController.s_crewDefs.Count);
-		Assert.Equal(new[] { 3, 5, 2, 2, 1, 2, 1, 2, 2, 1 }, new[] { cache.m_missileDefs.Count, cache.m_shipDefs.Count,
+		Assert.Equal(new[] { 3, 5, 2, 2, 1, 5, 1, 2, 2, 1 }, new[] { cache.m_missileDefs.Count, cache.m_shipDefs.Count,
 			cache.m_roomLayouts.Count, cache.m_backgroundDefs.Count, cache.m_bridgeBackgroundDefs.Count, cache.m_cargoPodDefs.Count,
 			cache.m_characterPortraits.Count, cache.m_hintEventData.Count, cache.m_officerBonusDefs.Count, cache.m_pvpOfficerBonusSetDefs.Count });
 		Assert.IsType<GameObject>(cache.m_componentInvAtlas.m_prefabAsset.m_asset);

@@ -26,6 +26,7 @@ namespace HonorData
         /// <summary>The story mission played here; 0 for the public encounters, its children.</summary>
         public int m_storyMissionNumber;
         /// <summary>The entry's own encounter, such as a live event's boss.</summary>
+        [EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
         public Encounter m_encounterPointer;
     }
 }
