@@ -13,6 +13,9 @@ namespace HonorData
         public EncounterOutcome m_victory;
         public int m_engagementDefKey;
         public string m_dialogue;
+
+        /// <summary>Registered, so that a sector entry can point at it (SectorEntry.m_encounterPointer).</summary>
+        public override bool Registerable { get { return true; } }
     }
 
     /// <summary>
