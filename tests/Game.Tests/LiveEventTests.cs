@@ -222,12 +222,12 @@ public class LiveEventPlayTests : ServerTest
 		File.WriteAllText(Path.Combine(m_data, "HonorLogin"), "ANON:\tid\n");
 	}
 
-	/// <summary>The server's one live event: of the type, until end, played at easy in sector 01.</summary>
-	void Schedule(int type, string end, int warpChargeCost = 1)
+	/// <summary>The server's one live event: of the type, until end, at easy in sector 01 and at medium in sector 02; one easy win unlocks mode 2's boss.</summary>
+	void Schedule(int type, string end, int warpChargeCost = 0)
 	{
-		File.WriteAllText(Path.Combine(m_data, "LiveEvents.json"), ("{'live': [{'start': '2025-01-01 00:00:00', 'end': '" + end + "', 'victoryGates': [1, 1, 1], " +
-			"'bossSeconds': 60, 'row': {'key': 3, 'EventType': " + type + ", 'SectorNameEasy': 'Encounters/Honor_Sector_01', 'easyPrizeID': 2, " +
-			"'warpChargeCost': " + warpChargeCost + ", 'prestigeCost': 5, 'easyWaveBaseScores': '400', 'freePlayCooldown': 3600}}]}").Replace('\'', '"'));
+		File.WriteAllText(Path.Combine(m_data, "LiveEvents.json"), ("{'live': [{'start': '2025-01-01 00:00:00', 'end': '" + end + "', 'victoryGates': [1, 0, 0], " +
+			"'bossSeconds': 60, 'row': {'key': 3, 'EventType': " + type + ", 'SectorNameEasy': 'Encounters/Honor_Sector_01', 'SectorNameMedium': 'Encounters/Honor_Sector_02', " +
+			"'easyPrizeID': 2, 'warpChargeCost': " + warpChargeCost + ", 'prestigeCost': 5, 'easyWaveBaseScores': '400', 'freePlayCooldown': 3600}}]}").Replace('\'', '"'));
 	}
 
 	/// <summary>The start, run to its star map, whose live-event button opens the news page.</summary>
@@ -249,7 +249,7 @@ public class LiveEventPlayTests : ServerTest
 	[InlineData(0)]
 	[InlineData(1)]
 	[InlineData(2)]
-	public void TheStarMapsButtonOpensTheEventsNewsAndADifficultyPlaysItThenItsPrizePodComesOnce(int type)
+	public void TheStarMapsButtonOpensTheEventsNewsADifficultyPlaysItAndItsBossOrPrizePodFollows(int type)
 	{
 		Schedule(type, "2035-01-01 00:00:00");
 		CNewsUI news = StartAndOpenTheNews();
@@ -257,12 +257,12 @@ public class LiveEventPlayTests : ServerTest
 		RunUntil(() => news.m_uiForLiveEventModes[type].m_instructionPages[0].gameObject.activeSelf);
 		Assert.Equal("[00BFFD]Rare Pod", news.m_prize.m_name.text);
 
-		// Easy: the event's warp charge (but off duty's), its sector, and for modes 2 and 3 the travel (a charge) to its encounter.
+		// Easy: the event's prestige (but for the leaderboard's free battle), its sector, and for modes 2 and 3 the travel (a warp charge) to its encounter.
 		Click(news, "Easy");
 		RunUntil(() => Globals.m_currentSectorFilename == "Encounters/Honor_Sector_01" && !Globals.ChangingSectors);
 		Assert.True(Live.m_playingLiveEvent && IsOpen("StarMap") && !IsOpen("NewsPage"));
 		Assert.Equal(type != 0, IsOpen("HonorDialog"));
-		Assert.Equal(type == 0 ? 3 : 1, CWarpChargeManager.Singleton.WarpCharges);
+		Assert.Equal(new[] { type == 2 ? 10 : 5, type == 0 ? 3 : 2 }, new[] { Globals.PlayerData.GetCurrency(2), CWarpChargeManager.Singleton.WarpCharges });
 		if (type == 0)
 			return;
 
@@ -272,8 +272,16 @@ public class LiveEventPlayTests : ServerTest
 		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
 		if (type == 1)
 		{
-			// The win counts at easy on the server.
-			RunUntil(() => LiveEventTests.Ask("ProcessLiveEventMode2Start") == "false,1,1,0,1,0,1");
+			// The win counts at easy on the server, which unlocks the boss; back home, the news shows it and medium travels to it.
+			RunUntil(() => LiveEventTests.Ask("ProcessLiveEventMode2Start").StartsWith("true,"));
+			Click(after, "Victory/Continue");
+			Click(after, "Story/Continue");
+			RunUntil(() => Globals.m_currentSectorFilename == "Encounters/Honor_Sector_02" && !Globals.ChangingSectors && !Live.m_playingLiveEvent);
+			Click(((CStarMap)Window("StarMap")).m_liveEventButton.transform, null);
+			RunUntil(() => news.m_uiForLiveEventModes[1].m_instructionPages[1].gameObject.activeSelf);
+			Click(news, "Medium");
+			RunUntil(() => IsOpen("HonorDialog"));
+			Assert.Equal("encounter_02_story2", EncounterManager.Singleton.m_encounterData.uniqueId);
 			return;
 		}
 		// The battle's score reaches the leaderboard, and the after-combat screen counts up to the new rank and score.
