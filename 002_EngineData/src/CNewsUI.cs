@@ -3,9 +3,9 @@ using eDifficulty = HonorStatic.CLiveEventDef.eDifficulty;
 
 /// <summary>
 /// The news page (window "NewsPage"): the current live event's instructions, one part per event
-/// type (CLiveEventDef.eType), with the leaderboard event's rules or standings and its battle costs,
-/// as the live event manager fills them; the event's prize pod, and its easy, medium and hard
-/// buttons that start the event.
+/// type (CLiveEventDef.eType), with the leaderboard event's rules or standings, as the live event
+/// manager fills them; the event's prize pod, and its easy, medium and hard buttons with their
+/// costs, which start the event.
 /// </summary>
 public class CNewsUI : CWindow
 {
@@ -29,13 +29,14 @@ public class CNewsUI : CWindow
 	/// <summary>The pod of the event's prize (its ID is the pod's rarity).</summary>
 	public CCargoPodUI m_prize;
 
-	/// <summary>Opens on the event's instructions and its prize.</summary>
+	/// <summary>Opens on the event's instructions, its prize and its battles' prestige cost (as the leaderboard event's part shows it).</summary>
 	public override void Open()
 	{
 		base.Open();
 		CLiveEventManager.Singleton.DisplayLiveEventInstructionsUI(true);
 		m_prize.m_rarity = (eItemRarity)CLiveEventManager.Singleton.GetLiveEventPrizeID();
 		m_prize.Setup();
+		m_easyEventCost.text = m_mediumEventCost.text = m_hardEventCost.text = CLiveEventManager.Singleton.CurrentLiveEvent.m_prestigeCost.ToString();
 	}
 
 	public void EasyClicked() { DifficultyClicked(eDifficulty.kEasy); }

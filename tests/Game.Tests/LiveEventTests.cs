@@ -255,7 +255,7 @@ public class LiveEventPlayTests : ServerTest
 		CNewsUI news = StartAndOpenTheNews();
 		Assert.True(IsOpen("NewsPage") && news.m_uiForLiveEventModes[type].gameObject.activeSelf);
 		RunUntil(() => news.m_uiForLiveEventModes[type].m_instructionPages[0].gameObject.activeSelf);
-		Assert.Equal("[00BFFD]Rare Pod", news.m_prize.m_name.text);
+		Assert.Equal("[00BFFD]Rare Pod 5", news.m_prize.m_name.text + " " + news.m_mediumEventCost.text);
 
 		// Easy: the event's prestige (but for the leaderboard's free battle), its sector, and for modes 2 and 3 the travel (a warp charge) to its encounter.
 		Click(news, "Easy");
