@@ -115,6 +115,12 @@ public class DataEditorTests : GameTest
 		Assert.Equal(2, listed.Count);
 		Assert.Same(defs[0], listed[0]);
 		Assert.Same(defs[1], listed[1]);
+
+		foreach (string project in new[] { "GoldOfficerBonuses", "PvPOfficerBonuses", "PvPGoldBonuses" })
+		{
+			bonuses = SavedAndReadBack("StaticData/OfficerBonus/" + project);
+			Assert.Same(Assert.Single(bonuses.GetChildrenOfType<OfficerBonusDef>()), Assert.Single(bonuses.GetChildrenOfType<OfficerBonusSetDef>()[0].m_bonusDefs));
+		}
 	}
 
 	[Fact]
