@@ -62,13 +62,17 @@ public class CEngagementManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the encounter once the after-combat screens are done: the windows close, the UI root
+	/// Ends the encounter once the after-combat screens are done: the unfired missiles go back to
+	/// stock and the player is saved with the loot, the windows close, the UI root
 	/// cleans the encounter up (CHonorUIRoot.ShutdownEncounter, which leaves PvP or opens the screen
 	/// that follows), combat ends, the combat ships go and the encounter is unloaded, unless a lost
 	/// tutorial fight has just begun it again.
 	/// </summary>
 	public void EndEncounter()
 	{
+		if (m_playerShip != null)
+			m_playerShip.PlayerData.ReturnLoadedMissiles();
+		CHonorGlobals.Singleton.PlayerData.SaveCurrency();
 		bool beginsAgain = LossBeginsEncounterAgain;
 		CWindowManager.Singleton.ClearWindowStack();
 		CHonorUIRoot.Singleton.ShutdownEncounter(false);
@@ -141,7 +145,7 @@ public class CEngagementManager : MonoBehaviour
 
 	/// <summary>
 	/// The victory screen gets the fight's loot: the encounter's, and in the tutorial the tutorial's
-	/// drops for the story mission; a loss wins none.
+	/// drops for the story mission; a loss wins none. The loot is the player's.
 	/// </summary>
 	void HandInLoot()
 	{
@@ -156,6 +160,7 @@ public class CEngagementManager : MonoBehaviour
 			foreach (HonorStatic.CTutorialLootDropData drop in CStaticDataCache.Singleton.m_tutorialLootDropData)
 				if (drop.m_encounterStoryNumber == CHonorGlobals.Singleton.PlayerData.m_currentStoryNum)
 					loot.Add(new CLootItem((eLootType)drop.m_itemType, drop.m_itemKey, drop.m_number));
+		CHonorGlobals.Singleton.PlayerData.TakeLoot(loot);
 	}
 
 	//--------------------------------------------------------------------------

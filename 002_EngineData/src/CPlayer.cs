@@ -171,6 +171,43 @@ public class CPlayer
 		return fired;
 	}
 
+	/// <summary>The fight is over: the missiles taken into batteries and not fired go back to stock.</summary>
+	public void ReturnLoadedMissiles()
+	{
+		foreach (int key in new List<int>(m_missilesLoaded.Keys))
+			UnloadMissile(key, GetNumLoaded(key));
+	}
+
+	/// <summary>
+	/// A won fight's loot becomes the player's: currencies added, missiles to stock and components to
+	/// the inventory, unfitted.
+	/// </summary>
+	public void TakeLoot(List<CLootItem> loot)
+	{
+		foreach (CLootItem item in loot)
+		{
+			if (item.m_itemType == eLootType.kMetal || item.m_itemType == eLootType.kCrystal || item.m_itemType == eLootType.kGem)
+				AddCurrency(item.m_count, item.m_itemType - eLootType.kMetal);
+			else if (item.m_itemType == eLootType.kMissile && GetNumMissiles(item.m_itemID) >= 0)
+				m_missileStock[item.m_itemID] = GetNumMissiles(item.m_itemID) + item.m_count;
+			else if (item.m_itemType == eLootType.kComponent)
+				for (int i = 0; i < item.m_count; i++)
+					AddComponent(item.m_itemID);
+		}
+	}
+
+	/// <summary>A new component of the item key in the inventory, unfitted, with an id of its own.</summary>
+	public CShipComponent AddComponent(int itemID)
+	{
+		int id = 0;
+		foreach (CShipComponent owned in Components)
+			id = Math.Max(id, owned.m_id + 1);
+		CShipComponent component = new CShipComponent { m_id = id, m_itemID = itemID, m_itemType = (int)eInventoryItemType.kComponent,
+			m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
+		Components.AddLast(component);
+		return component;
+	}
+
 	private int GetNumLoaded(int key)
 	{
 		int count;
@@ -216,7 +253,7 @@ public class CPlayer
 
 	/// <summary>
 	/// Sends the player data's pending save to the game server (SavePlayer.php), with the ship's def,
-	/// the officers' levels (by system), the missiles in stock (by key) and the PvP stars. A tutorial
+	/// the officers' levels (by system), the missiles in stock (by key), the components' items (by id) and the PvP stars. A tutorial
 	/// player has no account, so nothing is sent for one.
 	/// </summary>
 	public void SavePlayer()
@@ -229,6 +266,10 @@ public class CPlayer
 				officers.Add(officer.m_data.m_level);
 			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_officers), officers);
 			m_data.AddPendingSave(PersistentDataObject.MemberName(() => m_missileStock), new Dictionary<int, int>(m_missileStock));
+			Hashtable components = new Hashtable();
+			foreach (CShipComponent component in Components)
+				components[component.m_id.ToString()] = new Hashtable { { "itemID", component.m_itemID } };
+			m_data.AddPendingSave("components", components);
 			if (m_pvpData.Count > 0)
 				m_data.AddPendingSave("pvpStars", m_pvpData[0].m_points);
 		}

@@ -186,16 +186,14 @@ public class CPvPManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The player as PvP fights: in the chosen PvP ship, with the player's officers and stars; as for
-	/// the PvP AI, its basic missiles never run out, and the player's own stock is left alone.
+	/// The player as PvP fights: in the chosen PvP ship, with the player's officers, stars and missiles.
 	/// </summary>
 	public CPlayer PvPPilot()
 	{
 		CPlayer player = CHonorGlobals.Singleton.PlayerData;
 		CPlayer pilot = new CPlayer { m_player = true, m_data = player.m_data, m_ship = new CPlayerShip(), m_pvpData = player.m_pvpData,
-			m_officers = player.m_officers };
+			m_officers = player.m_officers, m_missileStock = player.m_missileStock };
 		pilot.m_ship.m_data.m_defID = m_pvpShipDefID;
-		pilot.m_missileStock[0] = -1;
 		return pilot;
 	}
 

@@ -54,6 +54,12 @@ public class PlayerDatatableManager
 			foreach (DictionaryEntry missile in missiles)
 				m_player.m_missileStock[int.Parse((string)missile.Key)] = Convert.ToInt32(missile.Value);
 		}
+		Hashtable components = player["components"] as Hashtable;
+		if (components != null)
+		{
+			foreach (DictionaryEntry component in components)
+				m_player.AddComponent(Convert.ToInt32(((Hashtable)component.Value)["itemID"])).m_id = int.Parse((string)component.Key);
+		}
 		if (player["pvpStars"] != null)
 			m_player.m_pvpData.Add(new CPvPData(Saved(player, "pvpStars", 0)));
 		callback(true, -1);

@@ -108,9 +108,20 @@ namespace GameServer
 			JsonObject player = SignedInPlayer(server, form);
 			if (player == null)
 				return Error("AUTH_FAILED");
-			foreach (KeyValuePair<string, JsonNode> field in JsonNode.Parse(form["data"]).AsObject())
-				player[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			Merge(player, JsonNode.Parse(form["data"]).AsObject());
 			return new JsonObject { ["player"] = player.DeepClone() }.ToJsonString();
+		}
+
+		/// <summary>Takes the fields into the object; a field that is an object in both is merged, so what the server keeps in it stays (a component's upgrade).</summary>
+		static void Merge(JsonObject into, JsonObject fields)
+		{
+			foreach (KeyValuePair<string, JsonNode> field in fields)
+			{
+				if (field.Value is JsonObject && into[field.Key] is JsonObject)
+					Merge(into[field.Key].AsObject(), field.Value.AsObject());
+				else
+					into[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+			}
 		}
 	}
 }
