@@ -73,9 +73,10 @@ public class CCombatUI : CWindow
 	void MenuClicked(CUIEventReceiver menuButton)
 	{
 		m_menuBattery = ((CBatteryButton)menuButton.m_storedData).m_battery;
+		m_missileMenu.gameObject.SetActive(true);
 		foreach (Transform item in m_missileMenu.transform)
 		{
-			item.gameObject.SetActive(false);
+			item.parent = null;
 			Destroy(item.gameObject);
 		}
 		foreach (HonorStatic.MissileDef missile in CStaticDataCache.Singleton.m_missileDefs)
@@ -89,7 +90,6 @@ public class CCombatUI : CWindow
 			item.m_storedData = missile;
 			item.m_clickedCallback = MissileChosen;
 		}
-		m_missileMenu.gameObject.SetActive(true);
 		m_missileMenu.Reposition();
 	}
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,9 +43,9 @@ public class EncounterTests : ServerTest
 		Assert.True(Fight.PlayerVictorious && ai.PlayerData.Ship.HullHealth <= 0 && player.PlayerData.Ship.HullHealth < 1000);
 		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
 		Assert.True(after.m_victoryScreen.gameObject.activeSelf);
-		// The encounter's metal and the tutorial's drop for story 1.
-		Assert.Equal(new[] { "kMetal 50", "kComponent 1" }, after.m_victoryScreen.m_loot.Select(l => l.m_itemType + " " + l.m_count));
-		Assert.Equal(2, after.m_victoryScreen.m_lootGrid.transform.childCount);
+		// The encounter's loot and the tutorial's drop for story 1.
+		Assert.Equal(new[] { "kMetal 50", "kCrystal 10", "kMissile 2", "kComponent 1", "kComponent 1" }, after.m_victoryScreen.m_loot.Select(l => l.m_itemType + " " + l.m_count));
+		Assert.Equal(5, after.m_victoryScreen.m_lootGrid.transform.childCount);
 
 		Click(after, "Victory/Continue");
 		Engine.Frame(0.02f);
@@ -52,6 +53,105 @@ public class EncounterTests : ServerTest
 		Assert.True(Fight.GetPlayerShip() == null && ai == null && player == null);
 		Assert.Null(EncounterManager.Singleton.m_encounterData);
 		Assert.Null(Globals.PlayerData.Ship.Locators);
+	}
+
+	[Fact]
+	public void EachBatteryButtonFiresItsBatteryAndItsMenuLoadsAMissileTypeThePlayerHolds()
+	{
+		BootToStarMap();
+		Globals.PlayerData.m_missileStock[2] = 3;
+		WarpTo("Story 1");
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		CCombatUI combat = (CCombatUI)Window("CombatUI");
+		List<CMissileBattery> batteries = Fight.GetPlayerShip().GunnerySystem.m_missileBatteries;
+		Assert.Equal(batteries, combat.m_batteryButtons.Select(b => b.m_battery));
+		Assert.Same(combat.m_batteryButton, combat.m_batteryButtons[0]);
+
+		// The second button fires the second battery only.
+		Click(combat.m_batteryButtons[1], null);
+		Assert.True(batteries[0].m_loadedMissile != null && batteries[1].m_loadedMissile == null);
+		Assert.Single(Fight.GetAIShip().m_incomingMissiles);
+
+		Click(combat.m_batteryButtons[0].m_menuButton, null);
+		Assert.Equal(new[] { "Mk1 Missile", "Counter Missile", "Bomb-Pumped Laser" }, combat.m_missileMenu.GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Click(combat.m_missileMenu.transform.GetChild(1), null);
+		Assert.Equal("Counter Missile", batteries[0].m_loadedMissile.ItemName);
+		Assert.False(combat.m_missileMenu.gameObject.activeSelf);
+		Click(combat.m_batteryButtons[1].m_menuButton, null);
+		Click(combat.m_missileMenu.transform.GetChild(2), null);
+		RunUntil(() => batteries[1].m_loadedMissile != null);
+		Assert.Equal("Bomb-Pumped Laser", batteries[1].m_loadedMissile.ItemName);
+		Assert.Equal(2, Globals.PlayerData.GetNumMissiles(2));
+	}
+
+	[Fact]
+	public void AnOpponentsBombPumpedLaserFiresAllItsLasersDamagesTheShipAndGoesBackToItsPool()
+	{
+		BootToStarMap();
+		WarpTo("Story 1");
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		// The AI's first battery fires one BPL, its second one Mk1 missile, and no more.
+		CPlayer ai = Fight.GetAIShip().PlayerData;
+		ai.m_missileStock[2] = 1;
+		Fight.GetAIShip().GunnerySystem.m_missileBatteries[0].SetMissileType(CStaticDataCache.GetMissileDef(2));
+		ai.m_missileStock[0] = 0;
+		RunUntil(() => Fight.GetPlayerShip().m_incomingMissiles.OfType<CBombPumpedLaser>().Any(), 0.05f, 200, 0);
+		Assert.Equal(3, EncounterManager.s_BPLGameObjects.GetNumFreeObjects(EncounterManager.s_sourceBPLGameObject));
+
+		RunUntil(() => Globals.PlayerData.Ship.HullHealth == 998 && Fight.GetPlayerShip().m_incomingMissiles.Count == 0, 0.05f, 400, 0);
+		Assert.Equal(4, EncounterManager.s_BPLGameObjects.GetNumFreeObjects(EncounterManager.s_sourceBPLGameObject));
+	}
+
+	[Fact]
+	public void OverThreeFightsTheStockLosesOnlyTheMissilesFiredAndGainsTheLoot()
+	{
+		BootToStarMap();
+		CPlayer player = Globals.PlayerData;
+		int components = player.Components.Count, fired = 0;
+		for (int fight = 0; fight < 3; fight++)
+		{
+			CWindowManager.Singleton.OpenWindow("StarMap");
+			WarpTo("Story 1");
+			Click(Window("HonorDialog"), "Continue");
+			Click(Window("StartEncounterScreen"), "Engage");
+			CMissileBattery battery = ((CCombatUI)Window("CombatUI")).m_batteryButton.m_battery;
+			RunUntil(() =>
+			{
+				bool loaded = battery.m_loadedMissile != null;
+				bool over = FireUntilOver();
+				fired += loaded && battery.m_loadedMissile == null ? 1 : 0;
+				return over;
+			}, 0.05f, 2000, 0);
+			Click(Window("AfterCombat"), "Victory/Continue");
+		}
+		Assert.Equal(20 - fired + 3 * 2, player.GetNumMissiles(0));
+		Assert.Equal(new[] { 500 + 3 * 50, 100 + 3 * 10 }, new[] { player.m_data.m_metal, player.m_data.m_crystal });
+		Assert.Equal(new[] { 400, 200, 400, 200, 400, 200 }, player.Components.Skip(components).Select(c => c.m_itemID));
+	}
+
+	[Fact]
+	public void TheEncounterScreenOffersTheChaptersBonusesAndAGoldOneCostsItsPrestige()
+	{
+		BootToStarMap();
+		WarpTo("Story 1");
+		Click(Window("HonorDialog"), "Continue");
+		CStartEncounterScreen screen = (CStartEncounterScreen)Window("StartEncounterScreen");
+		CUIEventReceiver[] tags = screen.m_officerBuffTable.GetComponentsInChildren<CUIEventReceiver>();
+		Assert.Equal(new[] { "Fast Reload", "Evasive Roll", "Overcharge" }, tags.Select(t => ((HonorStatic.OfficerBonusDef)t.m_storedData).m_bonusData.m_name));
+		Assert.True(tags[2].transform.parent.Find("Gold").gameObject.activeSelf && !tags[0].transform.parent.Find("Gold").gameObject.activeSelf);
+
+		// Short of prestige: the game's dialog, and nothing taken.
+		Globals.PlayerData.m_data.m_premiumCurrency = 4;
+		Click(tags[2], null);
+		Assert.True(IsOpen("ModalDialog") && EncounterManager.Singleton.m_bonuses.Count == 0);
+		Globals.PlayerData.m_data.m_premiumCurrency = 10;
+		Click(tags[0], null);
+		Click(tags[2], null);
+		Click(tags[2], null);
+		Assert.Equal(new[] { tags[0].m_storedData, tags[2].m_storedData }, EncounterManager.Singleton.m_bonuses);
+		Assert.Equal(5, Globals.PlayerData.GetCurrency(2));
 	}
 
 	[Fact]

@@ -9,6 +9,8 @@ namespace HonorData
     {
         /// <summary>The sector that the star map's change-sector button goes to (a name under Encounters/); none hides the button.</summary>
         public string m_nextSector;
+        /// <summary>The story's chapter that the sector belongs to; its officer bonuses are offered before its encounters.</summary>
+        public int m_chapterNum;
     }
 
     /// <summary>
