@@ -155,6 +155,31 @@ public class EncounterTests : ServerTest
 	}
 
 	[Fact]
+	public void ASignedInPlayersLootIsSavedAndLoadedAtTheNextLogin()
+	{
+		GameServer.Accounts.Auth(m_server, new System.Collections.Specialized.NameValueCollection { { "method", "kAnonymous" },
+			{ "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" }, { "portrait", "Portrait2" } });
+		CFileWriter login = new CFileWriter(Application.persistentDataPath + "/HonorLogin");
+		login.Add("ANON:", "x");
+		login.Save();
+		BootToStarMap();
+		Assert.False(Globals.PlayerData.m_data.m_tutorialMode);
+		WarpTo("Story 2");
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
+		Click(Window("AfterCombat"), "Victory/Continue");
+		CPlayer player = Globals.PlayerData;
+		RunUntil(() => player.m_data.SaveObject() == null);
+
+		Globals.PlayerData = null;
+		CHonorNetworkManager.Singleton.Login(null);
+		RunUntil(() => Globals.PlayerData != null);
+		player = Globals.PlayerData;
+		Assert.Equal(new[] { 600, 120, 200 }, new[] { player.m_data.m_metal, player.m_data.m_crystal, Assert.Single(player.Components).m_itemID });
+	}
+
+	[Fact]
 	public void ALostFightOffersContinueThenATutorialLossBeginsTheEncounterAgain()
 	{
 		BootToStarMap();

@@ -100,11 +100,19 @@ public class PvPStartTests : ServerTest
 		opponent.Send(new ClientPacket(new InitializeOpponentClient { matchID = matchID, maxHullHealth = 900, maxShieldHits = 2 }));
 		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is InitializeOpponentServer) && Fight.GetAIShip().PlayerData.Ship.HullHealth == 900; });
 		Assert.Equal(15, ((InitializeOpponentServer)received.Find(p => p is InitializeOpponentServer)).maxHullHealth);
+		// The opponent's shield damage lowers the shield health its ship shows here.
+		opponent.Send(new ClientPacket(new DamageShipClient { matchID = matchID, damageTaken = new Dictionary<Sys, float> { { Sys.kShields, 0.5f }, { Sys.kNone, 1 } } }));
+		RunUntil(() => Fight.GetAIShip().ShieldDefenseSystem.m_shieldHealth == 1);
 
 		// The player's salvo flies in both games under one id; the opponent's empties the player's hull,
 		// which the game reports: the relay ends the match, a star off the player and one to the opponent.
-		Click(((CCombatUI)Window("CombatUI")).m_batteryButton, null);
+		// The frigate's three batteries hold two each of the player's own twenty hull missiles; the shot's reload takes two more.
+		CBatteryButton battery = ((CCombatUI)Window("CombatUI")).m_batteryButton;
+		Assert.Equal("x14", battery.m_missileCount.text);
+		Click(battery, null);
 		int ours = Assert.Single(Fight.m_activeSalvos.Keys);
+		Engine.Frame(0.02f);
+		Assert.Equal("x12", battery.m_missileCount.text);
 		Fight.GetPlayerShip().PlayerData.Ship.HullHealth = 2;
 		opponent.Send(new ClientPacket(new FireMissilesClient { matchID = matchID, batteryID = 0, type = 0, numMissiles = 2, salvoID = 9 }));
 		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is BattleFinishedServer); }, 0.05f, 1000);
