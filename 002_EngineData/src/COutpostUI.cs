@@ -52,26 +52,13 @@ public class COutpostUI : CWindow
 		{
 			if (def is MissileDef)
 			{
-				GiveMissiles(def.m_baseData.key, 1);
+				CHonorGlobals.Singleton.PlayerData.AddMissiles(def.m_baseData.key, 1);
 			}
 			else
 			{
-				CPlayer player = CHonorGlobals.Singleton.PlayerData;
-				CShipComponent component = new CShipComponent { m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 }, m_itemType = (int)eInventoryItemType.kComponent, ItemDef = def };
-				component.m_id = player.Components.Count == 0 ? 0 : player.Components.Max(c => c.m_id) + 1;
-				player.Components.AddLast(component);
+				CHonorGlobals.Singleton.PlayerData.AddComponent(def.m_baseData.key);
 			}
 		});
-	}
-
-	/// <summary>Adds missiles of the key to the player's stock; an unlimited stock stays so.</summary>
-	public static void GiveMissiles(int key, int count)
-	{
-		CPlayer player = CHonorGlobals.Singleton.PlayerData;
-		if (player.GetNumMissiles(key) >= 0)
-		{
-			player.m_missileStock[key] = player.GetNumMissiles(key) + count;
-		}
 	}
 
 	/// <summary>

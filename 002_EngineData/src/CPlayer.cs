@@ -172,6 +172,50 @@ public class CPlayer
 		return fired;
 	}
 
+	/// <summary>The fight is over: the missiles taken into batteries and not fired go back to stock.</summary>
+	public void ReturnLoadedMissiles()
+	{
+		foreach (int key in new List<int>(m_missilesLoaded.Keys))
+			UnloadMissile(key, GetNumLoaded(key));
+	}
+
+	/// <summary>
+	/// A won fight's loot becomes the player's: currencies added, missiles to stock and components to
+	/// the inventory, unfitted.
+	/// </summary>
+	public void TakeLoot(List<CLootItem> loot)
+	{
+		foreach (CLootItem item in loot)
+		{
+			if (item.m_itemType == eLootType.kMetal || item.m_itemType == eLootType.kCrystal || item.m_itemType == eLootType.kGem)
+				AddCurrency(item.m_count, item.m_itemType - eLootType.kMetal);
+			else if (item.m_itemType == eLootType.kMissile)
+				AddMissiles(item.m_itemID, item.m_count);
+			else if (item.m_itemType == eLootType.kComponent)
+				for (int i = 0; i < item.m_count; i++)
+					AddComponent(item.m_itemID);
+		}
+	}
+
+	/// <summary>Adds missiles of the key to the stock; an unlimited stock stays so.</summary>
+	public void AddMissiles(int key, int count)
+	{
+		if (GetNumMissiles(key) >= 0)
+			m_missileStock[key] = GetNumMissiles(key) + count;
+	}
+
+	/// <summary>A new component of the item key in the inventory, unfitted, with an id of its own.</summary>
+	public CShipComponent AddComponent(int itemID)
+	{
+		int id = 0;
+		foreach (CShipComponent owned in Components)
+			id = Math.Max(id, owned.m_id + 1);
+		CShipComponent component = new CShipComponent { m_id = id, m_itemID = itemID, m_itemType = (int)eInventoryItemType.kComponent,
+			m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
+		Components.AddLast(component);
+		return component;
+	}
+
 	private int GetNumLoaded(int key)
 	{
 		int count;

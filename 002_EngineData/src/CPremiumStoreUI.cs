@@ -41,7 +41,7 @@ public class CPremiumStoreUI : CWindow
 			}
 			else if (data.m_itemType == 1)
 			{
-				COutpostUI.GiveMissiles(data.m_itemID, data.ItemCount);
+				CHonorGlobals.Singleton.PlayerData.AddMissiles(data.m_itemID, data.ItemCount);
 			}
 			Open();
 		});
