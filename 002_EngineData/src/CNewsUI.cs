@@ -58,9 +58,7 @@ public class CNewsUI : CWindow
 			: chargePrestige && !COutpostUI.PlayerHasSufficientCurrency(liveEvent.m_prestigeCost, 2) ? "Prestige" : null;
 		if (missing != null)
 		{
-			string title = CUtilFunctions.LocalizeString("OUT_OF_RESOURCE", "Main", missing, "Main");
-			string message = CUtilFunctions.LocalizeString("MISSING_RESOURCE_MSG", "Main", missing, "Main");
-			CUIManager.Singleton.EnableDialog(title, message, "Cancel", "Marketplace", null, GoToMarketPlace, false, null, ModalDialogScript.eModalType.kNone);
+			COutpostUI.ShowNotEnough(missing);
 			return;
 		}
 		if (chargeWarp)
@@ -72,10 +70,5 @@ public class CNewsUI : CWindow
 		}
 		CWindowManager.Singleton.CloseWindow("NewsPage");
 		live.StartLiveEvent(difficulty);
-	}
-
-	void GoToMarketPlace()
-	{
-		CWindowManager.Singleton.OpenWindow("PremiumStore");
 	}
 }

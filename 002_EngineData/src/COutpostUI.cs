@@ -74,9 +74,7 @@ public class COutpostUI : CWindow
 		{
 			if (!PlayerHasSufficientCurrency(price, 2))
 			{
-				string title = CUtilFunctions.LocalizeString("OUT_OF_RESOURCE", "Main", currency, "Main");
-				string description = CUtilFunctions.LocalizeString("MISSING_RESOURCE_MSG", "Main", currency, "Main");
-				CUIManager.Singleton.EnableDialog(title, description, "Cancel", "Marketplace", null, GoToMarketPlace, false, null, ModalDialogScript.eModalType.kNone);
+				ShowNotEnough(currency);
 				return;
 			}
 			CPlayer player = CHonorGlobals.Singleton.PlayerData;
@@ -84,6 +82,14 @@ public class COutpostUI : CWindow
 			give();
 			player.SaveCurrency();
 		}, false, null, ModalDialogScript.eModalType.kNone);
+	}
+
+	/// <summary>The not-enough dialog for the currency (a localization key), whose Marketplace button opens the premium store.</summary>
+	public static void ShowNotEnough(string currency)
+	{
+		string title = CUtilFunctions.LocalizeString("OUT_OF_RESOURCE", "Main", currency, "Main");
+		string description = CUtilFunctions.LocalizeString("MISSING_RESOURCE_MSG", "Main", currency, "Main");
+		CUIManager.Singleton.EnableDialog(title, description, "Cancel", "Marketplace", null, GoToMarketPlace, false, null, ModalDialogScript.eModalType.kNone);
 	}
 
 	static void GoToMarketPlace()

@@ -60,20 +60,13 @@ public class CStartEncounterScreen : CWindow
 		{
 			if (!COutpostUI.PlayerHasSufficientCurrency(cost, 2))
 			{
-				string title = CUtilFunctions.LocalizeString("OUT_OF_RESOURCE", "Main", "Prestige", "Main");
-				string message = CUtilFunctions.LocalizeString("MISSING_RESOURCE_MSG", "Main", "Prestige", "Main");
-				CUIManager.Singleton.EnableDialog(title, message, "Cancel", "Marketplace", null, GoToMarketPlace, false, null, ModalDialogScript.eModalType.kNone);
+				COutpostUI.ShowNotEnough("Prestige");
 				return;
 			}
 			CHonorGlobals.Singleton.PlayerData.SpendCurrency(cost, 2);
 			CHonorGlobals.Singleton.PlayerData.SaveCurrency();
 		}
 		EncounterManager.Singleton.m_bonuses.Add(bonus);
-	}
-
-	void GoToMarketPlace()
-	{
-		CWindowManager.Singleton.OpenWindow("PremiumStore");
 	}
 
 	public void Engage()

@@ -70,7 +70,8 @@ public class StartupTests : ServerTest
 		down.Dispose();
 		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + down.Port + "/";
 		Boot();
-		RunUntil(() => IsOpen("NoConnection"));
+		// Short frames: the refused check lands long before the splash's display time has run.
+		RunUntil(() => IsOpen("NoConnection"), 0.001f);
 		Assert.True(IsOpen("SplashScreens"));
 
 		IMGameFace.m_gameServerURL = "http://127.0.0.1:" + m_server.Port + "/";
