@@ -15,6 +15,14 @@ public class EncounterTests : ServerTest
 		Click(map.m_menu.m_tutorialWarpButton, null);
 	}
 
+	/// <summary>At the star map, the place warped to, its dialogue gone through and its fight engaged.</summary>
+	static void Engage(string place)
+	{
+		WarpTo(place);
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+	}
+
 	[Fact]
 	public void FromTheStarMapThroughDialogueAndFightToLootAndBackToTheShip()
 	{
@@ -60,9 +68,7 @@ public class EncounterTests : ServerTest
 	{
 		BootToStarMap();
 		Globals.PlayerData.m_missileStock[2] = 3;
-		WarpTo("Story 1");
-		Click(Window("HonorDialog"), "Continue");
-		Click(Window("StartEncounterScreen"), "Engage");
+		Engage("Story 1");
 		CCombatUI combat = (CCombatUI)Window("CombatUI");
 		List<CMissileBattery> batteries = Fight.GetPlayerShip().GunnerySystem.m_missileBatteries;
 		Assert.Equal(batteries, combat.m_batteryButtons.Select(b => b.m_battery));
@@ -89,9 +95,7 @@ public class EncounterTests : ServerTest
 	public void AnOpponentsBombPumpedLaserFiresAllItsLasersDamagesTheShipAndGoesBackToItsPool()
 	{
 		BootToStarMap();
-		WarpTo("Story 1");
-		Click(Window("HonorDialog"), "Continue");
-		Click(Window("StartEncounterScreen"), "Engage");
+		Engage("Story 1");
 		// The AI's first battery fires one BPL, its second one Mk1 missile, and no more.
 		CPlayer ai = Fight.GetAIShip().PlayerData;
 		ai.m_missileStock[2] = 1;
@@ -113,9 +117,7 @@ public class EncounterTests : ServerTest
 		for (int fight = 0; fight < 3; fight++)
 		{
 			CWindowManager.Singleton.OpenWindow("StarMap");
-			WarpTo("Story 1");
-			Click(Window("HonorDialog"), "Continue");
-			Click(Window("StartEncounterScreen"), "Engage");
+			Engage("Story 1");
 			CMissileBattery battery = ((CCombatUI)Window("CombatUI")).m_batteryButton.m_battery;
 			RunUntil(() =>
 			{
@@ -164,9 +166,7 @@ public class EncounterTests : ServerTest
 		login.Save();
 		BootToStarMap();
 		Assert.False(Globals.PlayerData.m_data.m_tutorialMode);
-		WarpTo("Story 2");
-		Click(Window("HonorDialog"), "Continue");
-		Click(Window("StartEncounterScreen"), "Engage");
+		Engage("Story 2");
 		RunUntil(FireUntilOver, 0.05f, 2000, 0);
 		Click(Window("AfterCombat"), "Victory/Continue");
 		CPlayer player = Globals.PlayerData;
@@ -183,9 +183,7 @@ public class EncounterTests : ServerTest
 	public void ALostFightOffersContinueThenATutorialLossBeginsTheEncounterAgain()
 	{
 		BootToStarMap();
-		WarpTo("Exit");
-		Click(Window("HonorDialog"), "Continue");
-		Click(Window("StartEncounterScreen"), "Engage");
+		Engage("Exit");
 		CPlayerShip ship = Globals.PlayerData.Ship;
 
 		ship.HullHealth = 1;
