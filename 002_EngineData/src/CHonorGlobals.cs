@@ -176,8 +176,9 @@ public class CHonorGlobals : MonoBehaviour
 
 	/// <summary>
 	/// Enters the loaded sector (m_sectorPO holds it): its star map opens, and the game has loaded; the
-	/// tutorial player's tutorial starts, a signed-in player's prize pod is looked for once, and a live
-	/// event's sector goes on to the event's encounter where the event says so.
+	/// tutorial player's tutorial starts, a signed-in player's prize pod is looked for once, a live
+	/// event's sector goes on to the event's encounter where the event says so, and a player back from
+	/// a leaderboard event that still runs is back at its instructions (the news page).
 	/// </summary>
 	public void SectorLoaded(ProjectObject po)
 	{
@@ -195,6 +196,11 @@ public class CHonorGlobals : MonoBehaviour
 		if (CLiveEventManager.Singleton.ShouldPerformEventSpecificPostSectorLoad())
 		{
 			CLiveEventManager.Singleton.PerformEventSpecificPostSectorLoad();
+		}
+		if (CLiveEventManager.Singleton.m_goBackToLiveEventInstructions)
+		{
+			CLiveEventManager.Singleton.m_goBackToLiveEventInstructions = false;
+			CWindowManager.Singleton.OpenWindow("NewsPage");
 		}
 	}
 

@@ -289,6 +289,10 @@ public class LiveEventPlayTests : ServerTest
 		Assert.True(score > 400);
 		RunUntil(() => LiveEventTests.Ask("GetPostBattleLeaderboardRankAndScore") == "0," + score);
 		RunUntil(() => after.m_leaderboardRank.text == "1" && after.m_leaderboardScore.text == string.Format("{0:n0}", score), 0.1f, 100);
+		// Back from the battle, the event still running, the player is at its instructions again.
+		Click(after, "Victory/Continue");
+		Click(after, "Story/Continue");
+		RunUntil(() => IsOpen("NewsPage") && !Live.m_playingLiveEvent && !Globals.ChangingSectors);
 
 		// Once the event has ended, the next start opens the pod of its easy prize; the server hands it out once.
 		Schedule(type, "2025-06-01 00:00:00");
