@@ -39,6 +39,12 @@ public class CNewsUI : CWindow
 		m_easyEventCost.text = m_mediumEventCost.text = m_hardEventCost.text = CLiveEventManager.Singleton.CurrentLiveEvent.m_prestigeCost.ToString();
 	}
 
+	/// <summary>The Leave button: the news page closes, and the player stays out of the event.</summary>
+	public void Leave()
+	{
+		CWindowManager.Singleton.CloseWindow("NewsPage");
+	}
+
 	public void EasyClicked() { DifficultyClicked(eDifficulty.kEasy); }
 	public void MediumClicked() { DifficultyClicked(eDifficulty.kMedium); }
 	public void HardClicked() { DifficultyClicked(eDifficulty.kHard); }

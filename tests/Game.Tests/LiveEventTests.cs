@@ -311,8 +311,12 @@ public class LiveEventPlayTests : ServerTest
 	public void APlayerShortOfTheEventsWarpChargesGetsTheDialogAndStaysOut()
 	{
 		Schedule(1, "2035-01-01 00:00:00", 4);
-		Click(StartAndOpenTheNews(), "Easy");
+		CNewsUI news = StartAndOpenTheNews();
+		Click(news, "Easy");
 		Assert.True(IsOpen("ModalDialog") && CUIManager.Singleton.m_popup.m_title.text == "Not enough warp charges");
 		Assert.True(!Live.m_playingLiveEvent && !Globals.ChangingSectors && CWarpChargeManager.Singleton.WarpCharges == 3);
+		CUIManager.Singleton.DisableDialog();
+		Click(news, "Leave");
+		Assert.True(!IsOpen("NewsPage") && IsOpen("StarMap"));
 	}
 }
