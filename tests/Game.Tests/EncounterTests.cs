@@ -159,11 +159,7 @@ public class EncounterTests : ServerTest
 	[Fact]
 	public void ASignedInPlayersLootIsSavedAndLoadedAtTheNextLogin()
 	{
-		GameServer.Accounts.Auth(m_server, new System.Collections.Specialized.NameValueCollection { { "method", "kAnonymous" },
-			{ "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" }, { "portrait", "Portrait2" } });
-		CFileWriter login = new CFileWriter(Application.persistentDataPath + "/HonorLogin");
-		login.Add("ANON:", "x");
-		login.Save();
+		SignInThisDevice();
 		BootToStarMap();
 		Assert.False(Globals.PlayerData.m_data.m_tutorialMode);
 		Engage("Story 2");

@@ -218,8 +218,7 @@ public class LiveEventPlayTests : ServerTest
 	/// <summary>A player with an account on this device, saved as the start's login.</summary>
 	public LiveEventPlayTests() : base(true)
 	{
-		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
-		File.WriteAllText(Path.Combine(m_data, "HonorLogin"), "ANON:\tid\n");
+		SignInThisDevice();
 	}
 
 	/// <summary>The server's one live event: of the type, until end, at easy in sector 01 and at medium in sector 02; one easy win unlocks mode 2's boss.</summary>

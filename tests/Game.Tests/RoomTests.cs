@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Specialized;
-using System.IO;
 using System.Linq;
-using GameServer;
 using UnityEngine;
 using Xunit;
 using S = CStaticDataCache.eShipSystemTypes;
@@ -159,8 +156,7 @@ public class RoomTests : ServerTest
 	[Fact]
 	public void ASignedInPlayersFittedUpgradedComponentIsBackAfterALoginAndUnfittedItsGeneratorIsCleared()
 	{
-		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
-		File.WriteAllText(Application.persistentDataPath + "/HonorLogin", "ANON:\tid\n");
+		SignInThisDevice();
 		LoginAtTheStarMap();
 		// A component in the inventory, as a fight's loot or the store give one.
 		CShipComponent extractor = new CShipComponent { m_id = 7, m_itemID = 200, m_itemType = 1, m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };

@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Specialized;
-using System.IO;
 using DataEditor;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -60,8 +57,7 @@ public class SectorTests : ServerTest
 		Assert.Equal(2, CWarpChargeManager.Singleton.WarpCharges);
 
 		// A signed-in player without a saved location goes to sector 02, with the same camera.
-		Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
-		File.WriteAllText(Application.persistentDataPath + "/HonorLogin", "ANON:\tid\n");
+		SignInThisDevice();
 		CHonorNetworkManager.Singleton.Login(null);
 		Until(() => G.m_sectorData.uniqueId == "sector_02");
 		Assert.True(IsOpen("StarMap") && !G.PlayerData.m_data.m_tutorialMode && G.PlayerData.Ship != null);

@@ -34,6 +34,13 @@ public abstract class ServerTest : GameTest
 
 	protected static CHonorGlobals Globals { get { return CHonorGlobals.Singleton; } }
 
+	/// <summary>An anonymous account of this device on the server, saved as the start's login.</summary>
+	protected void SignInThisDevice()
+	{
+		Accounts.Auth(m_server, new System.Collections.Specialized.NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
+		File.WriteAllText(Path.Combine(m_data, "HonorLogin"), "ANON:\tid\n");
+	}
+
 	/// <summary>The first scene's root object with the flow, as the start makes it.</summary>
 	protected static GameObject Boot()
 	{

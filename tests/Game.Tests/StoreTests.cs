@@ -1,4 +1,3 @@
-using System.Collections.Specialized;
 using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -45,10 +44,7 @@ public class StoreTests : ServerTest
 	[Fact]
 	public void TheStoreFromANotEnoughDialogSellsForGemsAndSavesThemButNotTheDollarItem()
 	{
-		GameServer.Accounts.Auth(m_server, new NameValueCollection { { "method", "kAnonymous" }, { "uniqueID", SystemInfo.deviceUniqueIdentifier }, { "captainName", "Ann" } });
-		CFileWriter login = new CFileWriter(Application.persistentDataPath + "/HonorLogin");
-		login.Add("ANON:", SystemInfo.deviceUniqueIdentifier);
-		login.Save();
+		SignInThisDevice();
 		BootToStarMap();
 		Assert.False(Player.m_data.m_tutorialMode);
 		CWarpChargeManager.Singleton.WarpCharges = 1;
