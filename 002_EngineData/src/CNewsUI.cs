@@ -33,6 +33,7 @@ public class CNewsUI : CWindow
 	public override void Open()
 	{
 		base.Open();
+		m_leaderboardReady = false;
 		CLiveEventManager.Singleton.DisplayLiveEventInstructionsUI(true);
 		m_prize.m_rarity = (eItemRarity)CLiveEventManager.Singleton.GetLiveEventPrizeID();
 		m_prize.Setup();
@@ -52,11 +53,14 @@ public class CNewsUI : CWindow
 	/// <summary>
 	/// Starts the event at the difficulty when the player can pay: the event's warp charges and, for
 	/// a battle that is not free, its prestige, as the event says it charges them here; else the
-	/// not-enough dialog shows and the player stays out of the event.
+	/// not-enough dialog shows and the player stays out of the event. An event past its end time
+	/// starts nothing, nor does a leaderboard event before its standings (and free battle) are in.
 	/// </summary>
 	void DifficultyClicked(eDifficulty difficulty)
 	{
 		CLiveEventManager live = CLiveEventManager.Singleton;
+		if (!live.LiveEventActive() || (live.IsLeaderboardEvent() && !m_leaderboardReady))
+			return;
 		HonorStatic.CLiveEventDef liveEvent = live.CurrentLiveEvent;
 		bool chargeWarp = live.ShouldChargeWarpAtInstructions();
 		bool chargePrestige = live.ShouldChargePrestigeAtInstructions() && !live.m_freeLiveEventStart;

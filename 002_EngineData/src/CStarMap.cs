@@ -35,7 +35,7 @@ public class CStarMap : CWindow
 	{
 		base.Open();
 		m_pvpButton.SetActive(CStaticDataCache.Singleton.m_currentPvPEvent != null);
-		m_liveEventButton.SetActive(CStaticDataCache.Singleton.m_currentLiveEvent != null && !CLiveEventManager.Singleton.m_playingLiveEvent
+		m_liveEventButton.SetActive(CLiveEventManager.Singleton.LiveEventActive() && !CLiveEventManager.Singleton.m_playingLiveEvent
 			&& !CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode);
 		GetComponent<CStarMapTutorial>().m_changeSector.SetActive(!string.IsNullOrEmpty(CHonorGlobals.Singleton.m_sectorData.m_nextSector));
 		if (m_needsReset || MissionList.Count == 0)

@@ -13,9 +13,14 @@ public class CWarpChargeManager
 		Singleton = new CWarpChargeManager();
 	}
 
-	/// <summary>Uses a charge for the jump to the encounter; false when none is left.</summary>
+	/// <summary>
+	/// Uses a charge for the jump to the encounter; false when none is left. A live event that travels
+	/// on to its encounter was paid at its instructions (CNewsUI), so that trip uses none.
+	/// </summary>
 	public bool UseWarpCharge(HonorData.Encounter encounter)
 	{
+		if (CLiveEventManager.Singleton.ShouldPerformEventSpecificPostSectorLoad())
+			return true;
 		if (WarpCharges <= 0)
 			return false;
 		WarpCharges--;

@@ -117,13 +117,14 @@ namespace GameServer
 			return CheckForEvent(server, "pvp");
 		}
 
-		/// <summary>The answer for the signed-in player, the live event running now and the player's state in it; an error when no one is signed in or no event runs.</summary>
+		/// <summary>The answer for the signed-in player, the live event running now and the player's state in it; refused when no one is signed in or no event runs.</summary>
 		static string Playing(Server server, NameValueCollection form, Func<Accounts.Account, JsonNode, EventState, string> answer)
 		{
 			Accounts.Account account = Accounts.SignedIn(server, form);
 			JsonNode liveEvent = Current(server, "live");
-			string error = account == null ? Error("AUTH_FAILED") : liveEvent == null ? Error("NO_EVENT") : null;
-			return error ?? answer(account, liveEvent, State(server, liveEvent));
+			if (account == null || liveEvent == null)
+				throw new Server.Refused(account == null ? "AUTH_FAILED" : "NO_EVENT");
+			return answer(account, liveEvent, State(server, liveEvent));
 		}
 
 		static List<Score> Standings(EventState state)
@@ -278,7 +279,7 @@ namespace GameServer
 		{
 			Accounts.Account account = Accounts.SignedIn(server, form);
 			if (account == null)
-				return Error("AUTH_FAILED");
+				throw new Server.Refused("AUTH_FAILED");
 			Store store = s_stores.GetOrCreateValue(server);
 			foreach (JsonNode ended in Schedule(server, "live"))
 			{

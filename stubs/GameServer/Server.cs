@@ -20,6 +20,9 @@ namespace GameServer
 		/// <summary>Answers one request: the posted form (and query) in, the reply's text out.</summary>
 		public delegate string Handler(Server server, NameValueCollection form);
 
+		/// <summary>Thrown by a handler that refuses the request: answered with status 403 and the reason (such as NO_EVENT), which the game sees as the request's error.</summary>
+		public class Refused : Exception { public Refused(string reason) : base(reason) { } }
+
 		/// <summary>The paths served, by name without ".php".</summary>
 		static readonly Dictionary<string, Handler> s_handlers = new Dictionary<string, Handler>
 		{
@@ -109,6 +112,7 @@ namespace GameServer
 				using (StreamReader reader = new StreamReader(context.Request.InputStream))
 					form.Add(HttpUtility.ParseQueryString(reader.ReadToEnd()));
 				try { reply = handler(this, form); }
+				catch (Refused e) { status = 403; reply = e.Message; }
 				catch (Exception e) { status = 500; reply = e.Message; }
 			}
 			byte[] body = file ?? Encoding.UTF8.GetBytes(reply);

@@ -37,7 +37,7 @@ public class LiveEventTests : ServerTest
 	{
 		string times = "'start': '2025-01-01 00:00:00', 'end': '" + end + "'";
 		File.WriteAllText(Path.Combine(m_data, "LiveEvents.json"), ("{'live': [{" + times + ", 'victoryGates': [1, 1, 1], 'bossSeconds': 60, " +
-			"'row': {'key': 7, 'EventType': 2, 'SectorNameMedium': 'M', 'mediumPrizeID': 12, 'warpChargeCost': 2, " +
+			"'row': {'key': 7, 'EventType': 2, 'SectorNameMedium': 'M', 'mediumPrizeID': 2, 'warpChargeCost': 2, " +
 			"'prestigeCost': 5, 'mediumWaveBaseScores': '300,400', 'freePlayCooldown': 3600}}], 'pvp': [{" + times + ", 'row': {}}]}").Replace('\'', '"'));
 	}
 
@@ -90,7 +90,7 @@ public class LiveEventTests : ServerTest
 		Live.StartLiveEvent(eDifficulty.kMedium);
 		Assert.True(Live.m_playingLiveEvent && Globals.ChangingSectors && Live.LiveEventEndsAfterBattle());
 		Assert.Equal("M", Globals.m_currentSectorFilename);
-		Assert.Equal(12, Live.GetLiveEventPrizeID());
+		Assert.Equal(2, Live.GetLiveEventPrizeID());
 		Warp.WarpCharges = 2;
 		Assert.True(Live.CanWarpToLiveEvent());
 		Until(() => Ask("LoadPlayer").Contains("Encounters/Home"));
@@ -101,6 +101,12 @@ public class LiveEventTests : ServerTest
 		Assert.True(Live.m_goBackToLiveEventInstructions);
 		Live.CurrentLiveEvent.m_EndTime = DateTime.UtcNow.AddSeconds(1);
 		Assert.False(Live.LiveEventActive());
+
+		// The news page open at the end time: its standings are in, and a difficulty starts nothing.
+		CWindowManager.Singleton.OpenWindow("NewsPage");
+		Until(() => News.m_leaderboardReady);
+		Click(News, "Medium");
+		Assert.True(!Live.m_playingLiveEvent && Warp.WarpCharges == 2);
 	}
 
 	[Fact]
@@ -116,7 +122,7 @@ public class LiveEventTests : ServerTest
 		Assert.True(Live.ShouldPerformEventSpecificPostSectorLoad());
 		Live.PerformEventSpecificPostSectorLoad();
 		Assert.Same(commons, Globals.m_currentSectorEntry);
-		Assert.Equal(4, Warp.WarpCharges);
+		Assert.Equal(5, Warp.WarpCharges); // the event's trip was paid at its instructions
 
 		// A victory at each difficulty unlocks the boss; the instructions show it.
 		CEngagementManager.Singleton.PlayerVictorious = true;
@@ -131,7 +137,7 @@ public class LiveEventTests : ServerTest
 		Globals.m_sectorPO.m_ptr = sector; // the event's sector loaded again
 		Live.PerformEventSpecificPostSectorLoad();
 		Assert.Same(bossEntry, Globals.m_currentSectorEntry);
-		Assert.Equal(3, Warp.WarpCharges);
+		Assert.Equal(5, Warp.WarpCharges);
 	}
 
 	[Fact]
@@ -184,7 +190,7 @@ public class LiveEventTests : ServerTest
 		Schedule("2025-06-01 00:00:00");
 		Live.StartCoroutine(Live.CheckForPrizePod());
 		Until(() => Live.m_unclaimedPrizePod);
-		Assert.Equal(new[] { 12, 7, 1, 1, 1 }, new[] { Live.m_unclaimedPrizePodID, Live.m_prizePodEventID,
+		Assert.Equal(new[] { 2, 7, 1, 1, 1 }, new[] { Live.m_unclaimedPrizePodID, Live.m_prizePodEventID,
 			Live.m_prizePodFinalLeaderboardPosition, Live.m_prizePodLeaderboardNumPlayers, Live.m_prizePodRowID });
 
 		SignIn("Bob");
@@ -256,12 +262,12 @@ public class LiveEventPlayTests : ServerTest
 		RunUntil(() => news.m_uiForLiveEventModes[type].m_instructionPages[0].gameObject.activeSelf);
 		Assert.Equal("[00BFFD]Rare Pod 5", news.m_prize.m_name.text + " " + news.m_mediumEventCost.text);
 
-		// Easy: the event's prestige (but for the leaderboard's free battle), its sector, and for modes 2 and 3 the travel (a warp charge) to its encounter.
+		// Easy: the event's prestige (but for the leaderboard's free battle), its sector, and for modes 2 and 3 the travel to its encounter.
 		Click(news, "Easy");
 		RunUntil(() => Globals.m_currentSectorFilename == "Encounters/Honor_Sector_01" && !Globals.ChangingSectors);
 		Assert.True(Live.m_playingLiveEvent && IsOpen("StarMap") && !IsOpen("NewsPage"));
 		Assert.Equal(type != 0, IsOpen("HonorDialog"));
-		Assert.Equal(new[] { type == 2 ? 10 : 5, type == 0 ? 3 : 2 }, new[] { Globals.PlayerData.GetCurrency(2), CWarpChargeManager.Singleton.WarpCharges });
+		Assert.Equal(new[] { type == 2 ? 10 : 5, 3 }, new[] { Globals.PlayerData.GetCurrency(2), CWarpChargeManager.Singleton.WarpCharges });
 		if (type == 0)
 			return;
 
@@ -307,15 +313,57 @@ public class LiveEventPlayTests : ServerTest
 	}
 
 	[Fact]
-	public void APlayerShortOfTheEventsWarpChargesGetsTheDialogAndStaysOut()
+	public void APlayerWithExactlyTheEventsWarpChargesFightsItsEncounterThenIsShortOfThem()
 	{
-		Schedule(1, "2035-01-01 00:00:00", 4);
+		Schedule(1, "2035-01-01 00:00:00", 3);
 		CNewsUI news = StartAndOpenTheNews();
+		// The charges taken at the instructions pay for the event's trip to its encounter.
+		Click(news, "Medium");
+		RunUntil(() => IsOpen("HonorDialog"));
+		Assert.Equal(0, CWarpChargeManager.Singleton.WarpCharges);
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
+		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
+		Click(after, "Victory/Continue");
+		Click(after, "Story/Continue");
+		// Back from a victory-count battle, the player is at the star map.
+		RunUntil(() => IsOpen("StarMap") && !Live.m_playingLiveEvent && !Globals.ChangingSectors);
+		Assert.False(IsOpen("NewsPage"));
+
+		Click(((CStarMap)Window("StarMap")).m_liveEventButton.transform, null);
 		Click(news, "Easy");
 		Assert.True(IsOpen("ModalDialog") && CUIManager.Singleton.m_popup.m_title.text == "Not enough warp charges");
-		Assert.True(!Live.m_playingLiveEvent && !Globals.ChangingSectors && CWarpChargeManager.Singleton.WarpCharges == 3);
+		Assert.True(!Live.m_playingLiveEvent && !Globals.ChangingSectors);
 		CUIManager.Singleton.DisableDialog();
 		Click(news, "Leave");
 		Assert.True(!IsOpen("NewsPage") && IsOpen("StarMap"));
+	}
+
+	[Fact]
+	public void ALeaderboardEventsButtonsWaitForItsStandingsAndItsEndMakesTheServerRefuseTheScore()
+	{
+		Schedule(2, "2035-01-01 00:00:00");
+		CNewsUI news = StartAndOpenTheNews();
+		Click(news, "Easy");
+		Assert.True(IsOpen("NewsPage") && !Live.m_playingLiveEvent);
+		RunUntil(() => news.m_leaderboardReady);
+		Click(news, "Easy");
+		RunUntil(() => IsOpen("HonorDialog"));
+		Assert.Equal(10, Globals.PlayerData.GetCurrency(2)); // the free battle
+
+		// The event's end time passes during the battle: the server refuses its score and the rank after it.
+		Schedule(2, "2025-06-01 00:00:00");
+		Live.CurrentLiveEvent.m_EndTime = DateTime.UtcNow;
+		DebugConsole.Instance.ClearLog();
+		Click(Window("HonorDialog"), "Continue");
+		Click(Window("StartEncounterScreen"), "Engage");
+		RunUntil(FireUntilOver, 0.05f, 2000, 0);
+		RunUntil(() => DebugConsole.Instance.m_log.FindAll(line => line.StartsWith("403")).Count == 2);
+		CAfterCombatUI after = (CAfterCombatUI)Window("AfterCombat");
+		Click(after, "Victory/Continue");
+		Click(after, "Story/Continue");
+		RunUntil(() => IsOpen("StarMap") && !Live.m_playingLiveEvent && !Globals.ChangingSectors);
+		Assert.False(IsOpen("NewsPage") || ((CStarMap)Window("StarMap")).m_liveEventButton.activeSelf);
 	}
 }
