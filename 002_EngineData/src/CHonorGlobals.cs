@@ -67,6 +67,27 @@ public class CHonorGlobals : MonoBehaviour
 		return CHonorAudioManager.Singleton.PlaySound(soundName);
 	}
 
+	// The player's requests to the game server go out one at a time, in the order the game made
+	// them, so that the server takes them in that order.
+	int m_requestsMade;
+	int m_requestsAnswered;
+
+	/// <summary>
+	/// A request's turn, taken when it is made: waits until the requests made before it are
+	/// answered. The request calls RequestAnswered once its own answer is in.
+	/// </summary>
+	public IEnumerator WaitForRequestTurn()
+	{
+		int turn = m_requestsMade++;
+		while (m_requestsAnswered < turn)
+			yield return null;
+	}
+
+	public void RequestAnswered()
+	{
+		m_requestsAnswered++;
+	}
+
 	void Update()
 	{
 		CIdolInputManager.Singleton.Frame();

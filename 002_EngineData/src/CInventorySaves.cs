@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Saves the player's components to the game server: upgrades begun and ended, and the currency
-/// their generators hold. Each is a coroutine that posts to &lt;Name&gt;.php and tells the callback,
-/// when there is one, whether the server took the save.
+/// their generators hold. Each is a coroutine that posts to &lt;Name&gt;.php in its turn among the
+/// player's requests and tells the callback, when there is one, whether the server took the save.
 /// </summary>
 public static class CInventorySaves
 {
@@ -55,8 +55,10 @@ public static class CInventorySaves
 
 	private static IEnumerator Post(string name, WWWForm form, SaveCallback callback)
 	{
+		yield return CHonorGlobals.Singleton.WaitForRequestTurn();
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + name + ".php", form);
 		yield return www;
+		CHonorGlobals.Singleton.RequestAnswered();
 		bool saved = IMGameFace.ServerReply(www) != null;
 		if (!saved)
 		{

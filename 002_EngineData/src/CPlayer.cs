@@ -262,8 +262,8 @@ public class CPlayer
 	/// <summary>
 	/// Sends the player data's pending save to the game server (SavePlayer.php), with the ship's def,
 	/// the officers' levels (by system), the missiles in stock (by key), the PvP stars and the
-	/// components (each with the tile, system and ship it is fitted on; -1 and kNone when none). A tutorial
-	/// player has no account, so nothing is sent for one.
+	/// components (each with the tile, system and ship it is fitted on; -1 and kNone when none), in its turn
+	/// among the player's requests. A tutorial player has no account, so nothing is sent for one.
 	/// </summary>
 	public void SavePlayer()
 	{
@@ -294,8 +294,10 @@ public class CPlayer
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("data", MiniJSON.jsonEncode(save));
+		yield return CHonorGlobals.Singleton.WaitForRequestTurn();
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "SavePlayer.php", form);
 		yield return www;
+		CHonorGlobals.Singleton.RequestAnswered();
 		if (IMGameFace.ServerReply(www) != null)
 			m_data.SaveComplete();
 		else

@@ -22,13 +22,13 @@ public class CPremiumStoreUI : CWindow
 	}
 
 	/// <summary>
-	/// A click buys an item sold for gems. An item with only a dollar price is an app-store product:
-	/// it is listed, and nothing here sells it.
+	/// A click buys an item sold for gems. An item without a gem price (an app-store product, or the
+	/// refill at full charges) is listed, and nothing here sells it, whatever its dollar price.
 	/// </summary>
 	void ItemClicked(CUIEventReceiver item)
 	{
 		HonorStatic.CStoreItemData data = (HonorStatic.CStoreItemData)item.m_storedData;
-		if (data.GemPrice <= 0 && data.m_usdPrice > 0)
+		if (data.GemPrice <= 0)
 		{
 			return;
 		}

@@ -40,7 +40,8 @@ public class CPvPManager : MonoBehaviour
 	public eLocalUserPvPState m_localUserPvPState;
 
 	/// <summary>
-	/// Reports a win against the AI to the game server, which answers the player's new star count.
+	/// Reports a win against the AI to the game server, in its turn among the player's requests; the
+	/// server answers the player's new star count.
 	/// </summary>
 	public void SendPvPAIVictory()
 	{
@@ -54,8 +55,10 @@ public class CPvPManager : MonoBehaviour
 			player.m_pvpData.Add(new CPvPData(0));
 		WWWForm form = new WWWForm();
 		form.AddField("stars", player.m_pvpData[0].m_points);
+		yield return CHonorGlobals.Singleton.WaitForRequestTurn();
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "PvPAIVictory.php", form);
 		yield return www;
+		CHonorGlobals.Singleton.RequestAnswered();
 		int stars;
 		if (string.IsNullOrEmpty(www.error) && int.TryParse(www.text, out stars))
 			player.m_pvpData[0].m_points = stars;

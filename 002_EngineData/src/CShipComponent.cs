@@ -424,6 +424,7 @@ public class CShipComponent : CPlayerItem
 			// the notification's remaining time is the full duration.
 			m_timeStartedUpgrading = DateTime.UtcNow;
 			CHonorGlobals.Singleton.PlayerData.SpendCurrency(Def.m_nextLevel.m_componentData.m_upgradePrice, Def.m_nextLevel.m_componentData.m_upgradePriceType);
+			CHonorGlobals.Singleton.PlayerData.SaveCurrency();
 			CWindowManager.Singleton.MessageOpenWindows("CompUpgradeBegan", this);
 			CNotificationManager.Singleton.ScheduleNotification(UpgradingTimeRemaining, Language.Get("Comp_Notification_Title"), CUtilFunctions.LocalizeString("Comp_Notification", "Main", new string[2]{Language.Get(Def.m_name, "Components"), Def.m_nextLevel.m_componentData.m_level.ToString()}), string.Empty, "Component"+Def.m_componentData.key+"Window:RoomPanel/Room:" + (int)m_system, eNotificationReplaceOption.kEither);
 		}
@@ -576,8 +577,13 @@ public class CShipComponent : CPlayerItem
 	}
 
 	public bool Unslot() {
+		bool upgrading = Upgrading;
 		m_timeStartedSlotting = DateTime.MinValue;
 		m_timeStartedUpgrading = DateTime.MinValue;
+		if(upgrading && !CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode) {
+			// The upgrade stopped here ends on the server too, as CancelUpgrade ends one.
+			CHonorGlobals.Singleton.StartCoroutine(CInventorySaves.ComponentUpgradeFinish(this, null));
+		}
 		if(m_slot != null) {
 			// Pays out any accrued currency before the slot link is dropped.
 			CollectResources();

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Signs the player in to a game server account: asks whether the sign-in's id has an account, and
-/// authenticates with it (logging in, creating it or overwriting its player).
+/// authenticates with it (logging in, creating it or overwriting its player), each request in its turn
+/// among the player's requests, so those made before a sign-in go out under the account they were made for.
 /// </summary>
 public class IMGameFaceAuthenticate
 {
@@ -36,8 +37,10 @@ public class IMGameFaceAuthenticate
 	/// <summary>Calls back with whether the sign-in's id has an account; its captain name is kept.</summary>
 	public static IEnumerator CR_CheckAccount(LoginCallback callback)
 	{
+		yield return CHonorGlobals.Singleton.WaitForRequestTurn();
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "CheckAccount.php", AccountForm());
 		yield return www;
+		CHonorGlobals.Singleton.RequestAnswered();
 		Hashtable reply = IMGameFace.ServerReply(www);
 		bool exists = reply != null && (bool)reply["exists"];
 		if (exists)
@@ -57,8 +60,10 @@ public class IMGameFaceAuthenticate
 		form.AddField("captainName", network.m_playerName ?? string.Empty);
 		form.AddField("portrait", network.m_playerPortrait ?? string.Empty);
 		form.AddField("overwrite", network.m_overwriteExistingAccount ? 1 : 0);
+		yield return CHonorGlobals.Singleton.WaitForRequestTurn();
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "Auth.php", form);
 		yield return www;
+		CHonorGlobals.Singleton.RequestAnswered();
 		Hashtable reply = IMGameFace.ServerReply(www);
 		IMGameFace.m_authFailed = reply == null;
 		if (reply != null)

@@ -22,11 +22,13 @@ public class PlayerDatatableManager
 	}
 
 	//==============================================================================
-	/// <summary>Loads the signed-in account's player, then calls back with whether it came.</summary>
+	/// <summary>Loads the signed-in account's player, in its turn among the player's requests, then calls back with whether it came.</summary>
 	public IEnumerator LoadPlayer(PlayerLoadedCallback callback)
 	{
+		yield return CHonorGlobals.Singleton.WaitForRequestTurn();
 		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "LoadPlayer.php", new WWWForm());
 		yield return www;
+		CHonorGlobals.Singleton.RequestAnswered();
 		Hashtable reply = IMGameFace.ServerReply(www);
 		if (reply == null)
 		{
@@ -57,7 +59,7 @@ public class PlayerDatatableManager
 		}
 		if (player["pvpStars"] != null)
 			m_player.m_pvpData.Add(new CPvPData(Saved(player, "pvpStars", 0)));
-		// The components as SavePlayer sent them; what a generator holds as the inventory paths (CInventorySaves) left it.
+		// The components as SavePlayer sent them; what a generator holds and an upgrade under way as the inventory paths (CInventorySaves) left them.
 		ArrayList inventory = player["inventory"] as ArrayList;
 		Hashtable records = player["components"] as Hashtable;
 		for (int i = 0; inventory != null && i < inventory.Count; i++)
@@ -73,6 +75,9 @@ public class PlayerDatatableManager
 				component.Amount1Stored = Saved(record, "amount1", 0);
 				component.Amount2Stored = Saved(record, "amount2", 0);
 			}
+			// An upgrade under way runs on from when it started, for the time it has left.
+			if (record != null && record["upgradeStarted"] != null)
+				component.m_timeStartedUpgrading = DateTime.Parse((string)record["upgradeStarted"], null, DateTimeStyles.RoundtripKind);
 			m_player.Components.AddLast(component);
 		}
 		callback(true, -1);

@@ -1,6 +1,8 @@
 // Game server stand-in: the player's components (ComponentUpgrade.php, ComponentUpgradeFinish.php,
 // CollectGenerator.php, ClearGenerator.php). Each is kept in the signed-in player, under
-// "components" by its id: the item it is, the item it is upgrading to, and what its generator holds.
+// "components" by its id: the item it is, the item it is upgrading to and since when, and what its
+// generator holds.
+using System;
 using System.Collections.Specialized;
 using System.Text.Json.Nodes;
 
@@ -34,7 +36,7 @@ namespace GameServer
 			return new JsonObject { ["component"] = component.DeepClone() }.ToJsonString();
 		}
 
-		/// <summary>Form: id, itemID, upgradeItemID. Starts the upgrade, unless one is under way.</summary>
+		/// <summary>Form: id, itemID, upgradeItemID. Starts the upgrade now, unless one is under way.</summary>
 		public static string ComponentUpgrade(Server server, NameValueCollection form)
 		{
 			JsonObject component = Component(server, form);
@@ -43,6 +45,7 @@ namespace GameServer
 			if (component["upgradeItemID"] != null)
 				return Error("ALREADY_UPGRADING");
 			component["upgradeItemID"] = int.Parse(form["upgradeItemID"]);
+			component["upgradeStarted"] = DateTime.UtcNow.ToString("o");
 			return Answer(component);
 		}
 
@@ -55,6 +58,7 @@ namespace GameServer
 			if (component["upgradeItemID"] == null)
 				return Error("NOT_UPGRADING");
 			component.Remove("upgradeItemID");
+			component.Remove("upgradeStarted");
 			component["itemID"] = int.Parse(form["finishedItemID"]);
 			return Answer(component);
 		}

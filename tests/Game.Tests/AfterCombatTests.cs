@@ -152,6 +152,8 @@ public class AfterCombatTests : GameTest
 
 		ui = show(eLootType.kMissile, 1, 12500);
 		Assert.Equal("CounterMissile +12,500 Counter Missile", ui.m_sprite.spriteName + " " + ui.m_count.text + " " + ui.m_name.text);
+		for (int key = 0; key < 3; key++)
+			Assert.DoesNotContain("_Description", show(eLootType.kMissile, key, 1).m_description.text);
 		string[] expected = "crewBox Crew|ConduitIcon Conduit|Metal Metal|Crystal Crystal|Prestige Gems".Split('|');
 		for (int i = 0; i < expected.Length; i++)
 		{

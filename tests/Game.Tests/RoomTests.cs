@@ -22,15 +22,26 @@ public class RoomTests : ServerTest
 		return G.PlayerData.Ship.GetSystem(type);
 	}
 
-	/// <summary>Logs in from the saved login file, as start-up does, until the player's sector opens its star map.</summary>
-	static void LoginAtTheStarMap()
+	static CUIEventReceiver[] Items() { return Room.m_inventory.m_itemTable.GetComponentsInChildren<CUIEventReceiver>(); }
+
+	/// <summary>Drags the component from the room's inventory onto the pad, ends its fitting, and starts its upgrade with the selection's Upgrade.</summary>
+	static void FitAndUpgrade(CShipComponent component, CShipRoomTile pad)
 	{
-		CWindowManager.Singleton.CloseWindow("StarMap");
-		CHonorNetworkManager.Singleton.Login(null);
-		RunUntil(() => IsOpen("StarMap"));
+		GameObject item = Items().Single(i => i.m_storedData == component).gameObject;
+		UICamera.Notify(item, "OnDragStart", null);
+		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", item);
+		component.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
+		Engine.Frame(0.02f);
+		Click(pad.m_ui, null);
+		Click(Room, "Selection/Upgrade");
+		RunUntil(() => component.Upgrading);
 	}
 
-	static CUIEventReceiver[] Items() { return Room.m_inventory.m_itemTable.GetComponentsInChildren<CUIEventReceiver>(); }
+	static void DragToInventory(CShipRoomTile pad)
+	{
+		UICamera.Notify(pad.m_ui.gameObject, "OnDragStart", null);
+		UICamera.Notify(Room.m_inventory.gameObject, "OnDrop", pad.m_ui.gameObject);
+	}
 
 	[Fact]
 	public void EachSystemShowsItsOwnRoomWithItsTilesInventoryAndOfficer()
@@ -159,17 +170,9 @@ public class RoomTests : ServerTest
 		SignInThisDevice();
 		LoginAtTheStarMap();
 		// A component in the inventory, as a fight's loot or the store give one.
-		CShipComponent extractor = new CShipComponent { m_id = 7, m_itemID = 200, m_itemType = 1, m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
-		G.PlayerData.Components.AddLast(extractor);
-
+		CShipComponent extractor = G.PlayerData.AddComponent(200);
 		CShipRoomTile pad = Open(S.kEngineering).m_grid[0, 0];
-		UICamera.Notify(Items().Single().gameObject, "OnDragStart", null);
-		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", Items().Single().gameObject);
-		extractor.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
-		Engine.Frame(0.02f);
-		Click(pad.m_ui, null);
-		Click(Room, "Selection/Upgrade");
-		RunUntil(() => extractor.Upgrading);
+		FitAndUpgrade(extractor, pad);
 		extractor.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-121);
 		RunUntil(() => extractor.Level == 2 && G.PlayerData.m_data.SaveObject() == null);
 
@@ -178,15 +181,65 @@ public class RoomTests : ServerTest
 		LoginAtTheStarMap();
 		CShipComponent back = G.PlayerData.Components.Single();
 		pad = G.PlayerData.Ship.GetSystem(S.kEngineering).m_grid[0, 0];
-		Assert.True(back.m_id == 7 && back.Level == 2 && back.Slotted && back.Collecting && pad.m_currState.SlottedComponent == back);
+		Assert.True(back.m_id == 0 && back.Level == 2 && back.Slotted && back.Collecting && pad.m_currState.SlottedComponent == back);
 		Assert.NotNull(Saved(back)["lastCollected"]);
 
-		// Its tile dragged to the room's inventory, it is unfitted and its generator cleared on the server.
-		Open(S.kEngineering);
-		UICamera.Notify(pad.m_ui.gameObject, "OnDragStart", null);
-		UICamera.Notify(Room.m_inventory.gameObject, "OnDrop", pad.m_ui.gameObject);
-		Assert.True(back.Unslotted && pad.m_currState.SlottedComponent == null && Items().Single().m_storedData == back);
-		RunUntil(() => Saved(back)["lastCollected"] == null);
+		// Its tile dragged to the room's inventory, again and again, it is unfitted and its generator cleared on the server:
+		// the clearing goes after the collection that unfitting pays, so a login after them finds the generator cleared.
+		for (int i = 0; i < 3; i++)
+		{
+			back = G.PlayerData.Components.Single();
+			pad = Open(S.kEngineering).m_grid[0, 0];
+			if (i > 0)
+			{
+				UICamera.Notify(Items().Single().gameObject, "OnDragStart", null);
+				UICamera.Notify(pad.m_ui.gameObject, "OnDrop", Items().Single().gameObject);
+				back.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
+				Engine.Frame(0.02f);
+			}
+			Assert.True(back.Collecting);
+			DragToInventory(pad);
+			Assert.True(back.Unslotted && pad.m_currState.SlottedComponent == null && Items().Single().m_storedData == back);
+			CWindowManager.Singleton.CloseWindow("RoomPanel");
+			LoginAtTheStarMap();
+			Assert.True(G.PlayerData.Components.Single().m_timeLastCollected == DateTime.MinValue && Saved(back)["lastCollected"] == null);
+		}
+	}
+
+	[Fact]
+	public void AComponentUnfittedDuringItsUpgradeIsUpgradedAgainOnceFittedAgain()
+	{
+		SignInThisDevice();
+		LoginAtTheStarMap();
+		CShipComponent extractor = G.PlayerData.AddComponent(200);
+		CShipRoomTile pad = Open(S.kEngineering).m_grid[0, 0];
+		FitAndUpgrade(extractor, pad);
+		DragToInventory(pad);
+		Assert.False(extractor.Upgrading);
+		FitAndUpgrade(extractor, pad);
+		Assert.Equal(201, (int)Saved(extractor)["upgradeItemID"]);
+	}
+
+	[Fact]
+	public void AnUpgradeRunningAtARestartRunsOnForItsTimeLeftAndFinishesOnTheServer()
+	{
+		SignInThisDevice();
+		LoginAtTheStarMap();
+		CShipComponent extractor = G.PlayerData.AddComponent(200);
+		FitAndUpgrade(extractor, Open(S.kEngineering).m_grid[0, 0]);
+		int metal = G.PlayerData.GetCurrency(0);
+		RunUntil(() => G.PlayerData.m_data.SaveObject() == null);
+		TimeSpan left = extractor.UpgradingTimeRemaining;
+
+		NewScene();
+		ShutdownStaticData();
+		BootToStarMap();
+		CShipComponent back = G.PlayerData.Components.Single();
+		Assert.True(back.Slotted && back.Upgrading && back.Level == 1 && G.PlayerData.GetCurrency(0) == metal);
+		Assert.InRange(back.UpgradingTimeRemaining, left - TimeSpan.FromMinutes(1), left);
+		back.m_timeStartedUpgrading = back.m_timeStartedUpgrading.AddMinutes(-120);
+		RunUntil(() => back.Level == 2 && !back.Upgrading);
+		Assert.True((int)Saved(back)["itemID"] == 201 && Saved(back)["upgradeItemID"] == null);
 	}
 
 	[Fact]

@@ -41,6 +41,14 @@ public abstract class ServerTest : GameTest
 		File.WriteAllText(Path.Combine(m_data, "HonorLogin"), "ANON:\tid\n");
 	}
 
+	/// <summary>Logs in from the saved login file, as start-up does, until the player's sector opens its star map.</summary>
+	protected static void LoginAtTheStarMap()
+	{
+		CWindowManager.Singleton.CloseWindow("StarMap");
+		CHonorNetworkManager.Singleton.Login(null);
+		RunUntil(() => IsOpen("StarMap"));
+	}
+
 	/// <summary>The first scene's root object with the flow, as the start makes it.</summary>
 	protected static GameObject Boot()
 	{

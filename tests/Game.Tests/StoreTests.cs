@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -62,22 +61,23 @@ public class StoreTests : ServerTest
 		Assert.True(Dialog.m_title.text == "Not enough Prestige" && Player.GetCurrency(2) == 10 && CWarpChargeManager.Singleton.WarpCharges == 1);
 		Click(Dialog, "B1");
 
-		// With enough, the counter missiles go to stock, and the refill fills the charges; the gems are saved.
+		// With enough, the counter missiles go to stock, and the refill fills the charges.
 		Player.m_data.m_premiumCurrency = 1230;
 		int counters = Player.GetNumMissiles(1);
 		Buy("PremiumStore", 0);
 		Assert.True(Player.GetNumMissiles(1) == counters + 10 && Player.GetCurrency(2) == 30);
-		RunUntil(() => Player.m_data.SaveObject() == null);
 		Buy("PremiumStore", 1);
 		Assert.True(CWarpChargeManager.Singleton.WarpCharges == 3 && Player.GetCurrency(2) == 5);
 		Assert.Equal("Warp Charge Refill 0 $0", Listed("PremiumStore")[1]);
-		RunUntil(() => Player.m_data.SaveObject() == null);
-		WWW www = IMGameFace.OpenURL(IMGameFace.m_gameServerURL + "LoadPlayer.php", new WWWForm());
-		RunUntil(() => www.progress == 1f);
-		Assert.Equal(5, (int)JsonNode.Parse(www.text)["player"]["premiumCurrency"]);
 
-		// The app-store product is listed and not sold.
+		// Neither the refill at full charges nor the app-store product has a gem price: listed and not sold.
+		Click(Items("PremiumStore")[1], null);
 		Click(Items("PremiumStore")[2], null);
 		Assert.True(!IsOpen("ModalDialog") && Player.GetCurrency(2) == 5);
+
+		// Both purchases, made in a row, reach the server in order: a login after them has their missiles and gems.
+		CWindowManager.Singleton.CloseWindow("PremiumStore");
+		LoginAtTheStarMap();
+		Assert.True(Player.GetNumMissiles(1) == counters + 10 && Player.GetCurrency(2) == 5);
 	}
 }
