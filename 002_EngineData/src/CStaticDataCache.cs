@@ -324,6 +324,10 @@ public class CStaticDataCache : EditableDataObject
 		m_engagementDefs = m_engagementDefsProject.m_ptr.GetChildrenOfType<EngagementDef>();
 
 		m_officerBonusDefs = m_officerBonusProject.m_ptr.GetChildrenOfType<OfficerBonusDef>();
+		// The gold and PvP projects' bonuses are in the list too, so a dump holds what their sets point to.
+		m_officerBonusDefs.AddRange(m_goldOfficerBonusProject.m_ptr.GetChildrenOfType<OfficerBonusDef>());
+		m_officerBonusDefs.AddRange(m_pvpOfficerBonusProject.m_ptr.GetChildrenOfType<OfficerBonusDef>());
+		m_officerBonusDefs.AddRange(m_pvpGoldOfficerBonusProject.m_ptr.GetChildrenOfType<OfficerBonusDef>());
 		m_officerBonusSetDefs = m_officerBonusProject.m_ptr.GetChildrenOfType<OfficerBonusSetDef>();
 
 		m_goldOfficerBonusSetDefs = m_goldOfficerBonusProject.m_ptr.GetChildrenOfType<OfficerBonusSetDef>();
@@ -727,7 +731,7 @@ public class CStaticDataCache : EditableDataObject
 	//==============================================================================
 	public static OfficerBonusDef GetPvPOfficerBonusDef(string id)
 	{
-		// Searches the plain officer bonus list by unique id, not the PvP sets.
+		// Searches the officer bonus list (every bonus project's) by unique id, not the PvP sets.
 		for(int i = 0; i < s_instance.m_officerBonusDefs.Count; i++)
 		{
 			if(s_instance.m_officerBonusDefs[i].uniqueId == id)

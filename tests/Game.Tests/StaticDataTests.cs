@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DataEditor;
 using HonorData;
 using HonorStatic;
@@ -34,7 +35,7 @@ public class StaticDataTests : GameTest
 		Assert.Equal(2, cache.m_systemDefs[(int)CStaticDataCache.eShipSystemTypes.kWeapons].Count);
 		Assert.Equal(5, cache.m_componentDefs.Count);
 		Assert.Equal(2, CCrewController.s_crewDefs.Count);
-		Assert.Equal(new[] { 3, 5, 2, 2, 1, 5, 1, 2, 2, 1 }, new[] { cache.m_missileDefs.Count, cache.m_shipDefs.Count,
+		Assert.Equal(new[] { 3, 5, 2, 2, 1, 5, 1, 2, 5, 1 }, new[] { cache.m_missileDefs.Count, cache.m_shipDefs.Count,
 			cache.m_roomLayouts.Count, cache.m_backgroundDefs.Count, cache.m_bridgeBackgroundDefs.Count, cache.m_cargoPodDefs.Count,
 			cache.m_characterPortraits.Count, cache.m_hintEventData.Count, cache.m_officerBonusDefs.Count, cache.m_pvpOfficerBonusSetDefs.Count });
 		Assert.IsType<GameObject>(cache.m_componentInvAtlas.m_prefabAsset.m_asset);
@@ -166,5 +167,9 @@ public class StaticDataTests : GameTest
 		Assert.DoesNotContain("clash", Log(CStaticDataCache.LoadFile));
 		Assert.Same(CStaticDataCache.GetGunneryDef(2), CStaticDataCache.GetShipDef(2).m_weaponsSystemDef);
 		Assert.Same(CStaticDataCache.GetComponentDef(201), CStaticDataCache.GetComponentDef(200).m_nextLevel);
+		// The gold and PvP bonuses are in the dump, so their sets answer as the built cache did.
+		Assert.Equal(new[] { "Overcharge", "Shield Boost", "PvP Overcharge", "PvP Overcharge" }, new[] { CStaticDataCache.GetGoldOfficerBonusDefSet(1).m_bonusDefs[0],
+			CStaticDataCache.GetPvPOfficerBonusDefSet().m_bonusDefs[0], CStaticDataCache.GetPvPGoldOfficerBonusDefSet().m_bonusDefs[0],
+			CStaticDataCache.GetPvPOfficerBonusDef(31) }.Select(b => b.m_bonusData.m_name));
 	}
 }
