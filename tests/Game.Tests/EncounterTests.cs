@@ -109,28 +109,59 @@ public class EncounterTests : ServerTest
 	}
 
 	[Fact]
-	public void OverThreeFightsTheStockLosesOnlyTheMissilesFiredAndGainsTheLoot()
+	public void OverThreeFightsTheHullStockStaysUnlimitedTheLootsBPLsAreCountedAndUnfiredOnesGoBack()
 	{
 		BootToStarMap();
 		CPlayer player = Globals.PlayerData;
-		int components = player.Components.Count, fired = 0;
+		int components = player.Components.Count;
 		for (int fight = 0; fight < 3; fight++)
 		{
 			CWindowManager.Singleton.OpenWindow("StarMap");
 			Engage("Story 1");
-			CMissileBattery battery = ((CCombatUI)Window("CombatUI")).m_batteryButton.m_battery;
-			RunUntil(() =>
+			// From the second fight on, the second battery takes one of the BPLs the loot gave (two a fight, the
+			// unfired ones back in stock after each) and never fires it.
+			CCombatUI combat = (CCombatUI)Window("CombatUI");
+			if (fight > 0)
 			{
-				bool loaded = battery.m_loadedMissile != null;
-				bool over = FireUntilOver();
-				fired += loaded && battery.m_loadedMissile == null ? 1 : 0;
-				return over;
-			}, 0.05f, 2000, 0);
+				Click(combat.m_batteryButtons[1].m_menuButton, null);
+				Click(combat.m_missileMenu.transform.GetChild(2), null);
+				Assert.Equal(2 * fight - 1, player.GetNumMissiles(2));
+			}
+			RunUntil(FireUntilOver, 0.05f, 2000, 0);
 			Click(Window("AfterCombat"), "Victory/Continue");
 		}
-		Assert.Equal(20 - fired + 3 * 2, player.GetNumMissiles(0));
+		Assert.Equal(new[] { -1, 3 * 2 }, new[] { player.GetNumMissiles(0), player.GetNumMissiles(2) });
 		Assert.Equal(new[] { 500 + 3 * 50, 100 + 3 * 10 }, new[] { player.m_data.m_metal, player.m_data.m_crystal });
 		Assert.Equal(new[] { 400, 200, 400, 200, 400, 200 }, player.Components.Skip(components).Select(c => c.m_itemID));
+	}
+
+	[Fact]
+	public void ASignedInPlayerAtSector02WinsFiveFightsAndAPvPMatchOnUnlimitedHullMissiles()
+	{
+		SignInThisDevice();
+		BootToStarMap();
+		Assert.Equal("sector_02", Globals.m_sectorData.uniqueId);
+		// A new account holds three warp charges; five travels need five.
+		CWarpChargeManager.Singleton.WarpCharges = 5;
+		for (int fight = 0; fight < 6; fight++)
+		{
+			CWindowManager.Singleton.OpenWindow("StarMap");
+			if (fight < 5)
+				Engage("Story 2");
+			else
+				FightThePvPAI();
+			CBatteryButton button = ((CCombatUI)Window("CombatUI")).m_batteryButton;
+			RunUntil(() =>
+			{
+				Assert.True(button.m_infinity.activeSelf || !IsOpen("CombatUI"));
+				return FireUntilOver();
+			}, 0.05f, 2000, 0);
+			Assert.True(Fight.PlayerVictorious);
+			if (fight == 5)
+				Click(Window("AfterCombat"), "Rank/Continue");
+			Click(Window("AfterCombat"), "Victory/Continue");
+		}
+		Assert.Equal(-1, Globals.PlayerData.GetNumMissiles(0));
 	}
 
 	[Fact]

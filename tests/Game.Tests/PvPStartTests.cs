@@ -106,13 +106,13 @@ public class PvPStartTests : ServerTest
 
 		// The player's salvo flies in both games under one id; the opponent's empties the player's hull,
 		// which the game reports: the relay ends the match, a star off the player and one to the opponent.
-		// The frigate's three batteries hold two each of the player's own twenty hull missiles; the shot's reload takes two more.
+		// The batteries fire the player's own hull missiles, unlimited: the infinity icon before and after the shot.
 		CBatteryButton battery = ((CCombatUI)Window("CombatUI")).m_batteryButton;
-		Assert.Equal("x14", battery.m_missileCount.text);
+		Assert.True(battery.m_infinity.activeSelf && battery.m_missileCount.text == "");
 		Click(battery, null);
 		int ours = Assert.Single(Fight.m_activeSalvos.Keys);
 		Engine.Frame(0.02f);
-		Assert.Equal("x12", battery.m_missileCount.text);
+		Assert.True(battery.m_infinity.activeSelf && Globals.PlayerData.GetNumMissiles(0) == -1);
 		Fight.GetPlayerShip().PlayerData.Ship.HullHealth = 2;
 		opponent.Send(new ClientPacket(new FireMissilesClient { matchID = matchID, batteryID = 0, type = 0, numMissiles = 2, salvoID = 9 }));
 		RunUntil(() => { opponent.DispatchPackets(); return received.Exists(p => p is BattleFinishedServer); }, 0.05f, 1000);

@@ -47,7 +47,7 @@ public class SectorTests : ServerTest
 		// The tutorial table's start: the player's own ship of def 1 with its systems, rooms and first-level officers.
 		CPlayer p = G.PlayerData;
 		Assert.True(p.m_player && p.Ship.m_data.m_defID == 1);
-		Assert.Equal("500 100 10 20 10", p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " " + p.GetNumMissiles(0) + " " + p.GetNumMissiles(1));
+		Assert.Equal("500 100 10 -1 10", p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " " + p.GetNumMissiles(0) + " " + p.GetNumMissiles(1));
 		foreach (CPlayerShipSystem system in p.Ship.Systems)
 			Assert.True(system.m_grid != null && system.Officer.m_data.m_level == 1 && system.Officer.Systems.Contains(system));
 		Assert.Equal(eOfficerType.kEngineering, p.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kEngineering).Officer.m_data.m_type);

@@ -121,6 +121,7 @@ public class StartupTests : ServerTest
 		p.Ship.m_data.m_defID = 2;
 		p.m_officers[1].m_data = p.m_officers[1].m_data.NextLevelData;
 		p.StartLoadingMissile(0, 4);
+		p.StartLoadingMissile(1, 4);
 		p.m_pvpData.Add(new CPvPData(5));
 		// A gem reward is sent at once, with the rest of the player.
 		p.AddCurrency(25, 2);
@@ -129,7 +130,7 @@ public class StartupTests : ServerTest
 
 		Login("ANON:", "x");
 		p = Globals.PlayerData;
-		Assert.Equal("Ann 500 100 35 2 16 10 5", p.m_data.PvpName + " " + p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " "
+		Assert.Equal("Ann 500 100 35 2 -1 6 5", p.m_data.PvpName + " " + p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " "
 			+ p.Ship.m_data.m_defID + " " + p.GetNumMissiles(0) + " " + p.GetNumMissiles(1) + " " + p.m_pvpData[0].m_points);
 		Assert.Equal(2, p.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kBridge).Officer.m_data.m_level);
 	}
