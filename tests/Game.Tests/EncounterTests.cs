@@ -32,7 +32,7 @@ public class EncounterTests : ServerTest
 		Assert.False(map.m_menu.gameObject.activeSelf);
 
 		WarpTo("Story 1");
-		Assert.Equal(2, CWarpChargeManager.Singleton.WarpCharges);
+		Assert.Equal(4, CWarpChargeManager.Singleton.WarpCharges);
 		Assert.Equal(1, Globals.m_currentSectorEntry.m_storyMissionNumber);
 		Assert.Equal("A pirate scout turns to meet you.", ((CHonorDialogUI)Window("HonorDialog")).m_text.text);
 		Click(Window("HonorDialog"), "Continue");
@@ -141,8 +141,6 @@ public class EncounterTests : ServerTest
 		SignInThisDevice();
 		BootToStarMap();
 		Assert.Equal("sector_02", Globals.m_sectorData.uniqueId);
-		// A new account holds three warp charges; five travels need five.
-		CWarpChargeManager.Singleton.WarpCharges = 5;
 		for (int fight = 0; fight < 6; fight++)
 		{
 			CWindowManager.Singleton.OpenWindow("StarMap");

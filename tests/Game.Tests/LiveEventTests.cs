@@ -267,7 +267,7 @@ public class LiveEventPlayTests : ServerTest
 		RunUntil(() => Globals.m_currentSectorFilename == "Encounters/Honor_Sector_01" && !Globals.ChangingSectors);
 		Assert.True(Live.m_playingLiveEvent && IsOpen("StarMap") && !IsOpen("NewsPage"));
 		Assert.Equal(type != 0, IsOpen("HonorDialog"));
-		Assert.Equal(new[] { type == 2 ? 10 : 5, 3 }, new[] { Globals.PlayerData.GetCurrency(2), CWarpChargeManager.Singleton.WarpCharges });
+		Assert.Equal(new[] { type == 2 ? 10 : 5, 5 }, new[] { Globals.PlayerData.GetCurrency(2), CWarpChargeManager.Singleton.WarpCharges });
 		if (type == 0)
 			return;
 
@@ -315,7 +315,7 @@ public class LiveEventPlayTests : ServerTest
 	[Fact]
 	public void APlayerWithExactlyTheEventsWarpChargesFightsItsEncounterThenIsShortOfThem()
 	{
-		Schedule(1, "2035-01-01 00:00:00", 3);
+		Schedule(1, "2035-01-01 00:00:00", 5);
 		CNewsUI news = StartAndOpenTheNews();
 		// The charges taken at the instructions pay for the event's trip to its encounter.
 		Click(news, "Medium");

@@ -51,10 +51,10 @@ public class SectorTests : ServerTest
 		foreach (CPlayerShipSystem system in p.Ship.Systems)
 			Assert.True(system.m_grid != null && system.Officer.m_data.m_level == 1 && system.Officer.Systems.Contains(system));
 		Assert.Equal(eOfficerType.kEngineering, p.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kEngineering).Officer.m_data.m_type);
-		// 3 warp charges of 3: a travel uses one.
-		Assert.Equal("3 3", CWarpChargeManager.Singleton.WarpCharges + " " + CWarpChargeManager.Singleton.MaxWarpCharges);
+		// 5 warp charges of 5: a travel uses one.
+		Assert.Equal("5 5", CWarpChargeManager.Singleton.WarpCharges + " " + CWarpChargeManager.Singleton.MaxWarpCharges);
 		G.GameFlow.Travel(new HonorData.Encounter());
-		Assert.Equal(2, CWarpChargeManager.Singleton.WarpCharges);
+		Assert.Equal(4, CWarpChargeManager.Singleton.WarpCharges);
 
 		// A signed-in player without a saved location goes to sector 02, with the same camera.
 		SignInThisDevice();

@@ -42,7 +42,7 @@ public class StaticDataTests : GameTest
 		Assert.Equal(9, cache.m_officerDefs.Count);
 		Assert.Equal(3, cache.m_pvpRankData.Count);
 		Assert.Equal(2, cache.m_outpostData[0].m_items.Count);
-		Assert.Equal(3, cache.m_tutorialInitializationData.m_numWarpCharges);
+		Assert.Equal(5, cache.m_tutorialInitializationData.m_numWarpCharges);
 		Assert.NotNull(cache.m_dmgMiniGameValues);
 		Assert.Equal(20, cache.m_globalStaticValues.m_continueCombatCost);
 	}

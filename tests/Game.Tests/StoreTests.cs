@@ -54,7 +54,7 @@ public class StoreTests : ServerTest
 		Assert.True(Dialog.m_title.text == "Not enough Prestige" && Player.GetCurrency(2) == 10);
 		Click(Dialog, "B2");
 		Assert.True(IsOpen("PremiumStore"));
-		Assert.Equal(new[] { "Counter Missile x10 10 1,200", "Warp Charge Refill 2 25", "Gems x100 100 $4.99" }, Listed("PremiumStore"));
+		Assert.Equal(new[] { "Counter Missile x10 10 1,200", "Warp Charge Refill 4 50", "Gems x100 100 $4.99" }, Listed("PremiumStore"));
 
 		// Short of gems, the refill changes nothing.
 		Buy("PremiumStore", 1);
@@ -62,12 +62,12 @@ public class StoreTests : ServerTest
 		Click(Dialog, "B1");
 
 		// With enough, the counter missiles go to stock, and the refill fills the charges.
-		Player.m_data.m_premiumCurrency = 1230;
+		Player.m_data.m_premiumCurrency = 1255;
 		int counters = Player.GetNumMissiles(1);
 		Buy("PremiumStore", 0);
-		Assert.True(Player.GetNumMissiles(1) == counters + 10 && Player.GetCurrency(2) == 30);
+		Assert.True(Player.GetNumMissiles(1) == counters + 10 && Player.GetCurrency(2) == 55);
 		Buy("PremiumStore", 1);
-		Assert.True(CWarpChargeManager.Singleton.WarpCharges == 3 && Player.GetCurrency(2) == 5);
+		Assert.True(CWarpChargeManager.Singleton.WarpCharges == 5 && Player.GetCurrency(2) == 5);
 		Assert.Equal("Warp Charge Refill 0 $0", Listed("PremiumStore")[1]);
 
 		// Neither the refill at full charges nor the app-store product has a gem price: listed and not sold.
