@@ -24,14 +24,20 @@ public class RoomTests : ServerTest
 
 	static CUIEventReceiver[] Items() { return Room.m_inventory.m_itemTable.GetComponentsInChildren<CUIEventReceiver>(); }
 
-	/// <summary>Drags the component from the room's inventory onto the pad, ends its fitting, and starts its upgrade with the selection's Upgrade.</summary>
-	static void FitAndUpgrade(CShipComponent component, CShipRoomTile pad)
+	/// <summary>Drags the component from the room's inventory onto the pad and ends its fitting.</summary>
+	static void Fit(CShipComponent component, CShipRoomTile pad)
 	{
 		GameObject item = Items().Single(i => i.m_storedData == component).gameObject;
 		UICamera.Notify(item, "OnDragStart", null);
 		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", item);
 		component.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
 		Engine.Frame(0.02f);
+	}
+
+	/// <summary>Fits the component on the pad and starts its upgrade with the selection's Upgrade.</summary>
+	static void FitAndUpgrade(CShipComponent component, CShipRoomTile pad)
+	{
+		Fit(component, pad);
 		Click(pad.m_ui, null);
 		Click(Room, "Selection/Upgrade");
 		RunUntil(() => component.Upgrading);
@@ -191,12 +197,7 @@ public class RoomTests : ServerTest
 			back = G.PlayerData.Components.Single();
 			pad = Open(S.kEngineering).m_grid[0, 0];
 			if (i > 0)
-			{
-				UICamera.Notify(Items().Single().gameObject, "OnDragStart", null);
-				UICamera.Notify(pad.m_ui.gameObject, "OnDrop", Items().Single().gameObject);
-				back.m_timeStartedSlotting = DateTime.UtcNow.AddSeconds(-31);
-				Engine.Frame(0.02f);
-			}
+				Fit(back, pad);
 			Assert.True(back.Collecting);
 			DragToInventory(pad);
 			Assert.True(back.Unslotted && pad.m_currState.SlottedComponent == null && Items().Single().m_storedData == back);
