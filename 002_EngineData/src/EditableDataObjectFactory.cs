@@ -122,7 +122,8 @@ public class EditableDataObjectFactory {
         {
             DataEditor.EditableDataObject eObj = null;
 	    RegistryObj rObj = null;
-            s_objectRegistry.TryGetValue(s_pendingFixups[i].m_objectId, out rObj);
+            if(s_pendingFixups[i].m_objectId != null)
+                s_objectRegistry.TryGetValue(s_pendingFixups[i].m_objectId, out rObj);
             if(rObj != null)
                 eObj = rObj.m_obj;
             if(eObj != null)
@@ -132,13 +133,13 @@ public class EditableDataObjectFactory {
                 && s_pendingFixups[i].m_rank2Index > -1)
                 {
                     FieldInfo fi = s_pendingFixups[i].m_mi as FieldInfo;
-                    Array arr = (Array)fi.GetValue(s_pendingFixups[i].m_objTofixup);
+                    Array arr = (Array)(fi != null ? fi.GetValue(s_pendingFixups[i].m_objTofixup) : (s_pendingFixups[i].m_mi as PropertyInfo).GetValue(s_pendingFixups[i].m_objTofixup, null));
                     arr.SetValue(eObj, s_pendingFixups[i].m_rank1Index, s_pendingFixups[i].m_rank2Index);
                 }
                 else if(s_pendingFixups[i].m_rank1Index > -1)
                 {
                     FieldInfo fi = s_pendingFixups[i].m_mi as FieldInfo;
-                    IList arr = (IList)fi.GetValue(s_pendingFixups[i].m_objTofixup);
+                    IList arr = (IList)(fi != null ? fi.GetValue(s_pendingFixups[i].m_objTofixup) : (s_pendingFixups[i].m_mi as PropertyInfo).GetValue(s_pendingFixups[i].m_objTofixup, null));
                     arr[s_pendingFixups[i].m_rank1Index] = eObj;
                 }
                 else if(s_pendingFixups[i].m_mi.MemberType == MemberTypes.Field)
@@ -231,12 +232,14 @@ public class EditableDataObjectFactory {
         else if(jsonVal is Hashtable) //The value in theory can be an object or another collection
         {
             // Uses the member's current value. The member must already hold an instance for
-            // FillObject to fill.
+            // FillObject to fill; a struct is filled in a copy, which is written back.
             if(f != null)
                 newObj = f.GetValue(parent);
             else
                 newObj = p.GetValue(parent, null);
             FillObject(newObj, jsonVal as Hashtable);
+            if(elementType.IsValueType)
+                SetFillValue(parent, f, p, newObj);
         }
         else
         {
@@ -369,91 +372,96 @@ public class EditableDataObjectFactory {
         }
 
 
-        FieldInfo[] fields = t.GetFields();
-        PropertyInfo[] properties = t.GetProperties();
-
-        foreach(DictionaryEntry kv in ht)
+        try
         {
-            string key = kv.Key as string;
-            FieldInfo fi = FindField(fields, key);
-            // The field lookup runs before this check, but the $type key never reaches the
-            // member-setting code.
-            if(key.Equals(EditableDataObjectFactory.TYPE_SPECIFIER))
-                continue;
-            if(fi != null)
-            {
-                if(kv.Value != null)
-                {
-                    object newObj = CreateSubObject(kv.Value, fi.FieldType, obj, fi, prj);
-                    fi.SetValue(obj,newObj);
-                }
-                else
-                    fi.SetValue(obj,null);
-            }
-            else
-            {
-                PropertyInfo pi = FindProperty(properties, key);
-                if(pi != null)
-                {
-                    // Unlike fields, a null JSON value for a property still goes through
-                    // CreateSubObject.
-                    object newObj = CreateSubObject(kv.Value, pi.PropertyType, obj, pi, prj);
-                    pi.SetValue(obj, newObj, null);
-                }
-            }
-        }
-        
-        DataEditor.EditableDataObjectAsset asset = obj as DataEditor.EditableDataObjectAsset;
-        if(asset != null)
-        {
+            FieldInfo[] fields = t.GetFields();
+            PropertyInfo[] properties = t.GetProperties();
 
-        	// Assets listed under a project's referencedProjects member are only deserialized, not
-        	// loaded. Every other asset is handed to the asset manager with the current loaded
-        	// asset.
-        	if(!((parent is DataEditor.ProjectObject) && parentInfo.Name.Contains("referencedProjects")))
-        	{
-        		CAssetManager.Singleton.LoadAsset(asset, m_currentLoadedAsset);
-        	}
-
-        }
-        if(eo != null)
-        {
-            if(eo.uniqueId == null)
+            foreach(DictionaryEntry kv in ht)
             {
-                CIdolDebug.PrintError("Error, object of type " + t.ToString() + " has no uniqueid. This probably means that it's an editabledataobject on game side, but not on tool side");
-            }
-            else
-            {
-                // A duplicate id from the same project replaces the registered object. A duplicate
-                // from another project keeps the first one. Non-Registerable objects are never
-                // added, so pointers to them stay pending.
-                if(s_objectRegistry.ContainsKey(eo.uniqueId))
+                string key = kv.Key as string;
+                FieldInfo fi = FindField(fields, key);
+                // The field lookup runs before this check, but the $type key never reaches the
+                // member-setting code.
+                if(key.Equals(EditableDataObjectFactory.TYPE_SPECIFIER))
+                    continue;
+                if(fi != null)
                 {
-                    CIdolDebug.PrintError("Possible object clash, registering an object that's already in the registry");
-                    RegistryObj rObj = s_objectRegistry[eo.uniqueId];
-                    if(rObj.m_project == prj)
+                    if(kv.Value != null)
                     {
-                        rObj.m_obj = eo;
+                        object newObj = CreateSubObject(kv.Value, fi.FieldType, obj, fi, prj);
+                        fi.SetValue(obj,newObj);
                     }
                     else
-                    {
-                        CIdolDebug.PrintError("Error: Prj on the same, Possible object clash,not registering an object that's already in the registry");
-                    }
-
+                        fi.SetValue(obj,null);
                 }
-                else if(eo.Registerable)
+                else
                 {
-                    RegistryObj rObj = new RegistryObj();
-                    rObj.m_obj = eo;
-                    rObj.m_project = prj;
-                    EditableDataObjectFactory.s_objectRegistry.Add(eo.uniqueId, rObj);
+                    PropertyInfo pi = FindProperty(properties, key);
+                    if(pi != null)
+                    {
+                        // Unlike fields, a null JSON value for a property still goes through
+                        // CreateSubObject.
+                        object newObj = CreateSubObject(kv.Value, pi.PropertyType, obj, pi, prj);
+                        pi.SetValue(obj, newObj, null);
+                    }
+                }
+            }
+        
+            DataEditor.EditableDataObjectAsset asset = obj as DataEditor.EditableDataObjectAsset;
+            if(asset != null)
+            {
+
+            	// Assets listed under a project's referencedProjects member are only deserialized, not
+            	// loaded. Every other asset is handed to the asset manager with the current loaded
+            	// asset.
+            	if(!((parent is DataEditor.ProjectObject) && parentInfo.Name.Contains("referencedProjects")))
+            	{
+            		CAssetManager.Singleton.LoadAsset(asset, m_currentLoadedAsset);
+            	}
+
+            }
+            if(eo != null)
+            {
+                if(eo.uniqueId == null)
+                {
+                    CIdolDebug.PrintError("Error, object of type " + t.ToString() + " has no uniqueid. This probably means that it's an editabledataobject on game side, but not on tool side");
+                }
+                else
+                {
+                    // A duplicate id from the same project replaces the registered object. A duplicate
+                    // from another project keeps the first one. Non-Registerable objects are never
+                    // added, so pointers to them stay pending.
+                    if(s_objectRegistry.ContainsKey(eo.uniqueId))
+                    {
+                        CIdolDebug.PrintError("Possible object clash, registering an object that's already in the registry");
+                        RegistryObj rObj = s_objectRegistry[eo.uniqueId];
+                        if(rObj.m_project == prj)
+                        {
+                            rObj.m_obj = eo;
+                        }
+                        else
+                        {
+                            CIdolDebug.PrintError("Error: Prj on the same, Possible object clash,not registering an object that's already in the registry");
+                        }
+
+                    }
+                    else if(eo.Registerable)
+                    {
+                        RegistryObj rObj = new RegistryObj();
+                        rObj.m_obj = eo;
+                        rObj.m_project = prj;
+                        EditableDataObjectFactory.s_objectRegistry.Add(eo.uniqueId, rObj);
+                    }
                 }
             }
         }
-        
-        if(po != null)
+        finally
         {
-            CAssetManager.Singleton.Pop();
+            if(po != null)
+            {
+                CAssetManager.Singleton.Pop();
+            }
         }
         return obj;
     }
@@ -550,7 +558,7 @@ public class EditableDataObjectFactory {
             catch(Exception e)
             {
                 CIdolDebug.PrintWarning("Attempting to set value: " + parent.ToString() + " - Member: " + parentInfo.Name);
-                CIdolDebug.PrintWarning("JsonVal: " + jsonVal.GetType().ToString() + " - ElementType: " + elementType.ToString());
+                CIdolDebug.PrintWarning("JsonVal: " + (jsonVal == null ? "null" : jsonVal.GetType().ToString()) + " - ElementType: " + elementType.ToString());
                 CIdolDebug.PrintError("Error converting type " + e.Message);
             }
         }
@@ -806,7 +814,9 @@ public class EditableDataObjectFactory {
         System.Collections.IEnumerable items = fieldValue as System.Collections.IEnumerable;
         foreach(object item in items)
         {
-            if(item.GetType().IsGenericType && item.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            if(item == null)
+                arr.Add(null);
+            else if(item.GetType().IsGenericType && item.GetType().GetGenericTypeDefinition() == typeof(List<>))
                 arr.Add(HashList(item));
             else if(item.GetType() == typeof(string)) //string is a class but has to be treated like a value
                 arr.Add(item);
@@ -816,6 +826,8 @@ public class EditableDataObjectFactory {
                 arr.Add(subHt);
                 HashObject(item, subHt);
             }
+            else if(item.GetType().IsEnum)
+                arr.Add(item.ToString());
             else
                 arr.Add(item);
         }

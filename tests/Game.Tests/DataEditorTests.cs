@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using DataEditor;
 using EngineData;
@@ -17,14 +18,23 @@ public class TestRow : DatabaseObject
 	public string m_text;
 }
 
-/// <summary>Pointers held in a property, a List and a 2-D array, and one saved as a reference.</summary>
+/// <summary>Pointers held in a property, a List, a List property and a 2-D array, and one saved as a reference.</summary>
 public class PointerHolder
 {
 	public ImageData Image { get; set; }
+	public List<ImageData> Listed { get; set; }
 	public List<ImageData> m_list;
 	public ImageData[,] m_grid;
 	[EditableSerializeAttrFlags(EditableSerializeAttrFlags.eFlagType.kPointer)]
 	public ImageData m_saved;
+}
+
+/// <summary>Lists of enums and of strings, and a value-typed property.</summary>
+public class ListHolder
+{
+	public List<ParticleEmitterData.Pivot> m_pivots;
+	public List<string> m_names;
+	public int Count { get; set; }
 }
 
 /// <summary>Takes the messages that CGameFlow registers with the table manager.</summary>
@@ -130,13 +140,46 @@ public class DataEditorTests : GameTest
 		ImageData target = new ImageData { uniqueId = "img9" };
 		EditableDataObjectFactory.s_objectRegistry["img9"] = new EditableDataObjectFactory.RegistryObj { m_obj = target };
 		string pointer = "{\"$type\":\"DataEditor.EditableDataObjectPointer\",\"refUniqueId\":\"img9\"}";
-		Hashtable ht = (Hashtable)MiniJSON.jsonDecode("{\"Image\":" + pointer + ",\"list\":[null," + pointer + "],\"grid\":[[null,null],[null," + pointer + "]]}");
+		Hashtable ht = (Hashtable)MiniJSON.jsonDecode("{\"Image\":" + pointer + ",\"list\":[null," + pointer + "],\"Listed\":[" + pointer + "],\"grid\":[[null,null],[null," + pointer + "]]}");
 		PointerHolder holder = (PointerHolder)EditableDataObjectFactory.CreateObject(typeof(PointerHolder), ht, null, null, null);
 		Assert.True(EditableDataObjectFactory.FixupPointers());
 		Assert.Same(target, holder.Image);
 		Assert.Same(target, holder.m_list[1]);
 		Assert.Same(target, holder.m_grid[1, 1]);
 		Assert.Null(holder.m_grid[1, 0]);
+		Assert.Same(target, holder.Listed[0]);
+
+		// A pointer saved without an id stays pending; the others are still fixed up.
+		ht = (Hashtable)MiniJSON.jsonDecode("{\"list\":[" + pointer + ",{\"$type\":\"DataEditor.EditableDataObjectPointer\"}]}");
+		holder = (PointerHolder)EditableDataObjectFactory.CreateObject(typeof(PointerHolder), ht, null, null, null);
+		Assert.False(EditableDataObjectFactory.FixupPointers());
+		Assert.Same(target, holder.m_list[0]);
+	}
+
+	[Fact]
+	public void ListsSaveNullsAndEnumNamesAndFillingKeepsStructs()
+	{
+		ListHolder holder = new ListHolder { m_pivots = new List<ParticleEmitterData.Pivot> { ParticleEmitterData.Pivot.kBottom }, m_names = new List<string> { "a", null } };
+		Hashtable saved = new Hashtable();
+		EditableDataObjectFactory.HashObject(holder, saved);
+		Assert.Equal("kBottom", ((ArrayList)saved["m_pivots"])[0]);
+		saved["Count"] = null;
+		ListHolder back = (ListHolder)EditableDataObjectFactory.CreateObject(typeof(ListHolder), saved, null, null, null);
+		Assert.Equal(holder.m_pivots, back.m_pivots);
+		Assert.Equal(holder.m_names, back.m_names);
+		Assert.Equal(0, back.Count);
+
+		ParticleEmitterData emitter = new ParticleEmitterData();
+		EditableDataObjectFactory.FillObject(emitter, (Hashtable)MiniJSON.jsonDecode("{\"pos\":{\"y\":2}}"));
+		Assert.Equal(2f, emitter.m_pos.y);
+	}
+
+	[Fact]
+	public void AProjectThatFailsToLoadIsNoLongerBeingBuilt()
+	{
+		MakeGlobals();
+		Assert.ThrowsAny<Exception>(() => EditableDataObjectFactory.LoadProjectDebug("{\"$type\":\"DataEditor.ProjectObject\",\"Registerable\":true}"));
+		Assert.Empty((Stack<ProjectObject>)typeof(CAssetManager).GetField("m_building", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CAssetManager.Singleton));
 	}
 
 	static string WaitForMessage(StartReceiver receiver)
@@ -192,9 +235,11 @@ public class DataEditorTests : GameTest
 		Assert.Null(row.SaveObject());
 		row.AddPendingSave(PersistentDataObject.MemberName(() => row.m_gold), 5);
 		row.AddPendingSave("m_gold", 9);
+		row.AddPendingSave("m_max_hp", 3);
 		Hashtable saves = row.SaveObject();
 		Assert.Equal(7, saves["id"]);
 		Assert.Equal(9, saves["gold"]);
+		Assert.Equal(3, saves["max_hp"]);
 		row.SaveComplete();
 		Assert.Null(row.SaveObject());
 	}
