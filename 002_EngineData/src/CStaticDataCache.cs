@@ -554,7 +554,7 @@ public class CStaticDataCache : EditableDataObject
         for (int i = 0; i < s_instance.m_componentDefs.Count; i++)
         {
             if (s_instance.m_componentDefs[i].m_componentData != null &&
-                s_instance.m_componentDefs[i].m_onAnimData.uniqueId == uniqueId) {
+                s_instance.m_componentDefs[i].uniqueId == uniqueId) {
                 // Components with system type kNone fit every system and match any requested type.
                 if (s_instance.m_componentDefs[i].m_componentData.m_systemType == systemType ||
                    s_instance.m_componentDefs[i].m_componentData.m_systemType == eShipSystemTypes.kNone

@@ -21,7 +21,7 @@ public class PersistentDataObject
     {
         string nameOnly = string.Empty;
         
-        // "m_gold" saves under "gold", and "gold" saves as is. "m_max_hp" keeps only "max". Other
+        // "m_gold" saves under "gold", and "gold" saves as is. "m_max_hp" saves under "max_hp". Other
         // names log and are stored under an empty key.
         string[] parts = member.Split(new char[]{'_'});
         
@@ -31,7 +31,7 @@ public class PersistentDataObject
             nameOnly = parts[0];
         else
         if(parts[0] == "m")
-            nameOnly = parts[1];
+            nameOnly = member.Substring(2);
         else
         {
             CIdolDebug.Print("Member " + member + " is inconsistently named.  Unable to save magically!");

@@ -66,7 +66,8 @@ public class StaticDataTests : GameTest
 		Assert.Same(last, first.m_nextLevel.m_nextLevel);
 		Assert.Same(first, CStaticDataCache.GetFirstCompDefInUpgrade(last));
 		Assert.True(last.SameUpgradeTrack(CStaticDataCache.GetComponentDef(201)));
-		Assert.Same(CStaticDataCache.GetComponentDef(400), CStaticDataCache.GetComponentDef("anim_Refinery", CStaticDataCache.eShipSystemTypes.kShields));
+		Assert.Same(CStaticDataCache.GetComponentDef(400), CStaticDataCache.GetComponentDef("comp_Refinery", CStaticDataCache.eShipSystemTypes.kShields));
+		Assert.Same(CStaticDataCache.GetComponentDef(201), CStaticDataCache.GetComponentDef("comp_Extractor2", CStaticDataCache.eShipSystemTypes.kEngineering));
 		Assert.Equal(3, CStaticDataCache.GetComponentDefsByEffect(eSystemEffect.kCurrency1Creator, CStaticDataCache.eShipSystemTypes.kEngineering).Count);
 		Assert.Equal(1000, CStaticDataCache.GetCurrencyGeneratorMax(0, CStaticDataCache.GetComponentDef(201)));
 		Assert.Equal(2, CStaticDataCache.GetPurchasableCompDefs().Count);
