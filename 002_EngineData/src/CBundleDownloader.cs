@@ -98,6 +98,7 @@ public class CBundleDownloader : MonoBehaviour
  			m_currentDownloadBundleName = pair.Value.m_bundleName;
 			CIdolDebug.PrintConsole( "Downloading "+bundleUrl );
 			
+			bool written = false;
 			using( m_currentDownload = new WWW( bundleUrl ) )
 			{
 				yield return m_currentDownload;
@@ -107,7 +108,7 @@ public class CBundleDownloader : MonoBehaviour
 				}
 				else
 				{
-					WriteBundle( pair.Value.m_bundleName, m_currentDownload.bytes );
+					written = WriteBundle( pair.Value.m_bundleName, m_currentDownload.bytes );
 				}
 			}
 			m_currentDownload.Dispose();
@@ -116,11 +117,14 @@ public class CBundleDownloader : MonoBehaviour
 			DeleteSentinel( DOWNLOAD_SENTINEL_FILE );
 			yield return null;
 			
-			WriteSentinel( COPY_SENTINEL_FILE, pair.Value.m_bundleName );
-			CopyBundle( pair.Value.m_bundleName );
-			UnpdateVersionFile( pair.Key, pair.Value );
-			DeleteBundle( pair.Value.m_bundleName );
-			DeleteSentinel( COPY_SENTINEL_FILE );
+			if( written )
+			{
+				WriteSentinel( COPY_SENTINEL_FILE, pair.Value.m_bundleName );
+				CopyBundle( pair.Value.m_bundleName );
+				UnpdateVersionFile( pair.Key, pair.Value );
+				DeleteBundle( pair.Value.m_bundleName );
+				DeleteSentinel( COPY_SENTINEL_FILE );
+			}
 			m_currentDownloadBundleName = string.Empty;
 			yield return null;
 		}

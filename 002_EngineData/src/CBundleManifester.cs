@@ -173,7 +173,7 @@ public class CBundleManifester : MonoBehaviour
 		Destroy( gameObject );
 	}
 	
-	public void LoadVersions()
+	public void LoadVersions( bool resourceVersionReloaded = false )
 	{
 		string filename = Singleton1_6.BUNDLE_MANIFEST_FILENAME;
 		
@@ -217,8 +217,13 @@ public class CBundleManifester : MonoBehaviour
 		catch (Exception e)
 		{
 			CIdolDebug.PrintError("Exception Caught while loading "+Singleton1_6.BUNDLE_MANIFEST_FILENAME+": "+e);
+			if( resourceVersionReloaded )
+			{
+				StartCoroutine( CheckVersions() );
+				return;
+			}
 			LoadResourceVersion();
-			LoadVersions();
+			LoadVersions( true );
 		}
 	}
 	
@@ -248,6 +253,12 @@ public class CBundleManifester : MonoBehaviour
 		{
 			CIdolDebug.PrintWarningConsole( "Unable to parse Json file: " + URL );
 			CIdolDebug.PrintConsole( "Response " + www.text );
+			// no update this time: the bundles held are the ones to use
+			m_initialized = true;
+			if( m_callbackGO != null && m_callback.Length > 0 )
+			{
+				m_callbackGO.SendMessage( m_callback, null, SendMessageOptions.DontRequireReceiver );
+			}
 		}
 		else 
 		{

@@ -157,6 +157,15 @@ public class BundleTests : GameTest
 	}
 
 	[Fact]
+	public void AFailedVersionCheckStartsWithTheBundlesHeld()
+	{
+		// The server holds no version manifest, so its answer is no list of versions.
+		BundleStartReceiver receiver = Boot(StartServer());
+		RunUntil(() => receiver.m_calls == 1, frames: 200, sleep: 10);
+		Assert.False(CBundleManifester.Singleton.WaitingToUpdateBundle("Ships.bytes"));
+	}
+
+	[Fact]
 	public void NoNetworkShowsTheDialogAndRetryChecksAgain()
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;
