@@ -27,6 +27,7 @@ public class CAudioManager : MonoBehaviour {
 	static	AudioListener	mListener = null;
 
 	float					m_musicVol = 1.0f;
+	float					m_musicVolModifier = 1.0f;
 	float					m_soundVol = 1.0f;
 	static				int	s_maxVoices = 64;
 	bool					m_defLoop;
@@ -92,10 +93,9 @@ public class CAudioManager : MonoBehaviour {
 	public float MusicVol
 	{
 		get { return m_musicVol; }
-		// The setting is only saved when a music voice exists. When it does, the playing music
-		// gets the raw volume and drops the per-clip modifier and default volume that PlayMusic
-		// multiplies in.
-		set { m_musicVol = value; if (m_musicVoice!=null) { m_musicVoice.AudioSource.volume = m_musicVol; PlayerPrefs.SetFloat("MVol", value); } }
+		// The music voice keeps the per-clip modifier and default volume that PlayMusic multiplies
+		// in.
+		set { m_musicVol = value; if (m_musicVoice!=null) { m_musicVoice.AudioSource.volume = m_musicVol * m_musicVolModifier * DefVolume; } PlayerPrefs.SetFloat("MVol", value); }
 	}
 
 	void Init()
@@ -103,8 +103,8 @@ public class CAudioManager : MonoBehaviour {
 		m_soundVol = PlayerPrefs.GetFloat("SVol", m_soundVol);
 		m_musicVol = PlayerPrefs.GetFloat("MVol", m_musicVol);
 
-		// The AudioSource template is only instantiated when the inspector left it empty. When it
-		// was assigned, m_instSourceObject stays null and the GetComponent call below would throw.
+		// The AudioSource template is loaded only when the inspector left it empty; either way it
+		// is instantiated once here.
 		if (m_sourceObject == null)
 		{
 			m_sourceObject = (GameObject)Resources.Load("Audio/AudioSourceObject");
@@ -113,10 +113,10 @@ public class CAudioManager : MonoBehaviour {
 				CIdolDebug.Print("Unable to find AudioSourceObject");
 				return;
 			}
-			
-			m_instSourceObject = Instantiate(m_sourceObject) as GameObject;
-			DontDestroyOnLoad(m_instSourceObject);
 		}
+		
+		m_instSourceObject = Instantiate(m_sourceObject) as GameObject;
+		DontDestroyOnLoad(m_instSourceObject);
 		
 		// The listener is static, so it is looked up or created at most once per run. It is added
 		// to a camera only when the scene has no listener at all.
@@ -435,6 +435,7 @@ public class CAudioManager : MonoBehaviour {
 			// The final volume is the product of three factors, e.g. 0.8 music * 0.5 modifier *
 			// 1.0 default = 0.4. Play then stores it as the base for fades.
 			voice.AudioSource.volume = m_musicVol * playParams.VolumeModifier * DefVolume;
+			m_musicVolModifier = playParams.VolumeModifier;
 			voice.AudioSource.pitch = playParams.Pitch;
 			voice.AudioSource.gameObject.transform.position = playParams.SourcePosition;
 			voice.LoopCount = playParams.LoopCount;

@@ -15,7 +15,7 @@ public class HonorAudio
 	public static string COMP_POWER_UP = "CompPowerUp";
 	public static string COMP_INSTALL = "CompInstall";
 	public static string CONDUIT_INSTALL = "ConduitInstall";
-	public static string CONDUIT_UNINSTALL = "ConduitInstall";
+	public static string CONDUIT_UNINSTALL = "ConduitUninstall";
 	public static string ENEMY_EXPLODE_BIG = "EnemyExplodeBig";
 	public static string ENEMY_EXPLODE_SMALL = "EnemeyExplodeSmall";
 	public static string MINIGAME_START = "MinigameStart";

@@ -78,6 +78,11 @@ public class AudioTests : GameTest
 		am.SoundVol = 0.6f;
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("MVol", 1f));
 		Assert.Equal(0.6f, PlayerPrefs.GetFloat("SVol", 1f));
+
+		// Music played at half its volume stays at half when the music volume changes.
+		am.PlayMusic(new CAudioManager.CPlayParams(new AudioClip(), Vector3.zero, 0.5f, -1, 1f));
+		am.MusicVol = 0.8f;
+		Assert.Equal(0.4f, music.AudioSource.volume, 4);
 	}
 
 	[Fact]
@@ -155,6 +160,7 @@ public class AudioTests : GameTest
 		MakeGlobals();
 		CHonorAudioManager ham = CHonorAudioManager.Singleton;
 		Assert.Equal("PrestigeCollected", Play(HonorAudio.PRESTIGE_COLLECTED).SoundName);
+		Assert.Equal("ConduitUninstall", Play(HonorAudio.CONDUIT_UNINSTALL).SoundName);
 
 		ham.AddComponentSound(3);
 		AudioSource level = Sounding("ComponentLevel03");
@@ -192,6 +198,21 @@ public class AudioTests : GameTest
 		Frames(1);
 		Assert.Null(am.GetMusicVoice());
 		Assert.True(music == null);
+		am.MusicVol = 0.3f;
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("MVol", 1f));
+	}
+
+	[Fact]
+	public void ManagerWithItsVoiceTemplateSetBuildsItsVoices()
+	{
+		GameObject go = new GameObject("Audio");
+		go.SetActive(false);
+		CAudioManager am = go.AddComponent<CAudioManager>();
+		am.m_sourceObject = (GameObject)Resources.Load("Audio/AudioSourceObject");
+		go.SetActive(true);
+		Frames(1);
+		Assert.NotNull(am.GetMusicVoice());
+		Assert.NotNull(am.PlaySound(new CAudioManager.CPlayParams(new AudioClip(), Vector3.zero, 1f, 0, 1f)));
 	}
 
 	[Fact]
