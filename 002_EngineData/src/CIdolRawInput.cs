@@ -33,8 +33,10 @@ public class CIdolRawInput
     {
         // Reset new input state.. will be set in mouse button checks...
         s_buttonNewPress[0] = false;
-        // New-press flags stay true for only one Frame after the press.
+        // New-press and new-release flags stay true for only one Frame after the change.
         s_buttonNewPress[1] = false;
+        s_buttonNewRelease[0] = false;
+        s_buttonNewRelease[1] = false;
 
         // Four touches show the debug console. Five hide it and clear its log.
         if (Input.touchCount == 4)
@@ -64,6 +66,7 @@ public class CIdolRawInput
             if (s_buttonPressed[1] == false)
             {
                 s_buttonNewPress[1] = true;
+                m_lastZoomPos = 0;
             }
             s_buttonPressed[1] = true;
 
@@ -72,8 +75,8 @@ public class CIdolRawInput
 
             float currentPos = Vector2.Distance(firstTouch.position, secondTouch.position);
 
-            // m_lastZoomPos starts at 0, so the first pinch frame with the touches apart gives
-            // +0.1.
+            // m_lastZoomPos is 0 as each pinch starts, so its first frame with the touches apart
+            // gives +0.1.
             if (m_lastZoomPos > currentPos)
             {
                 delta = -0.1f;

@@ -44,7 +44,9 @@ public class InputTests : GameTest
 		Assert.Empty(m_events);
 		Mouse(true, 120, 60);
 		Mouse(false, 120, 60);
+		Assert.True(CIdolRawInput.s_buttonNewRelease[0]);
 		Engine.Frame(0.02f);
+		Assert.False(CIdolRawInput.s_buttonNewRelease[0]);
 		Assert.Equal(new[] { "kLPress 100,50", "kLDrag 120,60", "kLRelease 120,60" }, m_events.ToArray());
 
 		m_events.Clear();
@@ -123,6 +125,15 @@ public class InputTests : GameTest
 		Engine.Frame(0.02f);
 		Engine.Frame(0.02f);
 		Assert.Equal(new[] { "kZoom 0.1,0", "kZoomLeftSide 0.1,0", "kZoom -0.1,0", "kZoomLeftSide -0.1,0" }, m_events.ToArray());
+
+		// A second pinch, closer than where the first ended, starts as the first did.
+		m_events.Clear();
+		Engine.SetTouches();
+		Engine.Frame(0.02f);
+		Engine.SetTouches(At(140, 100), At(160, 100));
+		Engine.Frame(0.02f);
+		Engine.Frame(0.02f);
+		Assert.Equal(new[] { "kZoom 0.1,0", "kZoomLeftSide 0.1,0" }, m_events.ToArray());
 	}
 
 	[Fact]
