@@ -52,10 +52,9 @@ public class IMAnimatedSprite : MonoBehaviour, System.IComparable<IMAnimatedSpri
     {
         get
         {
-            // A looping animation never increments past zero only while playing; a finite
-            // animation stops with the count pinned at its loop total, so this reads false after
-            // completion.
-            return m_loopCount == 0;
+            // An endless animation plays until stopped; a finite animation stops with the count
+            // pinned at its loop total, so this reads false after completion.
+            return m_animData != null && (m_animData.m_numLoops == 0 || m_loopCount < m_animData.m_numLoops);
         }
     }
 
@@ -343,7 +342,7 @@ public class IMAnimatedSprite : MonoBehaviour, System.IComparable<IMAnimatedSpri
     }
     public bool OnScreen()
     {
-        if (m_sprite == null || m_panel == null)
+        if (m_sprite == null || m_panel == null || m_animData == null)
             return false;
 
         // Soft-clipped panels are always treated as on screen.
@@ -507,7 +506,7 @@ public class IMAnimatedSprite : MonoBehaviour, System.IComparable<IMAnimatedSpri
 
         SetVisibility();
         
-        m_frameNum = frameNum;
+        m_frameNum = (int)m_currentFrame;
 
         UISpriteData currentUiSpriteData = m_currentUiSpriteData;
 

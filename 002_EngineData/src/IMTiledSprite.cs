@@ -44,6 +44,7 @@ public class IMTiledSprite : MonoBehaviour
             {
                 m_sprites[offset] = spriteComponents[offset];
                 m_sprites[offset].gameObject.name = cellSd.m_spriteName;
+                m_sprites[offset].enabled = true;
             }
             else
             {

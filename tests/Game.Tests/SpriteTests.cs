@@ -40,21 +40,26 @@ public class SpriteTests : GameTest
 		{
 			Engine.Frame(0.25f);
 			shown += s.Sprite.spriteName;
+			Assert.Equal(i < 4, s.Playing);
 		}
 		// 4 frames a second at 0.25 s a frame; the wrap resumes after the lead-in frame; two loops.
 		Assert.Equal("a1a2a1a2a2", shown);
 		Assert.Equal(2, looped);
 		Assert.Equal(1, completed);
-		Assert.False(s.Playing);
+		// The last wrap keeps frame 2 on show, so frame 1 is not new.
+		Assert.False(s.NewFrame(1));
 
 		s.PlayAnim(Data<SpriteAnimData>("walk"), -1f);
 		Assert.Equal("a2", s.Sprite.spriteName);
 		Assert.Equal(1f, s.transform.localScale.x);
+		s.gameObject.AddComponent<UIPanel>();
 		Engine.Frame(0.25f);
 		Assert.Equal("a1", s.Sprite.spriteName);
 		s.SetFrame(0);
 		Assert.Equal("a0", s.Sprite.spriteName);
+		Assert.True(s.OnScreen());
 		s.StopAnim();
+		Assert.False(s.OnScreen());
 		Assert.False(s.Sprite.enabled);
 		Assert.Null(s.Sprite.spriteName);
 
@@ -100,6 +105,16 @@ public class SpriteTests : GameTest
 		Assert.Equal("t3", cells[3].gameObject.name);
 		Assert.Equal(65, cells[0].height);
 		Assert.Equal(36, cells[3].width);
+
+		// Cells turned off for a smaller image show again for a larger one.
+		SpriteTiledData data = Data<SpriteTiledData>("tiled");
+		Int2[] offsets = data.m_offsets;
+		data.m_offsets = new[] { offsets[0] };
+		t.SetTiledSprite(data);
+		Assert.False(cells[3].enabled);
+		data.m_offsets = offsets;
+		t.SetTiledSprite(data);
+		Assert.All(cells, c => Assert.True(c.enabled));
 	}
 
 	[Fact]
