@@ -35,7 +35,9 @@ public class CCameraAnimation : MonoBehaviour
         {
             m_animation.Stop();
             m_animation.Play(animName, playMode);
-            StartCoroutine(WaitForAnimEnd());
+            // A wait left from an earlier animation would call the new callback too early.
+            StopCoroutine("WaitForAnimEnd");
+            StartCoroutine("WaitForAnimEnd");
         }
     }
 

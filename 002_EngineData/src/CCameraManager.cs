@@ -394,8 +394,8 @@ public class CCameraManager
 
     public void TransferToUnity()
     {
-        // Only slot 0 is checked. Any other slot lacking a Unity or current camera will throw in
-        // the loop below.
+        // Only slot 0 stops the transfer. Another slot without a current camera is skipped, and
+        // one lacking a Unity camera will throw in the loop below.
         if (m_activeCameras[0].m_unityCamera == null
             || m_activeCameras[0].m_currCamera == null
             || m_activeCameras[0].m_currCamera.Forward.sqrMagnitude == 0.0f)
@@ -406,6 +406,10 @@ public class CCameraManager
         for (int x = 0; x < m_activeCameras.Count; x++)
         {
             ManagedCamera cam = m_activeCameras[x];
+            if (cam.m_currCamera == null)
+            {
+                continue;
+            }
 
             if (cam.m_currCamera.m_bExplicitRotation)
             {

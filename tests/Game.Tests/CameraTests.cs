@@ -57,6 +57,10 @@ public class CameraTests : GameTest
 		Assert.Same(overview, m_manager.GetCameraObject("ShipOverview"));
 		Assert.Equal(-5, overview.camera.depth);
 		Assert.Equal(57, overview.camera.fieldOfView, 3);
+
+		// A slot left without a camera is passed over.
+		m_manager.RemoveCamera(m_manager.GetCamera(typeof(CFixedCamera), "ShipOverview"));
+		m_manager.FixedFrame(0.02f);
 	}
 
 	[Fact]
@@ -216,5 +220,14 @@ public class CameraTests : GameTest
 		mover.transform.position = new Vector3(9, 9, 9);
 		Engine.Frame(0.02f);
 		Near(new Vector3(1, 2, 3), controller.Position);
+
+		// Started again halfway, only the second start calls back, a clip's length after it.
+		camAnim.StartAnim("Swoop", PlayMode.StopAll, () => calls++);
+		Engine.Run(0.5f, 0.02f);
+		camAnim.StartAnim("Swoop", PlayMode.StopAll, () => calls += 10);
+		Engine.Run(0.6f, 0.02f);
+		Assert.Equal(1, calls);
+		Engine.Run(0.5f, 0.02f);
+		Assert.Equal(11, calls);
 	}
 }
