@@ -257,7 +257,7 @@ public class GameObjectPoolManager
                 go.transform.parent = parent;
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = originalScale;
-                go.name = sourceObject + "_" + i.ToString();
+                go.name = sourceObject.name + "_" + i.ToString();
             }
 
             // A prefab may already carry the component, so add it only when it is missing.

@@ -119,6 +119,7 @@ public class CoreTests : GameTest
 		pools.PreloadObject(source, 2, parent.transform);
 		Assert.Equal(2, pools.GetNumFreeObjects(source));
 		Assert.Equal(2, parent.transform.childCount);
+		Assert.Equal("Missile_1", parent.transform.GetChild(1).name);
 		Assert.False(parent.transform.GetChild(0).gameObject.activeSelf);
 
 		GameObject a = pools.GetNextObject(source, true);
