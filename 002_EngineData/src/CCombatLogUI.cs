@@ -71,9 +71,9 @@ public class CCombatLogUI : MonoBehaviour
         LinkedListNode<UILabel> node = m_messageList.First;
         while (node != null)
         {
-            // Names the labels 0Message, 1Message and so on, so that the grid, if it sorts by
-            // name, keeps them in list order.
-            node.Value.name = counter + "Message";
+            // Names the labels 00Message, 01Message and so on, so that the grid, if it sorts by
+            // name, keeps them in list order for the first 100.
+            node.Value.name = counter.ToString("D2") + "Message";
             node = node.Next;
             counter++;
         }

@@ -21,65 +21,64 @@ public class CLoginDialog : CModalWindow
     public void Button1Clicked()
     {
         // Cleared before the callback runs, so a callback that opens a new dialog keeps its own
-        // exit callback.
+        // exit and button callbacks.
+        OKPressedCallback callback = m_callback1;
         m_exitCallback = null;
-
-        // The dialog is hidden before the callback runs, so the callback may open another dialog.
-        CUIManager.Singleton.DisableLoginDialog();
-        if(m_callback1 != null)
-        {
-            m_callback1();
-        }
-
-        // Cleared after the callback, so a callback that reopens this dialog loses its new button
-        // callbacks.
         m_callback1 = null;
         m_callback2 = null;
         m_callback3 = null;
+
+        // The dialog is hidden before the callback runs, so the callback may open another dialog.
+        CUIManager.Singleton.DisableLoginDialog();
+        if(callback != null)
+        {
+            callback();
+        }
     }
 
     public void Button2Clicked()
     {
+        OKPressedCallback callback = m_callback2;
         m_exitCallback = null;
-
-        CUIManager.Singleton.DisableLoginDialog();
-        if(m_callback2 != null)
-        {
-            m_callback2();
-        }
-
         m_callback1 = null;
         m_callback2 = null;
         m_callback3 = null;
+
+        CUIManager.Singleton.DisableLoginDialog();
+        if(callback != null)
+        {
+            callback();
+        }
     }
 
     public void Button3Clicked()
     {
+        OKPressedCallback callback = m_callback3;
         m_exitCallback = null;
-
-        CUIManager.Singleton.DisableLoginDialog();
-        if(m_callback3 != null)
-        {
-            m_callback3();
-        }
-
         m_callback1 = null;
         m_callback2 = null;
         m_callback3 = null;
+
+        CUIManager.Singleton.DisableLoginDialog();
+        if(callback != null)
+        {
+            callback();
+        }
     }
 
     public void ExitButtonClicked()
     {
-        CUIManager.Singleton.DisableLoginDialog();
-        if(m_exitCallback != null)
-        {
-            m_exitCallback();
-        }
-
+        OKPressedCallback callback = m_exitCallback;
         m_callback1 = null;
         m_callback2 = null;
         m_callback3 = null;
         m_exitCallback = null;
+
+        CUIManager.Singleton.DisableLoginDialog();
+        if(callback != null)
+        {
+            callback();
+        }
     }
 
     /// <summary>

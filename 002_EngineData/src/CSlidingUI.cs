@@ -114,6 +114,7 @@ public class CSlidingUI : MonoBehaviour
             SlidePanel((eUIDirection)((int)m_offScreenDir * -1));   // reverse the off screen direction
         }
         m_showing = !m_showing;
+        m_currentSlidePosition = eSlidePosition.kInTransit;
     }
 
     // forces the panel to go to a certain position

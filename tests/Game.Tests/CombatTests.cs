@@ -301,6 +301,9 @@ public class CombatTests : GameTest
 		Assert.Equal(new[] { "Shields down" }, shown());
 		log.Reset();
 		Assert.Empty(shown());
+		string[] hits = Enumerable.Range(1, 11).Select(i => "Hit " + i).ToArray();
+		foreach (string hit in hits) log.AddMessage(hit);
+		Assert.Equal(hits, shown());
 	}
 
 	/// <summary>An officer of the given personality in charge of the ship's system of that type.</summary>

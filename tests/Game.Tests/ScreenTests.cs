@@ -77,6 +77,16 @@ public class ScreenTests : GameTest
 		Click(d, "Exit");
 		Assert.Equal(new[] { "2", "3", "exit" }, ran);
 		Assert.False(d.gameObject.activeSelf);
+
+		// A button or the exit may open the dialog again with new callbacks.
+		OKPressedCallback again = () => ui.EnableLoginDialog("T", "M", "A", "B", () => ran.Add("again"), null, false);
+		ui.EnableLoginDialog("T", "M", "A", "B", again, null, true, again);
+		Click(d, "Two/B1");
+		Click(d, "Two/B1");
+		ui.EnableLoginDialog("T", "M", "A", "B", null, null, true, again);
+		Click(d, "Exit");
+		Click(d, "Two/B1");
+		Assert.Equal(new[] { "again", "again" }, ran.GetRange(3, ran.Count - 3));
 	}
 
 	[Fact]

@@ -28,6 +28,7 @@ public class UiWidgetTests : GameTest
 		Engine.Run(1f, 0.1f);
 		Assert.Equal(-100f, go.transform.localPosition.y, 3);
 		Assert.Empty(arrived);
+		Assert.Equal(CSlidingUI.eSlidePosition.kInTransit, slider.CurrentSlidePosition());
 
 		slider.ToggleHideShow();
 		Engine.Run(1.5f, 0.1f);
