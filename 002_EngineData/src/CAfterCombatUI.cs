@@ -349,8 +349,7 @@ public class CAfterCombatUI : CWindow
         {
             EncounterManager.Singleton.UnloadEncounter();            
         }
-        else if ( CEngagementManager.Singleton.PlayerVictorious ||
-            !CPvPManager.Singleton.m_matchEndedDueToOpponentDisconnect) // We need to check for this case since player is only allowed to buy extra cargopod if they've won.
+        else if ( CEngagementManager.Singleton.PlayerVictorious) // A win, also by the opponent's disconnect: only a winner is allowed to buy the extra cargopod.
         {
             m_victoryScreen.DisplayLoot();
         }            

@@ -104,6 +104,7 @@ public class CHonorUIRoot : MonoBehaviour
             GameObject pod = CCargoPod.s_pods[i];
             if (pod != null)
             {
+                Destroy(pod);
                 CCargoPod.s_pods[i] = null;
             }
         }

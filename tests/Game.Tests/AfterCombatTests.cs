@@ -75,6 +75,12 @@ public class AfterCombatTests : GameTest
 		CPvPManager.Singleton.m_matchEndedDueToOpponentDisconnect = true;
 		Click(ui, "Rank/Continue");
 		Assert.False(IsOpen("AfterCombat") || CPvPManager.Singleton.m_playingPvP);
+
+		// So does a loss with no leaver: the loser is shown no loot.
+		CPvPManager.Singleton.m_playingPvP = true;
+		ui = EndCombat(eEncounterType.kPVP, null, false);
+		Click(ui, "Rank/Continue");
+		Assert.False(IsOpen("AfterCombat") || ui.m_victoryScreen.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -132,6 +138,17 @@ public class AfterCombatTests : GameTest
 		wm.CloseWindow("CargoPodPopup");
 		Assert.True(!live.m_claimingPrizePod && receiver.m_heard == 1 && lights.activeSelf);
 		Assert.NotEqual(Vector3.zero, item.transform.localPosition);
+	}
+
+	[Fact]
+	public void CargoPodsLeftInTheSceneGoWithTheGame()
+	{
+		GameObject pod = new GameObject("Pod");
+		CCargoPod.s_pods[1] = pod;
+		Object.Destroy(CHonorGlobals.Singleton.gameObject);
+		Engine.Frame(0.02f);
+		Engine.Frame(0.02f);
+		Assert.True(pod == null && CCargoPod.s_pods[1] == null);
 	}
 
 	[Fact]
