@@ -178,9 +178,9 @@ public class CBombPumpedLaser : CFiredMissileBase
 								CLaserController.CLaser.eLaserType.kBombPumped,
 								20.0f, CStaticDataCache.Singleton.m_globalStaticValues.m_secBetweenBPL );
 					
-					// Each missile targets indices 0 to 3, so fewer than four potential targets
-					// throws an out-of-range exception.
-					laser.Start( potentialTargets[t], -1 );
+					// Each missile fires four lasers; fewer than four potential targets take
+					// them in turn.
+					laser.Start( potentialTargets[t % potentialTargets.Count], -1 );
 					
 					m_lasers.Add( laser );
 				}

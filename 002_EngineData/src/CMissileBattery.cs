@@ -463,7 +463,7 @@ public class CMissileBattery
         }
         else
         {
-            m_nextLoad = null;
+            m_nextLoad = m_pendingLoad;
         }
     }
 }

@@ -58,11 +58,11 @@ public class CMissileParticleHandler : MonoBehaviour
             // Emission is turned back on so that pooled particle objects emit normally when they
             // are reused.
             par.transform.GetComponent<ParticleSystem>().enableEmission = true;
-            Transform[] childPar = par.GetComponentsInChildren<Transform>();
-            foreach (Transform child in childPar)
+            ParticleSystem[] childPar = par.GetComponentsInChildren<ParticleSystem>();
+            foreach (ParticleSystem child in childPar)
             {
-                // Assumes every child transform has a ParticleSystem component.
-                child.GetComponent<ParticleSystem>().enableEmission = true;
+                // Only the children with a ParticleSystem; a trail-only child has none.
+                child.enableEmission = true;
             }
 
             tr = par.GetTrailRenderer();

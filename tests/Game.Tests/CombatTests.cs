@@ -78,6 +78,10 @@ public class CombatTests : GameTest
 		battery.SetMissileType(CStaticDataCache.GetMissileDef(1));
 		Assert.Equal(0, battery.m_loadedMissile.m_missileData.key);
 		Assert.Equal(0, battery.m_pendingLoad.m_missileData.key);
+		// With type 1 out of stock, the loaded Mk1s still fire, and the battery reloads them.
+		Assert.True(battery.FireSalvo(m_ai.gameObject.GetInstanceID(), 0, "", 1));
+		Engine.Run(10f);
+		Assert.Equal(0, battery.m_loadedMissile.m_missileData.key);
 
 		battery.SetMissileType(CStaticDataCache.GetMissileDef(2));
 		Assert.Equal(2, battery.m_loadedMissile.m_missileData.key);
@@ -190,6 +194,15 @@ public class CombatTests : GameTest
 		Assert.Equal(98f, m_ai.PlayerData.Ship.HullHealth);
 		Assert.False(bpl.gameObject.activeSelf);
 		Assert.Empty(m_ai.m_incomingMissiles);
+
+		// With two wingtips left, each BPL's four lasers take them in turn.
+		m_ai.PlayerData.Ship.Locators[4].RemoveRange(0, 2);
+		m_player.PlayerData.m_missileStock[2] = 2;
+		battery = m_player.GunnerySystem.m_missileBatteries[1];
+		battery.SetMissileType(CStaticDataCache.GetMissileDef(2));
+		Assert.True(battery.FireSalvo(m_ai.gameObject.GetInstanceID(), 0, "", 4));
+		Engine.Run(6.6f);
+		Assert.Equal(96f, m_ai.PlayerData.Ship.HullHealth);
 	}
 
 	[Fact]
@@ -201,6 +214,7 @@ public class CombatTests : GameTest
 		particle.GetComponent<ParticleSystem>().enableEmission = false;
 		TrailRenderer trail = particle.AddComponent<TrailRenderer>();
 		trail.time = 2f;
+		new GameObject("TrailOnly").transform.parent = particle.transform;
 
 		handler.GetComponent<CMissileParticleHandler>().MissileChase();
 		Engine.Frame(0.1f);
