@@ -512,15 +512,15 @@ public class CGameplayMessageOpponentDisconnected : CGameplayMessage
     if (m_localWin)
     {
       CPvPManager.Singleton.OpponentDisconnectedFromMatch(m_disconnectionState);
-      // -1 stars means no new score; then, or with no record yet, a new record is appended, so a
-      // -1 can be stored as the points of that new record.
+      // -1 stars means no new score: the record is left as it is. A new score with no record yet
+      // is appended as a new record.
       if (CHonorGlobals.Singleton.PlayerData.m_pvpData.Count > 0 && m_newNumStars != -1)
       {
         // Keeps the old points before overwriting so the change can be shown.
         CHonorGlobals.Singleton.PlayerData.m_pvpData[0].m_previousPoints = CHonorGlobals.Singleton.PlayerData.m_pvpData[0].m_points;
         CHonorGlobals.Singleton.PlayerData.m_pvpData[0].m_points = m_newNumStars;
       }
-      else
+      else if (m_newNumStars != -1)
       {
         CHonorGlobals.Singleton.PlayerData.m_pvpData.Add(new CPvPData(m_newNumStars));
       }
@@ -533,7 +533,7 @@ public class CGameplayMessageOpponentDisconnected : CGameplayMessage
         CHonorGlobals.Singleton.PlayerData.m_pvpData[0].m_previousPoints = CHonorGlobals.Singleton.PlayerData.m_pvpData[0].m_points;
         CHonorGlobals.Singleton.PlayerData.m_pvpData[0].m_points = m_newNumStars;
       }
-      else
+      else if (m_newNumStars != -1)
       {
         CHonorGlobals.Singleton.PlayerData.m_pvpData.Add(new CPvPData(m_newNumStars));
       }

@@ -146,6 +146,11 @@ public class PvPTests : GameTest
 		Until(() => Stars.m_points == 3);
 		Assert.True(m_engagement.PlayerVictorious && CPvPManager.Singleton.m_matchEndedDueToOpponentDisconnect);
 		Assert.True(CWindowManager.Singleton.IsWindowOpen("AfterCombat"));
+
+		// A disconnect with no new score (-1 stars) leaves the record as it is.
+		new CGameplayMessageOpponentDisconnected(ePvPDisconnectionState.kQuit) { m_localWin = true, m_newNumStars = -1 }.Process();
+		new CGameplayMessageOpponentDisconnected(ePvPDisconnectionState.kQuit) { m_newNumStars = -1 }.Process();
+		Assert.Equal(3, Stars.m_points);
 	}
 
 	[Fact]
