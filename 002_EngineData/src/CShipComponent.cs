@@ -330,10 +330,13 @@ public class CShipComponent : CPlayerItem
 			ClearResources();
 			CHonorGlobals.Singleton.StartCoroutine(CInventorySaves.CollectGenerator(this, null));
 			CHonorGlobals.Singleton.PlayerData.SaveCurrency();
-			CNotificationManager.Singleton.ScheduleNotification(TimeToFull, 
-				Language.Get("ResGen_Notification_Title"), 
-				Language.Get("ResGen_Notification"), 
-				string.Empty, "Window:RoomPanel/", eNotificationReplaceOption.kOlder);
+			// A generator that is not collecting never fills, so nothing is scheduled for it.
+			if(TimeToFull != TimeSpan.Zero) {
+				CNotificationManager.Singleton.ScheduleNotification(TimeToFull, 
+					Language.Get("ResGen_Notification_Title"), 
+					Language.Get("ResGen_Notification"), 
+					string.Empty, "Window:RoomPanel/", eNotificationReplaceOption.kOlder);
+			}
 		}
 	}
 	
@@ -494,6 +497,9 @@ public class CShipComponent : CPlayerItem
 	public void FinishedUpgrading() {
 		if(!m_upgradeFinishPending) {
 			m_upgradeFinishPending = true;
+			// What a collecting generator has made so far is stored at the old level's rate, and
+			// saved under the old item before the finish is.
+			StoreResources(Collecting);
 			if(CHonorGlobals.Singleton.PlayerData.m_data.m_tutorialMode) {
 				UpgradeFinishSavedToServer(true);
 			} else {
@@ -663,6 +669,7 @@ public class CShipComponent : CPlayerItem
 		}
 	}
 	private void UpdateSpriteAfterAtlasLoaded() {
+		Def.OnAtlasLoaded -= UpdateSpriteAfterAtlasLoaded;
 		EngineData.SpriteAnimData animData = GetSprite();
 		
 		if(m_slot.m_ui == null)
@@ -674,8 +681,6 @@ public class CShipComponent : CPlayerItem
 		{
 			m_slot.m_ui.m_overlaySprite.PlayAnim(animData, 1.0f);
 		}
-
-		Def.OnAtlasLoaded -= UpdateSpriteAfterAtlasLoaded;
 		
 		// The one-shot callback is cleared after it runs.
 		if(m_waitingOnSpriteLoad != null) {

@@ -127,8 +127,11 @@ public class RoomTests : ServerTest
 		Engine.Frame(0.02f);
 		Assert.True(pad.m_ui.m_progressBar.gameObject.activeSelf && extractor.Level == 1);
 		extractor.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-121);
+		extractor.m_timeLastCollected = DateTime.UtcNow.AddMinutes(-100);
 		Engine.Frame(0.02f);
 		Assert.True(extractor.Level == 2 && !extractor.Upgrading && !pad.m_ui.m_progressBar.gameObject.activeSelf);
+		// The 100 minutes before the upgrade earned at level 1's rate.
+		Assert.Equal(200, extractor.CurrentAmount1);
 		// Level 3 needs an officer of level 2: no Upgrade for it.
 		Assert.True(!Room.m_upgradeButton.gameObject.activeSelf && !Room.m_finishUpgradeButton.gameObject.activeSelf);
 

@@ -272,6 +272,9 @@ public class TutorialTests : GameTest
 		Assert.True(!extractor.Collecting && extractor.CurrentAmount1 == 20 && CNotificationManager.Singleton.m_scheduled.Count == 0);
 		extractor.m_timeLastCollected = DateTime.UtcNow.AddMinutes(-100);
 		Assert.Equal(20, extractor.CurrentAmount1);
+		// Collected while cut off, it is not filling: no notification is scheduled.
+		extractor.CollectResources();
+		Assert.True(m_player.GetCurrency(0) == 520 && CNotificationManager.Singleton.m_scheduled.Count == 0);
 	}
 
 	[Fact]
