@@ -557,7 +557,10 @@ public static class CTutorialUtilities
             case HonorData.TutorialData.eTarget.kInventoryButton:
                 {
                     CWindow comp = CWindowManager.Singleton.GetWindow( "RoomPanel" );
-                    addedButtons.Add( comp.transform.FindChild( "Right" ).FindChild( "ComponentInventory" ).FindChild( "ComponentMenuButton" ).gameObject.GetComponent<UIButton>() );
+                    if( comp != null )
+                    {
+                        addedButtons.Add( comp.transform.FindChild( "Right" ).FindChild( "ComponentInventory" ).FindChild( "ComponentMenuButton" ).gameObject.GetComponent<UIButton>() );
+                    }
                 }
                 break;
 
@@ -606,7 +609,7 @@ public static class CTutorialUtilities
             case HonorData.TutorialData.eTarget.kWarpButton:
                 {
                     CWindow starMap = CWindowManager.Singleton.GetWindow( "StarMap" );
-                    CStarMap starMapWindow = starMap.GetComponent<CStarMap>();
+                    CStarMap starMapWindow = starMap as CStarMap;
                     if( starMapWindow != null )
                     {
                         addedButtons.Add( starMapWindow.m_menu.m_tutorialWarpButton );
@@ -747,7 +750,10 @@ public static class CTutorialUtilities
                 break;
 
             case HonorData.TutorialData.eTarget.kCurrencyBar:
-                addedButtons.Add( roomPanelBase.m_currencyBar.m_storeButton.GetComponent<UIButton>() );
+                if( roomPanelBase != null )
+                {
+                    addedButtons.Add( roomPanelBase.m_currencyBar.m_storeButton.GetComponent<UIButton>() );
+                }
                 break;
 
             case HonorData.TutorialData.eTarget.kExitStoreButton:

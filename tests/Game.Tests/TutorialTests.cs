@@ -146,6 +146,12 @@ public class TutorialTests : GameTest
 		Assert.True(clicks == 1 && step.m_endConditionSatisfied);
 		CTutorialUtilities.HandleCallbacks(targets, false, step);
 		Assert.True(info.onClick.Count == 1 && next.onClick.Count == 0 && Tile(2, 2).m_ui.m_clickedCallback == own);
+
+		// With no star map or room panel loaded, their targets resolve to nothing.
+		CWindowManager.Singleton.ResetWindow("RoomPanel");
+		Assert.Empty(Targets(T.kWarpButton));
+		Assert.Empty(Targets(T.kInventoryButton));
+		Assert.Empty(Targets(T.kCurrencyBar));
 	}
 
 	[Fact]
