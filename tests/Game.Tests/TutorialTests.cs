@@ -146,6 +146,12 @@ public class TutorialTests : GameTest
 		Assert.True(clicks == 1 && step.m_endConditionSatisfied);
 		CTutorialUtilities.HandleCallbacks(targets, false, step);
 		Assert.True(info.onClick.Count == 1 && next.onClick.Count == 0 && Tile(2, 2).m_ui.m_clickedCallback == own);
+
+		// With no star map or room panel loaded, their targets resolve to nothing.
+		CWindowManager.Singleton.ResetWindow("RoomPanel");
+		Assert.Empty(Targets(T.kWarpButton));
+		Assert.Empty(Targets(T.kInventoryButton));
+		Assert.Empty(Targets(T.kCurrencyBar));
 	}
 
 	[Fact]
@@ -272,6 +278,9 @@ public class TutorialTests : GameTest
 		Assert.True(!extractor.Collecting && extractor.CurrentAmount1 == 20 && CNotificationManager.Singleton.m_scheduled.Count == 0);
 		extractor.m_timeLastCollected = DateTime.UtcNow.AddMinutes(-100);
 		Assert.Equal(20, extractor.CurrentAmount1);
+		// Collected while cut off, it is not filling: no notification is scheduled.
+		extractor.CollectResources();
+		Assert.True(m_player.GetCurrency(0) == 520 && CNotificationManager.Singleton.m_scheduled.Count == 0);
 	}
 
 	[Fact]
