@@ -255,10 +255,6 @@ public class CBundleManifester : MonoBehaviour
 			CIdolDebug.PrintConsole( "Response " + www.text );
 			// no update this time: the bundles held are the ones to use
 			m_initialized = true;
-			if( m_callbackGO != null && m_callback.Length > 0 )
-			{
-				m_callbackGO.SendMessage( m_callback, null, SendMessageOptions.DontRequireReceiver );
-			}
 		}
 		else 
 		{
@@ -301,11 +297,11 @@ public class CBundleManifester : MonoBehaviour
 				updateList.Sort( delegate( BundleDesc b1, BundleDesc b2 ) { return b2.Priority.CompareTo( b1.Priority ); } );
 				GetNewBundles( updateList );
 			} 
+		}
 			
-			if( m_callbackGO != null && m_callback.Length > 0 )
-			{
-				m_callbackGO.SendMessage( m_callback, null, SendMessageOptions.DontRequireReceiver );
-			}
+		if( m_callbackGO != null && m_callback.Length > 0 )
+		{
+			m_callbackGO.SendMessage( m_callback, null, SendMessageOptions.DontRequireReceiver );
 		}
 	}
 	
