@@ -7,7 +7,7 @@ public class AnimationOffset : MonoBehaviour
   {
     // A random start time between zero and the clip length keeps copies of the asteroid from
     // tumbling in step.
-    this.animation["AstroidTumble"].time = UnityEngine.Random.Range((float) (0), this.animation["AstroidTumble"].length);
+    this.animation["AstroidTumble"].time = UnityEngine.Random.Range(0f, this.animation["AstroidTumble"].length);
   }
   
   public virtual void Update()
