@@ -79,9 +79,9 @@ public class CBombPumpedLaser : CFiredMissileBase
 		{
 			for ( int l = 0; l < m_lasers.Count; ++l )
 			{
-				// Frame returning -10000 is counted as one hit; a laser that keeps returning it is
+				// Frame returning kHit is counted as one hit; a laser that keeps returning it is
 				// counted again on every tick.
-				if ( m_lasers[l].Frame( deltaTime, 0 ) == -10000 )
+				if ( m_lasers[l].Frame( deltaTime, 0 ) == CLaserController.CLaser.kHit )
 				{
 					// Update laser hits. 
 					++m_laserHits;
