@@ -365,12 +365,12 @@ public class CBundleManifester : MonoBehaviour
 	private bool MoveAndSaveBundle( BundleDesc bd, byte[] abBytes )
 	{
 		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
- 		byte[] retVal = md5.ComputeHash(abBytes);
+ 		byte[] hashBytes = md5.ComputeHash(abBytes);
                  
     	StringBuilder sb = new StringBuilder();
-      	for( int i = 0; i < retVal.Length; i++ )
+      	for( int i = 0; i < hashBytes.Length; i++ )
         {
-       		sb.Append(retVal[i].ToString( "x2" ));
+       		sb.Append(hashBytes[i].ToString( "x2" ));
        	}
        	
        	string md5Sum = sb.ToString();
