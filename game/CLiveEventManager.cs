@@ -850,14 +850,14 @@ public class CLiveEventManager : MonoBehaviour
 						{
 							activeLeaderboard.AddRank("[FFA500]" + rank.ToString() + "[FFFFFF]");
 							// Names longer than 11 characters are cut to 11 and given an ellipsis.
-							string truncatedName = name.Length <= maxDisplayedNameLength ? name : name.Substring(0, Math.Min(name.Length, (int)maxDisplayedNameLength)) + "...";
+							string truncatedName = name.Length <= maxDisplayedNameLength ? name : name.Substring(0, Math.Min(name.Length, maxDisplayedNameLength)) + "...";
 							activeLeaderboard.AddName("[FFA500]" + truncatedName + "[FFFFFF]");
 							m_previousLeaderboardRank = rank;
 						}
 						else
 						{
 							activeLeaderboard.AddRank(rank.ToString());
-							string truncatedName = name.Length <= maxDisplayedNameLength ? name : name.Substring(0, Math.Min(name.Length, (int)maxDisplayedNameLength)) + "...";
+							string truncatedName = name.Length <= maxDisplayedNameLength ? name : name.Substring(0, Math.Min(name.Length, maxDisplayedNameLength)) + "...";
 							activeLeaderboard.AddName(truncatedName);
 						}
 					}
