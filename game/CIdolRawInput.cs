@@ -66,27 +66,27 @@ public class CIdolRawInput
             if (s_buttonPressed[1] == false)
             {
                 s_buttonNewPress[1] = true;
-                m_lastZoomPos = 0;
+                m_lastPinchDistance = 0;
             }
             s_buttonPressed[1] = true;
 
             // Zoom is in progress!
-            Vector2 worldPos = (firstTouch.position + secondTouch.position) * 0.5f;
+            Vector2 midpoint = (firstTouch.position + secondTouch.position) * 0.5f;
 
-            float currentPos = Vector2.Distance(firstTouch.position, secondTouch.position);
+            float distance = Vector2.Distance(firstTouch.position, secondTouch.position);
 
-            // m_lastZoomPos is 0 as each pinch starts, so its first frame with the touches apart
+            // m_lastPinchDistance is 0 as each pinch starts, so its first frame with the touches apart
             // gives +0.1.
-            if (m_lastZoomPos > currentPos)
+            if (m_lastPinchDistance > distance)
             {
                 delta = -0.1f;
             }
-            else if (m_lastZoomPos < currentPos)
+            else if (m_lastPinchDistance < distance)
             {
                 delta = 0.1f;
             }
 
-            m_lastZoomPos = currentPos;
+            m_lastPinchDistance = distance;
 
             Vector2 zoomPos = new Vector2();
             zoomPos.x = delta;
@@ -97,7 +97,7 @@ public class CIdolRawInput
 
             // The side comes from the pinch midpoint against half the screen width, using integer
             // division. A midpoint exactly on that line counts as the left side.
-            if (worldPos.x > Screen.width / 2)
+            if (midpoint.x > Screen.width / 2)
             {
                 pInputEvent = new InputManagement.CIdolInputEvent(zoomPos, Vector3.zero, false, 0.0f, InputManagement.InputEventType.kZoomRightSide);
                 this.m_delegate(pInputEvent);
@@ -207,6 +207,6 @@ public class CIdolRawInput
 
     public InputManagement.InputEventDelegate m_delegate;
 
-    public float m_lastZoomPos;
+    public float m_lastPinchDistance;
 }
 #endregion
