@@ -74,13 +74,13 @@ public class CHonorUIRoot : MonoBehaviour
             
             // FindChild returns null when the child is missing, so .gameObject throws before the
             // null check below is reached.
-            GameObject obj = transform.FindChild("BackdropCamera").gameObject;
-            if(obj != null)
+            GameObject backdrop = transform.FindChild("BackdropCamera").gameObject;
+            if(backdrop != null)
             {
-                BackdropCamera = obj.GetComponent<Camera>();
+                BackdropCamera = backdrop.GetComponent<Camera>();
                 // The backdrop camera starts hidden; the after-combat screen turns it on when
                 // needed.
-                obj.SetActive(false);
+                backdrop.SetActive(false);
             }
 
             m_initialized = true;
@@ -122,15 +122,15 @@ public class CHonorUIRoot : MonoBehaviour
     {
         switch (rarity)
         {
-            case 0:
+            case (int)eItemRarity.kCommon:
                 return "[FFFFFF]" + Language.Get("Common");
-            case 1:
+            case (int)eItemRarity.kUncommon:
                 return "[0CFC01]" + Language.Get("Uncommon");
-            case 2:
+            case (int)eItemRarity.kRare:
                 return "[00BFFD]" + Language.Get("Rare");
-            case 3:
+            case (int)eItemRarity.kVeryRare:
                 return "[D703FD]" + Language.Get("Very Rare");
-            case 4:
+            case (int)eItemRarity.kLegendary:
                 return "[FE9401]" + Language.Get("Legendary");
             default:
                 return "[FFFFFF]" + Language.Get("Common");
