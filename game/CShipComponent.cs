@@ -163,9 +163,9 @@ public class CShipComponent : CPlayerItem
 		get {
 			if(m_timeStartedUpgrading != DateTime.MinValue) {
 				// Uses minutes here, matching the units of TimeToUpgrade.
-				DateTime endOfSlotting = m_timeStartedUpgrading.AddMinutes(TimeToUpgrade);
-				if(DateTime.Compare(endOfSlotting, DateTime.UtcNow) > 0) {
-					return endOfSlotting.Subtract(DateTime.UtcNow);
+				DateTime endOfUpgrading = m_timeStartedUpgrading.AddMinutes(TimeToUpgrade);
+				if(DateTime.Compare(endOfUpgrading, DateTime.UtcNow) > 0) {
+					return endOfUpgrading.Subtract(DateTime.UtcNow);
 				}
 			}
 			return TimeSpan.Zero;
@@ -210,9 +210,9 @@ public class CShipComponent : CPlayerItem
 					int currencyNeeded = MaxAmount2 - CurrentAmount2;
 					float minutesTillFull = currencyNeeded/EffectParameter(eSystemEffect.kCurrency2Creator);
 					if(timeToFill != TimeSpan.Zero) {
-						TimeSpan new1 = new TimeSpan(0, (int)minutesTillFull, (int)((minutesTillFull - (int)minutesTillFull) * 60));
-						if(TimeSpan.Compare(timeToFill, new1) < 0) {
-							timeToFill = new1;
+						TimeSpan timeToFill2 = new TimeSpan(0, (int)minutesTillFull, (int)((minutesTillFull - (int)minutesTillFull) * 60));
+						if(TimeSpan.Compare(timeToFill, timeToFill2) < 0) {
+							timeToFill = timeToFill2;
 						}
 					} else {
 						timeToFill = new TimeSpan(0, (int)minutesTillFull, (int)((minutesTillFull - (int)minutesTillFull) * 60));
@@ -308,22 +308,22 @@ public class CShipComponent : CPlayerItem
 			// The live amount can go past the cap, so it is clamped here before being paid out.
 			int collected1 = Mathf.Min(CurrentAmount1, MaxAmount1);
 			int collected2 = Mathf.Min(CurrentAmount2, MaxAmount2);
-			List<string> m_collectStrings= new List<string>();
+			List<string> collectStrings= new List<string>();
 			if(collected1 > 0) {
 				CHonorGlobals.Singleton.PlayerData.AddCurrency(collected1, 0);
-				m_collectStrings.Add("+"+collected1);
+				collectStrings.Add("+"+collected1);
 				CAnalyticsManager.GetEvent("MetalCollected").SetProperty("FarthestMissionComplete",CHonorGlobals.Singleton.PlayerData.m_currentStoryNum).SetProperty("From", Def.m_name + " Level " + Level).SetProperty("Collected",collected1).BeginAndEnd();
 			}
 			if(collected2 > 0) {
 				CHonorGlobals.Singleton.PlayerData.AddCurrency(collected2, 1);
-				m_collectStrings.Add("+"+collected2);
+				collectStrings.Add("+"+collected2);
 				CAnalyticsManager.GetEvent("CrystalCollected").SetProperty("FarthestMissionComplete",CHonorGlobals.Singleton.PlayerData.m_currentStoryNum).SetProperty("From", Def.m_name + " Level " + Level).SetProperty("Collected",collected2).BeginAndEnd();
 			}
 			if(m_slot != null && m_slot.m_ui != null) {
 				Vector3 newPos;
 				newPos = m_slot.m_ui.transform.position;
 				newPos.y += 0.2f;
-				CRisingFadingTextManager.Singleton.SpawnText(m_collectStrings, newPos, CWindowManager.Singleton.GetWindow("RoomPanel").m_panel.transform, 1f, new Vector2(0,.05f), Color.yellow, null, null, CHonorUtils.MINIGAME_REWARDTEXT_DEPTH);
+				CRisingFadingTextManager.Singleton.SpawnText(collectStrings, newPos, CWindowManager.Singleton.GetWindow("RoomPanel").m_panel.transform, 1f, new Vector2(0,.05f), Color.yellow, null, null, CHonorUtils.MINIGAME_REWARDTEXT_DEPTH);
 			}
 			// Clearing resets the stored amounts and restarts the accrual clock at now. It must
 			// follow the payout, or the payout would read zero.
@@ -602,14 +602,14 @@ public class CShipComponent : CPlayerItem
 
 			// The tile is kept in a local variable so its system can recompute power after the
 			// link is cleared.
-			CShipRoomTile save = m_slot;
+			CShipRoomTile oldSlot = m_slot;
 			m_slot.m_currState.SlottedComponent = null;
 			m_slot = null;
 			m_row = -1;
 			m_col = -1;
 			m_slottedShipIndex = -1;
 			m_system = CStaticDataCache.eShipSystemTypes.kNone;
-			save.m_system.UpdatePower();
+			oldSlot.m_system.UpdatePower();
 
 			CHonorAudioManager.Singleton.RemoveComponentSound(m_def.m_componentData.m_level);
 		}
