@@ -88,7 +88,6 @@ public class CMissileBattery
 
     public bool FireSalvo(int instanceID, int missileLayer,string soundName, int salvoID)
     {
-        int index = instanceID;
         if(m_loadedMissile == null)
         {
             return false;
@@ -107,7 +106,7 @@ public class CMissileBattery
         // count.
         if (m_ownerSystem.OwnerShip.PlayerData.FireMissile(m_loadedMissile.m_missileData.key, m_numMissilesLoaded) > 0)
         {
-            numMissiles = FireMissiles(index, CEngagementManager.Singleton, missileLayer, m_numMissilesLoaded, salvoID);
+            numMissiles = FireMissiles(instanceID, CEngagementManager.Singleton, missileLayer, m_numMissilesLoaded, salvoID);
         }
         // Progress is counted only for the player ship and only for missile key 0.
         if(numMissiles > 0 && m_ownerSystem.OwnerShip.PlayerData.m_player && m_loadedMissile.m_missileData.key == 0)
@@ -371,13 +370,13 @@ public class CMissileBattery
             {
                 // Base reload time is scaled by the system's reload factor and clamped from below.
                 // Example: factor 0.5 with base 8 gives 4, unless the system minimum is higher.
-                m_currentReloadTime = Mathf.Max((float)m_ownerSystem.ReloadTime * m_pendingLoad.m_missileData.m_baseReloadTime, m_ownerSystem.m_def.m_systemData.m_minReloadTime);
+                m_currentReloadTime = Mathf.Max(m_ownerSystem.ReloadTime * m_pendingLoad.m_missileData.m_baseReloadTime, m_ownerSystem.m_def.m_systemData.m_minReloadTime);
             }
         }
         else
         {
             // With nothing pending, the system's raw reload value is used.
-            m_currentReloadTime = (float)m_ownerSystem.ReloadTime;
+            m_currentReloadTime = m_ownerSystem.ReloadTime;
         }
     }
 
