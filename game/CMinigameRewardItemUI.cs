@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -34,7 +33,7 @@ public class CMinigameRewardItemUI : GameObjectPoolObject
 		{
 			m_gemClicked = true;
 			
-			CRoomPanelTutorial controller = ((CRoomPanelTutorial)((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).GetComponent<CRoomPanelTutorial>());
+			CRoomPanelTutorial controller = ((CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel")).GetComponent<CRoomPanelTutorial>();
 			// Assumes the RoomPanel window is open and has a CRoomPanelTutorial; otherwise the
 			// cast or the field access throws.
 			CHintManager.Singleton.ShowHintEvent(CHintManager.eHintFlags.kGemCollect, controller.m_hintLocatorRoomLevel, -Vector3.up * 345, null, null);
