@@ -22,11 +22,11 @@ public class COfficerCombatBuff : MonoBehaviour
     public void Setup(OfficerBonusDef bonus,
          UIEventDelegate clickedCallback)
     {
-        // kNone has no officer of its own, so officer 6 supplies the icon.
+        // kNone has no officer of its own, so the engineering officer supplies the icon.
         if (bonus.m_bonusData.m_systemType != CStaticDataCache.eShipSystemTypes.kNone)
             CUtilFunctions.SetSprite(m_officerIcon, CHonorGlobals.Singleton.PlayerData.GetOfficer((int)bonus.m_bonusData.m_systemType).m_data.m_spriteName);
         else
-            CUtilFunctions.SetSprite(m_officerIcon, CHonorGlobals.Singleton.PlayerData.GetOfficer(6).m_data.m_spriteName);
+            CUtilFunctions.SetSprite(m_officerIcon, CHonorGlobals.Singleton.PlayerData.GetOfficer((int)eOfficerType.kEngineering).m_data.m_spriteName);
 
         int prestigeIconWidth = m_prestigeIcon.width;
 
