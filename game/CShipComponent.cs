@@ -745,7 +745,7 @@ public class CShipComponent : CPlayerItem
 			} else {
 				item.m_itemID = 0;
 			}
-			item.m_itemType = 1;
+			item.m_itemType = (int)eInventoryItemType.kComponent;
 			items.AddLast(item);
 		}
 
@@ -760,7 +760,7 @@ public class CShipComponent : CPlayerItem
 				item.m_itemID = 0;
 			}
 			
-			item.m_itemType = 1;
+			item.m_itemType = (int)eInventoryItemType.kComponent;
 			items.AddLast(item);
 		}
 		
@@ -787,7 +787,7 @@ public class CShipComponent : CPlayerItem
 			} else {
 				item.m_itemID = 0;
 			}
-			item.m_itemType = 1;
+			item.m_itemType = (int)eInventoryItemType.kComponent;
 			items.AddLast(item);
 		}
 		
@@ -804,7 +804,7 @@ public class CShipComponent : CPlayerItem
 				item.m_itemID = 0;
 			}
 			
-			item.m_itemType = 1;
+			item.m_itemType = (int)eInventoryItemType.kComponent;
 			items.AddLast(item);
 		}
 		
@@ -828,7 +828,7 @@ public class CShipComponent : CPlayerItem
 			} else {
 				item.m_itemID = 0;
 			}
-			item.m_itemType = 1;
+			item.m_itemType = (int)eInventoryItemType.kComponent;
 			items.AddLast(item);
 		}
 
@@ -843,7 +843,7 @@ public class CShipComponent : CPlayerItem
 				item.m_itemID = 0;
 			}
 			
-			item.m_itemType = 1;
+			item.m_itemType = (int)eInventoryItemType.kComponent;
 			items.AddLast(item);
 		}
 		
