@@ -404,7 +404,7 @@ public class CShipDetailsUI : MonoBehaviour
 		GenericFilesData filesData = CHonorGlobals.Singleton.m_shipSkinThumbnailProject.m_ptr.GetChild( typeof( GenericFilesData ) ) as GenericFilesData;
 		for( int i = 0; i < m_skinInventory.m_itemTable.transform.childCount; ++i )
 		{
-			CSkinItemUI item = ((Transform)m_skinInventory.m_itemTable.transform.GetChild( i )).GetComponent<CSkinItemUI>();
+			CSkinItemUI item = m_skinInventory.m_itemTable.transform.GetChild( i ).GetComponent<CSkinItemUI>();
 			if( item != null )
 			{
 				item.SetupThumbnail( filesData );
@@ -421,7 +421,7 @@ public class CShipDetailsUI : MonoBehaviour
 		for( int i = 0; i < m_shipsInventory.m_itemTable.transform.childCount; ++i )
 		{
 			// Ship entries use the same CSkinItemUI component as skins.
-			CSkinItemUI item = ((Transform)m_shipsInventory.m_itemTable.transform.GetChild( i )).GetComponent<CSkinItemUI>();
+			CSkinItemUI item = m_shipsInventory.m_itemTable.transform.GetChild( i ).GetComponent<CSkinItemUI>();
 			if( item != null )
 			{
 				item.SetupThumbnail( filesData );
