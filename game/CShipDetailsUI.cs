@@ -239,9 +239,9 @@ public class CShipDetailsUI : MonoBehaviour
 				m_shipDescription.gameObject.SetActive( false );
 			}
 
-			// 7 covers the system types cast from 0 to 6. Icons beyond the array length, or null
+			// Every system type below kMaxSystems. Icons beyond the array length, or null
 			// icons, are skipped.
-			for( int i = 0; i < 7; ++i )
+			for( int i = 0; i < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; ++i )
 			{
 				if( m_systemIcons.Length > i && m_systemIcons[i] != null )
 				{
