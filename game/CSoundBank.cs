@@ -95,8 +95,7 @@ public class CSoundBank : ScriptableObject {
 	{
 		try
 		{
-			CSoundSelect sound = m_soundDict[soundName];
-			return sound;
+			return m_soundDict[soundName];
 		}
 		catch (System.Exception e)
 		{
