@@ -827,7 +827,7 @@ public static class CTutorialUtilities
 
         // Before the first travel there is no current entry, and so no first story entry.
         bool firstEntryInStoryline = CHonorGlobals.Singleton.m_currentSectorEntry != null && CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber == 1;
-        UISprite glowSprite = ( tutorialManager.m_activeGlow.GetComponent<UISprite>() as UISprite );
+        UISprite glowSprite = tutorialManager.m_activeGlow.GetComponent<UISprite>();
         string spriteName = null;
 
         switch( locationTarget )
@@ -1000,7 +1000,7 @@ public static class CTutorialUtilities
                 // For these targets the glow object is hidden and the button's own tween plays
                 // instead. StopButtonFlash turns those tweens back off.
                 case HonorData.TutorialData.eTarget.kSystemButton:
-                    ( foundButton as Component ).transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>().enabled = true;
+                    foundButton.transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>().enabled = true;
                     actualGlow.SetActive( false );
                     break;
 
@@ -1019,7 +1019,7 @@ public static class CTutorialUtilities
                 case HonorData.TutorialData.eTarget.kInventoryComponentButton:
                     actualGlow.SetActive( false );
                     // Start flicker animation
-                    TweenAlpha alphaTween = ( foundButton as Component ).gameObject.GetComponentInChildren<TweenAlpha>();
+                    TweenAlpha alphaTween = foundButton.gameObject.GetComponentInChildren<TweenAlpha>();
                     if( alphaTween != null )
                     {
                         alphaTween.enabled = true;
@@ -1110,14 +1110,14 @@ public static class CTutorialUtilities
         switch( locationTarget )
         {
             case HonorData.TutorialData.eTarget.kSystemButton:
-                TweenColor tweenColor = ( foundButton as Component ).transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>();
+                TweenColor tweenColor = foundButton.transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>();
                 tweenColor.enabled = false;
                 // Returns the tween's target colour to white so the icon ends untinted.
                 tweenColor.to = Color.white;
                 break;
 
             case HonorData.TutorialData.eTarget.kInventoryComponentButton:
-                TweenAlpha tweenAlpha = ( foundButton as Component ).gameObject.GetComponentInChildren<TweenAlpha>();
+                TweenAlpha tweenAlpha = foundButton.gameObject.GetComponentInChildren<TweenAlpha>();
                 if( tweenAlpha != null )
                 {
                     // Full alpha before disabling, so the flicker does not leave the item partly
