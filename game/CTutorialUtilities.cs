@@ -33,8 +33,7 @@ public static class CTutorialUtilities
         {
             if( s_roomUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "RoomPanel" );
-                s_roomUI = window as CComponentPanelUI;
+                s_roomUI = CWindowManager.Singleton.GetWindow( "RoomPanel" ) as CComponentPanelUI;
             }
 
             return s_roomUI;
@@ -51,8 +50,7 @@ public static class CTutorialUtilities
         {
             if( s_bridgeUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "ShipOverview" );
-                s_bridgeUI = window as CShipOverviewUI;
+                s_bridgeUI = CWindowManager.Singleton.GetWindow( "ShipOverview" ) as CShipOverviewUI;
             }
 
             return s_bridgeUI;
@@ -69,8 +67,7 @@ public static class CTutorialUtilities
         {
             if( s_sectorMapUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "StarMap" );
-                s_sectorMapUI = window as CStarMap;
+                s_sectorMapUI = CWindowManager.Singleton.GetWindow( "StarMap" ) as CStarMap;
             }
 
             return s_sectorMapUI;
@@ -87,8 +84,7 @@ public static class CTutorialUtilities
         {
             if( s_combatUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "CombatUI" );
-                s_combatUI = window as CCombatUI;
+                s_combatUI = CWindowManager.Singleton.GetWindow( "CombatUI" ) as CCombatUI;
             }
 
             return s_combatUI;
@@ -608,8 +604,7 @@ public static class CTutorialUtilities
 
             case HonorData.TutorialData.eTarget.kWarpButton:
                 {
-                    CWindow starMap = CWindowManager.Singleton.GetWindow( "StarMap" );
-                    CStarMap starMapWindow = starMap as CStarMap;
+                    CStarMap starMapWindow = CWindowManager.Singleton.GetWindow( "StarMap" ) as CStarMap;
                     if( starMapWindow != null )
                     {
                         addedButtons.Add( starMapWindow.m_menu.m_tutorialWarpButton );
@@ -946,8 +941,7 @@ public static class CTutorialUtilities
                 {
                     // The glow goes on the marker or the background to match the sprite name
                     // chosen above.
-                    UISprite spriteToUse = firstEntryInStoryline ? mission.m_marker : mission.m_background;
-                    parentWindow = spriteToUse;
+                    parentWindow = firstEntryInStoryline ? mission.m_marker : mission.m_background;
                 }
             }
             // find the sibling system icon to work our glow off properly here
