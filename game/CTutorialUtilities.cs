@@ -912,11 +912,11 @@ public static class CTutorialUtilities
             // Find the parent UIButton to make sure we make the stop sign a child of it
             UISprite[] objs = foundButton.gameObject.GetComponentsInChildren<UISprite>( true );
             int numObjs = objs.GetLength( 0 );
-            UISprite parentWindow = null;
+            UISprite parentSprite = null;
 
             if( numObjs == 1 ) // only one sprite found 
             {
-                parentWindow = objs[0];
+                parentSprite = objs[0];
             }
             else
             {
@@ -927,59 +927,59 @@ public static class CTutorialUtilities
                     // reached. A later sprite with lower depth can still replace it. E.g. depths
                     // 5, 3 ("Background"), 1 give the depth-1 sprite; depths 1, 4 ("Background")
                     // give "Background".
-                    if( parentWindow == null || objs[i].depth < parentWindow.depth || objs[i].name == "Background" )
+                    if( parentSprite == null || objs[i].depth < parentSprite.depth || objs[i].name == "Background" )
                     {
-                        parentWindow = objs[i];
+                        parentSprite = objs[i];
                     }
                 }
             }
 
             if( locationTarget == HonorData.TutorialData.eTarget.kNextEncounterButton )
             {
-                CMissionUI mission = parentWindow.transform.parent.GetComponent<CMissionUI>();
+                CMissionUI mission = parentSprite.transform.parent.GetComponent<CMissionUI>();
                 if( mission != null )
                 {
                     // The glow goes on the marker or the background to match the sprite name
                     // chosen above.
-                    parentWindow = firstEntryInStoryline ? mission.m_marker : mission.m_background;
+                    parentSprite = firstEntryInStoryline ? mission.m_marker : mission.m_background;
                 }
             }
             // find the sibling system icon to work our glow off properly here
             else if( locationTarget == HonorData.TutorialData.eTarget.kDamagedSystemButton )
             {
-                Transform system = parentWindow.transform.parent.FindChild( "SystemIcon" );
+                Transform system = parentSprite.transform.parent.FindChild( "SystemIcon" );
                 if( system != null )
                 {
-                    parentWindow = system.GetComponent <UISprite>();
+                    parentSprite = system.GetComponent <UISprite>();
                     // The glow copies the system icon's sprite so its outline follows the icon.
-                    CUtilFunctions.SetSprite( glowSprite, parentWindow.spriteName, true );
+                    CUtilFunctions.SetSprite( glowSprite, parentSprite.spriteName, true );
                 }
             }
             // custom case where other tutorial locations are not as they would resolve otherwise
             else if( locationTarget == HonorData.TutorialData.eTarget.kCurrencyBar )
             {
-                parentWindow = foundButton.transform.parent.FindChild( "Background" ).GetComponent<UISprite>();
+                parentSprite = foundButton.transform.parent.FindChild( "Background" ).GetComponent<UISprite>();
             }
 
-            if( parentWindow != null )
+            if( parentSprite != null )
             {
                 // Parenting happens before scale and position are reset, so these values are local
                 // to the chosen sprite.
-                actualGlow.transform.parent = parentWindow.transform;
+                actualGlow.transform.parent = parentSprite.transform;
                 actualGlow.transform.localScale = Vector3.one;
 
-                glowSprite.pivot = parentWindow.pivot;
+                glowSprite.pivot = parentSprite.pivot;
                 // One above the parent so the glow draws on top of it.
-                glowSprite.depth = parentWindow.depth + 1;
+                glowSprite.depth = parentSprite.depth + 1;
 
                 actualGlow.transform.localPosition = Vector3.zero;
 
                 // have Idol API methods to do this but this is more explicit
-                if( parentWindow.type == UISprite.Type.Sliced )
+                if( parentSprite.type == UISprite.Type.Sliced )
                 {
                     glowSprite.type = UISprite.Type.Sliced;
-                    glowSprite.width = parentWindow.width;
-                    glowSprite.height = parentWindow.height;
+                    glowSprite.width = parentSprite.width;
+                    glowSprite.height = parentSprite.height;
                 }
             }
             else
