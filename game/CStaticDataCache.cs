@@ -853,8 +853,7 @@ public class CStaticDataCache : EditableDataObject
         m_outpostData = dataList;
         for (int i = 0; i < dataList.Count; ++i)
         {
-            COutpostData data = dataList[i];
-            data.CreateItemLists(itemList);
+            dataList[i].CreateItemLists(itemList);
         }
     }
 
