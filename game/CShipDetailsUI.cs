@@ -239,9 +239,9 @@ public class CShipDetailsUI : MonoBehaviour
 				m_shipDescription.gameObject.SetActive( false );
 			}
 
-			// 7 covers the system types cast from 0 to 6. Icons beyond the array length, or null
+			// Every system type below kMaxSystems. Icons beyond the array length, or null
 			// icons, are skipped.
-			for( int i = 0; i < 7; ++i )
+			for( int i = 0; i < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; ++i )
 			{
 				if( m_systemIcons.Length > i && m_systemIcons[i] != null )
 				{
@@ -404,7 +404,7 @@ public class CShipDetailsUI : MonoBehaviour
 		GenericFilesData filesData = CHonorGlobals.Singleton.m_shipSkinThumbnailProject.m_ptr.GetChild( typeof( GenericFilesData ) ) as GenericFilesData;
 		for( int i = 0; i < m_skinInventory.m_itemTable.transform.childCount; ++i )
 		{
-			CSkinItemUI item = ((Transform)m_skinInventory.m_itemTable.transform.GetChild( i )).GetComponent<CSkinItemUI>();
+			CSkinItemUI item = m_skinInventory.m_itemTable.transform.GetChild( i ).GetComponent<CSkinItemUI>();
 			if( item != null )
 			{
 				item.SetupThumbnail( filesData );
@@ -421,7 +421,7 @@ public class CShipDetailsUI : MonoBehaviour
 		for( int i = 0; i < m_shipsInventory.m_itemTable.transform.childCount; ++i )
 		{
 			// Ship entries use the same CSkinItemUI component as skins.
-			CSkinItemUI item = ((Transform)m_shipsInventory.m_itemTable.transform.GetChild( i )).GetComponent<CSkinItemUI>();
+			CSkinItemUI item = m_shipsInventory.m_itemTable.transform.GetChild( i ).GetComponent<CSkinItemUI>();
 			if( item != null )
 			{
 				item.SetupThumbnail( filesData );

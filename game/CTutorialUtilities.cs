@@ -33,8 +33,7 @@ public static class CTutorialUtilities
         {
             if( s_roomUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "RoomPanel" );
-                s_roomUI = window as CComponentPanelUI;
+                s_roomUI = CWindowManager.Singleton.GetWindow( "RoomPanel" ) as CComponentPanelUI;
             }
 
             return s_roomUI;
@@ -51,8 +50,7 @@ public static class CTutorialUtilities
         {
             if( s_bridgeUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "ShipOverview" );
-                s_bridgeUI = window as CShipOverviewUI;
+                s_bridgeUI = CWindowManager.Singleton.GetWindow( "ShipOverview" ) as CShipOverviewUI;
             }
 
             return s_bridgeUI;
@@ -69,8 +67,7 @@ public static class CTutorialUtilities
         {
             if( s_sectorMapUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "StarMap" );
-                s_sectorMapUI = window as CStarMap;
+                s_sectorMapUI = CWindowManager.Singleton.GetWindow( "StarMap" ) as CStarMap;
             }
 
             return s_sectorMapUI;
@@ -87,8 +84,7 @@ public static class CTutorialUtilities
         {
             if( s_combatUI == null )
             {
-                CWindow window = CWindowManager.Singleton.GetWindow( "CombatUI" );
-                s_combatUI = window as CCombatUI;
+                s_combatUI = CWindowManager.Singleton.GetWindow( "CombatUI" ) as CCombatUI;
             }
 
             return s_combatUI;
@@ -608,8 +604,7 @@ public static class CTutorialUtilities
 
             case HonorData.TutorialData.eTarget.kWarpButton:
                 {
-                    CWindow starMap = CWindowManager.Singleton.GetWindow( "StarMap" );
-                    CStarMap starMapWindow = starMap as CStarMap;
+                    CStarMap starMapWindow = CWindowManager.Singleton.GetWindow( "StarMap" ) as CStarMap;
                     if( starMapWindow != null )
                     {
                         addedButtons.Add( starMapWindow.m_menu.m_tutorialWarpButton );
@@ -827,7 +822,7 @@ public static class CTutorialUtilities
 
         // Before the first travel there is no current entry, and so no first story entry.
         bool firstEntryInStoryline = CHonorGlobals.Singleton.m_currentSectorEntry != null && CHonorGlobals.Singleton.m_currentSectorEntry.m_storyMissionNumber == 1;
-        UISprite glowSprite = ( tutorialManager.m_activeGlow.GetComponent<UISprite>() as UISprite );
+        UISprite glowSprite = tutorialManager.m_activeGlow.GetComponent<UISprite>();
         string spriteName = null;
 
         switch( locationTarget )
@@ -917,11 +912,11 @@ public static class CTutorialUtilities
             // Find the parent UIButton to make sure we make the stop sign a child of it
             UISprite[] objs = foundButton.gameObject.GetComponentsInChildren<UISprite>( true );
             int numObjs = objs.GetLength( 0 );
-            UISprite parentWindow = null;
+            UISprite parentSprite = null;
 
             if( numObjs == 1 ) // only one sprite found 
             {
-                parentWindow = objs[0];
+                parentSprite = objs[0];
             }
             else
             {
@@ -932,60 +927,59 @@ public static class CTutorialUtilities
                     // reached. A later sprite with lower depth can still replace it. E.g. depths
                     // 5, 3 ("Background"), 1 give the depth-1 sprite; depths 1, 4 ("Background")
                     // give "Background".
-                    if( parentWindow == null || objs[i].depth < parentWindow.depth || objs[i].name == "Background" )
+                    if( parentSprite == null || objs[i].depth < parentSprite.depth || objs[i].name == "Background" )
                     {
-                        parentWindow = objs[i];
+                        parentSprite = objs[i];
                     }
                 }
             }
 
             if( locationTarget == HonorData.TutorialData.eTarget.kNextEncounterButton )
             {
-                CMissionUI mission = parentWindow.transform.parent.GetComponent<CMissionUI>();
+                CMissionUI mission = parentSprite.transform.parent.GetComponent<CMissionUI>();
                 if( mission != null )
                 {
                     // The glow goes on the marker or the background to match the sprite name
                     // chosen above.
-                    UISprite spriteToUse = firstEntryInStoryline ? mission.m_marker : mission.m_background;
-                    parentWindow = spriteToUse;
+                    parentSprite = firstEntryInStoryline ? mission.m_marker : mission.m_background;
                 }
             }
             // find the sibling system icon to work our glow off properly here
             else if( locationTarget == HonorData.TutorialData.eTarget.kDamagedSystemButton )
             {
-                Transform system = parentWindow.transform.parent.FindChild( "SystemIcon" );
+                Transform system = parentSprite.transform.parent.FindChild( "SystemIcon" );
                 if( system != null )
                 {
-                    parentWindow = system.GetComponent <UISprite>();
+                    parentSprite = system.GetComponent <UISprite>();
                     // The glow copies the system icon's sprite so its outline follows the icon.
-                    CUtilFunctions.SetSprite( glowSprite, parentWindow.spriteName, true );
+                    CUtilFunctions.SetSprite( glowSprite, parentSprite.spriteName, true );
                 }
             }
             // custom case where other tutorial locations are not as they would resolve otherwise
             else if( locationTarget == HonorData.TutorialData.eTarget.kCurrencyBar )
             {
-                parentWindow = foundButton.transform.parent.FindChild( "Background" ).GetComponent<UISprite>();
+                parentSprite = foundButton.transform.parent.FindChild( "Background" ).GetComponent<UISprite>();
             }
 
-            if( parentWindow != null )
+            if( parentSprite != null )
             {
                 // Parenting happens before scale and position are reset, so these values are local
                 // to the chosen sprite.
-                actualGlow.transform.parent = parentWindow.transform;
+                actualGlow.transform.parent = parentSprite.transform;
                 actualGlow.transform.localScale = Vector3.one;
 
-                glowSprite.pivot = parentWindow.pivot;
+                glowSprite.pivot = parentSprite.pivot;
                 // One above the parent so the glow draws on top of it.
-                glowSprite.depth = parentWindow.depth + 1;
+                glowSprite.depth = parentSprite.depth + 1;
 
                 actualGlow.transform.localPosition = Vector3.zero;
 
                 // have Idol API methods to do this but this is more explicit
-                if( parentWindow.type == UISprite.Type.Sliced )
+                if( parentSprite.type == UISprite.Type.Sliced )
                 {
                     glowSprite.type = UISprite.Type.Sliced;
-                    glowSprite.width = parentWindow.width;
-                    glowSprite.height = parentWindow.height;
+                    glowSprite.width = parentSprite.width;
+                    glowSprite.height = parentSprite.height;
                 }
             }
             else
@@ -1000,7 +994,7 @@ public static class CTutorialUtilities
                 // For these targets the glow object is hidden and the button's own tween plays
                 // instead. StopButtonFlash turns those tweens back off.
                 case HonorData.TutorialData.eTarget.kSystemButton:
-                    ( foundButton as Component ).transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>().enabled = true;
+                    foundButton.transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>().enabled = true;
                     actualGlow.SetActive( false );
                     break;
 
@@ -1019,7 +1013,7 @@ public static class CTutorialUtilities
                 case HonorData.TutorialData.eTarget.kInventoryComponentButton:
                     actualGlow.SetActive( false );
                     // Start flicker animation
-                    TweenAlpha alphaTween = ( foundButton as Component ).gameObject.GetComponentInChildren<TweenAlpha>();
+                    TweenAlpha alphaTween = foundButton.gameObject.GetComponentInChildren<TweenAlpha>();
                     if( alphaTween != null )
                     {
                         alphaTween.enabled = true;
@@ -1110,14 +1104,14 @@ public static class CTutorialUtilities
         switch( locationTarget )
         {
             case HonorData.TutorialData.eTarget.kSystemButton:
-                TweenColor tweenColor = ( foundButton as Component ).transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>();
+                TweenColor tweenColor = foundButton.transform.FindChild( "SystemIcon" ).GetComponent<TweenColor>();
                 tweenColor.enabled = false;
                 // Returns the tween's target colour to white so the icon ends untinted.
                 tweenColor.to = Color.white;
                 break;
 
             case HonorData.TutorialData.eTarget.kInventoryComponentButton:
-                TweenAlpha tweenAlpha = ( foundButton as Component ).gameObject.GetComponentInChildren<TweenAlpha>();
+                TweenAlpha tweenAlpha = foundButton.gameObject.GetComponentInChildren<TweenAlpha>();
                 if( tweenAlpha != null )
                 {
                     // Full alpha before disabling, so the flicker does not leave the item partly
