@@ -79,9 +79,7 @@ public class CUIManager
 	{
 		get 
 		{
-			Vector2 nativeResolution = Vector2.one;
-			
-			return nativeResolution;
+			return Vector2.one;
 		}
 	}
 		
