@@ -50,9 +50,7 @@ public class EditableDataObjectFactory {
         Hashtable rootHashTable = MiniJSON.jsonDecode(jsonStr) as Hashtable;
 
         //Create proj objects and all sub-objects
-        DataEditor.ProjectObject po = CreateObject(rootHashTable, null, null, null) as DataEditor.ProjectObject;
-
-        return po;
+        return CreateObject(rootHashTable, null, null, null) as DataEditor.ProjectObject;
     }
 	
     /// <summary>
@@ -109,9 +107,7 @@ public class EditableDataObjectFactory {
         Hashtable rootHashTable = MiniJSON.jsonDecode(jsonStr) as Hashtable;
 
         //Create data object
-        object po = CreateObject(rootHashTable, null, null, null);
-
-        return po;
+        return CreateObject(rootHashTable, null, null, null);
     }
 
     public static bool FixupPointers()
