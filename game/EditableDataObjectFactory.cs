@@ -58,27 +58,27 @@ public class EditableDataObjectFactory {
     /// from t, so rows need no $type key.
     /// </summary>
     public static List<DatabaseObject> CreateTable(System.Type t, ArrayList al){
-        List<DatabaseObject> tmp = new List<DatabaseObject>();
+        List<DatabaseObject> rows = new List<DatabaseObject>();
         Hashtable ht = null;
         for( int x = 0; x < al.Count; x++){
             ht = al[x] as Hashtable;
             ht = ht["row"] as Hashtable;
             DatabaseObject newMember = (DatabaseObject)CreateObject(t, ht, null, null, null);
-            tmp.Add(newMember);
+            rows.Add(newMember);
         }
-        return tmp;
+        return rows;
     }
     
     public static List<object> CreatePersistenceList(System.Type t, ArrayList al){
-        List<object> tmp = new List<object>();
+        List<object> rows = new List<object>();
         Hashtable ht = null;
         for( int x = 0; x < al.Count; x++){
             ht = al[x] as Hashtable;
             ht = ht["row"] as Hashtable;
             object newMember = CreateObject(t, ht, null, null, null);
-            tmp.Add(newMember);
+            rows.Add(newMember);
         }
-        return tmp;
+        return rows;
     }
     public static List<T> CreatePersistenceListType<T>(Type t, ArrayList al){
 
@@ -850,26 +850,26 @@ public class EditableDataObjectFactory {
         return arr;
     }
     
-    static object HashArrayObject(object eObj)
+    static object HashArrayObject(object item)
     {
-        if(eObj == null)
+        if(item == null)
             return null;
-        if(eObj.GetType().IsGenericType && eObj.GetType().GetGenericTypeDefinition() == typeof(List<>))
-            return HashList(eObj);
-        else if(eObj.GetType() == typeof(string)) //string is a class but has to be treated like a value
-            return eObj;
-        else if(IsClassOrStruct(eObj.GetType()))
+        if(item.GetType().IsGenericType && item.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            return HashList(item);
+        else if(item.GetType() == typeof(string)) //string is a class but has to be treated like a value
+            return item;
+        else if(IsClassOrStruct(item.GetType()))
         {
             Hashtable subHt = new Hashtable();
-            HashObject(eObj, subHt);
+            HashObject(item, subHt);
             return subHt;
         }
-        else if(eObj.GetType().IsEnum)
+        else if(item.GetType().IsEnum)
         {
-            return eObj.ToString();
+            return item.ToString();
         }
         else
-            return eObj;
+            return item;
     }
     
     static object Hash2DArray(FieldInfo fi, object fieldValue)
@@ -923,10 +923,10 @@ public class EditableDataObjectFactory {
     public static void DestroyObjects(DataEditor.ProjectObject po)
     {
         List<string> toremove = new List<string>();
-        foreach(RegistryObj eObj in EditableDataObjectFactory.s_objectRegistry.Values)
+        foreach(RegistryObj rObj in EditableDataObjectFactory.s_objectRegistry.Values)
         {
-            if(eObj.m_project == po)
-                toremove.Add(eObj.m_obj.uniqueId);
+            if(rObj.m_project == po)
+                toremove.Add(rObj.m_obj.uniqueId);
         }
         foreach(string str in toremove)
         {
