@@ -108,8 +108,8 @@ public class CUICollapseSprite : UISprite
                 mInnerUV = NGUIMath.ConvertToTexCoords(mInnerUV, tex.width, tex.height);
 
                 Vector4 vectorDimensions = drawingDimensions;
-                float originalHeight = mOuterUV.height;
-                float originalOffset = vectorDimensions.w - vectorDimensions.y;
+                float originalUVHeight = mOuterUV.height;
+                float originalDrawnHeight = vectorDimensions.w - vectorDimensions.y;
 
                 // Below the offset, only the bottom edge rises. Past the offset, the bottom stops
                 // at the offset and the top drops by the excess. Example: offset 10 and amount 25
@@ -127,7 +127,7 @@ public class CUICollapseSprite : UISprite
 
                 // Turns the collapsed drawing units into UV space so the texture is cropped
                 // instead of squashed. The ratio is the UV height divided by the drawn height.
-                mOuterUV.yMin += m_collapseAmount * (originalHeight / originalOffset);
+                mOuterUV.yMin += m_collapseAmount * (originalUVHeight / originalDrawnHeight);
 
                 CollapseFill(verts, uvs, cols, vectorDimensions);
 
