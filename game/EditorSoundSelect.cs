@@ -32,8 +32,6 @@ public class EditorSoundSelect : EditableDataObject
         if (CAudioManager.Singleton != null)
         {
             CAudioManager.CPlayParams playParams = CAudioManager.CPlayParams.s_defaultParams;
-            // Only the effect channel takes its loop count from m_loopCount, and the other
-            // channels always get -1.
             playParams.Clip = idx == -1 ? RandomClip() : m_clips(idx);
             // Only the effect channel honours m_loopCount. Music and ambient always get -1 as
             // their loop count.
