@@ -17,17 +17,17 @@ public class IMAnimatedSprite : MonoBehaviour, System.IComparable<IMAnimatedSpri
         public IMAABB()
         {
         }
-        public bool Intersect(IMAABB b)
+        public bool Intersect(IMAABB other)
         {
             // Inclusive on every edge, so boxes that only touch count as intersecting.
-            return x0 <= b.x1 && x1 >= b.x0 && y0 <= b.y1 && y1 >= b.y0;
+            return x0 <= other.x1 && x1 >= other.x0 && y0 <= other.y1 && y1 >= other.y0;
         }
-        public void Update(Vector4 pos, UISpriteData asd)
+        public void Update(Vector4 pos, UISpriteData spriteData)
         {
-            x0 = pos.x - asd.width * 0.5f;
-            x1 = pos.x + asd.width * 0.5f;
-            y0 = pos.y - asd.height * 0.5f;
-            y1 = pos.y + asd.height * 0.5f;
+            x0 = pos.x - spriteData.width * 0.5f;
+            x1 = pos.x + spriteData.width * 0.5f;
+            y0 = pos.y - spriteData.height * 0.5f;
+            y1 = pos.y + spriteData.height * 0.5f;
         }
     }
     public delegate void AnimationPlayEvent();
@@ -245,13 +245,13 @@ public class IMAnimatedSprite : MonoBehaviour, System.IComparable<IMAnimatedSpri
         return m_animData == sad;
     }
 	
-    private float Angle(Vector2 a)
+    private float Angle(Vector2 dir)
     {
         float angle = 0.0f;
 
         // Arguments are x then y, so the angle is measured clockwise from up: up is 0, right is
         // pi/2, and the result is kept in [0, 2pi).
-        angle = Mathf.Atan2((a).x, (a).y);
+        angle = Mathf.Atan2(dir.x, dir.y);
         if (angle < 0)
         {
             angle = c_2pi + angle;
@@ -259,11 +259,11 @@ public class IMAnimatedSprite : MonoBehaviour, System.IComparable<IMAnimatedSpri
 
         return angle;
     }
-    private float Angle(Vector2 a, float adjust)
+    private float Angle(Vector2 dir, float adjust)
     {
         float angle = 0.0f;
 
-        angle = Mathf.Atan2((a).x, (a).y);
+        angle = Mathf.Atan2(dir.x, dir.y);
         // Subtracting before the wrap keeps the adjusted angle in [0, 2pi) as well.
         angle -= adjust;
         if (angle < 0)
