@@ -48,10 +48,10 @@ public class TickManager : MonoBehaviour
 	{
 		get 
 		{ 
-			FixedInt tmp = FixedInt.FromInt(s_tickManager.m_lastTickProcessed);
+			FixedInt seconds = FixedInt.FromInt(s_tickManager.m_lastTickProcessed);
 			// Ticks divided by the tick rate, e.g. 90 ticks at 30 per second gives 3.
-			tmp /= s_tickManager.m_ticksPerSecond;
-			return tmp;
+			seconds /= s_tickManager.m_ticksPerSecond;
+			return seconds;
 		}
 	}
 
