@@ -84,8 +84,8 @@ public class PlayerDatatableManager
 	}
 
 	/// <summary>The saved number of that name, or value when none is saved.</summary>
-	static int Saved(Hashtable player, string name, int value)
+	static int Saved(Hashtable fields, string name, int value)
 	{
-		return player[name] == null ? value : Convert.ToInt32(player[name]);
+		return fields[name] == null ? value : Convert.ToInt32(fields[name]);
 	}
 }
