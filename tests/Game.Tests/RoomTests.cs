@@ -6,7 +6,6 @@ using S = CStaticDataCache.eShipSystemTypes;
 
 public class RoomTests : ServerTest
 {
-	static CHonorGlobals G { get { return CHonorGlobals.Singleton; } }
 	static CComponentPanelUI Room { get { return (CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel"); } }
 
 	/// <summary>From the start to the star map with the tutorial player.</summary>
@@ -19,7 +18,7 @@ public class RoomTests : ServerTest
 	{
 		CHonorUIRoot.Singleton.OpenSystem((int)type);
 		Engine.Frame(0.02f);
-		return G.PlayerData.Ship.GetSystem(type);
+		return Globals.PlayerData.Ship.GetSystem(type);
 	}
 
 	static CUIEventReceiver[] Items() { return Room.m_inventory.m_itemTable.GetComponentsInChildren<CUIEventReceiver>(); }
@@ -61,8 +60,8 @@ public class RoomTests : ServerTest
 			Assert.Equal(tiles.Select(t => t.m_ui), Room.m_grid.GetComponentsInChildren<CShipRoomTileUI>());
 			Assert.All(last == null ? new CShipRoomTile[0] : last.m_grid.Cast<CShipRoomTile>().Where(t => t != null), t => Assert.Null(t.m_ui));
 			Assert.All(Items(), i => Assert.Contains(((CShipComponent)i.m_storedData).Def.m_componentData.m_systemType, new[] { type, S.kNone }));
-			Assert.Equal(G.PlayerData.Components.Count(c => c.Def.m_componentData.m_systemType == type || c.Def.m_componentData.m_systemType == S.kNone), Items().Length);
-			Assert.Same(CStaticDataCache.Singleton.m_tileSetDefs[0], G.CurrentTileSet);
+			Assert.Equal(Globals.PlayerData.Components.Count(c => c.Def.m_componentData.m_systemType == type || c.Def.m_componentData.m_systemType == S.kNone), Items().Length);
+			Assert.Same(CStaticDataCache.Singleton.m_tileSetDefs[0], Globals.CurrentTileSet);
 			Assert.Equal(Language.Get(system.Officer.m_name, "CharacterNames"), Room.m_officer.m_name.text);
 			Assert.NotEqual(system.Officer.m_name, Room.m_officer.m_name.text);
 			last = system;
@@ -99,7 +98,7 @@ public class RoomTests : ServerTest
 		UICamera.Notify(pad.m_ui.gameObject, "OnDrop", item.gameObject);
 		Assert.Same(pad, extractor.m_slot);
 		Assert.DoesNotContain(extractor, Items().Select(i => i.m_storedData));
-		Assert.True(CTutorialUtilities.CheckEventStatus(HonorData.TutorialData.eEvent.kComponentPlaced) && G.m_tutorialManager.m_slottedComponentOriginalLevel == 1);
+		Assert.True(CTutorialUtilities.CheckEventStatus(HonorData.TutorialData.eEvent.kComponentPlaced) && Globals.m_tutorialManager.m_slottedComponentOriginalLevel == 1);
 		Engine.Frame(0.02f);
 		Assert.True(extractor.SlottingTimerRunning && pad.m_ui.m_progressBar.gameObject.activeSelf);
 
@@ -110,9 +109,9 @@ public class RoomTests : ServerTest
 		extractor.m_timeLastCollected = DateTime.UtcNow.AddMinutes(-400);
 		Engine.Frame(0.02f);
 		Assert.True(pad.m_ui.m_collection.activeSelf && pad.m_ui.m_collectionAmount.text == "500");
-		int metal = G.PlayerData.GetCurrency(0);
+		int metal = Globals.PlayerData.GetCurrency(0);
 		Click(pad.m_ui, null);
-		Assert.Equal(metal + 500, G.PlayerData.GetCurrency(0));
+		Assert.Equal(metal + 500, Globals.PlayerData.GetCurrency(0));
 		Assert.Equal("+500", Room.m_panel.transform.Find("RisingText").GetComponent<UILabel>().text);
 		Engine.Frame(0.02f);
 		Assert.False(pad.m_ui.m_collection.activeSelf);
@@ -121,7 +120,7 @@ public class RoomTests : ServerTest
 		Click(pad.m_ui, null);
 		Engine.Frame(0.5f);
 		Assert.True(Room.m_selection.value == Room.m_selection.to && Room.m_upgradeButton.gameObject.activeSelf && !Room.m_finishUpgradeButton.gameObject.activeSelf);
-		G.m_tutorialManager.m_componentsCanUpgradeOnTimer = true;
+		Globals.m_tutorialManager.m_componentsCanUpgradeOnTimer = true;
 		Click(Room, "Selection/Upgrade");
 		Assert.True(extractor.Upgrading && Room.m_finishUpgradeButton.gameObject.activeSelf && !Room.m_upgradeButton.gameObject.activeSelf);
 		Engine.Frame(0.02f);
@@ -145,13 +144,13 @@ public class RoomTests : ServerTest
 		Engine.Frame(0.02f);
 		Click(pad.m_ui, null);
 		Click(Room, "Selection/Upgrade");
-		int prestige = G.PlayerData.GetCurrency(2);
+		int prestige = Globals.PlayerData.GetCurrency(2);
 		Click(Room, "Selection/FinishUpgrade");
-		Assert.True(second.Upgrading && second.FinishUpgradePrice > prestige && G.PlayerData.GetCurrency(2) == prestige);
+		Assert.True(second.Upgrading && second.FinishUpgradePrice > prestige && Globals.PlayerData.GetCurrency(2) == prestige);
 		second.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-60);
 		int price = second.FinishUpgradePrice;
 		Click(Room, "Selection/FinishUpgrade");
-		Assert.True(second.Level == 2 && !second.Upgrading && price > 0 && G.PlayerData.GetCurrency(2) == prestige - price);
+		Assert.True(second.Level == 2 && !second.Upgrading && price > 0 && Globals.PlayerData.GetCurrency(2) == prestige - price);
 	}
 
 	[Fact]
@@ -179,17 +178,17 @@ public class RoomTests : ServerTest
 		SignInThisDevice();
 		LoginAtTheStarMap();
 		// A component in the inventory, as a fight's loot or the store give one.
-		CShipComponent extractor = G.PlayerData.AddComponent(200);
+		CShipComponent extractor = Globals.PlayerData.AddComponent(200);
 		CShipRoomTile pad = Open(S.kEngineering).m_grid[0, 0];
 		FitAndUpgrade(extractor, pad);
 		extractor.m_timeStartedUpgrading = DateTime.UtcNow.AddMinutes(-121);
-		RunUntil(() => extractor.Level == 2 && G.PlayerData.m_data.SaveObject() == null);
+		RunUntil(() => extractor.Level == 2 && Globals.PlayerData.m_data.SaveObject() == null);
 
 		// Logged in again, the player's component is back, fitted and upgraded, its generator collecting.
 		CWindowManager.Singleton.CloseWindow("RoomPanel");
 		LoginAtTheStarMap();
-		CShipComponent back = G.PlayerData.Components.Single();
-		pad = G.PlayerData.Ship.GetSystem(S.kEngineering).m_grid[0, 0];
+		CShipComponent back = Globals.PlayerData.Components.Single();
+		pad = Globals.PlayerData.Ship.GetSystem(S.kEngineering).m_grid[0, 0];
 		Assert.True(back.m_id == 0 && back.Level == 2 && back.Slotted && back.Collecting && pad.m_currState.SlottedComponent == back);
 		Assert.NotNull(Saved(back)["lastCollected"]);
 
@@ -197,7 +196,7 @@ public class RoomTests : ServerTest
 		// the clearing goes after the collection that unfitting pays, so a login after them finds the generator cleared.
 		for (int i = 0; i < 3; i++)
 		{
-			back = G.PlayerData.Components.Single();
+			back = Globals.PlayerData.Components.Single();
 			pad = Open(S.kEngineering).m_grid[0, 0];
 			if (i > 0)
 				Fit(back, pad);
@@ -206,7 +205,7 @@ public class RoomTests : ServerTest
 			Assert.True(back.Unslotted && pad.m_currState.SlottedComponent == null && Items().Single().m_storedData == back);
 			CWindowManager.Singleton.CloseWindow("RoomPanel");
 			LoginAtTheStarMap();
-			Assert.True(G.PlayerData.Components.Single().m_timeLastCollected == DateTime.MinValue && Saved(back)["lastCollected"] == null);
+			Assert.True(Globals.PlayerData.Components.Single().m_timeLastCollected == DateTime.MinValue && Saved(back)["lastCollected"] == null);
 		}
 	}
 
@@ -215,7 +214,7 @@ public class RoomTests : ServerTest
 	{
 		SignInThisDevice();
 		LoginAtTheStarMap();
-		CShipComponent extractor = G.PlayerData.AddComponent(200);
+		CShipComponent extractor = Globals.PlayerData.AddComponent(200);
 		CShipRoomTile pad = Open(S.kEngineering).m_grid[0, 0];
 		FitAndUpgrade(extractor, pad);
 		DragToInventory(pad);
@@ -229,17 +228,17 @@ public class RoomTests : ServerTest
 	{
 		SignInThisDevice();
 		LoginAtTheStarMap();
-		CShipComponent extractor = G.PlayerData.AddComponent(200);
+		CShipComponent extractor = Globals.PlayerData.AddComponent(200);
 		FitAndUpgrade(extractor, Open(S.kEngineering).m_grid[0, 0]);
-		int metal = G.PlayerData.GetCurrency(0);
-		RunUntil(() => G.PlayerData.m_data.SaveObject() == null);
+		int metal = Globals.PlayerData.GetCurrency(0);
+		RunUntil(() => Globals.PlayerData.m_data.SaveObject() == null);
 		TimeSpan left = extractor.UpgradingTimeRemaining;
 
 		NewScene();
 		ShutdownStaticData();
 		BootToStarMap();
-		CShipComponent back = G.PlayerData.Components.Single();
-		Assert.True(back.Slotted && back.Upgrading && back.Level == 1 && G.PlayerData.GetCurrency(0) == metal);
+		CShipComponent back = Globals.PlayerData.Components.Single();
+		Assert.True(back.Slotted && back.Upgrading && back.Level == 1 && Globals.PlayerData.GetCurrency(0) == metal);
 		Assert.InRange(back.UpgradingTimeRemaining, left - TimeSpan.FromMinutes(1), left);
 		back.m_timeStartedUpgrading = back.m_timeStartedUpgrading.AddMinutes(-120);
 		RunUntil(() => back.Level == 2 && !back.Upgrading);
@@ -253,15 +252,15 @@ public class RoomTests : ServerTest
 		CSystemGridUI grid = Room.m_grid;
 		GameObject prefab = grid.m_minigameRewardPrefab;
 		CMinigameRewardItemUI gem = grid.m_minigameRewards.GetNextObject(prefab, false).GetComponent<CMinigameRewardItemUI>();
-		int gems = G.PlayerData.GetCurrency(2);
+		int gems = Globals.PlayerData.GetCurrency(2);
 		gem.Show(50, grid);
 		Engine.Frame(0.02f);
 		Click(gem, null);
 		Click(gem, null);
-		Assert.Equal(gems + 50, G.PlayerData.GetCurrency(2));
+		Assert.Equal(gems + 50, Globals.PlayerData.GetCurrency(2));
 		UILabel text = grid.transform.parent.Find("RisingText").GetComponent<UILabel>();
 		Assert.True(text.text == "+50" && text.color == Color.yellow);
-		Assert.True(gem.m_sprite.IsPlayingAnim(G.CurrentTileSet.m_gemCollectionAnimData));
+		Assert.True(gem.m_sprite.IsPlayingAnim(Globals.CurrentTileSet.m_gemCollectionAnimData));
 		for (int i = 0; i < 3; i++) Engine.Frame(0.25f);
 		Assert.False(gem.gameObject.activeSelf);
 		Assert.Equal(3, grid.m_minigameRewards.GetNumFreeObjects(prefab));
@@ -271,6 +270,6 @@ public class RoomTests : ServerTest
 		gem.Show(7, grid);
 		for (int i = 0; i < 13; i++) Engine.Frame(0.25f);
 		Click(gem, null);
-		Assert.Equal(gems + 57, G.PlayerData.GetCurrency(2));
+		Assert.Equal(gems + 57, Globals.PlayerData.GetCurrency(2));
 	}
 }

@@ -5,7 +5,6 @@ using Xunit;
 
 public class SectorTests : ServerTest
 {
-	static CHonorGlobals G { get { return CHonorGlobals.Singleton; } }
 
 	// Short frames, so that the splash screens' two seconds outlast the server's answers.
 	static void Until(Func<bool> done) { RunUntil(done, 0.005f, 2000); }
@@ -34,18 +33,18 @@ public class SectorTests : ServerTest
 		Boot();
 		// No saved login: the tutorial player's sector 01 loads behind the splash screens and waits for them.
 		// Very short frames here: the splash's two seconds of game time outlast the server's answers even on a busy machine.
-		RunUntil(() => G.m_initialSectorProjectObject != null, 0.0005f, 20000);
-		Assert.True(IsOpen("SplashScreens") && !IsOpen("StarMap") && G.PlayerData.Ship != null && !G.GameLoaded);
-		Camera camera = G.Camera3DView;
+		RunUntil(() => Globals.m_initialSectorProjectObject != null, 0.0005f, 20000);
+		Assert.True(IsOpen("SplashScreens") && !IsOpen("StarMap") && Globals.PlayerData.Ship != null && !Globals.GameLoaded);
+		Camera camera = Globals.Camera3DView;
 		Assert.NotNull(camera);
 		Until(() => IsOpen("StarMap"));
-		Assert.Equal("sector_01", G.m_sectorData.uniqueId);
+		Assert.Equal("sector_01", Globals.m_sectorData.uniqueId);
 		// Loaded, the game uses the running event's ID whatever its mode.
 		Until(() => CStaticDataCache.Singleton.m_currentLiveEvent != null);
 		Assert.True(CLiveEventManager.Singleton.ShouldAttemptToUseLiveEventID());
 
 		// The tutorial table's start: the player's own ship of def 1 with its systems, rooms and first-level officers.
-		CPlayer p = G.PlayerData;
+		CPlayer p = Globals.PlayerData;
 		Assert.True(p.m_player && p.Ship.m_data.m_defID == 1);
 		Assert.Equal("500 100 10 -1 10", p.m_data.m_metal + " " + p.m_data.m_crystal + " " + p.m_data.m_premiumCurrency + " " + p.GetNumMissiles(0) + " " + p.GetNumMissiles(1));
 		foreach (CPlayerShipSystem system in p.Ship.Systems)
@@ -53,20 +52,20 @@ public class SectorTests : ServerTest
 		Assert.Equal(eOfficerType.kEngineering, p.Ship.GetSystem(CStaticDataCache.eShipSystemTypes.kEngineering).Officer.m_data.m_type);
 		// 5 warp charges of 5: a travel uses one.
 		Assert.Equal("5 5", CWarpChargeManager.Singleton.WarpCharges + " " + CWarpChargeManager.Singleton.MaxWarpCharges);
-		G.GameFlow.Travel(new HonorData.Encounter());
+		Globals.GameFlow.Travel(new HonorData.Encounter());
 		Assert.Equal(4, CWarpChargeManager.Singleton.WarpCharges);
 
 		// A signed-in player without a saved location goes to sector 02, with the same camera.
 		SignInThisDevice();
 		CHonorNetworkManager.Singleton.Login(null);
-		Until(() => G.m_sectorData.uniqueId == "sector_02");
-		Assert.True(IsOpen("StarMap") && !G.PlayerData.m_data.m_tutorialMode && G.PlayerData.Ship != null);
-		Assert.Same(camera, G.Camera3DView);
+		Until(() => Globals.m_sectorData.uniqueId == "sector_02");
+		Assert.True(IsOpen("StarMap") && !Globals.PlayerData.m_data.m_tutorialMode && Globals.PlayerData.Ship != null);
+		Assert.Same(camera, Globals.Camera3DView);
 
 		// A saved location is where the player goes.
-		G.PlayerData.m_data.m_location = "Encounters/Honor_Sector_01";
-		G.GameFlow.PlayerShipLoaded();
-		Until(() => G.m_sectorData.uniqueId == "sector_01");
+		Globals.PlayerData.m_data.m_location = "Encounters/Honor_Sector_01";
+		Globals.GameFlow.PlayerShipLoaded();
+		Until(() => Globals.m_sectorData.uniqueId == "sector_01");
 	}
 
 	[Fact]
