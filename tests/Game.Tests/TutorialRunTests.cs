@@ -43,7 +43,7 @@ public class TutorialRunTests : ServerTest
 		Component weapons = bridge.transform.Find("SystemButtons/Weapons");
 		RunUntil(() => Globals.m_tutorialManager.m_currentStep.uniqueId == "tut_weapons_room" && weapons.transform.Find("SystemIcon").GetComponent<TweenColor>().enabled, 0.02f, 200);
 		Click(weapons, null);
-		Assert.True(IsOpen("RoomPanel") && CHonorUIRoot.Singleton.m_roomType == 0);
+		Assert.True(IsOpen("RoomPanel") && CHonorUIRoot.Singleton.m_roomType == (int)CStaticDataCache.eShipSystemTypes.kWeapons);
 		Flashed("tut_room_bridge", Window("RoomPanel").GetComponent<CRoomPanelTutorial>().m_bridgeButton);
 		Click(Window("RoomPanel").GetComponent<CRoomPanelTutorial>().m_bridgeButton, null);
 		Assert.True(!IsOpen("RoomPanel") && IsOpen("ShipOverview"));

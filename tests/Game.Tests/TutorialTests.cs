@@ -32,7 +32,7 @@ public class TutorialTests : GameTest
 		for (int i = 0; i < 7; i++)
 			m_player.m_officers.Add(new CPlayerOfficer { m_data = new COfficerData { m_level = 1 } });
 		m_player.m_ship.CreateSystems(m_player);
-		CHonorUIRoot.Singleton.OpenSystem(6);
+		CHonorUIRoot.Singleton.OpenSystem((int)CStaticDataCache.eShipSystemTypes.kEngineering);
 		m_room = (CComponentPanelUI)CWindowManager.Singleton.GetWindow("RoomPanel");
 		Engine.Frame(0.02f);
 	}
@@ -51,7 +51,7 @@ public class TutorialTests : GameTest
 
 	static CShipComponent Component(int itemID)
 	{
-		return new CShipComponent { m_id = itemID, m_itemID = itemID, m_itemType = 1, m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
+		return new CShipComponent { m_id = itemID, m_itemID = itemID, m_itemType = (int)eInventoryItemType.kComponent, m_invItem = new CHonorInvItem { m_row = -1, m_col = -1 } };
 	}
 
 	static bool Is(E e) { return CTutorialUtilities.CheckEventStatus(e); }
@@ -307,8 +307,8 @@ public class TutorialTests : GameTest
 
 		// A system button opens its own room.
 		Click(bridge.transform.Find("SystemButtons/Engineering").gameObject);
-		Assert.Equal(6, CHonorUIRoot.Singleton.m_roomType);
+		Assert.Equal((int)CStaticDataCache.eShipSystemTypes.kEngineering, CHonorUIRoot.Singleton.m_roomType);
 		Click(weapons.gameObject);
-		Assert.True(CHonorUIRoot.Singleton.m_roomType == 0 && Open(W.kRoom));
+		Assert.True(CHonorUIRoot.Singleton.m_roomType == (int)CStaticDataCache.eShipSystemTypes.kWeapons && Open(W.kRoom));
 	}
 }
