@@ -315,7 +315,7 @@ public class LiveEventPlayTests : ServerTest
 	[Fact]
 	public void APlayerWithExactlyTheEventsWarpChargesFightsItsEncounterThenIsShortOfThem()
 	{
-		Schedule(1, "2035-01-01 00:00:00", 5);
+		Schedule((int)eType.kMilitiaRallyRelentless, "2035-01-01 00:00:00", 5);
 		CNewsUI news = StartAndOpenTheNews();
 		// The charges taken at the instructions pay for the event's trip to its encounter.
 		Click(news, "Medium");
@@ -343,7 +343,7 @@ public class LiveEventPlayTests : ServerTest
 	[Fact]
 	public void ALeaderboardEventsButtonsWaitForItsStandingsAndItsEndMakesTheServerRefuseTheScore()
 	{
-		Schedule(2, "2035-01-01 00:00:00");
+		Schedule((int)eType.kMilitiaRallyInsatiable, "2035-01-01 00:00:00");
 		CNewsUI news = StartAndOpenTheNews();
 		Click(news, "Easy");
 		Assert.True(IsOpen("NewsPage") && !Live.m_playingLiveEvent);
@@ -353,7 +353,7 @@ public class LiveEventPlayTests : ServerTest
 		Assert.Equal(10, Globals.PlayerData.GetCurrency(2)); // the free battle
 
 		// The event's end time passes during the battle: the server refuses its score and the rank after it.
-		Schedule(2, "2025-06-01 00:00:00");
+		Schedule((int)eType.kMilitiaRallyInsatiable, "2025-06-01 00:00:00");
 		Live.CurrentLiveEvent.m_EndTime = DateTime.UtcNow;
 		DebugConsole.Instance.ClearLog();
 		Click(Window("HonorDialog"), "Continue");
