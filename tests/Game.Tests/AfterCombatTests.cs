@@ -157,7 +157,7 @@ public class AfterCombatTests : GameTest
 		GameObject prefab = (GameObject)Resources.Load("UI/LootItem");
 		System.Func<eLootType, int, int, CLootItemUI> show = (type, id, count) =>
 		{
-			CLootItemUI item = ((GameObject)Object.Instantiate(prefab)).GetComponent<CLootItemUI>();
+			CLootItemUI item = Object.Instantiate(prefab).GetComponent<CLootItemUI>();
 			item.Setup(new CLootItem(type, id, count));
 			return item;
 		};
