@@ -246,7 +246,7 @@ public class GameObjectPoolManager
         for (int i = 0; i < number; ++i)
         {
             //Instantiate the object
-            go = GameObject.Instantiate(sourceObject);
+            go = (GameObject)GameObject.Instantiate(sourceObject);
             //Set it inactive
             go.SetActive(false);
             //Set the parent
