@@ -55,8 +55,7 @@ public class CCombatMessageQueue: MonoBehaviour
                 // stays on screen beside the new one.
                 if(!it.Value.gameObject.activeSelf)
                 {
-                    CCombatMessageUI temp = it.Value;
-                    DeactivateMessage(temp);
+                    DeactivateMessage(it.Value);
                 }
             }
         }
