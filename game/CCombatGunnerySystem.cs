@@ -56,7 +56,7 @@ public class CCombatGunnerySystem : CPausableMonoBehaviour
 	public bool FireBattery(int batteryIndex, int missileLayer, int salvoID)
 	{
 		CEngagementManager engagement = CEngagementManager.Singleton;
-		CCombatShipBase target = OwnerShip == engagement.GetPlayerShip() ? (CCombatShipBase)engagement.GetAIShip() : engagement.GetPlayerShip();
+		CCombatShipBase target = OwnerShip == engagement.GetPlayerShip() ? engagement.GetAIShip() : engagement.GetPlayerShip();
 		return m_missileBatteries[batteryIndex].FireSalvo(target.gameObject.GetInstanceID(), missileLayer, "MissileLaunch", salvoID);
 	}
 
