@@ -192,7 +192,7 @@ public class CFollowCamera : CCamera
 		if (velocity.magnitude > VelocityThreshold)
 		{
 			velocity.Normalize();
-			Vector3 currForward = (dunno - (Vector3)m_transform.position);
+			Vector3 currForward = (dunno - m_transform.position);
 			currForward.y = 0;
 			currForward.Normalize();
 			float lerp = 20.0f*deltaTime;
@@ -201,7 +201,7 @@ public class CFollowCamera : CCamera
 		}
 		else
 		{
-			velocity = (dunno - (Vector3)m_transform.position);
+			velocity = (dunno - m_transform.position);
 			velocity.y = 0f;
 			velocity.Normalize();
 		}
@@ -297,7 +297,7 @@ public class CFollowCamera : CCamera
 	/// </summary>
 	protected Vector3 SpringPosition(Vector3 currPos, Vector3 target, Vector3 targetV, float dt, float SpringStrength, float delta)
 	{
-		Vector3 subTarget = target - (Vector3)m_rigidBody.transform.position;
+		Vector3 subTarget = target - m_rigidBody.transform.position;
 		float magnitude = subTarget.magnitude;
 		subTarget.Normalize();
 		
