@@ -289,7 +289,7 @@ public class CGameplayMessageDamageShip : CGameplayMessage
     {
       // Walks system types 0 to 6 by cast, so this relies on the first seven enum values matching
       // the Systems array order.
-      for (int i = 0; i < 7; ++i)
+      for (int i = 0; i < (int)CStaticDataCache.eShipSystemTypes.kMaxSystems; ++i)
       {
         CStaticDataCache.eShipSystemTypes type = (CStaticDataCache.eShipSystemTypes)i;
 
