@@ -51,14 +51,14 @@ public class CGameplayMessageActivateDefense : CGameplayMessage
               {
                 // kvp.Value is how many missiles of this salvo to shoot down; each one is taken
                 // out of the salvo before the defensive battery fires at its position, and a null
-                // system ends no loop early, it just fires nothing.
+                // handler ends no loop early, it just fires nothing.
                 for (int i = 0; i < kvp.Value; ++i)
                 {
                   Vector3 missilePosition;
-                  GameObject system = missile.RemoveMissileForCMDestruction(out missilePosition);
-                  if (system != null)
+                  GameObject handler = missile.RemoveMissileForCMDestruction(out missilePosition);
+                  if (handler != null)
                   {
-                    ship.GunnerySystem.FireDefensiveBattery(system, missilePosition, missile.m_def.m_defenseHitEffect, ship.GetMissileLayer(), -1);
+                    ship.GunnerySystem.FireDefensiveBattery(handler, missilePosition, missile.m_def.m_defenseHitEffect, ship.GetMissileLayer(), -1);
                   }
                 }
 
