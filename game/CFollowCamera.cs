@@ -41,7 +41,7 @@ public class CFollowCamera : CCamera
 	// Height adjustment
 	private float m_heightAdjust = 0;
 	private float VelocityThreshold = 0.5f;
-	private float s_HA = 0.35f;
+	private float m_heightAdjustScale = 0.35f;
 	
 	// Rigid Body
 	private Rigidbody m_rigidBody;
@@ -141,8 +141,8 @@ public class CFollowCamera : CCamera
 		}
 		
 		// Test Post-Anti Camera-Finder
-		Vector3 worldHitPoint = m_rigidBody.transform.position;
-		Vector3 subTarget = worldHitPoint - m_target.position;
+		Vector3 bodyPosition = m_rigidBody.transform.position;
+		Vector3 subTarget = bodyPosition - m_target.position;
 		float magnitude = subTarget.magnitude;
 		
 		// Stuck recovery. It runs only when the body is over twice the follow distance (over 6
@@ -177,14 +177,14 @@ public class CFollowCamera : CCamera
 		// null.
 		Vector3 targetPos = m_targetRigidBody.transform.position;
 		
-		Vector3 dunno = targetPos;
+		Vector3 goal = targetPos;
 		Vector3 newPos = targetPos;
-		Vector3 bingo = targetPos;
+		Vector3 lowGoal = targetPos;
 		Vector3 velocity = m_targetRigidBody.velocity;
 		// Only upward target velocity raises the camera. For example, y velocity 4 gives a goal of
 		// 1.4, while falling gives 0.
-		float HA = Mathf.Max((velocity.y * s_HA),0.0f);
-		m_heightAdjust = SpringFloat(m_heightAdjust, HA, m_heightAdjust);
+		float heightGoal = Mathf.Max((velocity.y * m_heightAdjustScale),0.0f);
+		m_heightAdjust = SpringFloat(m_heightAdjust, heightGoal, m_heightAdjust);
 		velocity.y = 0f;
 		// Above the threshold, the facing turns toward horizontal travel at a Slerp factor of
 		// 20*dt, which is 0.4 at a 0.02 step. Otherwise it keeps the current horizontal bearing to
@@ -192,7 +192,7 @@ public class CFollowCamera : CCamera
 		if (velocity.magnitude > VelocityThreshold)
 		{
 			velocity.Normalize();
-			Vector3 currForward = (dunno - m_transform.position);
+			Vector3 currForward = (goal - m_transform.position);
 			currForward.y = 0;
 			currForward.Normalize();
 			float lerp = 20.0f*deltaTime;
@@ -201,31 +201,31 @@ public class CFollowCamera : CCamera
 		}
 		else
 		{
-			velocity = (dunno - m_transform.position);
+			velocity = (goal - m_transform.position);
 			velocity.y = 0f;
 			velocity.Normalize();
 		}
 		
-		dunno -= (velocity * m_springPositionDistance);
-		dunno.y += m_springYOffset + m_heightAdjust;
+		goal -= (velocity * m_springPositionDistance);
+		goal.y += m_springYOffset + m_heightAdjust;
 		
 		subTarget = m_rigidBody.transform.position - m_target.position;
-		bingo = dunno;
-		bingo.y -= m_springYOffset;
+		lowGoal = goal;
+		lowGoal.y -= m_springYOffset;
 		subTarget.Normalize();
 		RaycastHit raycastHit;
 		
 		// Checks whether Shell geometry lies between the target and the camera body. The ray
 		// length is the distance measured before any breadcrumb jump.
-		bool bGood = Physics.Raycast(m_target.position, subTarget, out raycastHit, magnitude, m_raycastLayers);
+		bool bBlocked = Physics.Raycast(m_target.position, subTarget, out raycastHit, magnitude, m_raycastLayers);
 		
 		// Candidate 1 sits above and behind along the steeply raised direction. Candidate 2,
-		// bingo, is the normal goal without the vertical offset.
+		// lowGoal, is the normal goal without the vertical offset.
 		subTarget.y = 10.0f;
 		newPos += (subTarget.normalized * m_springPositionDistance);
 		newPos.y += m_springYOffset + m_heightAdjust;
 
-		if (bGood)
+		if (bBlocked)
 		{
 			subTarget.y = 3;
 			RaycastHit badHit;
@@ -234,7 +234,7 @@ public class CFollowCamera : CCamera
 			bool result = Physics.Raycast(m_target.position, subTarget, out badHit2, m_springPositionDistance, m_raycastLayers);
 			
 			// Probes at two tilts decide which fallback to blend toward. A clear, steeper probe
-			// picks newPos; otherwise a clear, shallower probe picks bingo.
+			// picks newPos; otherwise a clear, shallower probe picks lowGoal.
 			if (!result)
 			{
 				m_badFrameSmooth = 1;
@@ -257,28 +257,28 @@ public class CFollowCamera : CCamera
 		{
 			if (m_lastBadType == 1)
 			{
-				dunno = Vector3.Lerp(dunno, newPos, m_badFrameSmooth);
+				goal = Vector3.Lerp(goal, newPos, m_badFrameSmooth);
 			}
 			else
 			{
-				dunno = Vector3.Lerp(dunno, bingo, m_badFrameSmooth);
+				goal = Vector3.Lerp(goal, lowGoal, m_badFrameSmooth);
 			}
 			// The blend weight falls by 2 per second, so a bad frame fades out over about half a
 			// second.
 			m_badFrameSmooth -= (Time.fixedDeltaTime * 2.0f);
 		}
 
-		m_transform.position = SpringPosition(m_transform.position, dunno, Vector3.zero, deltaTime, m_springPositionStrength, m_springPositionDelta);
+		m_transform.position = SpringPosition(m_transform.position, goal, Vector3.zero, deltaTime, m_springPositionStrength, m_springPositionDelta);
 		
-		Debug.DrawRay(dunno, Vector3.up * 0.5f, Color.red);
+		Debug.DrawRay(goal, Vector3.up * 0.5f, Color.red);
 		
 		m_lastFrameRBPos = m_rigidBody.transform.position;
 		// A new breadcrumb is stored only after the goal moves over 0.75 from the last one, so the
 		// ring holds distinct recent positions.
-		if ((dunno - m_breadCrumb[m_breadCrumbIndex]).magnitude > 0.75f)
+		if ((goal - m_breadCrumb[m_breadCrumbIndex]).magnitude > 0.75f)
 		{
 			m_breadCrumbIndex = ((m_breadCrumbIndex + 1) % 5);
-			m_breadCrumb[m_breadCrumbIndex] = dunno;
+			m_breadCrumb[m_breadCrumbIndex] = goal;
 		}
 		
 		Vector3 newForward = (m_target.position + m_lookOver) - m_transform.position;
