@@ -101,10 +101,10 @@ public class CFreeCamera : CCamera {
 		move.y = 0;
 		move.Normalize();
 
-		Vector2 temp = new Vector2(Mathf.Abs(moveJoystick.position.x), Mathf.Abs(moveJoystick.position.y));
+		Vector2 stickSize = new Vector2(Mathf.Abs(moveJoystick.position.x), Mathf.Abs(moveJoystick.position.y));
 		// The direction is normalized, then scaled by the larger stick axis. Diagonal and straight
 		// input of the same deflection therefore move at equal speed.
-		move = move * speed * (temp.x > temp.y ? temp.x : temp.y);
+		move = move * speed * (stickSize.x > stickSize.y ? stickSize.x : stickSize.y);
 		move = move * deltaTime;
 		
 		m_unityTransform.Translate(move);
@@ -113,19 +113,19 @@ public class CFreeCamera : CCamera {
 		// view.
 		if (!clickingButton)
 		{
-			Vector3 temp3 = (Vector3)rotateJoystick.position;
-			temp3.x = temp3.x * rotationSpeed.x;
-			temp3.y = temp3.y * rotationSpeed.y;
+			Vector3 turn = (Vector3)rotateJoystick.position;
+			turn.x = turn.x * rotationSpeed.x;
+			turn.y = turn.y * rotationSpeed.y;
 
 			// Yaw is applied in world space and pitch in local space, so the horizon stays level.
-			m_unityTransform.Rotate(0, temp3.x,0,Space.World);
+			m_unityTransform.Rotate(0, turn.x,0,Space.World);
 			if ( invertUpDown )
 			{
-				m_unityTransform.Rotate(-1.0f * temp3.y,0, 0);
+				m_unityTransform.Rotate(-1.0f * turn.y,0, 0);
 			}
 			else
 			{
-				m_unityTransform.Rotate(temp3.y, 0, 0);
+				m_unityTransform.Rotate(turn.y, 0, 0);
 			}
 		}
 	}
@@ -135,27 +135,27 @@ public class CFreeCamera : CCamera {
 	/*****************************************************************/
 	private void FixedFrameNonGUI(float deltaTime)
 	{
-		float f = 0;
+		float forward = 0;
 		if (Input.GetKey(KeyCode.W))
 		{
-			f = 1.0f;
+			forward = 1.0f;
 		}
 		else if ( Input.GetKey(KeyCode.S))
 		{
-			f = -1.0f;
+			forward = -1.0f;
 		}
 		
-		float r = 0;
+		float strafe = 0;
 		if (Input.GetKey(KeyCode.A))
 		{
-			r = -1.0f;
+			strafe = -1.0f;
 		}
 		else if ( Input.GetKey(KeyCode.D))
 		{
-			r = 1.0f;
+			strafe = 1.0f;
 		}
 			
-		Vector3 move = new Vector3(r,0 , f);
+		Vector3 move = new Vector3(strafe,0 , forward);
 		move.y = 0;
 		move.Normalize();
 		move = move * speed;
