@@ -20,60 +20,34 @@ public class CLoginDialog : CModalWindow
 
     public void Button1Clicked()
     {
+        CloseAndCall(m_callback1);
+    }
+
+    public void Button2Clicked()
+    {
+        CloseAndCall(m_callback2);
+    }
+
+    public void Button3Clicked()
+    {
+        CloseAndCall(m_callback3);
+    }
+
+    public void ExitButtonClicked()
+    {
+        CloseAndCall(m_exitCallback);
+    }
+
+    void CloseAndCall(OKPressedCallback callback)
+    {
         // Cleared before the callback runs, so a callback that opens a new dialog keeps its own
         // exit and button callbacks.
-        OKPressedCallback callback = m_callback1;
         m_exitCallback = null;
         m_callback1 = null;
         m_callback2 = null;
         m_callback3 = null;
 
         // The dialog is hidden before the callback runs, so the callback may open another dialog.
-        CUIManager.Singleton.DisableLoginDialog();
-        if(callback != null)
-        {
-            callback();
-        }
-    }
-
-    public void Button2Clicked()
-    {
-        OKPressedCallback callback = m_callback2;
-        m_exitCallback = null;
-        m_callback1 = null;
-        m_callback2 = null;
-        m_callback3 = null;
-
-        CUIManager.Singleton.DisableLoginDialog();
-        if(callback != null)
-        {
-            callback();
-        }
-    }
-
-    public void Button3Clicked()
-    {
-        OKPressedCallback callback = m_callback3;
-        m_exitCallback = null;
-        m_callback1 = null;
-        m_callback2 = null;
-        m_callback3 = null;
-
-        CUIManager.Singleton.DisableLoginDialog();
-        if(callback != null)
-        {
-            callback();
-        }
-    }
-
-    public void ExitButtonClicked()
-    {
-        OKPressedCallback callback = m_exitCallback;
-        m_callback1 = null;
-        m_callback2 = null;
-        m_callback3 = null;
-        m_exitCallback = null;
-
         CUIManager.Singleton.DisableLoginDialog();
         if(callback != null)
         {
